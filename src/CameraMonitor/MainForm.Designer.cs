@@ -1,0 +1,768 @@
+using AppEventLog;
+using ApplicationSettings;
+using ApplicationSettings.Properties;
+using DSControls;
+using DSErrorReporter;
+using DSUtilities;
+using IpCameraSearcher;
+using Onvif;
+using PreviewLayoutManager;
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Management;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using ThumbnailStripControl;
+using Themes;
+
+namespace CameraMonitor
+{
+	internal sealed partial class MainForm : Form, AuthenticationManager.IAuthenticator, AuthenticationManager.ILockable
+	{
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
+            this.menuStrip = new System.Windows.Forms.MenuStrip();
+            this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.clearLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.singleViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.gridViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fullscreenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorDemo = new System.Windows.Forms.ToolStripSeparator();
+            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.viewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout1MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout2MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout3MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorAfterRefresh = new System.Windows.Forms.ToolStripSeparator();
+            this.Layout4MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout62MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout61MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout84MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout9MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout100MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout12MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout140MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout16MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout200MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout24MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout32MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cycleCamerasMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorBeforeGeneral = new System.Windows.Forms.ToolStripSeparator();
+            this.generalMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.themeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
+            this.languageMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.userMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.passwordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorLock = new System.Windows.Forms.ToolStripSeparator();
+            this.cameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.recordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cameraControlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.startMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.PreviewMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.SettingsMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
+            this.WindowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorSupport = new System.Windows.Forms.ToolStripSeparator();
+            this.calculatorMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.findLocalIspMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.versionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.settingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.checkUpdatesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorUpdates = new System.Windows.Forms.ToolStripSeparator();
+            this.contextDetachItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextOpenItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.feedbackMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextCloseItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextZoomItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorFeedback = new System.Windows.Forms.ToolStripSeparator();
+            this.homepageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.forumMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.tutorialMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.videoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorHelpExtra = new System.Windows.Forms.ToolStripSeparator();
+            this.demoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStrip = new System.Windows.Forms.ToolStrip();
+            this.liveButton = new System.Windows.Forms.ToolStripButton();
+            this.recordButton = new System.Windows.Forms.ToolStripButton();
+            this.layoutSplitButton = new System.Windows.Forms.ToolStripSplitButton();
+            this.Layout1AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout2AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout3AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout4AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout62AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout61AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout84AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout9AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout100AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout12AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout140AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout16AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout200AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout24AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.Layout32AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.snapshotButton = new System.Windows.Forms.ToolStripButton();
+            this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.fullscreenButton = new System.Windows.Forms.ToolStripButton();
+            this.playbackButton = new System.Windows.Forms.ToolStripButton();
+            this.alarmButton = new System.Windows.Forms.ToolStripButton();
+            this.viewSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.zoomInButton = new System.Windows.Forms.ToolStripButton();
+            this.zoomOutButton = new System.Windows.Forms.ToolStripButton();
+            this.layoutButton = new System.Windows.Forms.ToolStripButton();
+            this.cameraSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.toolbarSplitButton = new System.Windows.Forms.ToolStripSplitButton();
+            this.toolbarPlayItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextLayoutItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextMapItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextLogItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolbarRecordItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.mapButton = new System.Windows.Forms.ToolStripButton();
+            this.reportButton = new System.Windows.Forms.ToolStripButton();
+            this.muteButton = new System.Windows.Forms.ToolStripButton();
+            this.iconList = new System.Windows.Forms.ImageList(this.components);
+            this.layoutPanel = new PreviewLayoutManager.ControlLayoutPanel();
+            this.previewSplitter = new Themes.DSSplitter();
+            this.splitter = new Themes.DSSplitter();
+            this.thumbnailStrip = new ThumbnailStripControl.CameraThumbnailStrip();
+            this.trayContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.contextRenameItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextRemoveItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextSeparator2 = new System.Windows.Forms.ToolStripSeparator();
+            this.contextPropertiesItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.bottomBar = new EventLogViewer.EventLogPanel();
+            this.menuStrip.SuspendLayout();
+            this.toolStrip.SuspendLayout();
+            this.trayContextMenu.SuspendLayout();
+            base.SuspendLayout();
+            this.menuStrip.Items.AddRange(new ToolStripItem[]
+			{
+				this.toolsMenuItem,
+				this.viewMenuItem,
+				this.cameraMenuItem2,
+				this.toolsMenuItem2,
+				this.helpMenuItem,
+				this.settingsMenuItem
+			});
+            resources.ApplyResources(this.menuStrip, "qlTzsJ0w2d");
+            this.menuStrip.Name = "qlTzsJ0w2d";
+            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.openLogMenuItem,
+				this.clearLogMenuItem,
+				this.helpSeparator,
+				this.singleViewMenuItem,
+				this.exitSeparator,
+				this.gridViewMenuItem,
+				this.fullscreenMenuItem,
+				this.separatorDemo,
+				this.aboutMenuItem
+			});
+            this.toolsMenuItem.Name = "fileToolStripMenuItem";
+            resources.ApplyResources(this.toolsMenuItem, "fileToolStripMenuItem");
+            resources.ApplyResources(this.openLogMenuItem, "signInToolStripMenuItem");
+            this.openLogMenuItem.Name = "signInToolStripMenuItem";
+            this.openLogMenuItem.Click += new EventHandler(this.ToggleEventLogPanel);
+            resources.ApplyResources(this.clearLogMenuItem, "signOutToolStripMenuItem");
+            this.clearLogMenuItem.Name = "signOutToolStripMenuItem";
+            this.clearLogMenuItem.Click += new EventHandler(this.HandleEventLogClear);
+            this.helpSeparator.Name = "toolStripMenuItem4";
+            resources.ApplyResources(this.helpSeparator, "toolStripMenuItem4");
+            this.singleViewMenuItem.Name = "lockWorkStationToolStripMenuItem";
+            resources.ApplyResources(this.singleViewMenuItem, "lockWorkStationToolStripMenuItem");
+            this.singleViewMenuItem.Click += new EventHandler(this.OnHiddenModeRequested);
+            this.exitSeparator.Name = "toolStripMenuItem5";
+            resources.ApplyResources(this.exitSeparator, "toolStripMenuItem5");
+            this.gridViewMenuItem.Name = "manageUsersToolStripMenuItem";
+            resources.ApplyResources(this.gridViewMenuItem, "manageUsersToolStripMenuItem");
+            this.gridViewMenuItem.Click += new EventHandler(this.OnGridViewClick);
+            this.fullscreenMenuItem.Name = "importExportSettingsToolStripMenuItem";
+            resources.ApplyResources(this.fullscreenMenuItem, "importExportSettingsToolStripMenuItem");
+            this.fullscreenMenuItem.Click += new EventHandler(this.OpenLicenseDialog);
+            this.separatorDemo.Name = "toolStripMenuItem6";
+            resources.ApplyResources(this.separatorDemo, "toolStripMenuItem6");
+            this.aboutMenuItem.Name = "exitToolStripMenuItem";
+            resources.ApplyResources(this.aboutMenuItem, "exitToolStripMenuItem");
+            this.aboutMenuItem.Click += new EventHandler(this.CloseApplication);
+            this.viewMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.addCameraMenuItem,
+				this.cycleCamerasMenuItem,
+				this.separatorBeforeGeneral,
+				this.generalMenuItem,
+				this.themeMenuItem,
+				this.separatorMinimize,
+				this.languageMenuItem
+			});
+            this.viewMenuItem.Name = "viewToolStripMenuItem";
+            resources.ApplyResources(this.viewMenuItem, "viewToolStripMenuItem");
+            this.addCameraMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.Layout1MenuItem,
+				this.Layout2MenuItem,
+				this.Layout3MenuItem,
+				this.separatorAfterRefresh,
+				this.Layout4MenuItem,
+				this.Layout62MenuItem,
+				this.Layout61MenuItem,
+				this.Layout84MenuItem,
+				this.Layout9MenuItem,
+				this.Layout100MenuItem,
+				this.Layout12MenuItem,
+				this.Layout140MenuItem,
+				this.Layout16MenuItem,
+				this.Layout200MenuItem,
+				this.Layout24MenuItem,
+				this.Layout32MenuItem
+			});
+            this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.monitor_16;
+            this.addCameraMenuItem.Name = "layoutToolStripMenuItem";
+            resources.ApplyResources(this.addCameraMenuItem, "layoutToolStripMenuItem");
+            this.Layout1MenuItem.Checked = true;
+            this.Layout1MenuItem.CheckOnClick = true;
+            this.Layout1MenuItem.CheckState = CheckState.Checked;
+            this.Layout1MenuItem.Name = "autoToolStripMenuItem";
+            resources.ApplyResources(this.Layout1MenuItem, "autoToolStripMenuItem");
+            this.Layout1MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout2MenuItem.CheckOnClick = true;
+            this.Layout2MenuItem.MergeAction = MergeAction.Replace;
+            this.Layout2MenuItem.Name = "oneByOneToolStripMenuItem";
+            resources.ApplyResources(this.Layout2MenuItem, "oneByOneToolStripMenuItem");
+            this.Layout2MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout3MenuItem.CheckOnClick = true;
+            this.Layout3MenuItem.Name = "bascisIIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout3MenuItem, "bascisIIxIIToolStripMenuItem");
+            this.Layout3MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.separatorAfterRefresh.Name = "toolStripMenuItem2";
+            resources.ApplyResources(this.separatorAfterRefresh, "toolStripMenuItem2");
+            this.Layout4MenuItem.CheckOnClick = true;
+            this.Layout4MenuItem.Name = "threeIIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout4MenuItem, "threeIIxIIToolStripMenuItem");
+            this.Layout4MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout62MenuItem.CheckOnClick = true;
+            this.Layout62MenuItem.Name = "fourIIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout62MenuItem, "fourIIxIIToolStripMenuItem");
+            this.Layout62MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout61MenuItem.Name = "fiveIIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout61MenuItem, "fiveIIxIIToolStripMenuItem");
+            this.Layout61MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout84MenuItem.CheckOnClick = true;
+            this.Layout84MenuItem.Name = "sixIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout84MenuItem, "sixIxIIToolStripMenuItem");
+            this.Layout84MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout9MenuItem.Name = "sevenIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout9MenuItem, "sevenIxIIToolStripMenuItem");
+            this.Layout9MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout100MenuItem.CheckOnClick = true;
+            this.Layout100MenuItem.Name = "eightIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout100MenuItem, "eightIxIIToolStripMenuItem");
+            this.Layout100MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout12MenuItem.CheckOnClick = true;
+            this.Layout12MenuItem.Name = "nineIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout12MenuItem, "nineIxIIToolStripMenuItem");
+            this.Layout12MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout140MenuItem.CheckOnClick = true;
+            this.Layout140MenuItem.Name = "twelveIxIIToolStripMenuItem";
+            resources.ApplyResources(this.Layout140MenuItem, "twelveIxIIToolStripMenuItem");
+            this.Layout140MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout16MenuItem.CheckOnClick = true;
+            this.Layout16MenuItem.MergeAction = MergeAction.Replace;
+            this.Layout16MenuItem.Name = "sixteenIxIVToolStripMenuItem";
+            resources.ApplyResources(this.Layout16MenuItem, "sixteenIxIVToolStripMenuItem");
+            this.Layout16MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout200MenuItem.CheckOnClick = true;
+            this.Layout200MenuItem.Name = "twentyioneIxXXIToolStripMenuItem";
+            resources.ApplyResources(this.Layout200MenuItem, "twentyioneIxXXIToolStripMenuItem");
+            this.Layout200MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout24MenuItem.CheckOnClick = true;
+            this.Layout24MenuItem.Name = "thirtysixIxXXXVIToolStripMenuItem";
+            resources.ApplyResources(this.Layout24MenuItem, "thirtysixIxXXXVIToolStripMenuItem");
+            this.Layout24MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout32MenuItem.CheckOnClick = true;
+            this.Layout32MenuItem.Name = "sixtyfourIxLXIVToolStripMenuItem";
+            resources.ApplyResources(this.Layout32MenuItem, "sixtyfourIxLXIVToolStripMenuItem");
+            this.Layout32MenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.cycleCamerasMenuItem.CheckOnClick = true;
+            this.cycleCamerasMenuItem.Name = "multipleLayoutsToolStripMenuItem";
+            resources.ApplyResources(this.cycleCamerasMenuItem, "multipleLayoutsToolStripMenuItem");
+            this.cycleCamerasMenuItem.Click += new EventHandler(this.OnCycleCamerasClick);
+            this.separatorBeforeGeneral.Name = "toolStripMenuItem9";
+            resources.ApplyResources(this.separatorBeforeGeneral, "toolStripMenuItem9");
+            resources.ApplyResources(this.generalMenuItem, "showNavigationToolStripMenuItem");
+            this.generalMenuItem.Name = "showNavigationToolStripMenuItem";
+            this.generalMenuItem.Click += new EventHandler(this.OnStartRecordingClick);
+            this.themeMenuItem.Name = "showThumbnailToolStripMenuItem";
+            resources.ApplyResources(this.themeMenuItem, "showThumbnailToolStripMenuItem");
+            this.themeMenuItem.Click += new EventHandler(this.OnStopRecordingClick);
+            this.separatorMinimize.Name = "toolStripMenuItem1";
+            resources.ApplyResources(this.separatorMinimize, "toolStripMenuItem1");
+            this.languageMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_16;
+            this.languageMenuItem.Name = "toolStripMenuItem10";
+            resources.ApplyResources(this.languageMenuItem, "toolStripMenuItem10");
+            this.languageMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
+            this.cameraMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.userMenuItem,
+				this.passwordMenuItem,
+				this.lockMenuItem,
+				this.separatorLock,
+				this.cameraMenuItem,
+				this.recordMenuItem,
+				this.cameraControlMenuItem
+			});
+            this.cameraMenuItem2.Name = "recordingsToolStripMenuItem";
+            resources.ApplyResources(this.cameraMenuItem2, "recordingsToolStripMenuItem");
+            this.cameraMenuItem2.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
+            this.userMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
+            this.userMenuItem.Name = "startStopRecordingToolStripMenuItem";
+            resources.ApplyResources(this.userMenuItem, "startStopRecordingToolStripMenuItem");
+            this.userMenuItem.Click += new EventHandler(this.OnHelpClick);
+            this.passwordMenuItem.Name = "backToNormalModeToolStripMenuItem";
+            resources.ApplyResources(this.passwordMenuItem, "backToNormalModeToolStripMenuItem");
+            this.passwordMenuItem.Click += new EventHandler(this.OnHideClick);
+            resources.ApplyResources(this.lockMenuItem, "resetCameraCaptureTimeoutsToolStripMenuItem");
+            this.lockMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_3;
+            this.lockMenuItem.Name = "resetCameraCaptureTimeoutsToolStripMenuItem";
+            this.lockMenuItem.ShortcutKeyDisplayString = "";
+            this.lockMenuItem.Click += new EventHandler(this.OnAddToDashboardClick);
+            this.separatorLock.Name = "toolStripMenuItem11";
+            resources.ApplyResources(this.separatorLock, "toolStripMenuItem11");
+            this.cameraMenuItem.Name = "twoToolStripMenuItem";
+            resources.ApplyResources(this.cameraMenuItem, "twoToolStripMenuItem");
+            this.cameraMenuItem.Click += new EventHandler(this.OnCameraRefreshTick);
+            this.recordMenuItem.Name = "threeToolStripMenuItem";
+            resources.ApplyResources(this.recordMenuItem, "threeToolStripMenuItem");
+            this.recordMenuItem.Click += new EventHandler(this.OnBringCamerasToFrontClick);
+            this.cameraControlMenuItem.Name = "eightToolStripMenuItem";
+            resources.ApplyResources(this.cameraControlMenuItem, "eightToolStripMenuItem");
+            this.cameraControlMenuItem.Click += new EventHandler(this.OnCameraViewClick);
+            this.toolsMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.startMonitoringMenuItem,
+				this.PreviewMenuItem,
+				this.SettingsMenuItem,
+				this.separatorNetwork,
+				this.WindowMenuItem
+			});
+            this.toolsMenuItem2.Name = "monitoringToolStripMenuItem";
+            resources.ApplyResources(this.toolsMenuItem2, "monitoringToolStripMenuItem");
+            this.startMonitoringMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
+            this.startMonitoringMenuItem.Name = "startToolStripMenuItem";
+            resources.ApplyResources(this.startMonitoringMenuItem, "startToolStripMenuItem");
+            this.startMonitoringMenuItem.Click += new EventHandler(this.OnRemoveCameraClick);
+            this.PreviewMenuItem.Image = SecurityMonitorPro.Properties.Resources.CameraDisconnect;
+            this.PreviewMenuItem.Name = "stopToolStripMenuItem";
+            resources.ApplyResources(this.PreviewMenuItem, "stopToolStripMenuItem");
+            this.PreviewMenuItem.Click += new EventHandler(this.OnMoveCameraClick);
+            this.SettingsMenuItem.Image = SecurityMonitorPro.Properties.Resources.RestartCamera;
+            this.SettingsMenuItem.Name = "restartToolStripMenuItem";
+            resources.ApplyResources(this.SettingsMenuItem, "restartToolStripMenuItem");
+            this.SettingsMenuItem.Click += new EventHandler(this.OnResetCameraClick);
+            this.separatorNetwork.Name = "toolStripMenuItem12";
+            resources.ApplyResources(this.separatorNetwork, "toolStripMenuItem12");
+            this.WindowMenuItem.Name = "applicationLoggingToolStripMenuItem";
+            resources.ApplyResources(this.WindowMenuItem, "applicationLoggingToolStripMenuItem");
+            this.WindowMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
+            this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.supportMenuItem,
+				this.separatorSupport,
+				this.calculatorMenuItem,
+				this.findLocalIspMenuItem,
+				this.contextSeparator,
+				this.versionMenuItem
+			});
+            this.helpMenuItem.Name = "toolsToolStripMenuItem";
+            resources.ApplyResources(this.helpMenuItem, "toolsToolStripMenuItem");
+            this.supportMenuItem.Name = "tilesViewerToolStripMenuItem";
+            resources.ApplyResources(this.supportMenuItem, "tilesViewerToolStripMenuItem");
+            this.supportMenuItem.Click += new EventHandler(this.OnAddCameraClick);
+            this.separatorSupport.Name = "toolStripMenuItem7";
+            resources.ApplyResources(this.separatorSupport, "toolStripMenuItem7");
+            this.calculatorMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_11;
+            this.calculatorMenuItem.Name = "calculatorToolStripMenuItem";
+            resources.ApplyResources(this.calculatorMenuItem, "calculatorToolStripMenuItem");
+            this.calculatorMenuItem.Click += new EventHandler(this.OnMinimizeClick);
+            this.findLocalIspMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_15;
+            this.findLocalIspMenuItem.Name = "findLocalISPToolStripMenuItem";
+            resources.ApplyResources(this.findLocalIspMenuItem, "findLocalISPToolStripMenuItem");
+            this.findLocalIspMenuItem.Click += new EventHandler(this.OnLockClick);
+            this.contextSeparator.Name = "toolStripMenuItem8";
+            resources.ApplyResources(this.contextSeparator, "toolStripMenuItem8");
+            this.versionMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_18;
+            this.versionMenuItem.Name = "sendDiagnosticsToolStripMenuItem";
+            resources.ApplyResources(this.versionMenuItem, "sendDiagnosticsToolStripMenuItem");
+            this.versionMenuItem.Click += new EventHandler(this.OnVersionClick);
+            this.settingsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.checkUpdatesMenuItem,
+				this.separatorUpdates,
+				this.contextDetachItem,
+				this.contextOpenItem,
+				this.feedbackMenuItem,
+				this.contextCloseItem,
+				this.contextZoomItem,
+				this.separatorFeedback,
+				this.homepageMenuItem,
+				this.forumMenuItem,
+				this.tutorialMenuItem,
+				this.videoMenuItem,
+				this.separatorHelpExtra,
+				this.demoMenuItem
+			});
+            this.settingsMenuItem.Name = "helpToolStripMenuItem";
+            resources.ApplyResources(this.settingsMenuItem, "helpToolStripMenuItem");
+            this.checkUpdatesMenuItem.Image = SecurityMonitorPro.Properties.Resources.contents;
+            this.checkUpdatesMenuItem.Name = "contentsToolStripMenuItem";
+            resources.ApplyResources(this.checkUpdatesMenuItem, "contentsToolStripMenuItem");
+            this.checkUpdatesMenuItem.Click += new EventHandler(this.ShowHelpGuide);
+            this.separatorUpdates.Name = "toolStripMenuItem3";
+            resources.ApplyResources(this.separatorUpdates, "toolStripMenuItem3");
+            this.contextDetachItem.Image = SecurityMonitorPro.Properties.Resources.Website;
+            this.contextDetachItem.Name = "helpFeaturesToolStripMenuItem";
+            resources.ApplyResources(this.contextDetachItem, "helpFeaturesToolStripMenuItem");
+            this.contextDetachItem.Click += new EventHandler(this.OpenPurchasePage);
+            this.contextOpenItem.Image = SecurityMonitorPro.Properties.Resources.Website;
+            this.contextOpenItem.Name = "helpVideoTutorialsToolStripMenuItem";
+            resources.ApplyResources(this.contextOpenItem, "helpVideoTutorialsToolStripMenuItem");
+            this.contextOpenItem.Click += new EventHandler(this.OpenPurchaseAdditionalLicense);
+            this.feedbackMenuItem.Image = SecurityMonitorPro.Properties.Resources.get_help;
+            this.feedbackMenuItem.Name = "helpOnlineToolStripMenuItem";
+            resources.ApplyResources(this.feedbackMenuItem, "helpOnlineToolStripMenuItem");
+            this.feedbackMenuItem.Click += new EventHandler(this.OnEventLogMenuAction);
+            this.contextCloseItem.Name = "userForumsToolStripMenuItem";
+            resources.ApplyResources(this.contextCloseItem, "userForumsToolStripMenuItem");
+            this.contextCloseItem.Click += new EventHandler(this.OnContextCloseClick);
+            this.contextZoomItem.Name = "sendEmailToSupportToolStripMenuItem";
+            resources.ApplyResources(this.contextZoomItem, "sendEmailToSupportToolStripMenuItem");
+            this.contextZoomItem.Click += new EventHandler(this.OpenPricingPage);
+            this.separatorFeedback.Name = "toolStripMenuItem14";
+            resources.ApplyResources(this.separatorFeedback, "toolStripMenuItem14");
+            this.homepageMenuItem.Name = "checkLicenseKeyToolStripMenuItem";
+            resources.ApplyResources(this.homepageMenuItem, "checkLicenseKeyToolStripMenuItem");
+            this.homepageMenuItem.Click += new EventHandler(this.OpenSupportForum);
+            this.forumMenuItem.Name = "checkForUpdatesToolStripMenuItem";
+            resources.ApplyResources(this.forumMenuItem, "checkForUpdatesToolStripMenuItem");
+            this.forumMenuItem.Click += new EventHandler(this.OpenTechnicalSupport);
+            this.tutorialMenuItem.Name = "viewLatestVersionChangesToolStripMenuItem";
+            resources.ApplyResources(this.tutorialMenuItem, "viewLatestVersionChangesToolStripMenuItem");
+            this.tutorialMenuItem.Click += new EventHandler(this.OpenNewsletter);
+            this.videoMenuItem.Name = "aboutToolStripMenuItem";
+            resources.ApplyResources(this.videoMenuItem, "aboutToolStripMenuItem");
+            this.videoMenuItem.Click += new EventHandler(this.CheckForUpdates);
+            this.separatorHelpExtra.Name = "toolStripMenuItem15";
+            resources.ApplyResources(this.separatorHelpExtra, "toolStripMenuItem15");
+            this.demoMenuItem.Name = "dropDispListToolStripMenuItem";
+            resources.ApplyResources(this.demoMenuItem, "dropDispListToolStripMenuItem");
+            this.demoMenuItem.Click += new EventHandler(this.ShowAboutDialog);
+            this.toolStrip.CanOverflow = false;
+            this.toolStrip.GripStyle = ToolStripGripStyle.Hidden;
+            this.toolStrip.ImageScalingSize = new Size(32, 32);
+            this.toolStrip.Items.AddRange(new ToolStripItem[]
+			{
+				this.liveButton,
+				this.recordButton,
+				this.layoutSplitButton,
+				this.snapshotButton,
+				this.fileSeparator,
+				this.fullscreenButton,
+				this.playbackButton,
+				this.alarmButton,
+				this.viewSeparator,
+				this.zoomInButton,
+				this.zoomOutButton,
+				this.layoutButton,
+				this.cameraSeparator,
+				this.toolbarSplitButton,
+				this.toolsSeparator,
+				this.mapButton,
+				this.reportButton,
+				this.muteButton
+			});
+            resources.ApplyResources(this.toolStrip, "tltToolStrip");
+            this.toolStrip.Name = "tltToolStrip";
+            this.liveButton.Image = SecurityMonitorPro.Properties.Resources._0aab;
+            resources.ApplyResources(this.liveButton, "firstPageToolButton");
+            this.liveButton.Name = "firstPageToolButton";
+            this.liveButton.Click += new EventHandler(this.OnAboutClick);
+            this.recordButton.Image = SecurityMonitorPro.Properties.Resources._5a842c9fd64435089ef166ec1c9305612792b216;
+            resources.ApplyResources(this.recordButton, "prevPageToolButton");
+            this.recordButton.Name = "prevPageToolButton";
+            this.recordButton.Click += new EventHandler(this.OnHideModeClick);
+            this.layoutSplitButton.AccessibleRole = AccessibleRole.SplitButton;
+            this.layoutSplitButton.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.Layout1AltMenuItem,
+				this.Layout2AltMenuItem,
+				this.Layout3AltMenuItem,
+				this.Layout4AltMenuItem,
+				this.Layout62AltMenuItem,
+				this.Layout61AltMenuItem,
+				this.Layout84AltMenuItem,
+				this.Layout9AltMenuItem,
+				this.Layout100AltMenuItem,
+				this.Layout12AltMenuItem,
+				this.Layout140AltMenuItem,
+				this.Layout16AltMenuItem,
+				this.Layout200AltMenuItem,
+				this.Layout24AltMenuItem,
+				this.Layout32AltMenuItem
+			});
+            this.layoutSplitButton.Image = SecurityMonitorPro.Properties.Resources.bullet_go;
+            resources.ApplyResources(this.layoutSplitButton, "autoToolStripButton");
+            this.layoutSplitButton.Name = "autoToolStripButton";
+            this.layoutSplitButton.ButtonClick += new EventHandler(this.OnLayoutSplitButtonClick);
+            this.Layout1AltMenuItem.Checked = true;
+            this.Layout1AltMenuItem.CheckState = CheckState.Checked;
+            this.Layout1AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutAuto;
+            resources.ApplyResources(this.Layout1AltMenuItem, "toolAuto");
+            this.Layout1AltMenuItem.Name = "toolAuto";
+            this.Layout1AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout2AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutOneOne;
+            resources.ApplyResources(this.Layout2AltMenuItem, "toolOne");
+            this.Layout2AltMenuItem.Name = "toolOne";
+            this.Layout2AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout3AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutTwoTwo;
+            resources.ApplyResources(this.Layout3AltMenuItem, "toolFour");
+            this.Layout3AltMenuItem.Name = "toolFour";
+            this.Layout3AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout4AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutThreeThree;
+            resources.ApplyResources(this.Layout4AltMenuItem, "toolNine");
+            this.Layout4AltMenuItem.Name = "toolNine";
+            this.Layout4AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout62AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutFourFour;
+            resources.ApplyResources(this.Layout62AltMenuItem, "toolSixteen");
+            this.Layout62AltMenuItem.Name = "toolSixteen";
+            this.Layout62AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout61AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutFiveFive;
+            resources.ApplyResources(this.Layout61AltMenuItem, "toolFive");
+            this.Layout61AltMenuItem.Name = "toolFive";
+            this.Layout61AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout84AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutPip;
+            resources.ApplyResources(this.Layout84AltMenuItem, "toolPictureInPicture");
+            this.Layout84AltMenuItem.Name = "toolPictureInPicture";
+            this.Layout84AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout9AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutBasicsOneTwo;
+            resources.ApplyResources(this.Layout9AltMenuItem, "toolBasicsOneTwo");
+            this.Layout9AltMenuItem.Name = "toolBasicsOneTwo";
+            this.Layout9AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout100AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutOneThreeFour;
+            resources.ApplyResources(this.Layout100AltMenuItem, "toolThree");
+            this.Layout100AltMenuItem.Name = "toolThree";
+            this.Layout100AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout12AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutOneSix;
+            resources.ApplyResources(this.Layout12AltMenuItem, "toolSeven");
+            this.Layout12AltMenuItem.Name = "toolSeven";
+            this.Layout12AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout140AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layoutOne2LargeSix;
+            resources.ApplyResources(this.Layout140AltMenuItem, "toolEight");
+            this.Layout140AltMenuItem.Name = "toolEight";
+            this.Layout140AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout16AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layout_eight;
+            resources.ApplyResources(this.Layout16AltMenuItem, "toolEleven");
+            this.Layout16AltMenuItem.Name = "toolEleven";
+            this.Layout16AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout200AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layout_twelve;
+            resources.ApplyResources(this.Layout200AltMenuItem, "toolTwelve");
+            this.Layout200AltMenuItem.Name = "toolTwelve";
+            this.Layout200AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout24AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layout_fifteen;
+            resources.ApplyResources(this.Layout24AltMenuItem, "toolFifteen");
+            this.Layout24AltMenuItem.Name = "toolFifteen";
+            this.Layout24AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.Layout32AltMenuItem.Image = SecurityMonitorPro.Properties.Resources.layout_twentyfour;
+            resources.ApplyResources(this.Layout32AltMenuItem, "toolThirtysix");
+            this.Layout32AltMenuItem.Name = "toolThirtysix";
+            this.Layout32AltMenuItem.Click += new EventHandler(this.OnSystemTrayDoubleClick);
+            this.snapshotButton.Image = SecurityMonitorPro.Properties.Resources._5acc0c4322c4f4a17421fc8c322f966ebcd325e8;
+            resources.ApplyResources(this.snapshotButton, "nextPageToolButton");
+            this.snapshotButton.Name = "nextPageToolButton";
+            this.snapshotButton.Click += new EventHandler(this.OnFullScreenHotkeyPressed);
+            this.fileSeparator.Name = "toolStripSeparator14";
+            resources.ApplyResources(this.fileSeparator, "toolStripSeparator14");
+            this.fullscreenButton.Image = SecurityMonitorPro.Properties.Resources.start;
+            resources.ApplyResources(this.fullscreenButton, "startRecordingToolButton");
+            this.fullscreenButton.Name = "startRecordingToolButton";
+            this.fullscreenButton.Click += new EventHandler(this.OnExportClick);
+            this.playbackButton.Image = SecurityMonitorPro.Properties.Resources.lock_2;
+            resources.ApplyResources(this.playbackButton, "lockToolButton");
+            this.playbackButton.Name = "lockToolButton";
+            this.playbackButton.Click += new EventHandler(this.OnCameraSetupClick);
+            this.alarmButton.Image = SecurityMonitorPro.Properties.Resources.CalculatorIcon;
+            resources.ApplyResources(this.alarmButton, "calculatorToolButton");
+            this.alarmButton.Name = "calculatorToolButton";
+            this.alarmButton.Click += new EventHandler(this.OnStopRecordingToolClick);
+            this.viewSeparator.Name = "toolStripSeparator15";
+            resources.ApplyResources(this.viewSeparator, "toolStripSeparator15");
+            this.zoomInButton.Image = SecurityMonitorPro.Properties.Resources.find;
+            resources.ApplyResources(this.zoomInButton, "findNetworkCamerasToolButton");
+            this.zoomInButton.Name = "findNetworkCamerasToolButton";
+            this.zoomInButton.Click += new EventHandler(this.OnTrayRestoreClick);
+            this.zoomOutButton.Image = SecurityMonitorPro.Properties.Resources.music;
+            resources.ApplyResources(this.zoomOutButton, "selectAudioDeviceToolButton");
+            this.zoomOutButton.Name = "selectAudioDeviceToolButton";
+            this.zoomOutButton.Click += new EventHandler(this.OnStartRecordingToolClick);
+            this.layoutButton.Image = SecurityMonitorPro.Properties.Resources.document_find;
+            resources.ApplyResources(this.layoutButton, "openRecordingsToolButton");
+            this.layoutButton.Name = "openRecordingsToolButton";
+            this.layoutButton.Click += new EventHandler(this.OnLockToolClick);
+            this.cameraSeparator.Name = "toolStripSeparator16";
+            resources.ApplyResources(this.cameraSeparator, "toolStripSeparator16");
+            this.toolbarSplitButton.AccessibleRole = AccessibleRole.SplitButton;
+            this.toolbarSplitButton.DropDownItems.AddRange(new ToolStripItem[]
+			{
+				this.toolbarPlayItem,
+				this.contextLayoutItem,
+				this.contextMapItem,
+				this.contextLogItem,
+				this.toolbarRecordItem
+			});
+            this.toolbarSplitButton.Image = SecurityMonitorPro.Properties.Resources.View_Full_Screen;
+            resources.ApplyResources(this.toolbarSplitButton, "showPanelsToolButton");
+            this.toolbarSplitButton.Name = "showPanelsToolButton";
+            this.toolbarSplitButton.ButtonClick += new EventHandler(this.OnGeneralSettingsClick);
+            this.toolbarPlayItem.Name = "showThumbnailStripToolStripMenuItem";
+            resources.ApplyResources(this.toolbarPlayItem, "showThumbnailStripToolStripMenuItem");
+            this.toolbarPlayItem.Click += new EventHandler(this.OnGeneralSettingsToolClick);
+            this.contextLayoutItem.Name = "showNavigationToolStripMenuItem1";
+            resources.ApplyResources(this.contextLayoutItem, "showNavigationToolStripMenuItem1");
+            this.contextLayoutItem.Click += new EventHandler(this.OnContextLayoutClick);
+            this.contextMapItem.Name = "showToolStripMenuItem";
+            resources.ApplyResources(this.contextMapItem, "showToolStripMenuItem");
+            this.contextMapItem.Click += new EventHandler(this.OnContextMapClick);
+            this.contextLogItem.Name = "showStatusBarToolStripMenuItem";
+            resources.ApplyResources(this.contextLogItem, "showStatusBarToolStripMenuItem");
+            this.contextLogItem.Click += new EventHandler(this.OnContextLogClick);
+            this.toolbarRecordItem.Name = "showLogToolStripMenuItem";
+            resources.ApplyResources(this.toolbarRecordItem, "showLogToolStripMenuItem");
+            this.toolbarRecordItem.Click += new EventHandler(this.OnAdvancedSettingsClick);
+            this.toolsSeparator.Name = "toolStripSeparator17";
+            resources.ApplyResources(this.toolsSeparator, "toolStripSeparator17");
+            this.mapButton.Image = SecurityMonitorPro.Properties.Resources.send;
+            resources.ApplyResources(this.mapButton, "settingsToolButton");
+            this.mapButton.Name = "settingsToolButton";
+            this.mapButton.Click += new EventHandler(this.OnDropDownOpening);
+            this.reportButton.Image = SecurityMonitorPro.Properties.Resources.Help;
+            resources.ApplyResources(this.reportButton, "helpToolButton");
+            this.reportButton.Name = "helpToolButton";
+            this.reportButton.Click += new EventHandler(this.OnPurchaseClick);
+            this.muteButton.Image = SecurityMonitorPro.Properties.Resources.Shut_Down;
+            resources.ApplyResources(this.muteButton, "exitToolButton");
+            this.muteButton.Name = "exitToolButton";
+            this.muteButton.Click += new EventHandler(this.OnEventLogViewClick);
+            this.iconList.ImageStream = (ImageListStreamer)resources.GetObject("cameraListImageList.ImageStream");
+            this.iconList.TransparentColor = Color.Transparent;
+            this.iconList.Images.SetKeyName(0, "eye.png");
+            this.layoutPanel.AllowDrop = true;
+            resources.ApplyResources(this.layoutPanel, "cameraPreviewLayout");
+            this.layoutPanel.BackColor = Color.Black;
+            this.layoutPanel.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
+            this.layoutPanel.CurrentPageNumber = 1;
+            this.layoutPanel.CycleCameraTimeSpan = 100;
+            this.layoutPanel.DisableNavigation = false;
+            this.layoutPanel.FullScreenModeFill = Color.Black;
+            this.layoutPanel.Name = "cameraPreviewLayout";
+            this.layoutPanel.NormalModeFill = Color.Black;
+            this.layoutPanel.PlmMode = PlmMode.Normal;
+            this.layoutPanel.PreviewLayout = PreviewLayout.L1_1;
+            this.layoutPanel.PreviewLayoutCapacity = 15;
+            this.layoutPanel.Resize += new EventHandler(this.OnLayoutPanelResized);
+            this.previewSplitter.BackgroundStyle = ControlsBackgroundStyle.Gradient;
+            resources.ApplyResources(this.previewSplitter, "splitter3");
+            this.previewSplitter.GradientBeginColor = Color.FromArgb(159, 178, 199);
+            this.previewSplitter.GradientEndColor = Color.FromArgb(139, 158, 179);
+            this.previewSplitter.GradientMode = LinearGradientMode.Vertical;
+            this.previewSplitter.Name = "splitter3";
+            this.previewSplitter.SelectedTheme = ControlsTheme.Desktop;
+            this.previewSplitter.SolidColor = Color.Black;
+            this.previewSplitter.TabStop = false;
+            this.splitter.BackgroundStyle = ControlsBackgroundStyle.Gradient;
+            resources.ApplyResources(this.splitter, "statusBarSplitter");
+            this.splitter.GradientBeginColor = Color.FromArgb(159, 178, 199);
+            this.splitter.GradientEndColor = Color.FromArgb(139, 158, 179);
+            this.splitter.GradientMode = LinearGradientMode.Vertical;
+            this.splitter.Name = "statusBarSplitter";
+            this.splitter.SelectedTheme = ControlsTheme.System;
+            this.splitter.SolidColor = Color.FromArgb(159, 178, 199);
+            this.splitter.TabStop = false;
+            this.thumbnailStrip.AllowDrop = true;
+            this.thumbnailStrip.BackColor = Color.FromArgb(207, 221, 238);
+            this.thumbnailStrip.ControlInViewCount = 1;
+            this.thumbnailStrip.ControlInViewIndicatorColor = Color.Empty;
+            this.thumbnailStrip.ControlInViewIndicatorStartIndex = 0;
+            resources.ApplyResources(this.thumbnailStrip, "thumbnailStrip");
+            this.thumbnailStrip.Name = "thumbnailStrip";
+            this.thumbnailStrip.ThumbnailsSwapped += new EventHandler<ThumbnailsSwappedEventArgs>(this.OnThumbnailsSwapped);
+            this.thumbnailStrip.ThumbnailSelectionChanged += new EventHandler<ThumbnailSelectionChangedEventArgs>(this.OnThumbnailSelectionChanged);
+            this.trayContextMenu.Items.AddRange(new ToolStripItem[]
+			{
+				this.contextRenameItem,
+				this.contextRemoveItem,
+				this.contextSeparator2,
+				this.contextPropertiesItem
+			});
+            this.trayContextMenu.Name = "trayContextMenuStrip";
+            resources.ApplyResources(this.trayContextMenu, "trayContextMenuStrip");
+            this.contextRenameItem.Name = "openSecurityMonitorProToolStripMenuItem";
+            resources.ApplyResources(this.contextRenameItem, "openSecurityMonitorProToolStripMenuItem");
+            this.contextRenameItem.Click += new EventHandler(this.OnCloseAllWindowsClick);
+            this.contextRemoveItem.Name = "takeSnapshotToolStripMenuItem";
+            resources.ApplyResources(this.contextRemoveItem, "takeSnapshotToolStripMenuItem");
+            this.contextRemoveItem.Click += new EventHandler(this.OnContextRemoveClick);
+            this.contextSeparator2.Name = "toolStripMenuItem13";
+            resources.ApplyResources(this.contextSeparator2, "toolStripMenuItem13");
+            this.contextPropertiesItem.Name = "exitToolStripMenuItem1";
+            resources.ApplyResources(this.contextPropertiesItem, "exitToolStripMenuItem1");
+            this.contextPropertiesItem.Click += new EventHandler(this.OnExitClick);
+            this.bottomBar.SelectedCameraId = 0;
+            this.bottomBar.ViewerMode = EventLogViewerMode.Normal;
+            resources.ApplyResources(this.bottomBar, "aelRecentEvents");
+            this.bottomBar.Name = "aelRecentEvents";
+            this.bottomBar.Resize += new EventHandler(this.OnThumbnailStripResized);
+            resources.ApplyResources(this, "$this");
+            base.AutoScaleMode = AutoScaleMode.Font;
+            this.BackColor = SystemColors.Control;
+            base.Controls.Add(this.layoutPanel);
+            base.Controls.Add(this.splitter);
+            base.Controls.Add(this.bottomBar);
+            base.Controls.Add(this.previewSplitter);
+            base.Controls.Add(this.thumbnailStrip);
+            base.Controls.Add(this.toolStrip);
+            base.Controls.Add(this.menuStrip);
+            base.KeyPreview = true;
+            base.MainMenuStrip = this.menuStrip;
+            base.Name = "MainForm";
+            base.FormClosing += new FormClosingEventHandler(this.HandleMainFormClosing);
+            base.Shown += new EventHandler(this.HandleFormLoad);
+            base.LocationChanged += new EventHandler(this.RememberLocation);
+            base.SizeChanged += new EventHandler(this.OnWindowStateChanged);
+            base.KeyDown += new KeyEventHandler(this.OnPreviewKeyDown);
+            base.Resize += new EventHandler(this.OnPreviewPanelResized);
+            this.menuStrip.ResumeLayout(false);
+            this.menuStrip.PerformLayout();
+            this.toolStrip.ResumeLayout(false);
+            this.toolStrip.PerformLayout();
+            this.trayContextMenu.ResumeLayout(false);
+            base.ResumeLayout(false);
+            base.PerformLayout();
+		}
+	}
+}

@@ -1,0 +1,545 @@
+using System;
+using AppEventLog;
+using Cameras;
+using Cameras.Settings;
+using Cameras.Settings.Ex;
+using SecurityMonitorPro;
+using SecurityMonitorPro.StringResource;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using App.Commands.CameraCommandArgs;
+using App.Commands.EmailAlert;
+using Helpers;
+using Application;
+using Monitoring2;
+using MonitoringEvents;
+
+namespace CameraMonitoring
+{
+    internal sealed partial class CameraMonitor2 : CameraMonitorBase
+    {
+        #region RaiseEmailNotificationFailedEvent
+
+        /// <summary>
+        /// Logs a failed Alert or Periodic e-mail. Where the user can fix the cause, the entry
+        /// links to the e-mail alert settings for this camera. Temp-folder problems stop monitoring
+        /// instead of logging.
+        /// </summary>
+        protected override void RaiseEmailNotificationFailedEvent(EmailNotificationFailedEventArgs e)
+        {
+            // The culture is applied before any resource string is formatted, so messages appear
+            // in the user's language.
+            ApplyCurrentCulture();
+            base.RaiseEmailNotificationFailedEvent(e);
+
+            var command = new EmailAlertCommand();
+            var commandArgs = new CameraCommandArgs2(DialogHelper.MainForm, Camera.Settings.Id);
+            // Only Alert and Periodic e-mails are handled. Any other e-mail type, and any failure
+            // reason not listed below, produces no log entry and no stop.
+            switch (e.EmailType)
+            {
+                case EmailType.Alert:
+                case EmailType.Periodic:
+                    string msg;
+                    Thread stopMonitor;
+                    switch (e.FailureReason)
+                    {
+                        // Authentication failure and invalid settings both link to the
+                        // authentication details. Only the advice text differs between them.
+                        case EmailFailureReason.AuthenticationFailure:
+                            msg = string.Format(CultureInfo.CurrentUICulture,
+                                SecurityMonitorPro.StringResource.Strings.CameraLogMessageTemplate, 
+                                Camera.Settings.DisplayName, 
+                                Strings.EmailSendingFailed,
+                                Strings.PleaseSpecifyEmailServer);
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
+                                CreateCameraLogEvent(msg, LogEntryType.Error,
+                                    new List<LinkInfo>
+                                        {CreateLinkInfo(msg, Strings.AuthenticationDetails, command, commandArgs)})));
+                            break;
+                        case EmailFailureReason.InvalidSettings:
+                            msg = string.Format(CultureInfo.CurrentUICulture,
+                                SecurityMonitorPro.StringResource.Strings.CameraLogMessageTemplate, 
+                                Camera.Settings.DisplayName, 
+                                Strings.EmailSendingFailed,
+                                Strings.PleaseVerifyEmailServer);
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
+                                CreateCameraLogEvent(msg, LogEntryType.Error,
+                                    new List<LinkInfo>
+                                        {CreateLinkInfo(msg, Strings.AuthenticationDetails, command, commandArgs)})));
+                            break;
+                        case EmailFailureReason.ConnectionTimedOut:
+                            // A timeout is logged as a plain entry without a link, because no
+                            // setting in the dialog resolves a network problem.
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
+                                CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture,
+                                        SecurityMonitorPro.StringResource.Strings.CameraLogMessageTemplate,
+                                        Camera.Settings.DisplayName, Strings.EmailSendingFailed,
+                                        Strings.PleaseCheckNetworkConnection), LogEntryType.Error)));
+                            break;
+                        case EmailFailureReason.NotSpecified:
+                        case EmailFailureReason.NetworkError:
+                            msg = string.Format(CultureInfo.CurrentUICulture,
+                                SecurityMonitorPro.StringResource.Strings.CameraLogMessageTemplate, 
+                                Camera.Settings.DisplayName, 
+                                Strings.EmailSendingFailed,
+                                Strings.PleaseVerifyYourEmailSettings);
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
+                                CreateCameraLogEvent(msg, LogEntryType.Error,
+                                    new List<LinkInfo> {CreateLinkInfo(msg, Strings.EmailSettings, command, commandArgs)})));
+                            break;
+                        case EmailFailureReason.AccessDeniedToTempWorkingFolder:
+                            SetStopAction(ActionStopType.AccessDeniedToTempWorkingFolder);
+                            // Stopping on a separate thread lets this notification callback return
+                            // without waiting for StopMonitoring to finish. IsBackground keeps
+                            // that thread from holding the process open at exit. The stop action
+                            // is set first so that code handling the stop can read why it
+                            // happened.
+                            stopMonitor =
+                                new Thread(base.StopMonitoring) {IsBackground = true};
+                            stopMonitor.Start();
+                            break;
+                        case EmailFailureReason.LowDiskSpaceForTempWorkingFolder:
+                        case EmailFailureReason.DiskFull:
+                            SetStopAction(ActionStopType.LowDiscSpaceForTemporaryWorkingFolder);
+                            // Low disk space and a full disk share one stop reason. Like the
+                            // access-denied case, the stop runs on a background thread after the
+                            // reason is recorded.
+                            stopMonitor = new Thread(base.StopMonitoring) {IsBackground = true};
+                            stopMonitor.Start();
+                            break;
+                    }
+                    break;
+            }
+        }
+
+        #endregion
+
+        #region RaiseStartingEmailNotificationEvent
+
+        /// <summary>
+        /// Logs an Information entry when an Alert or Periodic e-mail starts sending, for example
+        /// "Motion was detected (Sending e-mail notification)" inside the camera command template.
+        /// </summary>
+        protected override void RaiseStartingEmailNotificationEvent(StartingEmailNotificationEventArgs e)
+        {
+            ApplyCurrentCulture();
+            base.RaiseStartingEmailNotificationEvent(e);
+
+            string emailType = GetEmailTypeMessage(e.EmailType);
+
+            // GetEmailTypeMessage returns null for other e-mail types, and those are not logged.
+            if (emailType == null)
+                return;
+            string userCommand = string.Format("{0} ({1})", emailType, Strings.SendingEmailNotification);
+            string commandLogMessage = string.Format(Strings.CameraCommandLogMessage, Settings.DisplayName, userCommand);
+            var entry = CreateCameraLogEntry(commandLogMessage, LogEntryType.Information);
+            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(entry));
+        }
+
+        #endregion
+
+        #region GetEmailTypeMessage
+
+        /// <summary>
+        /// Returns null for any type other than Alert or Periodic. Callers must check for null.
+        /// </summary>
+        private string GetEmailTypeMessage(EmailType e)
+        {
+            switch (e)
+            {
+                case EmailType.Alert:
+                    return Strings.MotionWasDetected;
+                case EmailType.Periodic:
+                    // The periodic text includes the configured interval string from the
+                    // monitoring settings.
+                    return string.Format(Strings.AtNInterval, Settings.MonitoringSettings.IntervalString);
+            }
+            return null;
+        }
+
+        #endregion
+
+        #region Started
+
+        /// <summary>
+        /// Each event below keeps its own lock object, so subscribing to one event never waits on
+        /// another.
+        /// </summary>
+        public void AddStarted(EventHandler<EventArgs> e)
+        {
+            lock (audioAlarmStartedLock)
+            {
+                audioAlarmStartedHandler += e;
+            }
+        }
+
+        public void RemoveStarted(EventHandler<EventArgs> e)
+        {
+            lock (audioAlarmStartedLock)
+            {
+                audioAlarmStartedHandler -= e;
+            }
+        }
+
+        /// <summary>
+        /// Handlers run while the lock is held. A handler that subscribes or unsubscribes from the
+        /// same thread does not block, because Monitor locks are reentrant. Another thread trying
+        /// to subscribe waits until every handler returns.
+        /// </summary>
+        private void RaiseStarted()
+        {
+            lock (audioAlarmStartedLock)
+            {
+                if (audioAlarmStartedHandler != null)
+                    audioAlarmStartedHandler(this, new EventArgs());
+            }
+        }
+
+        #endregion
+
+        #region Stopped
+
+        public void AddStopped(EventHandler<EventArgs> e)
+        {
+            lock (Otuec2Y4Nm)
+            {
+                mwieZDg7we += e;
+            }
+        }
+
+        public void RemoveStopped(EventHandler<EventArgs> e)
+        {
+            lock (Otuec2Y4Nm)
+            {
+                mwieZDg7we -= e;
+            }
+        }
+
+        private void RaiseStopped()
+        {
+            lock (Otuec2Y4Nm)
+            {
+                if (mwieZDg7we != null)
+                    mwieZDg7we(this, new EventArgs());
+            }
+        }
+
+        #endregion
+
+        #region ScheduleActionStopped
+
+        public void AddScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
+        {
+            lock (audioAlarmFailedLock)
+            {
+                audioAlarmFailedHandler += e;
+            }
+        }
+
+        public void RemoveScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
+        {
+            lock (audioAlarmFailedLock)
+            {
+                audioAlarmFailedHandler -= e;
+            }
+        }
+
+        /// <summary>
+        /// The stop type passed in is wrapped in BroadcastingEventArgs for subscribers.
+        /// </summary>
+        private void RaiseScheduleActionStopped(ScheduleActionStopType e)
+        {
+            lock (audioAlarmFailedLock)
+            {
+                if (audioAlarmFailedHandler != null)
+                    audioAlarmFailedHandler(this, new BroadcastingEventArgs(e));
+            }
+        }
+
+        #endregion
+
+        #region Paused
+
+        public void AddPaused(EventHandler<EventArgs> e)
+        {
+            lock (fgdeEy6TAK)
+            {
+                audioAlarmCompletedHandler += e;
+            }
+        }
+
+        public void RemovePaused(EventHandler<EventArgs> e)
+        {
+            lock (fgdeEy6TAK)
+            {
+                audioAlarmCompletedHandler -= e;
+            }
+        }
+
+        private void RaisePaused()
+        {
+            lock (fgdeEy6TAK)
+            {
+                if (audioAlarmCompletedHandler != null)
+                    audioAlarmCompletedHandler(this, new EventArgs());
+            }
+        }
+
+        #endregion
+
+        #region Resumed
+
+        public void AddResumed(EventHandler<EventArgs> e)
+        {
+            lock (WfdeBAcccs)
+            {
+                vw4eR3acmd += e;
+            }
+        }
+
+        public void RemoveResumed(EventHandler<EventArgs> e)
+        {
+            lock (WfdeBAcccs)
+            {
+                vw4eR3acmd -= e;
+            }
+        }
+
+        private void RaiseResumed()
+        {
+            lock (WfdeBAcccs)
+            {
+                if (vw4eR3acmd != null)
+                    vw4eR3acmd(this, new EventArgs());
+            }
+        }
+
+        #endregion
+
+        #region ScheduleActionCancelled
+
+        public void AddScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
+        {
+            lock (broadcastingFailedLock)
+            {
+                broadcastingFailedHandler += e;
+            }
+        }
+
+        public void RemoveScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
+        {
+            lock (broadcastingFailedLock)
+            {
+                broadcastingFailedHandler -= e;
+            }
+        }
+
+        private void RaiseScheduleActionCancelled(ScheduleActionStopType e)
+        {
+            lock (broadcastingFailedLock)
+            {
+                if (broadcastingFailedHandler != null)
+                    broadcastingFailedHandler(this, new BroadcastingEventArgs(e));
+            }
+        }
+
+        #endregion
+
+        #region Reset
+
+        public void AddReset(EventHandler<EventArgs> e)
+        {
+            lock (actionLock)
+            {
+                JmdedJMit2 += e;
+            }
+        }
+
+        public void RemoveReset(EventHandler<EventArgs> e)
+        {
+            lock (actionLock)
+            {
+                JmdedJMit2 -= e;
+            }
+        }
+
+        private void RaiseReset()
+        {
+            lock (actionLock)
+            {
+                if (JmdedJMit2 != null)
+                    JmdedJMit2(this, new EventArgs());
+            }
+        }
+
+        #endregion
+
+        #region ScheduleActionExpired
+
+        public void AddScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
+        {
+            lock (ptneCEwlTJ)
+            {
+                broadcastingIpChangedHandler += e;
+            }
+        }
+
+        public void RemoveScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
+        {
+            lock (ptneCEwlTJ)
+            {
+                broadcastingIpChangedHandler -= e;
+            }
+        }
+
+        private void RaiseScheduleActionExpired(ScheduleActionStopType e)
+        {
+            lock (ptneCEwlTJ)
+            {
+                if (broadcastingIpChangedHandler != null)
+                    broadcastingIpChangedHandler(this, new BroadcastingEventArgs(e));
+            }
+        }
+
+        #endregion
+
+        #region Restarted
+
+        public void AddRestarted(EventHandler<EventArgs> e)
+        {
+            lock (broadcastingPortSwitchedLock)
+            {
+                broadcastingPortSwitchedHandler += e;
+            }
+        }
+
+        public void RemoveRestarted(EventHandler<EventArgs> e)
+        {
+            lock (broadcastingPortSwitchedLock)
+            {
+                broadcastingPortSwitchedHandler -= e;
+            }
+        }
+
+        private void RaiseRestarted()
+        {
+            lock (broadcastingPortSwitchedLock)
+            {
+                if (broadcastingPortSwitchedHandler != null)
+                    broadcastingPortSwitchedHandler(this, new EventArgs());
+            }
+        }
+
+        #endregion
+
+        #region Start and stop actions
+
+        /// <summary>
+        /// The start and stop actions are plain fields with no locking. A value written on one
+        /// thread is read later by the stop handling above.
+        /// </summary>
+        public ActionStartType GetStartAction()
+        {
+            return lastStartAction;
+        }
+
+        public void SetStartAction(ActionStartType e)
+        {
+            lastStartAction = e;
+        }
+
+        public ActionStopType GetStopAction()
+        {
+            return lastStopAction;
+        }
+
+        /// <summary>
+        /// This is set from the e-mail failure path before the background stop begins, so the stop
+        /// handling can report the cause.
+        /// </summary>
+        public void SetStopAction(ActionStopType e)
+        {
+            lastStopAction = e;
+        }
+
+        #endregion
+
+        #region RaiseMonitoringStoppedEvent
+
+        protected override void RaiseMonitoringStoppedEvent(MonitoringStoppedEventArgs e)
+        {
+            ApplyCurrentCulture();
+            // The schedule timer is stopped first so it cannot fire while the stop is being
+            // processed.
+            StopScheduleTimer();
+
+            CameraAction action = CameraManager.GetCameraActions();
+            // An open confirmation dialog is cancelled whenever the camera manager reports any
+            // action other than Idle.
+            if (action != CameraAction.Idle)
+                DialogHelper.CancelConfirmationDialog();
+
+            // Scheduled runs go to OnMonitoringStopped, and the other listed start types go to
+            // HandleMonitoringStopped. An unlisted start type skips both.
+            switch (GetStartAction())
+            {
+                case ActionStartType.None:
+                case ActionStartType.ApplicationLaunch:
+                case ActionStartType.Manual:
+                case ActionStartType.ApplicationRegistered:
+                    HandleMonitoringStopped(e);
+                    break;
+                case ActionStartType.Scheduled:
+                    OnMonitoringStopped(e);
+                    break;
+            }
+
+            // Subscribers to the base event are notified only after the start-type-specific
+            // handling above has run.
+            base.RaiseMonitoringStoppedEvent(e);
+
+            // The start action is reset only after the base event, so its subscribers still see
+            // how monitoring was started. ApplicationRegistered is kept and carries over to the
+            // next stop.
+            if (GetStartAction() != ActionStartType.ApplicationRegistered)
+                SetStartAction(ActionStartType.None);
+
+            // The message depends on the current monitoring type. Motion detection gets the
+            // motion-detection text, and every other type gets the regular-interval text.
+            if (e.Reason == MonitoringStopReason.SettingsChanged)
+            {
+                string message = Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection
+                    ? string.Format(Strings.CameraSettingsChangedMotionDetectionStoppedMessage, Camera.Settings.DisplayName)
+                    : string.Format(Strings.CameraSettingsChangedRegularIntervalActionStopped, Camera.Settings.DisplayName);
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(message, LogEntryType.Information)));
+            }
+
+            // The flag is cleared before anything else, so the restart below runs at most once for
+            // each time it was set, even if starting fails.
+            if (NleeKo31g0)
+            {
+                NleeKo31g0 = false;
+                // While recording has not stopped, the restart is handed to
+                // RestartAfterRecordingStops on its own thread, and only when both the internal
+                // check and the general check allow Monitoring. If either check refuses, nothing
+                // restarts and the flag stays cleared.
+                if (RecordingStatus != RecordingState.Stopped)
+                {
+                    if (CanStartActionInternal(true, CameraAction.Monitoring) && CanStartAction(true, CameraAction.Monitoring))
+                        new Thread(RestartAfterRecordingStops).Start();
+                }
+                else
+                {
+                    // The pending start type is restored before starting, so the new run reports
+                    // the same start action as the run that was stopped.
+                    SetStartType(pendingStartAction);
+                    StartRecordingIfAllowed(true);
+                }
+            }
+        }
+
+        #endregion
+    }
+}
