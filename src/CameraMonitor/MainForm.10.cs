@@ -261,7 +261,7 @@ namespace CameraMonitor
             arrowCursor = GetCustomCursor();
 
             // MainForm implements ILockable, so this loop also calls Lock on this form, which
-            // creates _lockPanel.
+            // creates lockPanel.
             foreach (ILockable form in System.Windows.Forms.Application.OpenForms.OfType<ILockable>())
             {
                 form.Lock(arrowCursor);
@@ -284,11 +284,11 @@ namespace CameraMonitor
         {
             CreateLockPanel();
 
-            _lockPanel.Show();
+            lockPanel.Show();
 
-            _lockPanel.Focus();
+            lockPanel.Focus();
 
-            _lockPanel.BringToFront();
+            lockPanel.BringToFront();
 
             this.Cursor = cursor;
         }
@@ -297,13 +297,13 @@ namespace CameraMonitor
         private void CreateLockPanel()
         {
             // A new panel is created on every lock and sized to cover the whole client area.
-            _lockPanel = new LockPanel { Size = ClientSize };
+            lockPanel = new LockPanel { Size = ClientSize };
 
             // Unlocked is subscribed through the LockPanel type. HideLockFormsAndCameraWindow
             // removes the handler; without that, the handler would run once more for each lock.
             LockPanel.Unlocked += LockPanel_Unlock;
 
-            Controls.Add(_lockPanel);
+            Controls.Add(lockPanel);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -332,9 +332,9 @@ namespace CameraMonitor
         private void HideLockFormsAndCameraWindow()
         {
             LockPanel.Unlocked -= LockPanel_Unlock;
-            Controls.Remove(_lockPanel);
-            _lockPanel.Dispose();
-            _lockPanel = null;
+            Controls.Remove(lockPanel);
+            lockPanel.Dispose();
+            lockPanel = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -375,14 +375,14 @@ namespace CameraMonitor
                     {
                         // On cancel, the window stays restored and the lock panel takes focus
                         // again.
-                        _lockPanel.Focus();
+                        lockPanel.Focus();
                     }
                     return false;
                 }
             }
 
             // This line is reached only after the dialog returns OK.
-            _lockPanel.UnlockApp();
+            lockPanel.UnlockApp();
 
             return true;
         }

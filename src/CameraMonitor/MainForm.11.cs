@@ -268,7 +268,7 @@ namespace CameraMonitor
         {
             // Escape only leaves full screen. Outside full screen it falls through to the page
             // switch and is ignored there.
-            if (e.KeyCode == Keys.Escape && IsInFullScreenMode())
+            if (e.KeyCode == Keys.Escape && IsInFullScreenLayout())
             {
                 ExitFullScreen();
                 return;
@@ -486,7 +486,7 @@ namespace CameraMonitor
             // restoring from maximized later lands there.
             if (savedWindowState == FormWindowState.Maximized)
             {
-                Size = viat9VfgwX;
+                Size = lastSize;
                 Location = lastLocation;
             }
             if (!Equals(WindowState, savedWindowState))
@@ -602,7 +602,7 @@ namespace CameraMonitor
         /// Switches the locked state when the user confirms the dialog.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void ToggleLockedStateIfConfirmed()
+        private void ToggleLockedStateIfConfirmed(object sender, EventArgs e)
         {
             if (DialogHelper.ShowDialogAndGetResult(this))
             {

@@ -423,8 +423,8 @@ namespace CameraMonitor
             // along with the form.
             trayIcon2 = new NotifyIcon(components) {Icon = Icon, BalloonTipTitle = "Security Monitor Pro"};
 
-            trayIcon2.BalloonTipClosed += notifyIcon_BalloonTipClosed;
-            trayIcon2.BalloonTipClicked += notifyIcon_BalloonTipClicked;
+            trayIcon2.BalloonTipClosed += OnBalloonTipClosed;
+            trayIcon2.BalloonTipClicked += OnBalloonTipClicked;
         }
 
         /// <summary>

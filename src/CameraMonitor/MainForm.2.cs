@@ -107,7 +107,7 @@ namespace CameraMonitor
         {
             // With no active camera only the camera menu is enabled; the per-camera items keep
             // whatever state they had.
-            if (ActiveCamera == null)
+            if (GetActiveCamera() == null)
             {
                 cameraMenuItem.Enabled = true;
                 return;
@@ -120,13 +120,13 @@ namespace CameraMonitor
 
             // This runs after the four per-item updates and sets cameraMenuItem, recordMenuItem
             // and cameraControlMenuItem from the capture state alone.
-            UpdateCaptureMenus(ActiveCamera);
+            UpdateCaptureMenus(GetActiveCamera());
 
             // For a camera marked Disabled, four items are forced back on after the capture-based
             // updates above.
-            if (((CameraSettingsDecor)ActiveCamera.Settings).Disabled)
+            if (((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
             {
-                CUGOI0CYPwP.Enabled = PreviewMenuItem.Enabled = SettingsMenuItem.Enabled = WindowMenuItem.Enabled = true;
+                startMonitoringMenuItem.Enabled = PreviewMenuItem.Enabled = SettingsMenuItem.Enabled = WindowMenuItem.Enabled = true;
             }
         }
 
@@ -141,18 +141,18 @@ namespace CameraMonitor
             // The culture is set before the menu text is chosen, so the label comes from the
             // resources for currentCulture.
             Thread.CurrentThread.CurrentUICulture = currentCulture;
-            if (ActiveCamera == null) return;
-            var camera = ActiveCamera;
+            if (GetActiveCamera() == null) return;
+            var camera = GetActiveCamera();
             // The label shows the stop text only while recording is Started or Starting and
             // monitoring is Stopped. The same conditions decide the branch in ToggleRecording.
-            CUGOI0CYPwP.Text = (camera.RecordingStatus == RecordingState.Started ||
+            startMonitoringMenuItem.Text = (camera.RecordingStatus == RecordingState.Started ||
                                 camera.RecordingStatus == RecordingState.Starting) &&
                                camera.MonitoringStatus == MonitoringState.Stopped
                 ? Strings.StopRecording
                 : Strings.StartRecording;
             // While recording is Preparing the item is disabled, unless the camera is marked
             // Disabled.
-            CUGOI0CYPwP.Enabled = ((CameraSettingsDecor)camera.Settings).Disabled ||
+            startMonitoringMenuItem.Enabled = ((CameraSettingsDecor)camera.Settings).Disabled ||
                                   ((camera.CaptureStatus == CaptureState.Started &&
                                   !(camera.RecordingStatus == RecordingState.Preparing)));
         }
@@ -160,8 +160,8 @@ namespace CameraMonitor
         private void UpdateBroadcastMenu()
         {
             Thread.CurrentThread.CurrentUICulture = currentCulture;
-            if (ActiveCamera == null) return;
-            var camera = ActiveCamera;
+            if (GetActiveCamera() == null) return;
+            var camera = GetActiveCamera();
 
             // Any other broadcasting state, such as Starting, leaves the previous label in place.
             switch (camera.BroadcastingStatus)
@@ -181,8 +181,8 @@ namespace CameraMonitor
         private void UpdateMonitoringMenu()
         {
             Thread.CurrentThread.CurrentUICulture = currentCulture;
-            if (ActiveCamera == null) return;
-            var camera = ActiveCamera;
+            if (GetActiveCamera() == null) return;
+            var camera = GetActiveCamera();
 
             // Only Started and Stopped change the label; any other monitoring state keeps the
             // current text.
@@ -203,8 +203,8 @@ namespace CameraMonitor
 
         private void UpdateSnapshotMenu()
         {
-            if (ActiveCamera == null) return;
-            var camera = ActiveCamera;
+            if (GetActiveCamera() == null) return;
+            var camera = GetActiveCamera();
 
             WindowMenuItem.Enabled = camera.CaptureStatus == CaptureState.Started;
         }
@@ -611,10 +611,10 @@ namespace CameraMonitor
 
         private void SubscribeAudioPlayerEvents()
         {
-            audioPlayer.ErrorOccurred += CamSoundPlayerWrapper_SoundGeneratorError;
-            audioPlayer.PlayingStarted += asyncPlayerControl_SoundPlaying;
-            audioPlayer.PlayingStopped += asyncPlayerControl_SoundStopped;
-            audioPlayer.PlayingCompleted += asyncPlayerControl_SoundCompleted;
+            audioPlayer.ErrorOccurred += OnAudioErrorOccurred;
+            audioPlayer.PlayingStarted += OnPlayingStarted;
+            audioPlayer.PlayingStopped += OnPlayingStopped;
+            audioPlayer.PlayingCompleted += OnPlayingCompleted;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace CameraMonitor {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private CameraWindow.CameraWindow FindFirstWindow (){return cameraWindows.FirstOrDefault(IsCameraUnassigned);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ApplyPreviewModes (){foreach (var window in xY2P0qt4HD().Where(HasCamera))window.PreviewMode = GetPreviewMode(window.Camera.Settings.CaptureSettings);}
+        private void ApplyPreviewModes (){foreach (var window in GetCameraWindows().Where(HasCamera))window.PreviewMode = GetPreviewMode(window.Camera.Settings.CaptureSettings);}
         /// <summary>
         /// Multi-page layouts and the active PLM modes use the resizable stretch mode instead of
         /// plain stretch.
@@ -111,7 +111,7 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
             // The order matters. RemoveThumbnailFor looks the window up by its current index, and
             // ReleaseCameraWindow then moves the window to the end of the list, which shifts every
             // later index. Full screen is left only once no cameras remain.
-            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!hideRequested)UpdatePreviewLayout2();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && bDFygZ2FDD())ExitFullScreen();}
+            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!hideRequested)UpdatePreviewLayout2();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
         /// <summary>
         /// Must run while the window still sits at its original index, because the thumbnail strip
         /// is addressed by that index.
@@ -126,7 +126,7 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         private static void PostCameraEventToDispatcher (CameraEventArgs e){var t = new CameraEventPoster() ;t.cameraEventArgs = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new Action(t.RemoveCamera2));}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableToolStripItems (){
-            PreviewMenuItem.Enabled = CUGOI0CYPwP.Enabled = WindowMenuItem.Enabled = SettingsMenuItem.Enabled = true ;}
+            PreviewMenuItem.Enabled = startMonitoringMenuItem.Enabled = WindowMenuItem.Enabled = SettingsMenuItem.Enabled = true ;}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReleaseCameraWindow (CameraWindow.CameraWindow e){e.AllowDrop = false ;bool i = e.IsSelected ;int o = cameraWindows.IndexOf(e) ;e.ContextMenuStripChanged -= new System.EventHandler(SyncThumbnailContextMenu) ;e.RemoveCamera();MoveWindowToEnd(e);if (i) SelectNearbyWindow(o) ;ShowSelectedWindowPage();EnableLastWindowPainting() ;}
         [MethodImpl(MethodImplOptions.NoInlining)]

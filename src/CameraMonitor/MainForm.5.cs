@@ -308,13 +308,13 @@ namespace CameraMonitor
             // process immediately.
             if (!CheckDesktopExperience())
             {
-                Application.Exit();
+                System.Windows.Forms.Application.Exit();
                 Environment.Exit(0);
             }
 
             // The result is only acted on after InitializeComponent, so the error box below can be
             // owned by this form.
-            bool IsLicenseInformationLoaded = LicenseService.Instance2().Load(new LicenseFile(ProductInformation.LicenseFileXmlName));
+            bool IsLicenseInformationLoaded = LicenseService.Instance2().Load(new LicenseFile(SecurityMonitorPro.ProductInformation.LicenseFileXmlName));
 
             fileValidator = IOFactory.Instance.CreateFileValidator();
 
@@ -352,7 +352,7 @@ namespace CameraMonitor
                 DSErrorReporter.ApplicationErrorReporter.GetInstance().IsRegistered = LicenseService.Instance2().IsRegistered();
 
                 // Attach to the events of the License Manager.
-                LicenseService.Instance2().AddValidLicenseFoundHandler(new EventHandler(OnLicenseStatusChanged));
+                LicenseService.Instance2().AddValidLicenseFoundHandler(new EventHandler(OnLicensedInformationChanged));
                 // When the trial ends, the same path as the user clicking Exit is used.
                 LicenseService.Instance2().AddTrialEndedHandler(new EventHandler(OnExitClicked));
 
@@ -404,7 +404,7 @@ namespace CameraMonitor
 
             #region TimerRelated Code
 
-            eventLogSaveTimer.Elapsed += new ElapsedEventHandler(OnEventLogSaveTimerElapsed);
+            eventLogSaveTimer.Elapsed += new ElapsedEventHandler(OnSaveTimerElapsed);
 
             #endregion
 
@@ -444,7 +444,7 @@ namespace CameraMonitor
 
             // If the saved hidden-mode hotkey cannot be registered, a different hotkey is applied
             // instead.
-            if (!this.TryRegisterHotkey(SettingsProvider.GetInstance().GetSettings().GeneralSettings.HiddenModeHotkey))
+            if (!TryRegisterHotkey(SettingsProvider.GetInstance().GetSettings().GeneralSettings.HiddenModeHotkey))
             {
                 this.ApplyHiddenModeHotkey();
             }

@@ -763,8 +763,8 @@ namespace CameraMonitor
             camera.MotionDetected += OnMotionDetected;
             camera.RecordingCompleted += OnRecordingCompleted;
             camera.RecordingStopped += OnRecordingStopped;
-            camera.AudioAlarmStopped += OnAudioAlarmStopped;
-            camera.AudioAlarmCompleted += OnAudioAlarmCompleted;
+            camera.AudioAlarmStopped += OnCameraStateChanged2;
+            camera.AudioAlarmCompleted += OnCameraListChanged;
             camera.AudioAlarmFailed += OnAudioAlarmFailed;
             ((Monitoring2.CameraMonitorBase)camera).AddWriteEventLogHandler(OnWriteEventLog);
         }

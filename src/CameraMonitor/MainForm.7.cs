@@ -52,35 +52,35 @@ namespace CameraMonitor
         {
             layoutPanel.ControlSwapped -= OnControlSwapped;
             layoutPanel.LayoutChanged -= OnLayoutChanged;
-            layoutPanel.CurrentPageChanged -= LayoutManagerOnCurrentPageChanged;
+            layoutPanel.CurrentPageChanged -= OnCurrentPageChanged;
             layoutPanel.DetachedLayoutCountChanged -= OnEmptyHandler;
-            ControlLayoutPanel.ControlDroppedOutside -= ControlLayoutPanelControlDroppedOutside;
-            layoutPanel.BtnNextPageMouseEnter -= OnMouseEnterControlSetVisabilityFalse;
-            layoutPanel.BtnNextPageMouseLeave -= OnMouseLeaveControlSetVisabilityTrue;
-            layoutPanel.BtnPreviousPageMouseEnter -= OnMouseEnterControlSetVisabilityFalse;
-            layoutPanel.BtnPreviousPageMouseLeave -= OnMouseLeaveControlSetVisabilityTrue;
-            layoutPanel.FullScreenFromAllControlsMouseEnter -= OnMouseEnterControlSetVisabilityFalse;
-            layoutPanel.FullScreenFormAllControlsMouseLeave -= OnMouseLeaveControlSetVisabilityTrue;
+            ControlLayoutPanel.ControlDroppedOutside -= OnControlDroppedOutside;
+            layoutPanel.BtnNextPageMouseEnter -= OnCycleMouseEnter;
+            layoutPanel.BtnNextPageMouseLeave -= OnCycleMouseLeave;
+            layoutPanel.BtnPreviousPageMouseEnter -= OnCycleMouseEnter;
+            layoutPanel.BtnPreviousPageMouseLeave -= OnCycleMouseLeave;
+            layoutPanel.FullScreenFromAllControlsMouseEnter -= OnCycleMouseEnter;
+            layoutPanel.FullScreenFormAllControlsMouseLeave -= OnCycleMouseLeave;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UnsubscribeCameraWindowEvents()
         {
             // unsubscribe events
-            foreach (var window in GetCameraWindowsForAllPages())
+            foreach (var window in GetCameraWindows())
             {
                 window.AddCameraClicked -= OnAboutClick;
-                window.PurchaseLicenseClicked -= OnPurchaseCameraHandler;
+                window.PurchaseLicenseClicked -= OpenPurchaseLicensePage;
                 window.RemoveCameraClicked -= HandleCameraRenameRequested;
                 window.EditCameraRequested -= HandleCameraSettingsRequested;
                 window.CameraPropertiesClicked -= HandleCameraPropertiesRequested;
                 window.VideoPropertiesClicked -= HandleSelectedCameraSettings;
                 window.AudioPropertiesClicked -= HandleSelectedCameraShortcut;
                 window.CameraWindowKeyDown -= OnCameraWindowKeyDown;
-                window.PtzControlMouseEnter -= OnMouseEnterControlSetVisabilityFalse;
-                window.PtzControlMouseLeave -= OnMouseLeaveControlSetVisabilityTrue;
-                window.CameraStatusButtonMouseEnter -= OnMouseEnterControlSetVisabilityFalse;
-                window.CameraStatusButtonMouseLeave -= OnMouseLeaveControlSetVisabilityTrue;
+                window.PtzControlMouseEnter -= OnCycleMouseEnter;
+                window.PtzControlMouseLeave -= OnCycleMouseLeave;
+                window.CameraStatusButtonMouseEnter -= OnCycleMouseEnter;
+                window.CameraStatusButtonMouseLeave -= OnCycleMouseLeave;
                 window.DetachCameraRequested -= OnCameraDetached;
                 window.AttachCameraRequested -= OnCloseDetachedWindowRequested;
             }
@@ -162,7 +162,7 @@ namespace CameraMonitor
         {
             // Unsubscribe from notification manager events
             NotificationManager.ShowNotificationRequested -= OnShowNotificationRequested;
-            NotificationManager.HideCurrentNotificationRequested -= OnHideCurrentNotificationRequested;
+            NotificationManager.HideCurrentNotificationRequested -= OnHideNotificationRequested;
             
             // Hide the tray icon.
             if (trayIcon2 != null)
@@ -253,7 +253,7 @@ namespace CameraMonitor
         {
             // The timer ticks every 5000 ms on the UI thread.
             restoreTimer = new Timer {Interval = 5000};
-            restoreTimer.Tick += OnRestoreTick;
+            restoreTimer.Tick += OnMaximizeTimerTick;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -265,10 +265,10 @@ namespace CameraMonitor
             // unsubscribe from the events for that camera
             camera.RecordingCompleted -= OnRecordingCompleted;
             camera.RecordingStopped -= OnRecordingStopped;
-            camera.AudioAlarmStopped -= CameraOnAudioAlarmStopped;
-            camera.AudioAlarmCompleted -= CameraOnAudioAlarmCompleted;
-            camera.AudioAlarmFailed -= CameraOnAudioAlarmFailed;
-            ((CameraMonitorBase) (object) camera).RemoveWriteEventLog(OnCameraWriteEventLog);
+            camera.AudioAlarmStopped -= OnCameraStateChanged2;
+            camera.AudioAlarmCompleted -= OnCameraListChanged;
+            camera.AudioAlarmFailed -= OnAudioAlarmFailed;
+            ((CameraMonitorBase) (object) camera).RemoveWriteEventLog(OnWriteEventLog);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -61,9 +61,9 @@ namespace CameraMonitor
             // Camera windows are only ever added here. A lower count leaves the existing windows
             // in place.
             int requiredCameraWindowCount = GetRequiredCameraWindowCount();
-            if (GFVtD87f0C.Count < requiredCameraWindowCount)
+            if (cameraWindows.Count < requiredCameraWindowCount)
             {
-                AddCameraWindows(requiredCameraWindowCount - GFVtD87f0C.Count);
+                AddCameraWindows(requiredCameraWindowCount - cameraWindows.Count);
             }
         }
 
@@ -123,27 +123,27 @@ namespace CameraMonitor
         {
             // The result is kept for MainForm_Load, which runs the command-line backup and
             // HandleCommandLine.
-            PyZtSJjIhq = result;
+            commandLineResult = result;
 
             // The backup dialog opens here only once the form is visible. Before that,
             // MainForm_Load shows it.
             if (!DialogHelper.GetIsShuttingDown()
-                && PyZtSJjIhq != null
-                && PyZtSJjIhq.Command == Command.Backup && this.Visible)
+                && commandLineResult != null
+                && commandLineResult.Command == Command.Backup && this.Visible)
             {
-                ShowLockedDialog(PyZtSJjIhq.BackupFileName);
+                ShowLockedDialog(commandLineResult.BackupFileName);
             }
 
-            if (PyZtSJjIhq != null
-                && PyZtSJjIhq.ApplicationLaunchMode == ApplicationLaunchMode.BackgroundMode)
+            if (commandLineResult != null
+                && commandLineResult.ApplicationLaunchMode == ApplicationLaunchMode.BackgroundMode)
             {
                 // MainForm_Load sets Opacity back to 1 if it is still exactly 0 when Load runs.
                 this.Opacity = 0;
             }
 
-            // neatT5byMd is set only at the end of MainForm_Load. Before that, Load itself loads
+            // startupFlag is set only at the end of MainForm_Load. Before that, Load itself loads
             // the settings into the UI.
-            if (neatT5byMd)
+            if (startupFlag)
             {
                 LoadApplicationSettingsIntoUI();
             }
@@ -161,41 +161,41 @@ namespace CameraMonitor
             {
                 BackupTaskbarButtonIcon(false);
 
-                // A count above 2 resets the counter and drops the maximize timer. AkStPrVqxJ is
+                // A count above 2 resets the counter and drops the maximize timer. restoreExpired is
                 // set so the check below cannot turn the setting off.
-                if (xRntF839QH > 2)
+                if (minimizeCount > 2)
                 {
                     // reset it to 0
-                    xRntF839QH = 0;
+                    minimizeCount = 0;
 
-                    if (YBftyj0GQX != null)
+                    if (restoreTimer != null)
                     {
-                        YBftyj0GQX.Tick -= new EventHandler(OnMaximizeTimerTick);
-                        YBftyj0GQX.Dispose();
-                        YBftyj0GQX = null;
+                        restoreTimer.Tick -= new EventHandler(OnMaximizeTimerTick);
+                        restoreTimer.Dispose();
+                        restoreTimer = null;
 
-                        AkStPrVqxJ = true;
+                        restoreExpired = true;
                     }
                 }
 
-                // Example: minimizing 2.5 s after XdTttsggMm returns here and leaves the setting
+                // Example: minimizing 2.5 s after lastMinimizeTime returns here and leaves the setting
                 // untouched.
-                double elapsedSeconds = DateTime.Now.TimeOfDay.Subtract(XdTttsggMm).TotalSeconds;
+                double elapsedSeconds = DateTime.Now.TimeOfDay.Subtract(lastMinimizeTime).TotalSeconds;
                 if (elapsedSeconds > 2) // 2 seconds is too much time between minimize and maximize events
                 {
                     return;
                 }
 
                 // The setting is switched off and persisted only when the counter is exactly 2 and
-                // no timer tick has set AkStPrVqxJ.
+                // no timer tick has set restoreExpired.
                 if (SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.MaximizeApplicationWhenMotionDetected
-                    && xRntF839QH == 2 && !AkStPrVqxJ)
+                    && minimizeCount == 2 && !restoreExpired)
                 {
                     IApplicationSettings newSettings = SettingsProvider.GetInstance().GetApplicationSettings();
                     newSettings.GeneralSettings.MaximizeApplicationWhenMotionDetected = false;
                     SettingsProvider.GetInstance().PersistApplicationSettings(newSettings);
 
-                    xRntF839QH = 0;
+                    minimizeCount = 0;
                 }
 
                 // No layout work or location capture while minimized.
@@ -209,13 +209,13 @@ namespace CameraMonitor
 
             FormWindowStateManager.PreviousWindowState = this.WindowState;
             // we only need to update the MainWindowLocation it the window state is normal
-            if (this.WindowState == FormWindowState.Maximized || hCAOOxnxAep)
+            if (this.WindowState == FormWindowState.Maximized || isFullScreen)
             {
                 return;
             }
 
-            this.fVLt4k0FqC = this.Location;
-            this.viat9VfgwX = this.Size;
+            this.lastLocation = this.Location;
+            this.lastSize = this.Size;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -223,7 +223,7 @@ namespace CameraMonitor
         {
             // Once set, this flag stops the minimize handler from switching off
             // MaximizeApplicationWhenMotionDetected.
-            AkStPrVqxJ = true;
+            restoreExpired = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,17 +244,17 @@ namespace CameraMonitor
                 }
             }
 
-            // QgotMHBiRh is created in MainForm_Load.
-            QgotMHBiRh.Abort();
+            // autoUpdater is created in MainForm_Load.
+            autoUpdater.Abort();
 
-            // With a5rz0ttOto set, the close goes ahead without saving state or stopping services.
-            if (a5rz0ttOto)
+            // With skipExitChecks set, the close goes ahead without saving state or stopping services.
+            if (skipExitChecks)
             {
                 return;
             }
 
             // The first close request in full screen only leaves full screen and cancels.
-            if (IsInFullScreen())
+            if (IsInFullScreenLayout())
             {
                 ExitFullScreen();
                 e.Cancel = true;
@@ -291,7 +291,7 @@ namespace CameraMonitor
             // Removal with a new delegate works because delegate equality compares target and
             // method.
             SettingsProvider.GetInstance().RemoveSettingsChanged(new EventHandler(OnSettingsChanged));
-            P43tLkqMsR.SystemColorChanged
+            appearanceMonitor.SystemColorChanged
                 -= new EventHandler(OnSystemColorChanged);
             FtpProfileManager.Instance.NewProfileAdded
                 -= new EventHandler<ProfileEventArgs>(OnProfileAdded);
@@ -331,30 +331,30 @@ namespace CameraMonitor
             System.Windows.Forms.Application.LeaveThreadModal -= new EventHandler(OnDetachedFormsClosed);
             SystemEvents.TimeChanged -= new EventHandler(OnSystemTimeChanged);
 
-            if (YBftyj0GQX != null)
+            if (restoreTimer != null)
             {
-                YBftyj0GQX.Tick -= new EventHandler(OnMaximizeTimerTick);
-                YBftyj0GQX.Dispose();
-                YBftyj0GQX = null;
+                restoreTimer.Tick -= new EventHandler(OnMaximizeTimerTick);
+                restoreTimer.Dispose();
+                restoreTimer = null;
             }
 
             // These come from the Resize and ResizeBegin tracking. They are restored at the next
             // start by InitializeMonitoring.
             SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowState = FormWindowStateManager.PreviousWindowState;
-            SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowSize = viat9VfgwX;
-            SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowLocation = fVLt4k0FqC;
+            SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowSize = lastSize;
+            SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowLocation = lastLocation;
 
             UnregisterHotkey(SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.HiddenModeHotkey);
-            ijntKdjPAy.UpdateApplicationSettings(SettingsProvider.GetInstance().GetApplicationSettings());
+            applicationSettingsPersister.UpdateApplicationSettings(SettingsProvider.GetInstance().GetApplicationSettings());
             ShowBlankBackground();
             CloseOpenMainForms();
 
             // The purchase dialog appears only when an unregistered user closes the window and
-            // both RfuthZoZj4 and qbttjapPGc are false.
+            // both exitRequested and isExiting are false.
             if (LicenseService.Instance2().IsRegistered()
                 || e.CloseReason != CloseReason.UserClosing
-                || RfuthZoZj4
-                || qbttjapPGc)
+                || exitRequested
+                || isExiting)
             {
                 return;
             }
@@ -372,7 +372,7 @@ namespace CameraMonitor
             {
                 if (!LicenseService.Instance2().IsRegistered())
                 {
-                    L4VOIKbHXik.Visible = false;
+                    thumbnailStrip.Visible = false;
                     InitializeMonitoring();
                 }
             }
@@ -385,9 +385,9 @@ namespace CameraMonitor
             }
 
             // The scheduler thread starts only for a visible, registered application with at least
-            // one action timer and c45OOqU4kQv false.
+            // one action timer and schedulerStarted false.
             if (Visible && ScheduleService.GetInstance().GetActionTimers().ToList().Count > 0
-                && !c45OOqU4kQv && RegistrationState.IsRegistered())
+                && !schedulerStarted && RegistrationState.IsRegistered())
             {
                 StartSchedulerThread();
             }
@@ -396,20 +396,20 @@ namespace CameraMonitor
             LoadApplicationSettingsIntoUI();
 
             // From here on, RunCommand reloads the settings into the UI itself.
-            neatT5byMd = true;
-            OyNOI1mEgGg.Height = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.EventLogHeight;
-            OyNOI1mEgGg.ViewerMode = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.EventLogMode;
+            startupFlag = true;
+            bottomBar.Height = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.EventLogHeight;
+            bottomBar.ViewerMode = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.EventLogMode;
 
-            ProductInformation productInformation = CreateProductInformation();
+            DSUtilities.ProductInformation productInformation = CreateProductInformation();
             NotificationFormLinks updateAppLinks = new UpdateHelper(productInformation).NotificationFormLinks;
             // The updater must exist before the form can close, because FormClosing calls Abort on
             // it.
-            QgotMHBiRh = new AutoUpdater(productInformation, updateAppLinks);
-            QgotMHBiRh.Start();
+            autoUpdater = new AutoUpdater(productInformation, updateAppLinks);
+            autoUpdater.Start();
 
             FocusSelectedCameraWindow();
 
-            D9ozYMbOQ4.CanOverflow = true;
+            toolStrip.CanOverflow = true;
 
             LockPanel.Authenticator = this;
 
@@ -418,7 +418,7 @@ namespace CameraMonitor
                 ShowStartupNotice();
             }
 
-            if (PyZtSJjIhq != null && PyZtSJjIhq.Command == Command.Backup)
+            if (commandLineResult != null && commandLineResult.Command == Command.Backup)
             {
                 // If authentication fails, the backup is skipped and so is HandleCommandLine.
                 if (LockPanel.IsAppLocked && !Authenticate())
@@ -426,7 +426,7 @@ namespace CameraMonitor
                     return;
                 }
 
-                using (BackupForm backupForm = new BackupForm(PyZtSJjIhq.BackupFileName))
+                using (BackupForm backupForm = new BackupForm(commandLineResult.BackupFileName))
                 {
                     backupForm.ShowDialog(this);
                 }
@@ -439,11 +439,11 @@ namespace CameraMonitor
         protected override void WndProc(
             ref Message m)
         {
-            // While locked, the cursor is forced to B1hzHj9DFA over the title bar and borders. The
+            // While locked, the cursor is forced to arrowCursor over the title bar and borders. The
             // message is still passed to the base handler.
             if (LockPanel.IsAppLocked && m.Msg == WM_NCMOUSEMOVE)
             {
-                this.Cursor = B1hzHj9DFA;
+                this.Cursor = arrowCursor;
             }
 
             base.WndProc(ref m);
@@ -452,14 +452,14 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnSizeChanged(EventArgs e)
         {
-            // c2GzrLonTZ is kept filling the client area and focused while it exists.
-            if (c2GzrLonTZ != null)
+            // lockPanel is kept filling the client area and focused while it exists.
+            if (lockPanel != null)
             {
-                c2GzrLonTZ.Size = this.ClientSize;
+                lockPanel.Size = this.ClientSize;
 
-                if (!c2GzrLonTZ.Focused)
+                if (!lockPanel.Focused)
                 {
-                    c2GzrLonTZ.Focus();
+                    lockPanel.Focus();
                 }
             }
 
@@ -470,7 +470,7 @@ namespace CameraMonitor
         private void InitializeMonitoring()
         {
             AddLaunchMenuItem();
-            OyNOI1mEgGg.RefreshCameraState();
+            bottomBar.RefreshCameraState();
             ScheduleService.GetInstance().AddCameraScheduleElapsed(new EventHandler<WriteEventLogEventArgs>(OnWriteEventLog));
             CameraManager.GetInstance().AddCameraAdded(new EventHandler<CameraEventArgs>(OnCameraConnected));
             CameraManager.GetInstance().AddCameraUpdated(new EventHandler<CameraEventArgs>(OnCameraSettingsChanged));
@@ -489,18 +489,18 @@ namespace CameraMonitor
                 // Example: at 144 DPI the scale is 1.5, so 40 becomes 60. Values are truncated.
                 // The fields are scaled in place, so this must run only once.
                 double dpiScale = g.DpiY / 96F; // 96 is the expected size
-                lwfOObHl0ip = (int)(lwfOObHl0ip * dpiScale);
-                OtnOOnC665u = (int)(OtnOOnC665u * dpiScale);
+                baseWidth = (int)(baseWidth * dpiScale);
+                baseHeight = (int)(baseHeight * dpiScale);
             }
 
             // A background thread does not keep the process alive after the last foreground thread
-            // exits. Its cultures follow hLCtzNEK8k, so messages and formats match the UI.
-            this.SEDtXnNvmk = new Thread(StartAutoFileDeletion) { IsBackground = true, CurrentCulture = this.hLCtzNEK8k, CurrentUICulture = this.hLCtzNEK8k };
-            this.SEDtXnNvmk.Start();
+            // exits. Its cultures follow currentCulture, so messages and formats match the UI.
+            this.backgroundThread = new Thread(StartAutoFileDeletion) { IsBackground = true, CurrentCulture = this.currentCulture, CurrentUICulture = this.currentCulture };
+            this.backgroundThread.Start();
             ApplyStartupSettings();
 
-            L4VOIKbHXik.SelectControl(SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.SelectedCameraIndex);
-            L4VOIKbHXik.ControlInViewIndicatorStartIndex = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.CameraInViewStartIndex;
+            thumbnailStrip.SelectControl(SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.SelectedCameraIndex);
+            thumbnailStrip.ControlInViewIndicatorStartIndex = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.CameraInViewStartIndex;
 
             if (SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EnableCycleCameras)
             {
@@ -509,7 +509,7 @@ namespace CameraMonitor
 
             UpdateThumbnailStripUI();
 
-            a0YzgOWpJt = SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EventLogSettings.Enabled;
+            eventLogEnabled = SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EventLogSettings.Enabled;
             ScheduleEventLogSave();
             StartUploadTimers();
             HideAddCameraMenusAtLimit();
@@ -518,8 +518,8 @@ namespace CameraMonitor
 
             // The fields are seeded from the stored values, so a window never moved or resized
             // writes the same values back on close.
-            fVLt4k0FqC = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowLocation;
-            viat9VfgwX = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowSize;
+            lastLocation = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowLocation;
+            lastSize = SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.MainWindowSize;
 
             CameraWindow.CameraWindow cameraWindow = FindSelectedWindow();
             if (cameraWindow != null)
@@ -578,7 +578,7 @@ namespace CameraMonitor
             if (SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EnableRaisingAudioAlarmOnNetworkFailure
                 && EnableRaisingAlarmOnNetworkFailed())
             {
-                UpdateNetworkFailureAlarm(e.IsAvailable);
+                OnNetworkAvailabilityChanged(e.IsAvailable);
             }
         }
 
@@ -591,12 +591,12 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MainForm_ResizeBegin(object sender, EventArgs e)
         {
-            // Records the location before a drag, only in the normal state with hCAOOxnxAep false.
+            // Records the location before a drag, only in the normal state with isFullScreen false.
             if (this.WindowState != FormWindowState.Minimized
                 && this.WindowState != FormWindowState.Maximized
-                && !hCAOOxnxAep)
+                && !isFullScreen)
             {
-                fVLt4k0FqC = this.Location;
+                lastLocation = this.Location;
             }
         }
 
@@ -699,13 +699,13 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void clearEventLogToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            OyNOI1mEgGg.ClearEntries();
+            bottomBar.ClearEntries();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void exportEventLogToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            OyNOI1mEgGg.ExportEntries(true);
+            bottomBar.ExportEntries(true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -719,14 +719,14 @@ namespace CameraMonitor
             CameraWindow.CameraWindow cameraWindow = FindSelectedWindow();
 
             // IndexOf returns -1 when no window is selected, and then focus is left as it is.
-            int index = GFVtD87f0C.IndexOf(cameraWindow);
+            int index = cameraWindows.IndexOf(cameraWindow);
             if (index < 0)
             {
                 return;
             }
 
             cameraWindow.Focus();
-            L4VOIKbHXik.SelectControl(index);
+            thumbnailStrip.SelectControl(index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -391,11 +391,11 @@ namespace CameraMonitor
             else if (IsFolderUnavailable(eventLogLocationFolder))
             {
                 NotificationManager.QueueNotification(CreateAccessDeniedAlert(eventLogLocationFolder, ApplicationSettingsTab.EventLogging));
-                DisplayPermissionWarningMessage(eventLogLocationFolder);
+                LogEvlSettingsInSameDriveMsg(eventLogLocationFolder);
             }
             else if (LogEntryFactory.IsNotificationQueued(eventLogLocationFolder))
             {
-                WriteUnableToSaveEventLogEntry(eventLogLocationFolder);
+                LogEvlSettingsInInvalidPermissions(eventLogLocationFolder);
             }
             else
             {
@@ -403,7 +403,7 @@ namespace CameraMonitor
                 // then passed on to SaveEventLog.
                 var fileName = bottomBar.ExportEntries(false);
                 eventLog.Clear();
-                SaveEventLog(generalSettings.EventLogSettings, fileName);
+                LogEvlStamp(generalSettings.EventLogSettings, fileName);
             }
             // Rescheduling happens after every branch, including the failure branches, so saving
             // keeps being retried.

@@ -22,7 +22,7 @@ namespace CameraMonitor
                 return;
             }
 
-            ShowCameraProperties(GetSelectedCamera());
+            ShowCameraProperties(GetActiveCamera());
         }
 
         private void UpdateCameraMenuState(object sender, EventArgs e)
@@ -65,12 +65,12 @@ namespace CameraMonitor
 
         private void OnAddToDashboardClick(object sender, EventArgs e)
         {
-            if (GetSelectedCamera() == null)
+            if (GetActiveCamera() == null)
             {
                 return;
             }
 
-            var current = GetSelectedCamera();
+            var current = GetActiveCamera();
             Helpers.DialogHelper.RemoveCameraWithConfirmation(this, ((CameraSettingsDecor)current.Settings).Id, ((CameraSettingsDecor)current.Settings).DisplayName);
         }
 
@@ -114,16 +114,16 @@ namespace CameraMonitor
                 return;
             }
 
-            if (GetSelectedCamera() == null)
+            if (GetActiveCamera() == null)
             {
                 return;
             }
 
             // A photo is taken while capturing, or when the camera's settings mark it Disabled.
             // Any other state does nothing.
-            if (GetSelectedCamera().CaptureStatus == Cameras.CaptureState.Capturing || ((CameraSettingsDecor)GetSelectedCamera().Settings).Disabled)
+            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing || ((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
             {
-                GetSelectedCamera().TakePhoto();
+                GetActiveCamera().TakePhoto();
             }
         }
 
@@ -134,12 +134,12 @@ namespace CameraMonitor
                 return;
             }
 
-            if (GetSelectedCamera() == null)
+            if (GetActiveCamera() == null)
             {
                 return;
             }
 
-            ToggleRecording(GetSelectedCamera());
+            ToggleRecording(GetActiveCamera());
             UpdateRecordingMenu();
             UpdateMonitoringMenu();
         }
@@ -151,12 +151,12 @@ namespace CameraMonitor
                 return;
             }
 
-            if (GetSelectedCamera() == null)
+            if (GetActiveCamera() == null)
             {
                 return;
             }
 
-            ToggleMonitoring(GetSelectedCamera());
+            ToggleMonitoring(GetActiveCamera());
             UpdateRecordingMenu();
             UpdateMonitoringMenu();
         }
@@ -168,12 +168,12 @@ namespace CameraMonitor
                 return;
             }
 
-            if (GetSelectedCamera() == null)
+            if (GetActiveCamera() == null)
             {
                 return;
             }
 
-            ToggleBroadcasting(GetSelectedCamera());
+            ToggleBroadcasting(GetActiveCamera());
             UpdateBroadcastMenu();
         }
 
@@ -272,7 +272,7 @@ namespace CameraMonitor
 
         private void OnDropDownOpening(object sender, EventArgs e)
         {
-            ShowHelpGuide(this, e);
+            ToolStripMenuItemHelpContents_Click(this, e);
         }
 
         private void OnEventLogViewClick(object sender, EventArgs e)

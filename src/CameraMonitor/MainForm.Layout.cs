@@ -499,9 +499,9 @@ namespace CameraMonitor
                 CheckLayoutMenuItem(Layout12AltMenuItem);
                 return PreviewLayout.FourByThree;
             }
-            if (sender.Equals(Layout140AltMenuItem) || sender.Equals(X7NOIfghKfE))
+            if (sender.Equals(Layout140AltMenuItem) || sender.Equals(Layout140MenuItem))
             {
-                CheckViewMenuItem(X7NOIfghKfE);
+                CheckViewMenuItem(Layout140MenuItem);
                 CheckLayoutMenuItem(Layout140AltMenuItem);
                 return PreviewLayout.SevenByTwo;
             }
@@ -550,7 +550,7 @@ namespace CameraMonitor
             // CurrentLayoutCapacity is read after SetPreviewLayout, so it reflects the new layout.
             UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);
 
-            if (bDFygZ2FDD())
+            if (IsInFullScreenLayout())
             {
                 UpdatePreviewPadding();
             }

@@ -147,14 +147,14 @@ namespace CameraMonitor
         internal ToolStripMenuItem lockMenuItem;
         internal ToolStripSeparator separatorLock;
         internal ToolStripMenuItem cameraMenuItem;
-        internal DSToolStripMenuItem cameraListMenuItem;
+        internal DSToolStripMenuItem startMonitoringMenuItem;
         internal DSToolStripMenuItem PreviewMenuItem;
         internal ToolStripSeparator separatorNetwork;
         internal ToolStripMenuItem WindowMenuItem;
         internal DSToolStripMenuItem SettingsMenuItem;
         internal ToolStripMenuItem supportMenuItem;
         internal ToolStripSeparator separatorSupport;
-        internal ToolStripMenuItem helpContentsMenuItem;
+        internal ToolStripMenuItem calculatorMenuItem;
         internal ToolStripMenuItem versionMenuItem;
         internal ToolStripMenuItem checkUpdatesMenuItem;
         internal ToolStripSeparator separatorUpdates;
@@ -199,7 +199,7 @@ namespace CameraMonitor
         private ToolStripMenuItem contextOpenItem;
         private ToolStripMenuItem contextCloseItem;
         private ToolStripMenuItem contextDetachItem;
-        private ToolStripMenuItem contextShowItem;
+        private ToolStripMenuItem findLocalIspMenuItem;
         internal ToolStripSeparator contextSeparator;
         private ContextMenuStrip trayContextMenu;
         private ToolStripMenuItem contextRenameItem;

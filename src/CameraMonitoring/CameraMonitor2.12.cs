@@ -56,7 +56,7 @@ namespace CameraMonitoring
                         // Recording cannot start while monitoring runs, so the start type is kept
                         // and monitoring is stopped. The flag and pending type must be set before
                         // StopMonitoring so they are in place when the stop is handled.
-                        NleeKo31g0 = true;
+                        scheduleStopPending = true;
                         pendingStartAction = startType;
                         StopMonitoring();
                     }
@@ -127,7 +127,7 @@ namespace CameraMonitoring
             if (CanStartActionInternal(confirm, CameraAction.Record) &&
                     CanStartAction(confirm, CameraAction.Record))
             {
-                StartRecording();
+                base.StartRecording();
             }
         }
 
@@ -151,7 +151,7 @@ namespace CameraMonitoring
             // trial-limit reason.
             SetStopType(ActionStopType.UnregisteredVersionLimit);
 
-            StopRecording();
+            base.StopRecording();
         }
 
         /// <summary>
@@ -159,13 +159,13 @@ namespace CameraMonitoring
         /// </summary>
         private void HandleActionStop()
         {
-            ActionStopType actionStopType = get_StopAction();           
+            ActionStopType actionStopType = StopAction;           
             string message;
 
             switch (actionStopType)
             {
                 case ActionStopType.Manual:
-                    gdTeTyakeN = false;
+                    scheduledBroadcastActive = false;
                     RaiseScheduleActionExpired(ScheduleActionStopType.Manual);
                     RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
                         CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStoppedManually),
@@ -173,7 +173,7 @@ namespace CameraMonitoring
                         )));
                     break;
                 case ActionStopType.Scheduled:
-                    gdTeTyakeN = false;
+                    scheduledBroadcastActive = false;
                     RaiseScheduleActionExpired(ScheduleActionStopType.Completed);
                     
                     // A schedule that ended on time but was last stopped manually is logged as a
@@ -198,7 +198,7 @@ namespace CameraMonitoring
                 // This entry carries a link whose text is the purchase message, built with the
                 // same message for display.
                 case ActionStopType.UnregisteredVersionLimit:
-                    gdTeTyakeN = false;
+                    scheduledBroadcastActive = false;
                     RaiseScheduleActionExpired(ScheduleActionStopType.UnregisteredVersionLimit);
 
                     message = string.Format(CultureInfo.CurrentUICulture, 
@@ -214,7 +214,7 @@ namespace CameraMonitoring
                             new fZkfjbe0ZpMxreINXmr.LogLinkBuilder(), null) }
                         )));
                     break;
-                // Unlike the cases above, this case leaves gdTeTyakeN unchanged.
+                // Unlike the cases above, this case leaves scheduledBroadcastActive unchanged.
                 case ActionStopType.PreviewFailure:
                     RaiseScheduleActionExpired(ScheduleActionStopType.PreviewFailed);
                     RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252),

@@ -201,11 +201,11 @@ namespace CameraMonitoring
                 case Cameras.CaptureState.Disconnected:
                 case Cameras.CaptureState.Disconnecting:
                 case Cameras.CaptureState.Stopped:
-                    gdTeTyakeN = true;
+                    scheduledBroadcastActive = true;
                     StartCapture();
                     break;
                 case Cameras.CaptureState.Capturing:
-                    gdTeTyakeN = true;
+                    scheduledBroadcastActive = true;
                     // StartAction is assigned directly here, while the capture and monitoring
                     // paths go through setter methods.
                     StartAction = SecurityMonitorPro.ActionStartType.Scheduled;
@@ -223,14 +223,14 @@ namespace CameraMonitoring
 
                     break;
                 case Cameras.CaptureState.Starting:
-                    gdTeTyakeN = true;
+                    scheduledBroadcastActive = true;
                     break;
             }
         }
 
         public void StopScheduledBroadcasting(SecurityMonitorPro.ScheduleActionStopType e)
         {
-            gdTeTyakeN = false;
+            scheduledBroadcastActive = false;
             lastScheduleStopType = e;
             StopAction = SecurityMonitorPro.ActionStopType.Scheduled;
             // Only an active broadcast is stopped. A broadcast in the Starting state is left as it

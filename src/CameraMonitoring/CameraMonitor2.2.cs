@@ -125,9 +125,9 @@ namespace CameraMonitoring
         public ActionStopType StopType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return ujke9iATl8; }
+            get { return previousStopAction; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { ujke9iATl8 = value; }
+            set { previousStopAction = value; }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -210,9 +210,9 @@ namespace CameraMonitoring
                 isMonitorStopSignaled = false;
                 RaiseResumed();
             }
-            if (gdTeTyakeN && !broadcastPendingStart)
+            if (scheduledBroadcastActive && !broadcastPendingStart)
             {
-                gdTeTyakeN = false;
+                scheduledBroadcastActive = false;
                 RaiseRestarted();
             }
 
@@ -434,7 +434,7 @@ namespace CameraMonitoring
             {
                 TryStartActions(false, ActionStartType.Scheduled);
             }
-            if (gdTeTyakeN)
+            if (scheduledBroadcastActive)
             {
                 StartAction = ActionStartType.Scheduled;
                 base.StartBroadcasting(ReasonForStartingBroadcasting.Command);
@@ -470,12 +470,12 @@ namespace CameraMonitoring
                         {
                             // The one-shot flag picks the start type once and is then cleared, so
                             // later starts fall back to Manual.
-                            SetStartAction(vSkelg5L1E ? ActionStartType.UpdateRestartersOnSettingsLoaded : ActionStartType.Manual);
+                            SetStartAction(isScheduleActive ? ActionStartType.UpdateRestartersOnSettingsLoaded : ActionStartType.Manual);
 
-                            vSkelg5L1E = false;
+                            isScheduleActive = false;
                             SetStartType(ActionStartType.None);
 
-                            blRegxCPOO = e.Reason;
+                            captureStartReason = e.Reason;
                             base.StartMonitoring();
                         }
                     }
@@ -510,7 +510,7 @@ namespace CameraMonitoring
                     // Broadcasting is started only when stopped and no broadcast restart is
                     // pending, and only if a network is available; otherwise the failure is logged
                     // instead.
-                    if ((!gdTeTyakeN) && (BroadcastingStatus == BroadcastingState.Stopped))
+                    if ((!scheduledBroadcastActive) && (BroadcastingStatus == BroadcastingState.Stopped))
                     {
                         StartAction = broadcastRestartPending ? ActionStartType.UpdateRestartersOnSettingsLoaded : ActionStartType.Manual;
                         broadcastRestartPending = false;

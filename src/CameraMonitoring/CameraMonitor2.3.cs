@@ -103,7 +103,7 @@ namespace CameraMonitoring
             // capturing.
             if (e.IsAvailable && Camera.CaptureStatus == CaptureState.Capturing && Camera.Settings.CaptureSettings is IUsbCameraCaptureSettings)
             {
-                if (gdTeTyakeN)
+                if (scheduledBroadcastActive)
                 {
                     if (BroadcastingStatus == BroadcastingState.Failed)
                     {
@@ -315,12 +315,12 @@ namespace CameraMonitoring
             {
                 // The start action takes ApplicationLaunch once, and then the flag is cleared. The
                 // start type is reset to None, unlike in the recording path.
-                SetStartAction(vSkelg5L1E ? ActionStartType.ApplicationLaunch : ActionStartType.Scheduled);
-                vSkelg5L1E = false;
+                SetStartAction(isScheduleActive ? ActionStartType.ApplicationLaunch : ActionStartType.Scheduled);
+                isScheduleActive = false;
                 SetStartType(ActionStartType.None);
 
                 // Start camera monitoring
-                blRegxCPOO = e.Reason;
+                captureStartReason = e.Reason;
                 base.StartMonitoring();
             }
         }

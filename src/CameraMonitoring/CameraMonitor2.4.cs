@@ -289,10 +289,10 @@ namespace CameraMonitoring
                 // own.
                 if (((ICameraProperties)Camera).BroadcastingStatus == BroadcastingState.Broadcasting)
                 {
-                    this.set_StopAction(ActionStopType.ApplicationRegistered);
+                    this.StopAction = ActionStopType.ApplicationRegistered;
                     ((ICameraMethods) Camera).StopBroadcasting(ReasonForStoppingBroadcasting.ApplicationClosing);
 
-                    this.set_StartAction(ActionStartType.ApplicationRegistered);
+                    this.StartAction = ActionStartType.ApplicationRegistered;
                     ((ICameraMethods)Camera).StartBroadcasting(ReasonForStartingBroadcasting.ApplicationOpening);
                 }
 
@@ -561,7 +561,7 @@ namespace CameraMonitoring
             // empty root is not filtered out and is still queued.
             if (root != null)
             {
-                this.QueueLowDiskSpaceNotification(tabToOpen, root);
+                QueueLowDiskSpaceNotification(tabToOpen, root);
             }
         }
 

@@ -203,26 +203,26 @@ namespace CameraMonitoring
 
         public void AddStopped(EventHandler<EventArgs> e)
         {
-            lock (Otuec2Y4Nm)
+            lock (audioAlarmStoppedLock)
             {
-                mwieZDg7we += e;
+                audioAlarmStoppedHandler += e;
             }
         }
 
         public void RemoveStopped(EventHandler<EventArgs> e)
         {
-            lock (Otuec2Y4Nm)
+            lock (audioAlarmStoppedLock)
             {
-                mwieZDg7we -= e;
+                audioAlarmStoppedHandler -= e;
             }
         }
 
         private void RaiseStopped()
         {
-            lock (Otuec2Y4Nm)
+            lock (audioAlarmStoppedLock)
             {
-                if (mwieZDg7we != null)
-                    mwieZDg7we(this, new EventArgs());
+                if (audioAlarmStoppedHandler != null)
+                    audioAlarmStoppedHandler(this, new EventArgs());
             }
         }
 
@@ -264,7 +264,7 @@ namespace CameraMonitoring
 
         public void AddPaused(EventHandler<EventArgs> e)
         {
-            lock (fgdeEy6TAK)
+            lock (audioAlarmCompletedLock)
             {
                 audioAlarmCompletedHandler += e;
             }
@@ -272,7 +272,7 @@ namespace CameraMonitoring
 
         public void RemovePaused(EventHandler<EventArgs> e)
         {
-            lock (fgdeEy6TAK)
+            lock (audioAlarmCompletedLock)
             {
                 audioAlarmCompletedHandler -= e;
             }
@@ -280,7 +280,7 @@ namespace CameraMonitoring
 
         private void RaisePaused()
         {
-            lock (fgdeEy6TAK)
+            lock (audioAlarmCompletedLock)
             {
                 if (audioAlarmCompletedHandler != null)
                     audioAlarmCompletedHandler(this, new EventArgs());
@@ -293,26 +293,26 @@ namespace CameraMonitoring
 
         public void AddResumed(EventHandler<EventArgs> e)
         {
-            lock (WfdeBAcccs)
+            lock (broadcastingStartedLock)
             {
-                vw4eR3acmd += e;
+                broadcastingStartedHandler += e;
             }
         }
 
         public void RemoveResumed(EventHandler<EventArgs> e)
         {
-            lock (WfdeBAcccs)
+            lock (broadcastingStartedLock)
             {
-                vw4eR3acmd -= e;
+                broadcastingStartedHandler -= e;
             }
         }
 
         private void RaiseResumed()
         {
-            lock (WfdeBAcccs)
+            lock (broadcastingStartedLock)
             {
-                if (vw4eR3acmd != null)
-                    vw4eR3acmd(this, new EventArgs());
+                if (broadcastingStartedHandler != null)
+                    broadcastingStartedHandler(this, new EventArgs());
             }
         }
 
@@ -353,7 +353,7 @@ namespace CameraMonitoring
         {
             lock (actionLock)
             {
-                JmdedJMit2 += e;
+                broadcastingStoppedHandler += e;
             }
         }
 
@@ -361,7 +361,7 @@ namespace CameraMonitoring
         {
             lock (actionLock)
             {
-                JmdedJMit2 -= e;
+                broadcastingStoppedHandler -= e;
             }
         }
 
@@ -369,8 +369,8 @@ namespace CameraMonitoring
         {
             lock (actionLock)
             {
-                if (JmdedJMit2 != null)
-                    JmdedJMit2(this, new EventArgs());
+                if (broadcastingStoppedHandler != null)
+                    broadcastingStoppedHandler(this, new EventArgs());
             }
         }
 
@@ -380,7 +380,7 @@ namespace CameraMonitoring
 
         public void AddScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (ptneCEwlTJ)
+            lock (broadcastingIpChangedLock)
             {
                 broadcastingIpChangedHandler += e;
             }
@@ -388,7 +388,7 @@ namespace CameraMonitoring
 
         public void RemoveScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (ptneCEwlTJ)
+            lock (broadcastingIpChangedLock)
             {
                 broadcastingIpChangedHandler -= e;
             }
@@ -396,7 +396,7 @@ namespace CameraMonitoring
 
         private void RaiseScheduleActionExpired(ScheduleActionStopType e)
         {
-            lock (ptneCEwlTJ)
+            lock (broadcastingIpChangedLock)
             {
                 if (broadcastingIpChangedHandler != null)
                     broadcastingIpChangedHandler(this, new BroadcastingEventArgs(e));
@@ -518,9 +518,9 @@ namespace CameraMonitoring
 
             // The flag is cleared before anything else, so the restart below runs at most once for
             // each time it was set, even if starting fails.
-            if (NleeKo31g0)
+            if (scheduleStopPending)
             {
-                NleeKo31g0 = false;
+                scheduleStopPending = false;
                 // While recording has not stopped, the restart is handed to
                 // RestartAfterRecordingStops on its own thread, and only when both the internal
                 // check and the general check allow Monitoring. If either check refuses, nothing

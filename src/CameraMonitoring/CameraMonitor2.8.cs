@@ -24,7 +24,7 @@ namespace CameraMonitoring
 		{
 			// The culture is applied first so the localized strings formatted below match the
 			// user's chosen language.
-			this.ApplyCurrentCulture();
+			ApplyCurrentCulture();
 			base.RaiseMonitoringStartedEvent(e);
 			// The start action recorded before monitoring began decides which log text is written
 			// and whether monitoring is remembered for the next launch.
@@ -54,7 +54,7 @@ namespace CameraMonitoring
 				// The time window is marked open before any other work so scheduled logic sees the
 				// window as active.
 				this.isTimeWindowOpen = true;
-				this.pyeg76V4R2();
+				this.RaisePaused();
 				if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
@@ -102,7 +102,7 @@ namespace CameraMonitoring
 			// message. Restores after a disable, after a shutdown, or after the video resolution
 			// is restored log a restart-with-changes message.
 			case ActionStartType.None:
-				switch (this.blRegxCPOO)
+				switch (this.captureStartReason)
 				{
 				case CaptureStartReason.RestoringAfterDisabled:
 					this.LogRestartWithNewChanges();
@@ -143,9 +143,9 @@ namespace CameraMonitoring
 			}
 			// The capture start reason is used only once and is cleared so the next start does not
 			// reuse it.
-			this.blRegxCPOO = CaptureStartReason.None;
+			this.captureStartReason = CaptureStartReason.None;
 			// The timer is started only when IsFeatureEnabled returns false.
-			if (!this.IsFeatureEnabled())
+			if (!IsFeatureEnabled())
 			{
 				this.StartTimer();
 			}
@@ -178,7 +178,7 @@ namespace CameraMonitoring
 				DialogHelper.ShowPurchaseReminder(PurchaseReminderType.StartingActionsOnCameraDisabledDueToLicenseLimit);
 				return;
 			}
-			this.vSkelg5L1E = false;
+			this.isScheduleActive = false;
 			// The true argument marks this as interactive, so a running recording triggers a
 			// confirmation dialog.
 			this.TryStartActions(true, ActionStartType.Manual);
@@ -305,7 +305,7 @@ namespace CameraMonitoring
 						SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 						fileName
 					});
-					LinkInfo item = this.CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+					LinkInfo item = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 					List<LinkInfo> links = new List<LinkInfo>
 					{
 						item
@@ -330,7 +330,7 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 							fileName
 						});
-						LinkInfo item2 = this.CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo item2 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							item2
@@ -351,7 +351,7 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item3 = this.CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo item3 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							item3
@@ -386,7 +386,7 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item4 = this.CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo item4 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							item4
@@ -416,7 +416,7 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item5 = this.CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo item5 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							item5
@@ -430,7 +430,7 @@ namespace CameraMonitoring
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
-						LinkInfo item6 = this.CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo item6 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							item6
@@ -491,7 +491,7 @@ namespace CameraMonitoring
 				{
 					// When IsActionLimitedInTrial returns false the start is abandoned, even after
 					// the user confirmed the dialog.
-					if (!this.IsActionLimitedInTrial())
+					if (!IsActionLimitedInTrial())
 					{
 						return;
 					}
@@ -533,7 +533,7 @@ namespace CameraMonitoring
 			{
 				// Non-interactive starts (e false) skip this check; only user-initiated starts are
 				// subject to it.
-				if (e && !this.IsActionLimitedInTrial())
+				if (e && !IsActionLimitedInTrial())
 				{
 					return;
 				}

@@ -37,7 +37,7 @@ namespace CameraMonitoring
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void OnTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) {
-            this.ApplyCurrentCulture();
+            ApplyCurrentCulture();
 
             // The timer is stopped first, so the time limit fires at most once per start;
             // StartTimer restarts it.
@@ -101,7 +101,7 @@ namespace CameraMonitoring
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void RaiseRecordingFailedEvent(object sender, Cameras.RecordingFailedEventArgs e) {
-            this.ApplyCurrentCulture();
+            ApplyCurrentCulture();
 
             // A scheduled start that is not mid-restart is reported as stopped before the base
             // handler runs, so listeners see the stop ahead of the failure.
@@ -230,7 +230,7 @@ namespace CameraMonitoring
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void RaiseRecordingStoppedEvent(Cameras.RecordingStoppedEventArgs e) {
-            this.ApplyCurrentCulture();
+            ApplyCurrentCulture();
 
             // The recorder stays subscribed when the graph itself stopped; every other stop reason
             // unsubscribes.
@@ -301,7 +301,7 @@ namespace CameraMonitoring
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void RaiseRecordingCompletedEvent(Cameras.RecordingCompletedEventArgs e) {
-            this.ApplyCurrentCulture();
+            ApplyCurrentCulture();
 
             // The recorder is always unsubscribed on completion, unlike the stop path, which keeps
             // it for a graph stop.

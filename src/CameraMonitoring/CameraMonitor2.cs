@@ -55,9 +55,9 @@ namespace CameraMonitoring
 
 		private IFtpClient ftpClient;
 
-		private readonly AutoResetEvent connectionReadyEvent;
+		private readonly AutoResetEvent connectionReadyEvent = new AutoResetEvent(false);
 
-		private readonly List<LogLinkEntry> pendingLinkEntries;
+		private readonly List<LogLinkEntry> pendingLinkEntries = new List<LogLinkEntry>();
 
 		private bool ftpUploadReset;
 
@@ -67,39 +67,39 @@ namespace CameraMonitoring
 
 		private EventHandler<EventArgs> audioAlarmStartedHandler;
 
-		private readonly object audioAlarmStartedLock;
+		private readonly object audioAlarmStartedLock = new object();
 
 		private EventHandler<EventArgs> audioAlarmStoppedHandler;
 
-		private readonly object audioAlarmStoppedLock;
+		private readonly object audioAlarmStoppedLock = new object();
 
 		private EventHandler<BroadcastingEventArgs> audioAlarmFailedHandler;
 
-		private readonly object audioAlarmFailedLock;
+		private readonly object audioAlarmFailedLock = new object();
 
 		private EventHandler<EventArgs> audioAlarmCompletedHandler;
 
-		private readonly object audioAlarmCompletedLock;
+		private readonly object audioAlarmCompletedLock = new object();
 
 		private EventHandler<EventArgs> broadcastingStartedHandler;
 
-		private readonly object broadcastingStartedLock;
+		private readonly object broadcastingStartedLock = new object();
 
 		private EventHandler<BroadcastingEventArgs> broadcastingFailedHandler;
 
-		private readonly object broadcastingFailedLock;
+		private readonly object broadcastingFailedLock = new object();
 
 		private EventHandler<EventArgs> broadcastingStoppedHandler;
 
-		private readonly object actionLock;
+		private readonly object actionLock = new object();
 
 		private EventHandler<BroadcastingEventArgs> broadcastingIpChangedHandler;
 
-		private readonly object broadcastingIpChangedLock;
+		private readonly object broadcastingIpChangedLock = new object();
 
 		private EventHandler<EventArgs> broadcastingPortSwitchedHandler;
 
-		private readonly object broadcastingPortSwitchedLock;
+		private readonly object broadcastingPortSwitchedLock = new object();
 
 		private bool isScheduleActive;
 
@@ -180,7 +180,7 @@ namespace CameraMonitoring
 
 			// Of the audio alarm events, only the start queues a desktop notification. Stop and
 			// completion are logged only.
-			NotificationManager.QueueNotification(this.CreateAudioAlarmNotification());
+			NotificationManager.QueueNotification(CreateAudioAlarmNotification());
 		}
 
 		/// <summary>
@@ -537,7 +537,7 @@ namespace CameraMonitoring
             this.RaiseWriteLogEntryEvent(eventLogEntryArgs);
             // Port switches also queue a desktop notification, because the broadcasting URL has
             // changed on its own.
-            NotificationManager.QueueNotification(this.CreatePortConflictNotification(this.Settings.DisplayName, e.NewBroadcastingPort));
+            NotificationManager.QueueNotification(CreatePortConflictNotification(this.Settings.DisplayName, e.NewBroadcastingPort));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -553,7 +553,7 @@ namespace CameraMonitoring
 
             // The method returns when IsActionLimitedInTrial is false. In that case StartAction is
             // not touched.
-            if (!this.IsActionLimitedInTrial()) return;
+            if (!IsActionLimitedInTrial()) return;
             
             // StartAction becomes Manual before the network check. If no network is available, it
             // stays Manual even though the broadcast never starts.

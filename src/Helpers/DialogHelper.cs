@@ -1239,9 +1239,8 @@ namespace Helpers
                 if (form.GetWindowType().HasFlag(type))
                 {
                     form.CloseNotification();
+                    break;
                 }
-
-                break;
             }
         }
 
@@ -1568,8 +1567,7 @@ namespace Helpers
         {
             using (var form = new CameraScheduleForm(cameraScheduleToEdit))
             {
-                form.ShowDialog(owner);
-                return form.GetCameraSchedule();
+                return form.ShowDialog(owner) == DialogResult.OK ? form.GetCameraSchedule() : null;
             }
         }
         #endregion

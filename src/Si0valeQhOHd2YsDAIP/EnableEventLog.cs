@@ -7,7 +7,7 @@ namespace Si0valeQhOHd2YsDAIP
 	/// Turns event logging on only when the log already holds entries; an empty log leaves the
 	/// setting untouched.
 	/// </summary>
-	sealed class EnableEventLog : AppEventLog.ICommand
+	class EnableEventLog : AppEventLog.ICommand
 	{
 		public bool CanExecute(CommandArgs e) => true;
 

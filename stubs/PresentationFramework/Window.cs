@@ -1,5 +1,7 @@
 // Stand-in for WPF's PresentationFramework assembly, which Mono does not have. It is copied beside the
 // program at run time (never compiled against) so that classes with fields of these types load.
+[assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
+
 namespace System.Windows
 {
     /// <summary>Stand-in for WPF's window state.</summary>

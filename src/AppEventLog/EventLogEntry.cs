@@ -1,0 +1,10 @@
+namespace AppEventLog
+{
+    /// <summary>
+    /// The camera entry the factories create; the same kind as
+    /// <see cref="vIIDIH1wWDZCU4BcZZN.EventLogEntry"/>, under the name the camera monitor uses.
+    /// </summary>
+    public sealed class EventLogEntry : vIIDIH1wWDZCU4BcZZN.EventLogEntry
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cameras.AudioGrabber
+{
+    /// <summary>Why audio capture failed.</summary>
+    public enum AudioCaptureFailureReason
+    {
+        DeviceFailed,
+        WindowsAudioServicesAreNotRunning
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cameras
+{
+    /// <summary>State of a camera's live audio playback.</summary>
+    public enum AudioPlayerState
+    {
+        None,
+        PlayingAudio,
+        MuteAudio
+    }
+}

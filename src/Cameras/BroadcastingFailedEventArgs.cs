@@ -1,0 +1,9 @@
+namespace Cameras
+{
+    using System;
+
+    /// <summary>Data of a failed broadcast.</summary>
+    public class BroadcastingFailedEventArgs : EventArgs
+    {
+    }
+}

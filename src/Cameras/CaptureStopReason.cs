@@ -1,0 +1,12 @@
+namespace Cameras
+{
+    /// <summary>Why capture was stopped.</summary>
+    public enum CaptureStopReason
+    {
+        None,
+        User,
+        SettingsChanged,
+        ExceptionErrorOccured,
+        Scheduled
+    }
+}

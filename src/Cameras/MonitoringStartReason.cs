@@ -1,0 +1,9 @@
+namespace Cameras
+{
+    /// <summary>Why monitoring was started.</summary>
+    public enum MonitoringStartReason
+    {
+        Started,
+        VideoResolutionRestored
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cameras
+{
+    using System;
+
+    /// <summary>Data of detected motion.</summary>
+    public class MotionDetectedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Cameras.Settings
+{
+    /// <summary>
+    /// How an uploaded photo is renamed.
+    /// </summary>
+    public enum RenamePhotoFileOptions
+    {
+        UseCameraName,
+        AppendTimeStamp,
+        AppendSequenceNumber
+    }
+}

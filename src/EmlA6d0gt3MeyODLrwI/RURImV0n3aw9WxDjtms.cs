@@ -1,0 +1,14 @@
+namespace EmlA6d0gt3MeyODLrwI
+{
+    using DSUtilities.Templates.Wizard;
+
+    /// <summary>
+    /// The file the page after file selection works on, copied there by the file-selection step.
+    /// </summary>
+    public class RURImV0n3aw9WxDjtms : IPageData
+    {
+        public string ImportFileName { get; set; }
+
+        public string ImportFilePath { get; set; }
+    }
+}

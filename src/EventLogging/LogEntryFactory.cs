@@ -1,0 +1,9 @@
+namespace EventLogging
+{
+    /// <summary>
+    /// The entry factory under the name the EventLogging callers use.
+    /// </summary>
+    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    {
+    }
+}

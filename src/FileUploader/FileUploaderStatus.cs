@@ -1,0 +1,9 @@
+namespace FileUploader
+{
+    /// <summary>What a profile's uploader is doing with a file.</summary>
+    public enum FileUploaderStatus
+    {
+        Uploading,
+        FailedToUpload
+    }
+}

@@ -1,0 +1,9 @@
+namespace Logging
+{
+    /// <summary>
+    /// The entry factory under the name the Logging callers use.
+    /// </summary>
+    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace O0YABlmfxTsSB1ERLn
+{
+    /// <summary>
+    /// <see cref="SecurityMonitorPro.CheckConnectionCommand"/> under the name the camera monitor uses.
+    /// </summary>
+    internal sealed class CheckConnectionCommand : SecurityMonitorPro.CheckConnectionCommand
+    {
+    }
+}

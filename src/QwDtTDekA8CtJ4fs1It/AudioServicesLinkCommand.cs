@@ -1,0 +1,9 @@
+namespace QwDtTDekA8CtJ4fs1It
+{
+    /// <summary>
+    /// <see cref="SecurityMonitorPro.AudioServicesLinkCommand"/> under the name the camera monitor uses.
+    /// </summary>
+    internal sealed class AudioServicesLinkCommand : SecurityMonitorPro.AudioServicesLinkCommand
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace SMPCustomControls
+{
+    /// <summary>
+    /// The reading direction of a <see cref="DSPanel"/>'s text.
+    /// </summary>
+    public enum Direction
+    {
+        LeftToRight,
+        RightToLeft
+    }
+}

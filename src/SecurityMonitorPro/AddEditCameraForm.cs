@@ -1,0 +1,175 @@
+namespace SecurityMonitorPro
+{
+    using System;
+    using System.Drawing;
+    using System.Linq;
+    using System.Windows.Forms;
+    using Application;
+    using Cameras;
+    using Cameras.Settings;
+    using Cameras.Settings.Ex;
+    using Navigation;
+
+    /// <summary>
+    /// Adds a USB or IP camera, or edits a copy of a camera's settings: its name and capture
+    /// source, monitoring, recording, photos, broadcasting and preview.
+    /// </summary>
+    internal class AddEditCameraForm : PlainDialog
+    {
+        private readonly ICameraSettings settings;
+
+        private readonly bool isNew;
+
+        private readonly TabControl tabs;
+
+        private readonly TabPage generalPage;
+
+        private readonly TabPage previewPage;
+
+        private readonly TextBox displayName = new TextBox { Dock = DockStyle.Top };
+
+        private readonly PropertyGrid captureGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, HelpVisible = false };
+
+        /// <summary>Opens the dialog to add a new camera.</summary>
+        public AddEditCameraForm()
+            : this(CameraSettingsFactoryEx.Instance.CreateCameraSettings(), null, true)
+        {
+        }
+
+        /// <summary>Opens the dialog on a copy of a camera's settings.</summary>
+        public AddEditCameraForm(ICameraSettings settingsClone, Image previewFrame)
+            : this(settingsClone, previewFrame, false)
+        {
+        }
+
+        private AddEditCameraForm(ICameraSettings settings, Image previewFrame, bool isNew)
+            : base(isNew ? "Add camera" : "Camera settings - " + settings.DisplayName, 520, 480)
+        {
+            this.settings = settings;
+            this.isNew = isNew;
+            tabs = AddBody(new TabControl());
+            generalPage = new TabPage("General");
+            generalPage.Controls.Add(captureGrid);
+            if (previewFrame != null)
+            {
+                generalPage.Controls.Add(new PictureBox { Image = previewFrame, Dock = DockStyle.Bottom, Height = 120, SizeMode = PictureBoxSizeMode.Zoom });
+            }
+
+            if (isNew)
+            {
+                var kind = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 28 };
+                var usb = new RadioButton { Text = "USB camera", Checked = !(settings.CaptureSettings is IIPCameraCaptureSettings), AutoSize = true };
+                var ip = new RadioButton { Text = "IP camera", Checked = settings.CaptureSettings is IIPCameraCaptureSettings, AutoSize = true };
+                usb.CheckedChanged += (s, e) => SetCaptureKind(ip.Checked);
+                kind.Controls.AddRange(new Control[] { usb, ip });
+                generalPage.Controls.Add(kind);
+            }
+
+            generalPage.Controls.Add(displayName);
+            generalPage.Controls.Add(new Label { Text = "Camera name", Dock = DockStyle.Top, Height = 18 });
+            displayName.Text = settings.DisplayName;
+            captureGrid.SelectedObject = settings.CaptureSettings;
+            tabs.TabPages.Add(generalPage);
+            AddPage("Monitoring", settings.MonitoringSettings);
+            AddPage("Recording", settings.RecordingSettings);
+            AddPage("Photos", settings.PhotoSettings);
+            AddPage("Broadcasting", settings.BroadcastingSettings);
+            previewPage = AddPage("Preview", settings.RotationSettings);
+            AddOkCancel();
+        }
+
+        /// <summary>The camera added, once the dialog has closed with OK in add mode.</summary>
+        public ICamera Camera { get; private set; }
+
+        /// <summary>The edited settings after OK; otherwise null.</summary>
+        public ICameraSettings CameraSettings => Result(settings);
+
+        /// <summary>Shows the page a link or menu asked for.</summary>
+        public void SelectTab(ActivationMode tab)
+        {
+            tabs.SelectedTab = tab == ActivationMode.GridLayout ? previewPage : generalPage;
+        }
+
+        protected override string ValidateInput()
+        {
+            var name = displayName.Text.Trim();
+            if (name.Length == 0)
+            {
+                return "Enter the camera's name.";
+            }
+
+            if (CameraManager.Cameras.Any(c => c.Settings.Id != settings.Id && string.Equals(c.Settings.DisplayName, name, StringComparison.OrdinalIgnoreCase)))
+            {
+                return "Another camera has this name.";
+            }
+
+            var error = CheckCapture(settings.CaptureSettings) ?? MotionDetectionForm.Check(settings.MonitoringSettings)
+                ?? RecordingSettingsForm.Check(settings.RecordingSettings) ?? TriggerAndActionsForm.Check(settings.PhotoSettings);
+            if (error != null)
+            {
+                return error;
+            }
+
+            var broadcasting = settings.BroadcastingSettings;
+            if (broadcasting.Port < 1 || broadcasting.Port > 65535)
+            {
+                return "The broadcasting port must be between 1 and 65535.";
+            }
+
+            if (broadcasting.MaxConcurrentViewers < 1 || broadcasting.MaxConcurrentViewers > 5)
+            {
+                return "Between 1 and 5 viewers can watch a broadcast.";
+            }
+
+            settings.DisplayName = name;
+            return settings.CaptureSettings is IIPCameraCaptureSettings && !CameraManager.ConfirmIpCameraAdd(settings)
+                ? "Another camera uses this address." : null;
+        }
+
+        protected override void OnAccepted()
+        {
+            if (isNew)
+            {
+                CameraManager.NormalizeCameraName(settings);
+                Camera = CameraFactory.Instance.CreateCamera(settings);
+            }
+        }
+
+        /// <summary>Returns null when a camera's capture source is complete, otherwise what is missing.</summary>
+        internal static string CheckCapture(ICameraCaptureSettings capture)
+        {
+            if (capture is IIPCameraCaptureSettings ip)
+            {
+                if (string.IsNullOrWhiteSpace(ip.Url) && string.IsNullOrWhiteSpace(ip.IPAddress))
+                {
+                    return "Enter the IP camera's address or picture URL.";
+                }
+
+                if (!string.IsNullOrWhiteSpace(ip.Url) && !Uri.IsWellFormedUriString(ip.Url, UriKind.Absolute))
+                {
+                    return "The picture URL is not a complete address.";
+                }
+
+                return ip.HttpPort < 1 || ip.HttpPort > 65535 || ip.RtspPort < 1 || ip.RtspPort > 65535
+                    ? "The camera's ports must be between 1 and 65535." : null;
+            }
+
+            return capture is IUsbCameraCaptureSettings usb && string.IsNullOrWhiteSpace(usb.VideoDeviceName)
+                ? "Enter the USB camera's device name." : null;
+        }
+
+        private void SetCaptureKind(bool ip)
+        {
+            settings.CaptureSettings = ip ? (ICameraCaptureSettings)new IPCameraCaptureSettings() : new UsbCameraCaptureSettings();
+            captureGrid.SelectedObject = settings.CaptureSettings;
+        }
+
+        private TabPage AddPage(string title, object shown)
+        {
+            var page = new TabPage(title);
+            page.Controls.Add(new PropertyGrid { SelectedObject = shown, Dock = DockStyle.Fill, ToolbarVisible = false, HelpVisible = false });
+            tabs.TabPages.Add(page);
+            return page;
+        }
+    }
+}

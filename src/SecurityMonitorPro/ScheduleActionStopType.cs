@@ -1,0 +1,12 @@
+namespace SecurityMonitorPro
+{
+    /// <summary>How a scheduled action ended.</summary>
+    public enum ScheduleActionStopType
+    {
+        Completed,
+        Manual,
+        CameraSettingsUpdated,
+        UnregisteredVersionLimit,
+        PreviewFailed
+    }
+}

@@ -1,0 +1,10 @@
+namespace Si0valeQhOHd2YsDAIP
+{
+    /// <summary>
+    /// The "enable event logging" link: <see cref="EnableEventLog"/> under the name the main
+    /// form uses.
+    /// </summary>
+    sealed class SettingsLinkAction : EnableEventLog
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace WMp2kW6rlNXQsoUEq4
+{
+    /// <summary>
+    /// The string table as the files importing this namespace reach it; every lookup is the
+    /// resource library's own.
+    /// </summary>
+    public static class StringLookup
+    {
+        public static string GetString(int id)
+        {
+            return Resources2.StringLookup.GetString(id);
+        }
+
+        public static string cDlO19JtLvx(int id)
+        {
+            return Resources2.StringLookup.GetString(id);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace fZkfjbe0ZpMxreINXmr
+{
+    using AppEventLog;
+    using Helpers;
+
+    /// <summary>
+    /// The purchase link of a trial-limit entry: opens the purchase dialog.
+    /// </summary>
+    internal sealed class LogLinkBuilder : ICommand
+    {
+        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsShuttingDown();
+
+        public void Execute(CommandArgs e)
+        {
+            DialogHelper.ShowPurchaseNowDialog(DialogHelper.MainForm);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace inkhxUw0eHIk324FqBG
+{
+    /// <summary>
+    /// The settings provider as the files importing this namespace reach it: the program's one
+    /// provider.
+    /// </summary>
+    public static class SettingsProvider
+    {
+        public static ApplicationHost.SettingsProvider GetInstance()
+        {
+            return ApplicationHost.SettingsProvider.GetInstance();
+        }
+
+        public static ApplicationHost.SettingsProvider qs8OhwP4Tq()
+        {
+            return ApplicationHost.SettingsProvider.GetInstance();
+        }
+    }
+}

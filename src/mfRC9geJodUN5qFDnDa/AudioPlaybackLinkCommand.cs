@@ -1,0 +1,9 @@
+namespace mfRC9geJodUN5qFDnDa
+{
+    /// <summary>
+    /// <see cref="SecurityMonitorPro.AudioPlaybackLinkCommand"/> under the name the camera monitor uses.
+    /// </summary>
+    internal sealed class AudioPlaybackLinkCommand : SecurityMonitorPro.AudioPlaybackLinkCommand
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace vIIDIH1wWDZCU4BcZZN
+{
+    using AppEventLog;
+    using SecurityMonitorPro;
+
+    /// <summary>
+    /// A plain log entry that belongs to one camera.
+    /// </summary>
+    public class EventLogEntry : LogEntry, ICameraLogEntry
+    {
+        public int CameraId { get; set; }
+    }
+}

@@ -1,0 +1,315 @@
+namespace CameraMonitor.Tests
+{
+    using System;
+    using System.Diagnostics;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.IO;
+    using System.Net;
+    using System.Net.Sockets;
+    using System.Threading;
+    using Cameras;
+    using Cameras.Gdip;
+    using Cameras.Settings;
+    using Cameras.Settings.Ex;
+    using FrameRecorder;
+    using Monitoring2;
+    using Xunit;
+
+    /// <summary>
+    /// The monitoring base class over the stand-in camera, fed by a local HTTP server serving a
+    /// picture as an IP camera would.
+    /// </summary>
+    public sealed class CameraEngineTests : IDisposable
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "camera-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly string servedFolder;
+        private readonly int serverPort = FreePort();
+        private readonly Process server;
+        private TestMonitor monitor;
+
+        public CameraEngineTests()
+        {
+            servedFolder = Path.Combine(folder, "served");
+            Directory.CreateDirectory(servedFolder);
+            ServePicture(Color.Black);
+            server = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {servedFolder}")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            });
+            // Bounded wait until the server answers.
+            for (int i = 0; i < 50 && !ServerAnswers(); i++)
+                Thread.Sleep(100);
+        }
+
+        public void Dispose()
+        {
+            monitor?.Dispose();
+            if (!server.HasExited)
+                server.Kill();
+            server.Dispose();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void MotionRunsRecordingAndPhotoActions()
+        {
+            var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
+            settings.MonitoringSettings.EnableVideoRecording = true;
+            settings.MonitoringSettings.EnableTakePhoto = true;
+            monitor = StartCapturing(settings);
+            monitor.StartMonitoring();
+            Assert.Equal(MonitoringState.Monitoring, monitor.MonitoringStatus);
+
+            // An unchanged picture is no motion.
+            Assert.False(monitor.Motion.WaitOne(TimeSpan.FromSeconds(1)));
+            ServePicture(Color.White);
+            Assert.True(monitor.Motion.WaitOne(Wait), "motion not detected");
+
+            Assert.True(monitor.Completed.WaitOne(Wait), "recording did not complete");
+            AssertJpegFile(monitor.RecordingFile);
+            Assert.StartsWith(Path.Combine(settings.RecordingFolder, "Door"), monitor.RecordingFile);
+            Assert.Equal(RecordingState.None, monitor.RecordingStatus);
+
+            Assert.True(monitor.PhotoActionCompleted.WaitOne(Wait), "photo action did not complete");
+            Assert.Equal(PhotoCaptureReason.MotionTriggered, monitor.PhotoReason);
+            AssertJpegFile(monitor.PhotoFile);
+            Assert.True(monitor.PhotosTaken > 0);
+        }
+
+        [Fact]
+        public void UnreachableCameraRaisesCaptureFailed()
+        {
+            var settings = CreateSettings($"http://127.0.0.1:{FreePort()}/frame.png");
+            monitor = new TestMonitor(CreateCamera(settings));
+            monitor.StartCapture();
+            Assert.True(monitor.CaptureFailure.WaitOne(Wait), "capture failure not raised");
+            Assert.Equal(CaptureState.Failed, monitor.CaptureStatus);
+            Assert.Equal(Cameras.FrameGrabber.CaptureFailureReason.ConnectionFailed, monitor.CaptureFailureReason);
+        }
+
+        [Fact]
+        public void ManualRecordingStopIsNotCompletion()
+        {
+            monitor = StartCapturing(CreateSettings($"http://127.0.0.1:{serverPort}/frame.png"));
+            monitor.StartRecording();
+            Assert.Equal(RecordingState.Recording, monitor.RecordingStatus);
+            Thread.Sleep(500);
+            monitor.StopRecording();
+            Assert.True(monitor.Stopped.WaitOne(Wait));
+            Assert.False(monitor.Completed.WaitOne(0));
+            Assert.Equal(RecordingState.Stopped, monitor.RecordingStatus);
+            AssertJpegFile(monitor.RecordingFile);
+        }
+
+        [Fact]
+        public void IntervalMonitoringTakesPhotosWithoutMotion()
+        {
+            var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
+            settings.MonitoringSettings.MonitoringType = MonitoringType.RegularInterval;
+            settings.MonitoringSettings.Interval = 1;
+            settings.MonitoringSettings.EnableVideoRecording = false;
+            settings.MonitoringSettings.EnableTakePhoto = true;
+            monitor = StartCapturing(settings);
+            monitor.StartMonitoring();
+            Assert.True(monitor.Photo.WaitOne(Wait), "no photo at the interval");
+            Assert.Equal(PhotoCaptureReason.Interval, monitor.PhotoReason);
+            Assert.False(monitor.Motion.WaitOne(0));
+
+            monitor.StopMonitoring();
+            Assert.Equal(MonitoringState.Stopped, monitor.MonitoringStatus);
+        }
+
+        [Fact]
+        public void PhotoIntoUnusableFolderFails()
+        {
+            var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
+            settings.MonitoringSettings.EnableVideoRecording = false;
+            settings.MonitoringSettings.EnableTakePhoto = true;
+            // The media folder's path runs through a file, so the folder cannot be made.
+            var file = Path.Combine(folder, "file");
+            File.WriteAllText(file, string.Empty);
+            settings.RecordingFolder = Path.Combine(file, "media");
+            monitor = StartCapturing(settings);
+            monitor.StartMonitoring();
+            ServePicture(Color.White);
+            Assert.True(monitor.PhotoFailure.WaitOne(Wait), "photo failure not raised");
+            Assert.Equal(TakePhotoFailureReason.MediaFolderUnavailable, monitor.PhotoFailureReason);
+            Assert.False(monitor.Photo.WaitOne(0));
+        }
+
+        [Fact]
+        public void BroadcastingServesTheLatestFrame()
+        {
+            var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
+            settings.BroadcastingSettings.BroadcastingIpAddress = "127.0.0.1";
+            settings.BroadcastingSettings.Port = FreePort();
+            monitor = StartCapturing(settings);
+            monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual);
+            Assert.Equal(BroadcastingState.Broadcasting, monitor.BroadcastingStatus);
+
+            using (var client = new WebClient())
+            using (var image = Image.FromStream(new MemoryStream(client.DownloadData($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/"))))
+                Assert.Equal(new Size(80, 60), image.Size);
+
+            monitor.StopBroadcasting(ReasonForStoppingBroadcasting.Manual);
+            Assert.Equal(BroadcastingState.Stopped, monitor.BroadcastingStatus);
+        }
+
+        private ICameraSettings CreateSettings(string url)
+        {
+            var settings = CameraSettingsFactoryEx.Instance.CreateCameraSettings();
+            settings.DisplayName = "Door";
+            settings.RecordingFolder = Path.Combine(folder, "media");
+            settings.CaptureSettings = new IPCameraCaptureSettings { Url = url };
+            settings.MonitoringSettings.MonitoringType = MonitoringType.MotionDetection;
+            settings.MonitoringSettings.MotionTrigger = 10;
+            settings.MonitoringSettings.IntervalToSuppressMotionDetection = 0;
+            settings.MonitoringSettings.EnableAudioAlarm = false;
+            settings.RecordingSettings.RecordingDuration = 1;
+            return settings;
+        }
+
+        private static IGdipCamera CreateCamera(ICameraSettings settings)
+        {
+            CameraFactory.InitializeFactory(RecorderFactory.Instance);
+            return (IGdipCamera)CameraFactory.Instance.CreateCamera(settings);
+        }
+
+        private static TestMonitor StartCapturing(ICameraSettings settings)
+        {
+            var testMonitor = new TestMonitor(CreateCamera(settings));
+            testMonitor.StartCapture();
+            Assert.True(testMonitor.Capturing.WaitOne(Wait), "capture did not start");
+            Assert.Equal(CaptureState.Capturing, testMonitor.CaptureStatus);
+            return testMonitor;
+        }
+
+        private void ServePicture(Color color)
+        {
+            using (var bitmap = new Bitmap(80, 60))
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                    graphics.Clear(color);
+                var temp = Path.Combine(folder, "frame.tmp");
+                bitmap.Save(temp, ImageFormat.Png);
+                File.Copy(temp, Path.Combine(servedFolder, "frame.png"), true);
+            }
+        }
+
+        private bool ServerAnswers()
+        {
+            try
+            {
+                using (var client = new WebClient())
+                    client.DownloadData($"http://127.0.0.1:{serverPort}/frame.png");
+                return true;
+            }
+            catch (WebException)
+            {
+                return false;
+            }
+        }
+
+        private static void AssertJpegFile(string path)
+        {
+            Assert.True(File.Exists(path), path);
+            var bytes = File.ReadAllBytes(path);
+            Assert.True(bytes.Length > 2 && bytes[0] == 0xFF && bytes[1] == 0xD8, "not a JPEG: " + path);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Records what the monitor raises.</summary>
+        private sealed class TestMonitor : CameraMonitorBase
+        {
+            public readonly AutoResetEvent Capturing = new AutoResetEvent(false);
+            public readonly AutoResetEvent CaptureFailure = new AutoResetEvent(false);
+            public readonly AutoResetEvent Motion = new AutoResetEvent(false);
+            public readonly AutoResetEvent Completed = new AutoResetEvent(false);
+            public readonly AutoResetEvent Stopped = new AutoResetEvent(false);
+            public readonly AutoResetEvent Photo = new AutoResetEvent(false);
+            public readonly AutoResetEvent PhotoActionCompleted = new AutoResetEvent(false);
+            public readonly AutoResetEvent PhotoFailure = new AutoResetEvent(false);
+
+            public TestMonitor(IGdipCamera camera)
+                : base(camera)
+            {
+                MotionDetected += (sender, e) => Motion.Set();
+            }
+
+            public string RecordingFile { get; private set; }
+
+            public string PhotoFile { get; private set; }
+
+            public PhotoCaptureReason PhotoReason { get; private set; }
+
+            public int PhotosTaken { get; private set; }
+
+            public TakePhotoFailureReason PhotoFailureReason { get; private set; }
+
+            protected override void RaiseCaptureStartedEvent(CaptureStartedEventArgs e)
+            {
+                base.RaiseCaptureStartedEvent(e);
+                Capturing.Set();
+            }
+
+            protected override void RaiseCaptureFailedEvent(CaptureFailedEventArgs e)
+            {
+                base.RaiseCaptureFailedEvent(e);
+                CaptureFailure.Set();
+            }
+
+            protected override void RaiseRecordingCompletedEvent(RecordingCompletedEventArgs e)
+            {
+                base.RaiseRecordingCompletedEvent(e);
+                RecordingFile = e.RecordingFileFullName;
+                Completed.Set();
+            }
+
+            protected override void RaiseRecordingStoppedEvent(RecordingStoppedEventArgs e)
+            {
+                base.RaiseRecordingStoppedEvent(e);
+                RecordingFile = e.RecordingFileFullName;
+                Stopped.Set();
+            }
+
+            protected override void RaisePhotoTakenEvent(PhotoTakenEventArgs e)
+            {
+                base.RaisePhotoTakenEvent(e);
+                PhotoFile = e.FileFullName;
+                PhotoReason = e.PhotoCaptureReason;
+                Photo.Set();
+            }
+
+            protected override void RaiseTakePhotoActionCompletedEvent(TakePhotoActionCompletedEventArgs e)
+            {
+                PhotosTaken = e.NumberOfPhotos;
+                PhotoActionCompleted.Set();
+            }
+
+            protected override void RaiseTakePhotoFailedEvent(TakePhotoFailedEventArgs e)
+            {
+                PhotoFailureReason = e.TakePhotoFailureReason;
+                PhotoFailure.Set();
+            }
+        }
+    }
+}

@@ -1,0 +1,185 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Licensing;
+using Licensing2;
+using SecurityMonitorPro.StringResource;
+using Xunit;
+
+namespace CameraMonitor.Tests
+{
+    public class LicensingTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "lic-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private string WriteLicenseFile(DateTime firstStart, string serialKey = null)
+        {
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "License.xml");
+            new XElement("License",
+                new XElement("FirstStart", firstStart.ToString("o", CultureInfo.InvariantCulture)),
+                serialKey == null ? null : new XElement("SerialKey", serialKey),
+                serialKey == null ? null : new XElement("UserName", "someone")).Save(path);
+            return path;
+        }
+
+        [Fact]
+        public void FreshMachineIsUnregisteredTrialWithLimits()
+        {
+            string path = Path.Combine(folder, "License.xml");
+            var service = new LicenseService();
+
+            Assert.True(service.Load(new LicenseFile(path)));
+
+            Assert.True(File.Exists(path));
+            Assert.False(service.IsRegistered());
+            Assert.False(service.IsFeatureEnabled());
+            Assert.False(service.LicenseValid());
+            Assert.False(service.IsLicensed());
+            Assert.Equal(0, service.GetLicenseInformation().NumberOfActivatedCameras);
+            Assert.False(service.IsTrialExpired());
+        }
+
+        [Fact]
+        public void TrialStartIsKeptAcrossStarts()
+        {
+            string path = Path.Combine(folder, "License.xml");
+            new LicenseService().Load(new LicenseFile(path));
+            var first = new LicenseFile(path);
+            first.Load();
+            var second = new LicenseFile(path);
+            second.Load();
+
+            Assert.Equal(first.FirstStart, second.FirstStart);
+        }
+
+        [Fact]
+        public void ExpiredTrialRaisesTrialEndedOnce()
+        {
+            var service = new LicenseService();
+            Assert.True(service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow.AddDays(-(LicenseService.TrialDays + 1))))));
+            int raised = 0;
+            service.AddTrialEndedHandler((sender, e) => raised++);
+
+            service.CheckTrial();
+            service.CheckTrial();
+
+            Assert.True(service.IsTrialExpired());
+            Assert.Equal(1, raised);
+        }
+
+        [Fact]
+        public void RunningTrialDoesNotEnd()
+        {
+            var service = new LicenseService();
+            service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow.AddDays(-(LicenseService.TrialDays - 1)))));
+            int raised = 0;
+            service.AddTrialEndedHandler((sender, e) => raised++);
+
+            service.CheckTrial();
+
+            Assert.Equal(0, raised);
+        }
+
+        [Fact]
+        public void ClockBeforeFirstStartCountsAsExpired()
+        {
+            var service = new LicenseService();
+            service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow.AddDays(2))));
+
+            Assert.True(service.IsTrialExpired());
+        }
+
+        [Fact]
+        public void ActivationIsRefused()
+        {
+            string path = Path.Combine(folder, "License.xml");
+            var service = new LicenseService();
+            service.Load(new LicenseFile(path));
+            int changed = 0;
+            service.AddValidLicenseFoundHandler((sender, e) => changed++);
+
+            Assert.False(service.Activate("04-ABCD-EFGH-IJKL", "someone", out string refusal));
+
+            Assert.False(string.IsNullOrEmpty(refusal));
+            Assert.False(service.IsRegistered());
+            Assert.Equal(0, changed);
+            Assert.Null(XDocument.Load(path).Root.Element("SerialKey"));
+        }
+
+        [Fact]
+        public void MalformedSerialKeyIsRejected()
+        {
+            var service = new LicenseService();
+
+            Assert.False(service.Activate("XY", "someone", out string refusal));
+            Assert.False(service.Activate(null, "someone", out refusal));
+            Assert.False(string.IsNullOrEmpty(refusal));
+        }
+
+        [Fact]
+        public void SerialKeyWrittenIntoFileDoesNotRegister()
+        {
+            var service = new LicenseService();
+
+            Assert.True(service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow, "32-ABCD-EFGH"))));
+
+            Assert.False(service.IsRegistered());
+            Assert.Equal(0, service.GetLicensedInformation().NumberOfActivatedCameras);
+        }
+
+        [Fact]
+        public void DamagedLicenseFileFailsToLoad()
+        {
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "License.xml");
+            File.WriteAllText(path, "<License><FirstStart>not a date</FirstStart></License>");
+
+            Assert.False(new LicenseService().Load(new LicenseFile(path)));
+        }
+
+        [Fact]
+        public void CameraCountComesFromSerialPrefix()
+        {
+            Assert.Equal(16, LicenseService.GetCameraCountFromPrefix("16"));
+            Assert.Equal(0, LicenseService.GetCameraCountFromPrefix("AB"));
+        }
+
+        [Fact]
+        public void HiddenStringsGiveTheirIdAndFormatSafely()
+        {
+            Assert.Equal("2252", Resources2.StringLookup.GetString(2252));
+            Assert.Equal("4236", Resources2.StringLookup.cDlO19JtLvx(4236));
+            Assert.Equal("57582", Resources2.StringLookup.Get(57582));
+            Assert.Equal("2252", string.Format(Resources2.StringLookup.GetString(2252), "camera", "text"));
+        }
+
+        [Fact]
+        public void EveryNamedTextIsAValidFormat()
+        {
+            var args = Enumerable.Range(0, 10).Select(i => (object)("a" + i)).ToArray();
+            foreach (Type type in new[] { typeof(Strings), typeof(AppLocalization) })
+            {
+                foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Static))
+                {
+                    string text = (string)property.GetValue(null);
+                    Assert.False(string.IsNullOrWhiteSpace(text), property.Name);
+                    string.Format(text, args);
+                }
+            }
+
+            Assert.Equal("cam: stopped", string.Format(Strings.FormatColonAnd, "cam", "stopped"));
+        }
+    }
+}
