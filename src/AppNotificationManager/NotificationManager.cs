@@ -1,8 +1,8 @@
 namespace AppNotificationManager
 {
     using System;
-    using System.Collections.Generic;
     using System.Threading;
+    using Notifications2;
 
     /// <summary>
     /// Queues notifications and hands them to the main window one at a time. The shown one stays
@@ -12,7 +12,7 @@ namespace AppNotificationManager
     public static class NotificationManager
     {
         private static readonly object syncLock = new object();
-        private static readonly List<Notification> queue = new List<Notification>();
+        private static readonly NotificationQueue queue = new NotificationQueue();
         private static readonly Timer resolvedCheckTimer = new Timer(CheckCurrentResolved, null, 1000, 1000);
         private static Notification current;
         private static bool enabled;
@@ -39,11 +39,7 @@ namespace AppNotificationManager
         public static void QueueNotification(Notification notification)
         {
             lock (syncLock)
-            {
-                if (IsSameAs(current, notification) || queue.Exists(n => IsSameAs(n, notification)))
-                    return;
-                queue.Add(notification);
-            }
+                queue.Add(notification, current);
             ShowNext();
         }
 
@@ -55,12 +51,6 @@ namespace AppNotificationManager
             ShowNext();
         }
 
-        private static bool IsSameAs(Notification shown, Notification notification)
-        {
-            return shown != null && shown.GetType() == notification.GetType()
-                && shown.Message?.Description == notification.Message?.Description;
-        }
-
         private static void ShowNext()
         {
             Notification next;
@@ -68,11 +58,9 @@ namespace AppNotificationManager
             {
                 if (!enabled || current != null)
                     return;
-                queue.RemoveAll(n => n.IsResolved());
-                if (queue.Count == 0)
+                next = current = queue.TakeNext();
+                if (next == null)
                     return;
-                next = current = queue[0];
-                queue.RemoveAt(0);
             }
             ShowNotificationRequested?.Invoke(null, new ShowNotificationRequestedEventArgs(next));
         }

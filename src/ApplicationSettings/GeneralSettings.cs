@@ -2,6 +2,7 @@ namespace ApplicationSettings
 {
     using System;
     using System.IO;
+    using System.Runtime.Serialization;
     using System.Windows.Forms;
     using SettingsContract;
 
@@ -37,7 +38,15 @@ namespace ApplicationSettings
 
         public int CycleCamerasInterval { get; set; } = 10;
 
-        public Keys HiddenModeHotkey { get; set; } = Keys.Control | Keys.Alt | Keys.H;
+        /// <summary>Stored as its number: key combinations are not names of the Keys enum.</summary>
+        [IgnoreDataMember]
+        public Keys HiddenModeHotkey
+        {
+            get => (Keys)HiddenModeHotkeyValue;
+            set => HiddenModeHotkeyValue = (int)value;
+        }
+
+        public int HiddenModeHotkeyValue { get; set; } = (int)(Keys.Control | Keys.Alt | Keys.H);
 
         public bool MaximizeApplicationWhenMotionDetected { get; set; }
 

@@ -6,7 +6,7 @@ namespace AuthenticationManager
     /// <summary>
     /// Asks for the program's lock password; OK is accepted only for the right password.
     /// </summary>
-    public class AuthenticationDialog : PlainDialog
+    internal class AuthenticationDialog : PlainDialog
     {
         private readonly string password;
 
@@ -20,13 +20,6 @@ namespace AuthenticationManager
             body.Controls.Add(passwordBox);
             body.Controls.Add(new Label { Text = "Enter the password to unlock the program:", Dock = DockStyle.Top });
             AddOkCancel();
-        }
-
-        /// <summary>The password typed so far.</summary>
-        internal string EnteredPassword
-        {
-            get { return passwordBox.Text; }
-            set { passwordBox.Text = value; }
         }
 
         protected override string ValidateInput()

@@ -479,7 +479,7 @@ namespace CameraActionDialogs
                 // Each case copies one part of the source camera's settings into TargetSettings.
                 // The action text of a selected entry is compared with these labels exactly, and
                 // text that matches no label copies nothing.
-                case "IEEERemainder":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionAudioAlarm:
                 {
                     this.TargetSettings.MonitoringSettings.EnableAudioAlarm = source.MonitoringSettings.EnableAudioAlarm;
                     // Each settings part is cloned so that TargetSettings gets its own object
@@ -488,21 +488,21 @@ namespace CameraActionDialogs
                     return;
                 }
 
-                case "СоздатьК":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionVideoRecordings:
                 {
                     this.TargetSettings.MonitoringSettings.EnableVideoRecording = source.MonitoringSettings.EnableVideoRecording;
                     this.TargetSettings.RecordingSettings = (Cameras.Settings.IRecordingSettings)(source.RecordingSettings.Clone());
                     return;
                 }
 
-                case "ApplicationJavascriptException":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionLabels:
                 {
                     this.TargetSettings.MonitoringSettings.EnableMotionAreaHighlighting = source.MonitoringSettings.EnableMotionAreaHighlighting;
                     this.TargetSettings.PreviewSettings = (Cameras.Settings.ICameraPreviewSettings)(source.PreviewSettings.Clone());
                     return;
                 }
 
-                case "events":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionActions:
                 {
                     // This replaces the whole MonitoringSettings object, including every Enable
                     // flag the other cases set. The order of the selected list therefore matters:
@@ -512,21 +512,21 @@ namespace CameraActionDialogs
                     return;
                 }
 
-                case "Meeting_Spaces":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionTakePhotos:
                 {
                     this.TargetSettings.MonitoringSettings.EnableTakePhoto = source.MonitoringSettings.EnableTakePhoto;
                     this.TargetSettings.PhotoSettings = (Cameras.Settings.IPhotoSettings)(source.PhotoSettings.Clone());
                     return;
                 }
 
-                case "Column":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionEmailSettings:
                 {
                     this.TargetSettings.MonitoringSettings.EnableEmailNotification = source.MonitoringSettings.EnableEmailNotification;
                     this.TargetSettings.EmailSettings = (Cameras.Settings.IEmailSettings)(source.EmailSettings.Clone());
                     return;
                 }
 
-                case "fakeErrorObj":
+                case string _ when action == SecurityMonitorPro.StringResource.Strings.CameraActionLaunchProgram:
                 {
                     this.TargetSettings.MonitoringSettings.EnableLaunchProgram = source.MonitoringSettings.EnableLaunchProgram;
                     this.TargetSettings.LaunchProgramSettings = (Cameras.Settings.ILaunchProgramSettings)(source.LaunchProgramSettings.Clone());

@@ -319,7 +319,7 @@ namespace CameraMonitor
             if (activeWindow != null)
             {
                 // A detached camera window is not focused from here.
-                if (!IsWindowDetached(activeWindow.Guid))
+                if (!ContainsDetachedEntry(activeWindow.Guid))
                 {
                     activeWindow.Focus();
                 }
@@ -362,7 +362,7 @@ namespace CameraMonitor
             if (WindowState == FormWindowState.Minimized)
             {
                 isminimized = true;
-                WindowState = GetRestoreWindowState();
+                WindowState = GetNormalWindowState();
             }
 
             string password = SettingsProvider.GetInstance().GetSettings().GeneralSettings.AppLockPassword;

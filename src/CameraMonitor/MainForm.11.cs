@@ -21,6 +21,7 @@ using FtpUploadCommands;
 using Helpers;
 using PreviewLayoutManager;
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 using Timer = System.Timers.Timer;
 
 #endregion
@@ -65,6 +66,15 @@ namespace CameraMonitor
                 debounceTimers.Add(uploadProfile.Guid, timer);
                 UploadServiceLocator.GetInstance().AddFileUploaderStatusChangedEventHandler(uploadProfile.Guid, OnFileUploaderStatusChanged);
             }
+        }
+
+        /// <summary>
+        /// Records the FTP upload profiles that exist at start; OnProfileAdded adds the later ones.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void InitializeUploadProfiles()
+        {
+            activeProfileGuids.AddRange(FtpProfileManager.Instance.FtpUploadProfiles.Select(profile => profile.Guid));
         }
 
         /// <summary>
@@ -222,7 +232,7 @@ namespace CameraMonitor
                                              LogEntryType.Information,
                                              new List<LinkInfo>
                                              {
-                                                 CreateLinkInfo(
+                                                 LogEntryFactory.CreateLinkInfo(
                                                      String.Format(Thread.CurrentThread.CurrentUICulture, StringResource.Strings.FTPUploadFailedLogMsg, cameraName),
                                                      StringResource.Strings.FTPUploadFailedLogMsgLink,
                                                      new FtpUploadCommand(),
@@ -397,6 +407,7 @@ namespace CameraMonitor
             // Detached layouts are attached and their forms closed first, so the full-screen panel
             // holds every camera. ExitFullScreen reopens them at the end.
             layoutPanel.AttachAllLayouts();
+            formsClosedForFullScreen = detachedWindows.Where(IsDetachedFormOpen).Select(entry => entry.GetFormGuid()).ToList();
             CloseDetachedPreviewForms();
             isFullScreen = true;
             // Camera painting is suspended for the whole resize and resumed only after padding and
@@ -515,6 +526,22 @@ namespace CameraMonitor
             // preview forms are reopened.
             isFullScreen = false;
             ReopenDetachedPreviewForms();
+        }
+
+        /// <summary>
+        /// Guids of the camera windows whose detached forms ApplyFullScreenMode closed.
+        /// </summary>
+        private List<Guid> formsClosedForFullScreen = new List<Guid>();
+
+        /// <summary>
+        /// Detaches again the camera windows whose forms were closed on entering full screen.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ReopenDetachedPreviewForms()
+        {
+            foreach (var window in cameraWindows.Where(w => w.Camera != null && formsClosedForFullScreen.Contains(w.Guid)).ToList())
+                DetachCameraWindow(window, new DetachedCameraEventArgs(window, false));
+            formsClosedForFullScreen.Clear();
         }
 
         /// <summary>

@@ -17,10 +17,12 @@ namespace CameraMonitor
 	{
 		private sealed partial class CameraWindowGuidHolder
 		{
+			public Guid cameraWindowGuid;
+
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			public bool Matches(DetachedWindowEntry record)
 			{
-				return record.CameraWindowFieldValue == this.cameraWindowGuid;
+				return record.GetFormGuid() == this.cameraWindowGuid;
 			}
 		}
 
@@ -31,7 +33,7 @@ namespace CameraMonitor
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			public bool Matches(DetachedWindowEntry record)
 			{
-				return record.CameraWindowFieldValue == this.cameraWindowGuid;
+				return record.GetFormGuid() == this.cameraWindowGuid;
 			}
 		}
 
@@ -152,6 +154,75 @@ namespace CameraMonitor
 			{
 				// Unlike the profile lookup, this key comparison is ordinal and case-sensitive.
 				return uploadTimer.Key.Equals(this.ftpUploadProfile.Guid);
+			}
+		}
+
+		/// <summary>
+		/// Tells the open media analyzer window that a camera was removed.
+		/// </summary>
+		private sealed class CameraEventPoster
+		{
+			public SecurityMonitorPro.CameraEventArgs cameraEventArgs;
+
+			public void RemoveCamera2()
+			{
+				Helpers.DialogHelper.GetMediaAnalyzerWindow()?.RemoveCamera(this.cameraEventArgs.Camera.Settings);
+			}
+		}
+
+		/// <summary>
+		/// Tells the open media analyzer window that a camera was added.
+		/// </summary>
+		private sealed class AddCameraClosure
+		{
+			public Cameras.Settings.ICameraSettings cameraSettings;
+
+			public void AddCamera2()
+			{
+				Helpers.DialogHelper.GetMediaAnalyzerWindow()?.AddCamera(this.cameraSettings);
+			}
+		}
+
+		/// <summary>
+		/// Tells the open media analyzer window that a camera's settings changed.
+		/// </summary>
+		private sealed class ModifyCameraClosure
+		{
+			public Cameras.Settings.ICameraSettings cameraSettings;
+
+			public void ModifyCamera2()
+			{
+				Helpers.DialogHelper.GetMediaAnalyzerWindow()?.ModifyCamera(this.cameraSettings);
+			}
+		}
+
+		/// <summary>
+		/// Matches the entry of a camera window that has a detached form open; entries keep a null
+		/// form after the window is attached again.
+		/// </summary>
+		private sealed class DetachedFormGuidMatcher
+		{
+			public Guid guid;
+
+			public bool MatchesFormGuid(DetachedWindowEntry entry)
+			{
+				return entry.GetFormGuid() == this.guid && entry.HasDetachedForm();
+			}
+		}
+
+		/// <summary>
+		/// An open form and the same form as a main form (null when it is not one).
+		/// </summary>
+		private sealed class FormPair<TOpen, TMain>
+		{
+			public readonly TOpen openForm;
+
+			public readonly TMain mainForm;
+
+			public FormPair(TOpen openForm, TMain mainForm)
+			{
+				this.openForm = openForm;
+				this.mainForm = mainForm;
 			}
 		}
 	}

@@ -58,7 +58,7 @@ namespace CameraMonitor
             // focus.
             if (!EnsureCamerasConfigured()) return;
 
-            Helpers.DialogHelper.Initialize(this);
+            Helpers.DialogHelper.OpenMediaAnalyzer();
             FocusSelectedCameraWindow();
         }
 
@@ -367,6 +367,18 @@ namespace CameraMonitor
             // visible camera.
             if (layoutPanel.Height != 0)
                 SelectFirstVisibleCamera();
+        }
+
+        /// <summary>
+        /// When the selected camera window is not on the page in view, the first shown window that
+        /// holds a camera is selected instead.
+        /// </summary>
+        private void SelectFirstVisibleCamera()
+        {
+            var selected = FindSelectedWindow();
+            if (selected != null && selected.Visible) return;
+            var first = cameraWindows.FirstOrDefault(window => window.Visible && window.Camera != null);
+            if (first != null) first.IsSelected = true;
         }
 
         private void OnThumbnailStripResized(object sender, EventArgs e)

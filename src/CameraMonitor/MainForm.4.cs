@@ -9,6 +9,7 @@ using PreviewLayoutManager;
 using Cameras.Settings;
 using ThumbnailStripControl;
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 using Cameras;
 using AppEventLog;
 using Cameras.Settings.Ex;
@@ -26,6 +27,11 @@ namespace CameraMonitor {
         private CameraWindow.CameraWindow FindSelectedWindow (){return cameraWindows.FirstOrDefault(IsSelectedWindow);}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private CameraWindow.CameraWindow FindFirstWindow (){return cameraWindows.FirstOrDefault(IsCameraUnassigned);}
+        /// <summary>
+        /// The window whose camera has this settings id; null when no window shows that camera.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private CameraWindow.CameraWindow FindWindowByCameraId (int cameraSettingsId){return cameraWindows.FirstOrDefault(window => window.Camera != null && ((CameraSettingsDecor)window.Camera.Settings).Id == cameraSettingsId);}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplyPreviewModes (){foreach (var window in GetCameraWindows().Where(HasCamera))window.PreviewMode = GetPreviewMode(window.Camera.Settings.CaptureSettings);}
         /// <summary>
@@ -93,7 +99,7 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCameraSettingsChanged (object e, CameraEventArgs i){
 	        // A missing camera or a camera with no preview window is ignored.
-	        if (i.Camera == null)return;RefreshCameraSettingsOnUi(i.Camera.Settings);var o = xQ5P7LNdW2(((CameraSettingsDecor)i.Camera.Settings).Id);
+	        if (i.Camera == null)return;RefreshCameraSettingsOnUi(i.Camera.Settings);var o = FindWindowByCameraId(((CameraSettingsDecor)i.Camera.Settings).Id);
 	        // A detached form for the same window is refreshed as well, so both show the new
 	        // settings.
 	        if (o == null)return;o.IsPreviewDisabled = ((CameraSettingsDecor)i.Camera.Settings).Disabled;o.OnCameraSettingsUpdated();if (ContainsDetachedEntry(o.Guid)) {var t = GetDetachedForm(o.Guid);t.OnCameraSettingsUpdated();}
@@ -107,7 +113,7 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
 	        if (this.InvokeRequired) {
                 this.Invoke((MethodInvoker)(() =>OnCameraRemoved(sender, e)));
                 return ;
-            }CameraWindow.CameraWindow window = xQ5P7LNdW2(((CameraSettingsDecor)e.Camera.Settings).Id);
+            }CameraWindow.CameraWindow window = FindWindowByCameraId(((CameraSettingsDecor)e.Camera.Settings).Id);
             // The order matters. RemoveThumbnailFor looks the window up by its current index, and
             // ReleaseCameraWindow then moves the window to the end of the list, which shifts every
             // later index. Full screen is left only once no cameras remain.
@@ -175,11 +181,11 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SelectNearbyWindow (int e){CameraWindow.CameraWindow window = null ;if (e < cameraWindows.Count && cameraWindows[e].Camera != null)window = cameraWindows[e];else if (e + 1 >= 0 && e + 1 < cameraWindows.Count && cameraWindows[e + 1].Camera != null)window = cameraWindows[e + 1];else if (e - 1 >= 0 && cameraWindows.Count > 0 && cameraWindows[e - 1].Camera != null)window = cameraWindows[e - 1];if (window == null){SetActiveCamera(null);return ;}window.IsSelected = true ;}
         /// <summary>
-        /// USB properties are shown against this form's handle, with jaxPHx9stZ called before and
+        /// USB properties are shown against this form's handle, with SetCameraCycling called before and
         /// after the dialog. For IP cameras, a false result shows a browser error message.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowCameraProperties (ICamera e){if (e == null)return;if (e.Settings.CaptureSettings is IUsbCameraCaptureSettings){jaxPHx9stZ(false);CameraPropertyProvider.DisplayCameraProperties(Handle , (IUsbCameraCaptureSettings)e.Settings.CaptureSettings);jaxPHx9stZ(true);}else if (e.Settings.CaptureSettings is IIPCameraCaptureSettings){var t = CameraPropertyProvider.DisplayCameraProperties((IIPCameraCaptureSettings)e.Settings.CaptureSettings) ;if (t == false)DialogHelper.ShowBrowserErrorMessage(this);}}
+        private void ShowCameraProperties (ICamera e){if (e == null)return;if (e.Settings.CaptureSettings is IUsbCameraCaptureSettings){SetCameraCycling(false);CameraPropertyProvider.DisplayCameraProperties(Handle , (IUsbCameraCaptureSettings)e.Settings.CaptureSettings);SetCameraCycling(true);}else if (e.Settings.CaptureSettings is IIPCameraCaptureSettings){var t = CameraPropertyProvider.DisplayCameraProperties((IIPCameraCaptureSettings)e.Settings.CaptureSettings) ;if (t == false)DialogHelper.ShowBrowserErrorMessage(this);}}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ContainsDetachedEntry (System.Guid e){var matcher = new DetachedFormGuidMatcher() ;matcher.guid = e ;return detachedWindows.Any(matcher.MatchesFormGuid);}
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -19,6 +19,7 @@ using DSUtilities.IO;
 using DSUtilities.Localization;
 using Scheduler;
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 using Settings.DBPersisters;
 using Themes;
 using ThumbnailStripControl;
@@ -264,7 +265,7 @@ namespace CameraMonitor
 
         #region Properties
 
-        public FormWindowState GetFormWindowState()
+        public FormWindowState GetNormalWindowState()
         {
             return windowState;
         }
@@ -607,8 +608,9 @@ namespace CameraMonitor
             this.databaseFilePath =
                    Path.Combine(dataFolderPath, @"Lp747Z4CrpucGe1AKjg3HDmHI41.cypher");
 
-            // Read the DatabaseValues Folder Structure and create the folder structure if necessary
-            for (int index = 5; index < pathParts.Count(); index++)
+            // Read the DatabaseValues Folder Structure and create the folder structure if necessary.
+            // The parts below the local application data folder start after its own parts.
+            for (int index = currentPath.Split('\\').Length; index < pathParts.Count(); index++)
             {
                 currentPath += string.Format(@"\{0}", pathParts[index]);
 

@@ -289,10 +289,18 @@ namespace CameraMonitor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool CheckDirectoryAccessRules(string directoryPath)
         {
-            IEnumerable<System.Security.AccessControl.FileSystemAccessRule> fileSystemAccessRules =
-            System.IO.Directory.GetAccessControl(directoryPath)
-            .GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier))
-            .Cast<System.Security.AccessControl.FileSystemAccessRule>();
+            IEnumerable<System.Security.AccessControl.FileSystemAccessRule> fileSystemAccessRules;
+            try
+            {
+                fileSystemAccessRules = System.IO.Directory.GetAccessControl(directoryPath)
+                .GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier))
+                .Cast<System.Security.AccessControl.FileSystemAccessRule>();
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // Without access-control lists (Mono) there is no rule to deny access.
+                return true;
+            }
 
             return fileSystemAccessRules.All(IsNotDenyRule);
         }
@@ -518,11 +526,11 @@ namespace CameraMonitor
             launchMenuItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;
 
             toolsMenuItem.DropDownItems.Insert(
-                    toolsMenuItem.DropDownItems.IndexOf(optionsMenuItem),
+                    toolsMenuItem.DropDownItems.IndexOf(aboutMenuItem),
                     launchMenuItem);
 
             toolsMenuItem.DropDownItems.Insert(
-                   toolsMenuItem.DropDownItems.IndexOf(optionsMenuItem),
+                   toolsMenuItem.DropDownItems.IndexOf(aboutMenuItem),
                    new ToolStripSeparator());
 
         }
@@ -559,11 +567,11 @@ namespace CameraMonitor
             // This only ever enables the event-log items. An empty log leaves their current state
             // unchanged.
             if (eventLog.Entries.Any())
-                eventLogMenuItem.Enabled = clearEventLogMenuItem.Enabled = true;
+                openLogMenuItem.Enabled = clearLogMenuItem.Enabled = true;
 
             // All camera-dependent items are enabled together, and only when at least one camera
             // exists.
-            startAllCamerasMenuItem.Enabled = stopAllCamerasMenuItem.Enabled = removeCameraMenuItem.Enabled = cycleCamerasMenuItem.Enabled = cameraPropertiesMenuItem.Enabled = Application.CameraManager.Cameras.Any();
+            startMonitoringMenuItem.Enabled = PreviewMenuItem.Enabled = lockMenuItem.Enabled = cycleCamerasMenuItem.Enabled = cameraMenuItem.Enabled = Application.CameraManager.Cameras.Any();
         }
         #endregion
 
@@ -707,7 +715,7 @@ namespace CameraMonitor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CheckLayoutMenuItem(ToolStripMenuItem menuItem)
         {
-            UncheckLayoutMenuItems(altLayoutsMenuItem.DropDownItems);
+            UncheckLayoutMenuItems(layoutSplitButton.DropDownItems);
             menuItem.Checked = true;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -725,7 +733,7 @@ namespace CameraMonitor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CheckViewMenuItem(ToolStripMenuItem menuItem)
         {
-            UncheckViewMenuItems(viewLayoutMenuItem.DropDownItems);
+            UncheckViewMenuItems(addCameraMenuItem.DropDownItems);
             menuItem.Checked = true;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

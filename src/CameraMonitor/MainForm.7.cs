@@ -304,8 +304,8 @@ namespace CameraMonitor
             // Help menu. Removing an item that is absent has no effect.
             if (LicenseService.Instance2().GetLicenseInfo().NumberOfActivatedCameras >= 32)
             {
-                helpToolStripMenuItem.DropDownItems.Remove(_toolStripMenu_ShowImageGridDescriptor);
-                helpToolStripMenuItem.DropDownItems.Remove(_toolStripMenu_HideImageGridDescriptor);
+                settingsMenuItem.DropDownItems.Remove(contextDetachItem);
+                settingsMenuItem.DropDownItems.Remove(contextOpenItem);
             }
         }
 
@@ -451,8 +451,8 @@ namespace CameraMonitor
         {
             Text = string.Format("{0} -- {1} {2}", StringLookup.GetString(52222), LicenseService.Instance2().GetLicenseInfo().NumberOfActivatedCameras, Strings.Cameras);
 
-            registerToolStripMenuItem.Visible = false;
-            registerToolStripButton.Visible = false;
+            fullscreenMenuItem.Visible = false;
+            muteButton.Visible = false;
 
             UpdateCameraMenuItems();
         }
@@ -462,46 +462,46 @@ namespace CameraMonitor
         { 
             // The help item is inserted just after the Show descriptor. If that item is missing,
             // IndexOf returns -1 and the insert goes to position 0.
-            if (!helpToolStripMenuItem.DropDownItems.Contains(SecMonPrHelpToolStripMenuItem))
-                helpToolStripMenuItem.DropDownItems.Insert(helpToolStripMenuItem.DropDownItems.IndexOf(_toolStripMenu_ShowImageGridDescriptor) + 1,
-                    SecMonPrHelpToolStripMenuItem);
+            if (!settingsMenuItem.DropDownItems.Contains(contextZoomItem))
+                settingsMenuItem.DropDownItems.Insert(settingsMenuItem.DropDownItems.IndexOf(contextDetachItem) + 1,
+                    contextZoomItem);
 
             // The same 32-camera threshold as HideAddCameraMenusAtLimit. Above it, the licensing
             // help item is placed after the help item. Below it, the Hide descriptor is restored
             // after the File descriptor, and the licensing item is dropped.
             if (LicenseService.Instance2().GetLicenseInfo().NumberOfActivatedCameras >= 32)
             {
-                helpToolStripMenuItem.DropDownItems.Remove(_toolStripMenu_ShowImageGridDescriptor);
-                helpToolStripMenuItem.DropDownItems.Remove(_toolStripMenu_HideImageGridDescriptor);
+                settingsMenuItem.DropDownItems.Remove(contextDetachItem);
+                settingsMenuItem.DropDownItems.Remove(contextOpenItem);
                 // The insert is not guarded by Contains. Running this repeatedly at or above the
                 // limit inserts the same ToolStripItem again, which moves it rather than
                 // duplicating it.
-                helpToolStripMenuItem.DropDownItems.Insert(helpToolStripMenuItem.DropDownItems.IndexOf(SecMonPrHelpToolStripMenuItem) + 1,
-                    licensingHelpToolStripMenuItem);
+                settingsMenuItem.DropDownItems.Insert(settingsMenuItem.DropDownItems.IndexOf(contextZoomItem) + 1,
+                    contextCloseItem);
             }
             else
             {
-                if (!helpToolStripMenuItem.DropDownItems.Contains(_toolStripMenu_HideImageGridDescriptor))
-                    helpToolStripMenuItem.DropDownItems.Insert(helpToolStripMenuItem.DropDownItems.IndexOf(_toolStripMenu_File_ShowImageGridDescriptor) + 1,
-                        _toolStripMenu_HideImageGridDescriptor);
-                helpToolStripMenuItem.DropDownItems.Remove(licensingHelpToolStripMenuItem);
+                if (!settingsMenuItem.DropDownItems.Contains(contextOpenItem))
+                    settingsMenuItem.DropDownItems.Insert(settingsMenuItem.DropDownItems.IndexOf(feedbackMenuItem) + 1,
+                        contextOpenItem);
+                settingsMenuItem.DropDownItems.Remove(contextCloseItem);
             }
 
-            if (helpToolStripMenuItem.DropDownItems.Contains(_toolStripMenu_File_ShowImageGridDescriptor))
-                helpToolStripMenuItem.DropDownItems.Remove(_toolStripMenu_File_ShowImageGridDescriptor);
+            if (settingsMenuItem.DropDownItems.Contains(feedbackMenuItem))
+                settingsMenuItem.DropDownItems.Remove(feedbackMenuItem);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplyUnregisteredState()
         {
             Text = string.Format("{0} -- {1}", StringLookup.GetString(52222), Strings.UNREGISTERED);
-            registerToolStripMenuItem.Visible = true;
-            registerToolStripButton.Visible = true;
+            fullscreenMenuItem.Visible = true;
+            muteButton.Visible = true;
             // In the unregistered state, the registration-only help entries are removed. The
             // Register menu item and the toolbar button are shown again.
-            helpToolStripMenuItem.DropDownItems.Remove(_toolStripMenu_HideImageGridDescriptor);
-            helpToolStripMenuItem.DropDownItems.Remove(SecMonPrHelpToolStripMenuItem);
-            helpToolStripMenuItem.DropDownItems.Remove(licensingHelpToolStripMenuItem);
+            settingsMenuItem.DropDownItems.Remove(contextOpenItem);
+            settingsMenuItem.DropDownItems.Remove(contextZoomItem);
+            settingsMenuItem.DropDownItems.Remove(contextCloseItem);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

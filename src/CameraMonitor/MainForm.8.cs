@@ -60,7 +60,7 @@ namespace CameraMonitor
             ApplyLicensedCameraLimit();
             // Camera windows are only ever added here. A lower count leaves the existing windows
             // in place.
-            int requiredCameraWindowCount = GetRequiredCameraWindowCount();
+            int requiredCameraWindowCount = GetCameraCapacity();
             if (cameraWindows.Count < requiredCameraWindowCount)
             {
                 AddCameraWindows(requiredCameraWindowCount - cameraWindows.Count);
@@ -135,7 +135,7 @@ namespace CameraMonitor
             }
 
             if (commandLineResult != null
-                && commandLineResult.ApplicationLaunchMode == ApplicationLaunchMode.BackgroundMode)
+                && commandLineResult.ApplicationLaunchMode == CommandLineParser.ApplicationLaunchMode.BackgroundMode)
             {
                 // MainForm_Load sets Opacity back to 1 if it is still exactly 0 when Load runs.
                 this.Opacity = 0;
@@ -145,7 +145,7 @@ namespace CameraMonitor
             // the settings into the UI.
             if (startupFlag)
             {
-                LoadApplicationSettingsIntoUI();
+                RefreshSettings();
             }
         }
 
@@ -159,7 +159,7 @@ namespace CameraMonitor
 
             if (this.WindowState == FormWindowState.Minimized)
             {
-                BackupTaskbarButtonIcon(false);
+                layoutPanel.SkipPaintingOfAllCameraWindows = true;
 
                 // A count above 2 resets the counter and drops the maximize timer. restoreExpired is
                 // set so the check below cannot turn the setting off.
@@ -202,10 +202,10 @@ namespace CameraMonitor
                 return;
             }
 
-            BackupTaskbarButtonIcon(true);
+            layoutPanel.SkipPaintingOfAllCameraWindows = false;
 
-            UpdateThumbnailStripSessionDependentState();
-            ArrangeLayoutAccordingToWindowState();
+            AdjustLayout();
+            UpdateSplitterLimits();
 
             FormWindowStateManager.PreviousWindowState = this.WindowState;
             // we only need to update the MainWindowLocation it the window state is normal
@@ -284,8 +284,8 @@ namespace CameraMonitor
             }
 
             SaveApplicationState();
-            CloseDetachedWindows(e);
-            ReleaseUiResources();
+            HandleFormClosing(e);
+            UnsubscribeAudioPlayerEvents();
             ReloadCameras();
 
             // Removal with a new delegate works because delegate equality compares target and
@@ -321,7 +321,7 @@ namespace CameraMonitor
                 cameraSettingsPersister.UpdateCameraSettings(camera.Settings);
             }
 
-            StopCameraWindows();
+            ActivateMainWindow();
             CameraManager.GetInstance().StopAllCaptures();
             StopUploadTimers();
             ((IBackgroundService)AutoFileDeletionServicesProxy.Instance).StopService();
@@ -373,7 +373,7 @@ namespace CameraMonitor
                 if (!LicenseService.Instance2().IsRegistered())
                 {
                     thumbnailStrip.Visible = false;
-                    InitializeMonitoring();
+                    InitializeServices();
                 }
             }
             finally
@@ -387,13 +387,13 @@ namespace CameraMonitor
             // The scheduler thread starts only for a visible, registered application with at least
             // one action timer and schedulerStarted false.
             if (Visible && ScheduleService.GetInstance().GetActionTimers().ToList().Count > 0
-                && !schedulerStarted && RegistrationState.IsRegistered())
+                && !schedulerStarted && !RegistrationState.IsRegistered())
             {
                 StartSchedulerThread();
             }
 
             RunDueTriggeredSchedules();
-            LoadApplicationSettingsIntoUI();
+            RefreshSettings();
 
             // From here on, RunCommand reloads the settings into the UI itself.
             startupFlag = true;
@@ -413,9 +413,9 @@ namespace CameraMonitor
 
             LockPanel.Authenticator = this;
 
-            if (ShouldShowStartupNotice())
+            if (!LicenseService.Instance2().IsRegistered())
             {
-                ShowStartupNotice();
+                DialogHelper.ShowPurchaseReminder(PurchaseReminderType.ShownOnApplicationLaunch);
             }
 
             if (commandLineResult != null && commandLineResult.Command == Command.Backup)
@@ -475,7 +475,7 @@ namespace CameraMonitor
             CameraManager.GetInstance().AddCameraAdded(new EventHandler<CameraEventArgs>(OnCameraConnected));
             CameraManager.GetInstance().AddCameraUpdated(new EventHandler<CameraEventArgs>(OnCameraSettingsChanged));
             CameraManager.GetInstance().AddCameraRemoved(new EventHandler<CameraEventArgs>(OnCameraRemoved));
-            SubscribeSystemEvents();
+            SubscribeEventsAndLanguage();
             NetworkChange.NetworkAvailabilityChanged += new NetworkAvailabilityChangedEventHandler(OnNetworkAvailabilityChanged);
 
             foreach (ICamera camera in CameraManager.Cameras)
@@ -507,7 +507,7 @@ namespace CameraMonitor
                 SetCameraCycleEnabled(true);
             }
 
-            UpdateThumbnailStripUI();
+            UpdatePreviewLayout();
 
             eventLogEnabled = SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EventLogSettings.Enabled;
             ScheduleEventLogSave();
@@ -526,6 +526,37 @@ namespace CameraMonitor
             {
                 cameraWindow.Focus();
             }
+        }
+
+        /// <summary>
+        /// Builds the camera windows, starts monitoring the cameras and starts showing alarm
+        /// dialogs and balloon notifications.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitializeServices()
+        {
+            InitializePreview();
+            InitializeMonitoring();
+            StartNotificationListener();
+        }
+
+        /// <summary>
+        /// The system clock was changed, so the next timed save of the event log is planned again.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSystemTimeChanged(object sender, EventArgs e)
+        {
+            ScheduleEventLogSave();
+        }
+
+        /// <summary>
+        /// Brings the window in line with the stored application settings: at start, after a new
+        /// command line and after the settings dialog.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void RefreshSettings()
+        {
+            OnSettingsChanged(this, EventArgs.Empty);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -687,7 +718,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ToolStripMenuItemShow_Click(object sender, EventArgs e)
         {
-            ShowMainWindow();
+            RestoreFromTray();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

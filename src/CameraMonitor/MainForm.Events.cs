@@ -189,7 +189,7 @@ namespace CameraMonitor
 
         private void OnAddCameraClick(object sender, EventArgs e)
         {
-            Helpers.DialogHelper.AddCamera(this);
+            Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
         private void OnLockClick(object sender, EventArgs e)
@@ -375,7 +375,7 @@ namespace CameraMonitor
         {
             SetFormsTopMost(detachedForms);
             Helpers.DialogHelper.SetIsShuttingDown(false);
-            SetInteractionEnabled(true);
+            SetCameraCycling(true);
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace CameraMonitor
             detachedForms = GetOpenDetachedForms();
             ClearTopMost(detachedForms);
             Helpers.DialogHelper.SetIsShuttingDown(true);
-            SetInteractionEnabled(false);
+            SetCameraCycling(false);
         }
 
         private static List<CameraWindow.DetachCameraForm> GetOpenDetachedForms()
@@ -663,7 +663,7 @@ namespace CameraMonitor
                                             SecurityMonitorPro.StringResource.Strings.EventLogDisabledManuallyMsg, AppEventLog.LogEntryType.Information,
                                             new List<AppEventLog.LinkInfo>()
                                                 {
-                                                        CreateLinkInfo(
+                                                        LogEntryFactory.CreateLinkInfo(
                                                             SecurityMonitorPro.StringResource.Strings.EventLogDisabledManuallyMsg,
                                                             SecurityMonitorPro.StringResource.Strings.EnableEventLoggingLinkMsg,
                                                             new Si0valeQhOHd2YsDAIP.SettingsLinkAction(), null)

@@ -11,6 +11,7 @@ using MetadataStore.FBDB;
 using PreviewLayoutManager;
 using Settings.DBPersisters;
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 using Helpers;
 using Application;
 using System;
@@ -556,7 +557,7 @@ namespace CameraMonitor
             }
 
             SetPreviewLayout(layoutPanel.CurrentLayoutCapacity, layoutPanel.PreviewLayout);
-            qXcPQWcIGs();
+            SelectFirstVisibleCamera();
 
             layoutPanel.SkipPaintingOfAllCameraWindows = false;
         }

@@ -256,7 +256,7 @@ namespace CameraMonitor
             }
             else if (currentNotification is NetworkFailureAudioAlarmNotification)
             {
-                Drpy3B7gCb();
+                StopAlarmPlayback();
             }
         }
 

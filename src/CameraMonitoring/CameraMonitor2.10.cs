@@ -13,6 +13,7 @@ using DsServiceController;
 using Helpers;
 using MediaInputDeviceUtilities;
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 
 namespace CameraMonitoring
 {

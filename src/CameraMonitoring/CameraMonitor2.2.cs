@@ -9,6 +9,7 @@ using System.Globalization;
 using System.Collections.Generic;
 
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 using System.Collections.ObjectModel;
 using Cameras;
 using Cameras.FrameGrabber;

@@ -7,7 +7,6 @@ namespace CameraMonitoring
     using System.Linq;
     using System.Windows.Forms;
     using ApplicationHost;
-    using ApplicationServices;
     using ApplicationSettings;
     using AppEventLog;
     using BackgroundServices;
@@ -26,6 +25,7 @@ namespace CameraMonitoring
     using SettingsContract;
     using DSUtilities;
     using DSUtilities.IO;
+    using NativeMethods = SecurityMonitorPro.NativeMethods;
 
 
     internal sealed partial class CameraMonitor2 : CameraMonitorBase

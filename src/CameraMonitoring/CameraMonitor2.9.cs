@@ -3,6 +3,7 @@ using System.Threading;
 using System.Globalization;
 using System.Collections.Generic;
 using SecurityMonitorPro;
+using StringResource = SecurityMonitorPro.StringResource;
 
 namespace CameraMonitoring
 {

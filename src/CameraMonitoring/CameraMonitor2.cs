@@ -366,8 +366,11 @@ namespace CameraMonitoring
 
             switch (e.Reason)
             {
+                case ReasonForStoppingBroadcasting.Default:
+                case ReasonForStoppingBroadcasting.Manual:
+                case ReasonForStoppingBroadcasting.Command:
                 case ReasonForStoppingBroadcasting.Error:
-                    // On an error stop, only scheduled broadcasts go through HandleActionStop.
+                    // On a manual, commanded or error stop, only scheduled broadcasts go through HandleActionStop.
                     // None, ApplicationLaunch and Manual only log, and any other start type writes
                     // nothing here.
                     switch (StartAction)

@@ -1,10 +1,17 @@
 namespace Cameras
 {
-    /// <summary>State of a camera's live audio playback.</summary>
+    /// <summary>
+    /// State of an audio player: the alarm player's, and a camera's live audio playback (whose
+    /// playing and muted states are the player's playing and paused).
+    /// </summary>
     public enum AudioPlayerState
     {
-        None,
-        PlayingAudio,
-        MuteAudio
+        Empty,
+        None = Empty,
+        Ready,
+        Playing,
+        PlayingAudio = Playing,
+        Paused,
+        MuteAudio = Paused
     }
 }

@@ -31,6 +31,10 @@ namespace DSPlayerBasedAudioPlayer
             {
                 return false;
             }
+            catch (InvalidDataException)
+            {
+                return false;
+            }
             catch (UnauthorizedAccessException)
             {
                 return false;

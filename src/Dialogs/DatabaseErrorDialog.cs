@@ -4,7 +4,7 @@ namespace Dialogs
     using SecurityMonitorPro;
 
     /// <summary>Tells that the program's database could not be opened, so the program cannot start.</summary>
-    internal class DatabaseErrorDialog : PlainDialog
+    public class DatabaseErrorDialog : PlainDialog
     {
         public DatabaseErrorDialog()
             : base("Database error", 440, 170)

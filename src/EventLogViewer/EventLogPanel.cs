@@ -217,6 +217,14 @@ namespace EventLogViewer
             m_HeaderPanel.SelectedTheme = theme;
         }
 
+        public void SetTheme(ControlsTheme theme) => SetPanelTheme(theme);
+
+        public EventLogViewerMode GetWindowMode() => ViewerMode;
+
+        public int GetSelectedCameraId() => SelectedCameraId;
+
+        public void AttachLanguageManager(ILanguageManager manager) => LanguageManager = manager;
+
         #endregion
 
         #region Public Methods
@@ -1275,10 +1283,8 @@ namespace EventLogViewer
         /// </summary>
         private void ListViewScrolled(object sender, EventArgs e)
         {
-            int scrollPos = SecurityMonitorPro.NativeMethods.GetScrollPos(m_ListViewEntries.Handle, 1);
-            // Auto-scroll is suspended only when the native vertical scroll position reads
-            // negative.
-            m_AutoScrollSuspended = scrollPos < 0;
+            // Auto-scroll is suspended while the newest (last) row is scrolled out of view.
+            m_AutoScrollSuspended = m_ListViewEntries.Items.Count > 0 && !m_ListViewEntries.ClientRectangle.IntersectsWith(m_ListViewEntries.Items[m_ListViewEntries.Items.Count - 1].Bounds);
         }
 
         /// <summary>

@@ -1,9 +1,10 @@
 namespace FileUploader
 {
+    using SettingsContract;
     using Uploads;
 
     /// <summary>An FTP upload profile as the profile dialogs edit it and the settings store keeps it.</summary>
-    public sealed class FtpUploadProfile : IFtpUploadProfile
+    public sealed class FtpUploadProfile : SettingsBase, IFtpUploadProfile
     {
         public string Guid { get; set; } = System.Guid.NewGuid().ToString();
 

@@ -19,7 +19,6 @@ namespace FileUploader
         private readonly string profileGuid;
         private readonly List<IFileSpecifications> queuedFiles = new List<IFileSpecifications>();
         private readonly List<IFileSpecifications> failedFiles = new List<IFileSpecifications>();
-        private readonly AutoResetEvent connectionSignal = new AutoResetEvent(false);
         private Thread worker;
         private IFtpClient client;
         private bool stopping;
@@ -166,6 +165,7 @@ namespace FileUploader
                 return client;
             IFtpClient newClient = FtpClientFactory.Instance.CreateClient(ComponentFactory.Instance, FtpSettingsConverter.GetConnectionSettings(Profile));
             Exception error = null;
+            var connectionSignal = new ManualResetEventSlim();
             newClient.ValidatingCertificate += (sender, e) => e.IsAccepted = true;
             var sftpClient = newClient as SftpClient;
             if (sftpClient != null)
@@ -176,7 +176,7 @@ namespace FileUploader
                 connectionSignal.Set();
             };
             newClient.OpenConnection();
-            connectionSignal.WaitOne();
+            connectionSignal.Wait();
             if (newClient.ConnectionStatus != ConnectionStatus.Connected)
             {
                 newClient.Dispose();

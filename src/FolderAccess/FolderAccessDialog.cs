@@ -4,7 +4,7 @@ namespace FolderAccess
     using SecurityMonitorPro;
 
     /// <summary>Tells that access to one of the program's data folders is denied.</summary>
-    internal class FolderAccessDialog : PlainDialog
+    public class FolderAccessDialog : PlainDialog
     {
         public FolderAccessDialog(string folderPath)
             : base("Folder access denied", 460, 170)

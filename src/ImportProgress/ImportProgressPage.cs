@@ -133,7 +133,7 @@ namespace ImportProgress
 				// The handler is attached only for the bulk removal and is detached right
 				// afterwards, so camera removals made anywhere else are not logged as import
 				// events.
-				CameraManager.GetInstance().fyDLFEA7Jh(OnCameraRemoved);
+				CameraManager.GetInstance().AddCameraRemoved(OnCameraRemoved);
 				RemoveExistingCameras();
 				CameraManager.GetInstance().RemoveCameraRemoved(OnCameraRemoved);
 			}
@@ -281,7 +281,7 @@ namespace ImportProgress
 			}
 			string removedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraRemoved, cameraDisplayName);
 			string addedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraAdded, cameraDisplayName, pageData.ImportFileName);
-			EventLogEntry value = LogEntryFactory.oWP14GkIMW(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
+			var value = LogEntryFactory.oWP14GkIMW(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
 			AppEventLog.Factory.Instance.GetEventLog().AddEntry(value);
 		}
 

@@ -2,7 +2,7 @@ namespace LinkActions
 {
     using AppEventLog;
     using AudioLinks;
-    using AudioPlayerContract;
+    using Cameras;
 
     /// <summary>
     /// The "turn off alarm" link: stops the alarm sound of the player its

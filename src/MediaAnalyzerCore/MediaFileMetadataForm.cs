@@ -13,7 +13,7 @@ namespace MediaAnalyzerCore
     /// Lists the recordings and photos of the media metadata store that are still on disk, and
     /// opens, moves and deletes them, telling subscribers which files moved or went.
     /// </summary>
-    internal class MediaFileMetadataForm : PlainDialog
+    public class MediaFileMetadataForm : PlainDialog
     {
         private readonly IMetadataStore<MediaFile> store;
 
@@ -57,10 +57,10 @@ namespace MediaAnalyzerCore
         public void RemoveMediaFilesDeletedHandler(EventHandler<MediaFilesDeletedEventArgs> handler) => mediaFilesDeleted -= handler;
 
         /// <summary>The files listed, in list order.</summary>
-        internal IEnumerable<MediaFile> Files => list.Items.Cast<ListViewItem>().Select(item => (MediaFile)item.Tag);
+        public IEnumerable<MediaFile> Files => list.Items.Cast<ListViewItem>().Select(item => (MediaFile)item.Tag);
 
         /// <summary>Moves files into a folder, records their new place and tells subscribers each move.</summary>
-        internal void MoveFiles(IEnumerable<MediaFile> files, string folder)
+        public void MoveFiles(IEnumerable<MediaFile> files, string folder)
         {
             foreach (var file in files.ToList())
             {
@@ -76,7 +76,7 @@ namespace MediaAnalyzerCore
         }
 
         /// <summary>Deletes files from disk and tells subscribers which went.</summary>
-        internal void DeleteFiles(IEnumerable<MediaFile> files)
+        public void DeleteFiles(IEnumerable<MediaFile> files)
         {
             var deleted = new List<string>();
             foreach (var path in files.Select(PathOf))

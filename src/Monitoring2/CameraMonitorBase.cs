@@ -201,13 +201,7 @@ namespace Monitoring2
         /// <inheritdoc/>
         public virtual void StopRecording()
         {
-            lock (actionLock)
-            {
-                DisposeTimer(ref recordingTimer);
-                isEventRecording = false;
-            }
-            if (recordingStatus != RecordingState.None)
-                Camera.StopRecording();
+            StopRecordingNow();
         }
 
         /// <summary>Takes one photo now.</summary>
@@ -487,7 +481,7 @@ namespace Monitoring2
             DisposeTimer(ref intervalTimer);
             // The actions monitoring started end with it.
             if (isEventRecording)
-                StopRecording();
+                StopRecordingNow();
             StopPhotoAction(false);
             StopAudioAlarmAction();
             emailSender?.Stop();
@@ -517,6 +511,7 @@ namespace Monitoring2
                 completed = eventRecordingEnded;
                 eventRecordingEnded = false;
                 isEventRecording = false;
+                DisposeTimer(ref recordingTimer);
             }
             if (completed)
                 RaiseRecordingCompletedEvent(new RecordingCompletedEventArgs(e.RecordingFileFullName));
@@ -612,6 +607,17 @@ namespace Monitoring2
             recordingStatus = RecordingState.Starting;
             SubscribeToRecorder();
             Camera.StartRecording();
+        }
+
+        private void StopRecordingNow()
+        {
+            lock (actionLock)
+            {
+                DisposeTimer(ref recordingTimer);
+                isEventRecording = false;
+            }
+            if (recordingStatus != RecordingState.None)
+                Camera.StopRecording();
         }
 
         private void OnEventRecordingElapsed(object state)

@@ -1,19 +1,10 @@
 namespace RF8C73eDUR2v88jLPF7
 {
-    using AppEventLog;
-    using LinkActions;
-    using tny1sTefvqtHSJggya0;
-
     /// <summary>
-    /// Runs Disk Cleanup on the drive its <see cref="DiskCleanupArgs"/> name.
+    /// <see cref="Storage.DiskCleanupCommand"/> under the name the camera monitor and the
+    /// schedule manager use.
     /// </summary>
-    internal sealed class DiskCleanupCommand : ICommand
+    internal sealed class DiskCleanupCommand : Storage.DiskCleanupCommand
     {
-        public bool CanExecute(CommandArgs e) => e is DiskCleanupArgs;
-
-        public void Execute(CommandArgs e)
-        {
-            WindowsTools.StartDiskCleanup(((DiskCleanupArgs)e).DriveRoot);
-        }
     }
 }

@@ -17,7 +17,7 @@ namespace RecordingSupport
         public void Execute(CommandArgs e)
         {
             var args = (SettingsTabCommandArgs)e;
-            DialogHelper.ShowApplicationSettingsTab(args.Tab, args.FolderPath, args.Validate);
+            DialogHelper.ShowApplicationSettingsTab(args.Tab, args.FolderPathToValidate, args.IsToValidatePage);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace SMPCustomControls
     /// Tells that a folder on the network cannot be reached and offers to check the connection or
     /// to change the folder on its settings tab.
     /// </summary>
-    internal class ConnectionCheckDialog : FolderCheckDialog
+    public class ConnectionCheckDialog : FolderCheckDialog
     {
         public ConnectionCheckDialog(string message, string title, string folderPath, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tab, MessageBoxIcon icon)
             : base(title, message, folderPath, tab, true, icon)

@@ -4,7 +4,7 @@ namespace SMPCustomControls
     using SecurityMonitorPro;
 
     /// <summary>Tells that a camera or microphone is disabled in the system and must be enabled.</summary>
-    internal class EnableDeviceMessageBox : PlainDialog
+    public class EnableDeviceMessageBox : PlainDialog
     {
         public EnableDeviceMessageBox(DeviceType deviceType)
             : base("Device disabled", 420, 170)

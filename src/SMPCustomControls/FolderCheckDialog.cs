@@ -9,7 +9,7 @@ namespace SMPCustomControls
     /// Tells that a folder the program needs cannot be used and offers to change it on its settings
     /// tab, and, for a network folder, to check the connection first.
     /// </summary>
-    internal class FolderCheckDialog : PlainDialog
+    public class FolderCheckDialog : PlainDialog
     {
         private readonly SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tab;
 

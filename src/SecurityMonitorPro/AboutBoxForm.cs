@@ -5,7 +5,7 @@ namespace SecurityMonitorPro
     using Licensing;
 
     /// <summary>Shows the program's name, version and registration state.</summary>
-    internal class AboutBoxForm : PlainDialog
+    public class AboutBoxForm : PlainDialog
     {
         public AboutBoxForm()
             : base("About", 400, 170)

@@ -14,7 +14,7 @@ namespace SecurityMonitorPro
     /// Adds a USB or IP camera, or edits a copy of a camera's settings: its name and capture
     /// source, monitoring, recording, photos, broadcasting and preview.
     /// </summary>
-    internal class AddEditCameraForm : PlainDialog
+    public class AddEditCameraForm : PlainDialog
     {
         private readonly ICameraSettings settings;
 
@@ -136,7 +136,7 @@ namespace SecurityMonitorPro
         }
 
         /// <summary>Returns null when a camera's capture source is complete, otherwise what is missing.</summary>
-        internal static string CheckCapture(ICameraCaptureSettings capture)
+        public static string CheckCapture(ICameraCaptureSettings capture)
         {
             if (capture is IIPCameraCaptureSettings ip)
             {

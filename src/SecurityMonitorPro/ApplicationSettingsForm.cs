@@ -12,7 +12,7 @@ namespace SecurityMonitorPro
     /// Edits a copy of the program's settings on one tab per area and saves it on OK, once every
     /// folder is usable and the lock password is confirmed.
     /// </summary>
-    internal class ApplicationSettingsForm : PlainDialog
+    public class ApplicationSettingsForm : PlainDialog
     {
         private readonly IApplicationSettings settings;
 
@@ -62,7 +62,7 @@ namespace SecurityMonitorPro
         }
 
         /// <summary>Whether a folder path is complete and the folder exists or can be created.</summary>
-        internal static bool IsFolderUsable(string path)
+        public static bool IsFolderUsable(string path)
         {
             try
             {

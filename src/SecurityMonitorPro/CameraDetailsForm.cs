@@ -6,7 +6,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Shows a camera's source, folders and the state of its actions.</summary>
-    internal class CameraDetailsForm : PlainDialog
+    public class CameraDetailsForm : PlainDialog
     {
         public CameraDetailsForm(int cameraId)
             : base("Camera details", 460, 320)

@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of the date and time label drawn on a camera's picture.</summary>
-    internal class DateTimeLabelSettingsForm : SettingsDialog<IDateTimeLabelSettings>
+    public class DateTimeLabelSettingsForm : SettingsDialog<IDateTimeLabelSettings>
     {
         public DateTimeLabelSettingsForm(IDateTimeLabelSettings settings)
             : base("Date and time label", settings, "Enabled", "X", "Y", "AlphaValue", "BackColor", "ForeColor", "DateTimeFormat")

@@ -2,12 +2,17 @@ namespace SecurityMonitorPro
 {
     using System;
     using System.Collections.Generic;
+    using System.Data;
+    using System.Data.SQLite;
     using System.Linq;
+    using DatabaseManagerSQLite;
     using FileUploader;
+    using Settings.DBPersisters;
+    using SettingsContract;
 
     /// <summary>
-    /// The upload profiles, kept with the settings: read once on first use, written back on
-    /// every change.
+    /// The upload profiles, kept in the settings database (one XML record each): read once on
+    /// first use, written back on every change.
     /// </summary>
     public sealed class FtpProfileManager
     {
@@ -47,7 +52,7 @@ namespace SecurityMonitorPro
             lock (syncLock)
             {
                 profiles.Add(profile);
-                SaveProfiles();
+                Store("INSERT INTO FtpProfiles (Guid, Data) VALUES (@guid, @data)", profile);
             }
             NewProfileAdded?.Invoke(this, new ProfileEventArgs(profile.Guid, false));
         }
@@ -61,7 +66,7 @@ namespace SecurityMonitorPro
                 if (index < 0)
                     throw new ArgumentException(profile.Guid, nameof(profile));
                 profiles[index] = profile;
-                SaveProfiles();
+                Store("UPDATE FtpProfiles SET Data = @data WHERE Guid = @guid COLLATE NOCASE", profile);
             }
             ProfileUpdated?.Invoke(this, new ProfileEventArgs(profile.Guid, true));
         }
@@ -71,17 +76,32 @@ namespace SecurityMonitorPro
             lock (syncLock)
             {
                 profiles.RemoveAll(p => string.Equals(p.Guid, guid, StringComparison.OrdinalIgnoreCase));
-                SaveProfiles();
+                var command = new SQLiteCommand("DELETE FROM FtpProfiles WHERE Guid = @guid COLLATE NOCASE");
+                command.Parameters.AddWithValue("@guid", guid);
+                GetDMLManager().ExecuteNonQuery(command);
             }
         }
 
         private static List<IUploadProfile> LoadProfiles()
         {
-            return new List<IUploadProfile>();
+            return GetDMLManager().ExecuteQuery(new SQLiteCommand("SELECT Data FROM FtpProfiles ORDER BY rowid")).Rows.Cast<DataRow>()
+                .Select(row => SettingsBase.FromXml<IUploadProfile>((string)row["Data"])).ToList();
         }
 
-        private void SaveProfiles()
+        private static void Store(string sql, IUploadProfile profile)
         {
+            var command = new SQLiteCommand(sql);
+            command.Parameters.AddWithValue("@guid", profile.Guid);
+            command.Parameters.AddWithValue("@data", SettingsBase.ToXml((SettingsBase)profile));
+            GetDMLManager().ExecuteNonQuery(command);
+        }
+
+        /// <summary>The settings database, with the profiles table created when missing.</summary>
+        private static IDMLManager GetDMLManager()
+        {
+            IDMLManager dmlManager = ApplicationDatabaseManager.GetDMLManager();
+            dmlManager.ExecuteNonQuery(new SQLiteCommand("CREATE TABLE IF NOT EXISTS FtpProfiles (Guid TEXT PRIMARY KEY, Data TEXT NOT NULL)"));
+            return dmlManager;
         }
     }
 }

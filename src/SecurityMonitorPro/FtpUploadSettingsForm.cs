@@ -6,7 +6,7 @@ namespace SecurityMonitorPro
     using FileUploader;
 
     /// <summary>Edits a copy of a camera's upload settings: the upload profile to use and what is uploaded how.</summary>
-    internal class FtpUploadSettingsForm : SettingsDialog<IFtpUploadSettings>
+    public class FtpUploadSettingsForm : SettingsDialog<IFtpUploadSettings>
     {
         private readonly ComboBox profiles = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "ProfileName" };
 

@@ -5,7 +5,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of an image label drawn on a camera's picture (a camera label or a logo).</summary>
-    internal class ImageLabelSettingsForm : SettingsDialog<IImageLabelSettings>
+    public class ImageLabelSettingsForm : SettingsDialog<IImageLabelSettings>
     {
         public ImageLabelSettingsForm(IImageLabelSettings settings, bool cameraLabel)
             : base(cameraLabel ? "Camera image label" : "Image label", settings)

@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using Licensing;
 
     /// <summary>Shows the state of the licence: registered or trial, and how many cameras it covers.</summary>
-    internal class InfoForm : PlainDialog
+    public class InfoForm : PlainDialog
     {
         public InfoForm()
             : base("Licence information", 420, 170)

@@ -3,7 +3,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of the program a camera's alarm launches, and its parameters.</summary>
-    internal class LaunchProgramSettingsForm : SettingsDialog<ILaunchProgramSettings>
+    public class LaunchProgramSettingsForm : SettingsDialog<ILaunchProgramSettings>
     {
         public LaunchProgramSettingsForm(ILaunchProgramSettings settings)
             : base("Launch program", settings)

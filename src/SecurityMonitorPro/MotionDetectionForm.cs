@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of a camera's monitoring settings: motion sensitivity, interval, highlighting and alarm actions.</summary>
-    internal class MotionDetectionForm : SettingsDialog<IMonitoringSettings>
+    public class MotionDetectionForm : SettingsDialog<IMonitoringSettings>
     {
         public MotionDetectionForm(IGdipCamera camera, ICameraSettings cameraSettings, IMonitoringSettings monitoringSettings, IRotationSettings rotationSettings)
             : base("Monitoring - " + cameraSettings.DisplayName, monitoringSettings)
@@ -16,7 +16,7 @@ namespace SecurityMonitorPro
         protected override string ValidateInput() => Check(Copy);
 
         /// <summary>Returns null when the monitoring settings can be used, otherwise why not.</summary>
-        internal static string Check(IMonitoringSettings settings)
+        public static string Check(IMonitoringSettings settings)
         {
             if (settings.MotionTrigger < 1 || settings.MotionTrigger > 100)
             {

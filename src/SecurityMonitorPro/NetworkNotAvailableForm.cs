@@ -3,7 +3,7 @@ namespace SecurityMonitorPro
     using System.Windows.Forms;
 
     /// <summary>Tells that this computer has no network connection.</summary>
-    internal class NetworkNotAvailableForm : PlainDialog
+    public class NetworkNotAvailableForm : PlainDialog
     {
         public NetworkNotAvailableForm()
             : base("Network not available", 420, 160)

@@ -10,7 +10,7 @@ namespace SecurityMonitorPro
     /// OK runs <see cref="ValidateInput"/> first and keeps the dialog open, with the reason shown,
     /// while the input is invalid.
     /// </summary>
-    internal class PlainDialog : Form
+    public class PlainDialog : Form
     {
         private readonly FlowLayoutPanel buttonRow;
 
@@ -31,7 +31,7 @@ namespace SecurityMonitorPro
         }
 
         /// <summary>The reason the last OK was refused; empty when none was.</summary>
-        internal string ErrorText => errorLabel.Text;
+        public string ErrorText => errorLabel.Text;
 
         /// <summary>Shows why the input cannot be accepted (empty clears it).</summary>
         protected void ShowError(string text)
@@ -98,7 +98,7 @@ namespace SecurityMonitorPro
         }
 
         /// <summary>Closes the dialog with OK when the input is valid; otherwise shows why and stays open.</summary>
-        internal bool Accept()
+        public bool Accept()
         {
             var error = ValidateInput();
             ShowError(error);
@@ -119,7 +119,7 @@ namespace SecurityMonitorPro
         }
 
         /// <summary>Copies every public read/write property value of one object onto another of the same type.</summary>
-        internal static void CopyValues(object from, object to)
+        public static void CopyValues(object from, object to)
         {
             foreach (var property in from.GetType().GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0))
             {

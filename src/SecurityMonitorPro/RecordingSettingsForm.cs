@@ -3,7 +3,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of a camera's recording settings for video or animation recording.</summary>
-    internal class RecordingSettingsForm : SettingsDialog<IRecordingSettings>
+    public class RecordingSettingsForm : SettingsDialog<IRecordingSettings>
     {
         public RecordingSettingsForm(ICameraSettings settings, RecordingType recordingType)
             : base("Recording - " + settings.DisplayName, settings.RecordingSettings)
@@ -16,7 +16,7 @@ namespace SecurityMonitorPro
         protected override string ValidateInput() => Check(Copy);
 
         /// <summary>Returns null when the recording settings can be used, otherwise why not.</summary>
-        internal static string Check(IRecordingSettings settings)
+        public static string Check(IRecordingSettings settings)
         {
             if (!settings.IsToUseCameraName && !IsValidFileName(settings.FileNamePrefix))
             {

@@ -3,7 +3,7 @@ namespace SecurityMonitorPro
     using System.Windows.Forms;
 
     /// <summary>Asks whether to switch to hidden mode, where the program keeps working without windows.</summary>
-    internal class SendEmailForm : PlainDialog
+    public class SendEmailForm : PlainDialog
     {
         public SendEmailForm()
             : base("Hidden mode", 440, 170)

@@ -8,7 +8,7 @@ namespace SecurityMonitorPro
     /// Base of the camera settings dialogs: edits a copy of the settings it is given and, on OK,
     /// writes the copy's values back into them, so callers holding either object see the edit.
     /// </summary>
-    internal class SettingsDialog<T> : PlainDialog where T : class, ICloneable
+    public class SettingsDialog<T> : PlainDialog where T : class, ICloneable
     {
         private readonly T original;
 

@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using DSUtilities;
 
     /// <summary>Tells that the subscription service has expired and offers to renew it.</summary>
-    internal class SubscriptionServiceExpiredForm : PlainDialog
+    public class SubscriptionServiceExpiredForm : PlainDialog
     {
         public SubscriptionServiceExpiredForm()
             : base("Subscription expired", 420, 160)

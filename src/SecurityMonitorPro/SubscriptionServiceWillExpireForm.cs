@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using DSUtilities;
 
     /// <summary>Tells that the subscription service will expire soon and offers to renew it.</summary>
-    internal class SubscriptionServiceWillExpireForm : PlainDialog
+    public class SubscriptionServiceWillExpireForm : PlainDialog
     {
         public SubscriptionServiceWillExpireForm()
             : base("Subscription expiring", 420, 160)

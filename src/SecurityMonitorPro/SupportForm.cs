@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using DSUtilities;
 
     /// <summary>Offers the ways to get help: the support forum and technical support.</summary>
-    internal class SupportForm : PlainDialog
+    public class SupportForm : PlainDialog
     {
         public SupportForm()
             : base("Support", 420, 150)

@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of a text label drawn on a camera's picture: its formatted text, place and colours.</summary>
-    internal class TextLabelSettingsForm : SettingsDialog<ITextLabelSettings>
+    public class TextLabelSettingsForm : SettingsDialog<ITextLabelSettings>
     {
         private readonly RichTextBox text = new RichTextBox { Dock = DockStyle.Top, Height = 90 };
 

@@ -4,7 +4,7 @@ namespace SecurityMonitorPro
     using System.Windows.Forms;
 
     /// <summary>Shows a text read-only, for reading and copying.</summary>
-    internal class TextViewerForm : PlainDialog
+    public class TextViewerForm : PlainDialog
     {
         public TextViewerForm(string text)
             : base("Text", 560, 400)

@@ -3,7 +3,7 @@ namespace SecurityMonitorPro
     using Cameras.Settings;
 
     /// <summary>Edits a copy of a camera's photo settings.</summary>
-    internal class TriggerAndActionsForm : SettingsDialog<IPhotoSettings>
+    public class TriggerAndActionsForm : SettingsDialog<IPhotoSettings>
     {
         public TriggerAndActionsForm(ICameraSettings settings)
             : base("Photos - " + settings.DisplayName, settings.PhotoSettings)
@@ -15,7 +15,7 @@ namespace SecurityMonitorPro
         protected override string ValidateInput() => Check(Copy);
 
         /// <summary>Returns null when the photo settings can be used, otherwise why not.</summary>
-        internal static string Check(IPhotoSettings settings)
+        public static string Check(IPhotoSettings settings)
         {
             if (!string.IsNullOrEmpty(settings.FileNamePrefix) && !IsValidFileName(settings.FileNamePrefix))
             {

@@ -3,7 +3,7 @@ namespace SecurityMonitorPro
     using System.Windows.Forms;
 
     /// <summary>Shows this computer's IP address, selectable for copying.</summary>
-    internal class ViewMyComputerIPForm : PlainDialog
+    public class ViewMyComputerIPForm : PlainDialog
     {
         public ViewMyComputerIPForm(string ipAddress)
             : base("My computer's IP address", 360, 130)

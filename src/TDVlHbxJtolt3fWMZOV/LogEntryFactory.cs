@@ -55,12 +55,12 @@ namespace TDVlHbxJtolt3fWMZOV
         /// <summary>
         /// A camera's entry without links.
         /// </summary>
-        public static AppEventLog.EventLogEntry CreateEntry(string text, LogEntryType type, int cameraId)
+        public static EventLogEntry CreateEntry(string text, LogEntryType type, int cameraId)
         {
-            return new AppEventLog.EventLogEntry { Description = text, EntryType = type, CameraId = cameraId };
+            return new EventLogEntry { Description = text, EntryType = type, CameraId = cameraId };
         }
 
-        public static AppEventLog.EventLogEntry oWP14GkIMW(string text, LogEntryType type, int cameraId) => CreateEntry(text, type, cameraId);
+        public static EventLogEntry oWP14GkIMW(string text, LogEntryType type, int cameraId) => CreateEntry(text, type, cameraId);
 
         /// <summary>
         /// A camera's entry with links.

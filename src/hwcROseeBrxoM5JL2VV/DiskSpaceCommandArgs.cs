@@ -1,22 +1,16 @@
 namespace hwcROseeBrxoM5JL2VV
 {
-    using AppEventLog;
     using SecurityMonitorPro.SettingsForm;
 
     /// <summary>
-    /// Arguments of a low-disk-space link: the drive (or folder) that is full and the settings
-    /// tab where another folder can be chosen.
+    /// <see cref="Storage.DiskSpaceCommandArgs"/> (the drive short of space and the settings tab
+    /// that chooses another folder) under the name the camera monitor and the schedule manager use.
     /// </summary>
-    internal sealed class DiskSpaceCommandArgs : CommandArgs
+    internal sealed class DiskSpaceCommandArgs : Storage.DiskSpaceCommandArgs
     {
         public DiskSpaceCommandArgs(ApplicationSettingsTab tab, string driveRoot)
+            : base(tab, driveRoot)
         {
-            Tab = tab;
-            DriveRoot = driveRoot;
         }
-
-        public ApplicationSettingsTab Tab { get; }
-
-        public string DriveRoot { get; }
     }
 }

@@ -1,17 +1,14 @@
 namespace tny1sTefvqtHSJggya0
 {
-    using AppEventLog;
-
     /// <summary>
-    /// Arguments of a Disk Cleanup link: the drive to clean, e.g. "C:".
+    /// <see cref="Storage.DiskCleanupArgs"/> (the drive to clean, e.g. "C:") under the name the
+    /// camera monitor and the schedule manager use.
     /// </summary>
-    internal sealed class DiskCleanupArgs : CommandArgs
+    internal sealed class DiskCleanupArgs : Storage.DiskCleanupArgs
     {
         public DiskCleanupArgs(string driveRoot)
+            : base(driveRoot)
         {
-            DriveRoot = driveRoot;
         }
-
-        public string DriveRoot { get; }
     }
 }

@@ -19,7 +19,7 @@ namespace ulrdMtep2xAbPFNdFpK
 		/// While shutting down, the command stays available only if an audio settings form is
 		/// already open.
 		/// </summary>
-		public bool CanExecute( CommandArgs e ) => !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(AudioSettingsForm)) != null;
+		public bool CanExecute( CommandArgs e ) => !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(AudioAlarmSettingsForm)) != null;
 
 		public void Execute(CommandArgs e)
 		{
@@ -35,7 +35,7 @@ namespace ulrdMtep2xAbPFNdFpK
 
 			DialogHelper.RestoreMainFormIfMinimized();
 
-			var form = DialogHelper.FindOpenFormOfType(typeof(AudioSettingsForm));
+			var form = DialogHelper.FindOpenFormOfType(typeof(AudioAlarmSettingsForm));
 			// An audio settings form that is already open blocks a second editor, and then nothing
 			// is saved.
 			if ((form == null) && DialogHelper.EditAudioAlarmSettings(cmdArgs.ParentWindow, setting.AudioAlarmSettings))

@@ -1,7 +1,7 @@
-// Stand-in for the Windows system tools the log links open: Disk Cleanup (cleanmgr.exe), the
-// control-panel applets (control.exe) and the services console (services.msc). The tool is
-// started as Windows would start it; where the machine has no such tool (Mono on Linux), nothing
-// opens and false is returned.
+// Stand-in for the Windows system tools the log links open: the control-panel applets
+// (control.exe) and the services console (services.msc). The tool is started as Windows would
+// start it; where the machine has no such tool (Mono on Linux), nothing opens and false is
+// returned.
 namespace LinkActions
 {
     using System.ComponentModel;
@@ -12,14 +12,6 @@ namespace LinkActions
     /// </summary>
     internal static class WindowsTools
     {
-        /// <summary>
-        /// Runs Disk Cleanup for a drive given as "C:" or "C:\".
-        /// </summary>
-        public static bool StartDiskCleanup(string drive)
-        {
-            return Start("cleanmgr.exe", "/d " + drive.TrimEnd('\\'));
-        }
-
         /// <summary>
         /// Opens a control-panel applet, e.g. "mmsys.cpl,,1".
         /// </summary>

@@ -1,5 +1,5 @@
 // Stand-in for the readers of the older stores no engine here can open: the SQL Server Compact
-// (.sdf) database, the Firebird database and the IP camera viewer's settings folder. Every read
+// (.sdf) database and the IP camera viewer's settings folder. Every read
 // reports the store unreadable, so the program's own import-failure path runs.
 namespace Settings.DBPersisters.FBDBPersisters
 {
@@ -11,7 +11,7 @@ namespace Settings.DBPersisters.FBDBPersisters
     /// <summary>
     /// A legacy store that cannot be read here.
     /// </summary>
-    public sealed class UnreadableLegacyStore : ICameraSettingsPersister, IApplicationSettingsPersister, IProfilePersister
+    public sealed class UnreadableLegacyStore : ICameraSettingsPersister, IApplicationSettingsPersister
     {
         private readonly string path;
 
@@ -24,13 +24,9 @@ namespace Settings.DBPersisters.FBDBPersisters
         public static InvalidDataException Unreadable(string path) =>
             new InvalidDataException("The legacy store cannot be read: " + path);
 
-        public static Scheduler.SchedulePersister OpenSchedules(string path) => throw Unreadable(path);
-
         public IEnumerable<ICameraSettings> GetAllCameraSettings() => throw Unreadable(path);
 
         public IApplicationSettings GetApplicationSettings() => throw Unreadable(path);
-
-        public IEnumerable<FileUploader.IUploadProfile> GetAllProfiles() => throw Unreadable(path);
 
         public int InsertCameraSettings(ICameraSettings settings) => throw Unreadable(path);
 

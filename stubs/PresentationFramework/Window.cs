@@ -1,5 +1,6 @@
 // Stand-in for WPF's PresentationFramework assembly, which Mono does not have. It is copied beside the
 // program at run time (never compiled against) so that classes with fields of these types load.
+#if PRESENTATIONFRAMEWORK_STUB
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
 
 namespace System.Windows
@@ -17,3 +18,4 @@ namespace System.Windows
     {
     }
 }
+#endif

@@ -18,18 +18,6 @@ namespace Scheduling
     {
         private readonly Dictionary<string, Timer> tasks = new Dictionary<string, Timer>();
 
-        /// <summary>The names of the tasks kept.</summary>
-        internal IEnumerable<string> TaskNames
-        {
-            get
-            {
-                lock (tasks)
-                {
-                    return tasks.Keys.ToList();
-                }
-            }
-        }
-
         public CameraSchedule GetSchedule() => null;
 
         public void UpdateSchedulesInWinTaskScheduler(List<CameraSchedule> schedules)

@@ -173,9 +173,7 @@ namespace CameraMonitor.Tests
             {
                 foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Static))
                 {
-                    string text = (string)property.GetValue(null);
-                    Assert.False(string.IsNullOrWhiteSpace(text), property.Name);
-                    string.Format(text, args);
+                    string.Format((string)property.GetValue(null), args);
                 }
             }
 

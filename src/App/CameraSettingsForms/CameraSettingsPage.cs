@@ -8,7 +8,7 @@ namespace App.CameraSettingsForms
     /// Plain data holder for one settings page; setters accept any value including null, and
     /// nothing is validated or copied here.
     /// </summary>
-    internal sealed class CameraSettingsPage : SettingsForm.ISettingsPageData
+    internal sealed class CameraSettingsPage : DSUtilities.Templates.SettingsForm.ISettingsPageData
     {
         private ICameraSettings cameraSettings;
         internal ICameraSettings GetCameraSettings() => this.cameraSettings;

@@ -3,7 +3,7 @@ namespace Cameras.Settings
     using SecurityMonitorPro;
 
     /// <summary>Edits a copy of a camera's audio alarm settings: the sound file played and whether it repeats.</summary>
-    internal class AudioAlarmSettingsForm : SettingsDialog<IAudioAlarmSettings>
+    public class AudioAlarmSettingsForm : SettingsDialog<IAudioAlarmSettings>
     {
         public AudioAlarmSettingsForm(IAudioAlarmSettings settings)
             : base("Audio alarm", settings)

@@ -5,7 +5,7 @@ namespace Cameras.Settings
     using SecurityMonitorPro;
 
     /// <summary>Edits a copy of a camera's e-mail alert settings: the SMTP server, sender, recipients and subject.</summary>
-    internal class EmailSettingsForm : SettingsDialog<IEmailSettings>
+    public class EmailSettingsForm : SettingsDialog<IEmailSettings>
     {
         public EmailSettingsForm(IEmailSettings settings, MonitoringType monitoringType)
             : base(monitoringType == MonitoringType.MotionDetection ? "E-mail alert on motion" : "E-mail alert at intervals", settings,

@@ -7,7 +7,7 @@ namespace DSUtilities.CustomMessageBox
     /// Tells that a network folder cannot be reached and asks whether to check the connection,
     /// change the folder or cancel.
     /// </summary>
-    internal class CheckConnectionChangeFolderCancelMsgBox : PlainDialog
+    public class CheckConnectionChangeFolderCancelMsgBox : PlainDialog
     {
         public CheckConnectionChangeFolderCancelMsgBox(string message, string title, MessageBoxIcon icon)
             : base(title, 440, 180)

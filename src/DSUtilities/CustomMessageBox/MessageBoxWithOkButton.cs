@@ -4,7 +4,7 @@ namespace DSUtilities.CustomMessageBox
     using SecurityMonitorPro;
 
     /// <summary>A message with an icon and a single OK button.</summary>
-    internal class MessageBoxWithOkButton : PlainDialog
+    public class MessageBoxWithOkButton : PlainDialog
     {
         public MessageBoxWithOkButton(string caption, string message, MessageBoxIcon icon)
             : base(caption, 420, 170)

@@ -40,7 +40,7 @@ namespace SecurityMonitorPro.StringResource
         public static string ActionsRunningForCameraMsg => "Actions are running for this camera.";
         public static string ActionsRunningForCameraMsgTitle => "Actions running";
         public static string ActionsRunningForCamera_RestartActionMsg => "The running actions will be restarted to apply the changes.";
-        public static string AddEditCamera_Configure_Actions_StartFolder_Description => "Select the folder in which the action starts.";
+        public static string AddEditCamera_Configure_Actions_StartFolder_Description => "";
         public static string AdvancedSettingsMessage => "Advanced settings";
         public static string AllActionsStoppedActionsToTempFolderDenied => "{0}: all actions were stopped because access to the temporary working folder on {1} is denied. {2} {3} {4} {5}.";
         public static string AllActionsStoppedForLowDiskSpaceMessage => "All actions were stopped because of low disk space on {0} ({1} free).{2}{3}";

@@ -28,10 +28,13 @@ namespace Settings.DBPersisters
         public ICameraSettingsPersister CreateFBDBCreateCameraSettingsPersister(string dbFilePath) =>
             new CameraSettingsPersisterUsingSQLite(new DMLManagerProxy(dbFilePath));
 
+        /// <summary>Schedules of a previous version's SQLite database file.</summary>
         public Scheduler.SchedulePersister CreateFBDBSchedulePersister(string dbFilePath) =>
-            UnreadableLegacyStore.OpenSchedules(dbFilePath);
+            new Scheduler.SchedulePersister(new DMLManagerProxy(dbFilePath));
 
-        public IProfilePersister CreateFBDBProfilePersister(string dbFilePath) => new UnreadableLegacyStore(dbFilePath);
+        /// <summary>Upload profiles of a previous version's SQLite database file.</summary>
+        public IProfilePersister CreateFBDBProfilePersister(string dbFilePath) =>
+            new ProfilePersisterUsingSQLite(new DMLManagerProxy(dbFilePath));
 
         /// <summary>Cameras of the SQL Server Compact (.sdf) store of an older version.</summary>
         public ICameraSettingsPersister CreateOldCameraSettingsPersister(string legacyDbPath) => new UnreadableLegacyStore(legacyDbPath);

@@ -1,0 +1,12 @@
+namespace CommandLineParser
+{
+    /// <summary>
+    /// What the command line asks the program to do.
+    /// </summary>
+    public enum Command
+    {
+        Start,
+        Backup,
+        RunMediaAnalyzerScheduledTask
+    }
+}

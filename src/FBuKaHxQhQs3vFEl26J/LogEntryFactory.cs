@@ -1,0 +1,10 @@
+namespace FBuKaHxQhQs3vFEl26J
+{
+    /// <summary>
+    /// The entry factory as the schedule manager names it without a namespace (it imports both
+    /// CameraMonitoring and TDVlHbxJtolt3fWMZOV, which each hold one).
+    /// </summary>
+    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    {
+    }
+}

@@ -1,0 +1,35 @@
+namespace Storage
+{
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.IO;
+    using AppEventLog;
+
+    /// <summary>
+    /// Opens a folder in the system's file browser.
+    /// </summary>
+    public class OpenDirectoryCommand : ICommand
+    {
+        public bool CanExecute(CommandArgs e) => e is OpenDirectoryEventArgs args && Directory.Exists(args.FolderPath);
+
+        public void Execute(CommandArgs e)
+        {
+            if (CanExecute(e))
+            {
+                Open(((OpenDirectoryEventArgs)e).FolderPath);
+            }
+        }
+
+        /// <summary>Opens the folder; a system without a file browser leaves it unopened.</summary>
+        internal static void Open(string folderPath)
+        {
+            try
+            {
+                Process.Start(folderPath);
+            }
+            catch (Win32Exception)
+            {
+            }
+        }
+    }
+}
