@@ -58,7 +58,7 @@ namespace CameraMonitor
             // focus.
             if (!EnsureCamerasConfigured()) return;
 
-            Helpers.DialogHelper.OpenMediaAnalyzer();
+            Helpers.DialogHelper.RestoreMainFormIfMinimized();
             FocusSelectedCameraWindow();
         }
 

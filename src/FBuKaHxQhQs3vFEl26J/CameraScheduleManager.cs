@@ -28,6 +28,7 @@ using Scheduler;
 using ScheduleEx;
 using ScheduleServices;
 using SecurityMonitorPro;
+using ChangePermissionsCommand = Storage.ChangePermissionsCommand;
 using StringResource = SecurityMonitorPro.StringResource;
 using TDVlHbxJtolt3fWMZOV;
 using tny1sTefvqtHSJggya0;

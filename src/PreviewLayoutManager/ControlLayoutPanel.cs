@@ -106,7 +106,7 @@ namespace PreviewLayoutManager
 
             set
             {
-                SetPreviewLayout(value, FirstControlInView);
+                SetPreviewLayout(value, FirstControlInView as CameraWindow.CameraWindow);
                 LayoutChanged?.Invoke(this, new LayoutChangeEventArgs(value));
             }
         }
@@ -152,6 +152,9 @@ namespace PreviewLayoutManager
 
         /// <summary>Hides the page buttons (paging by keys, wheel and timer still works).</summary>
         public bool DisableNavigation { get; set; }
+
+        /// <summary>Borders between the cells; the panel draws none.</summary>
+        public TableLayoutPanelCellBorderStyle CellBorderStyle { get; set; }
 
         public Color FullScreenModeFill
         {

@@ -177,6 +177,6 @@ namespace ScheduleServices
 
         private ScheduleEntry Find(CameraSchedule schedule) => GetSchedules().FirstOrDefault(entry => entry.GetSchedule().Id == schedule.Id);
 
-        private void WriteLog(string text, LogEntryType type) => writeEventLog?.Invoke(this, new WriteEventLogEventArgs(LogEntryFactory.Create(text, type)));
+        private void WriteLog(string text, LogEntryType type) => writeEventLog?.Invoke(this, new WriteEventLogEventArgs(TDVlHbxJtolt3fWMZOV.LogEntryFactory.Create(text, type)));
     }
 }

@@ -300,6 +300,7 @@ namespace SecurityMonitorPro.StringResource
         public static string ScheduleRecordingStoppedManuallyAndSaveAsX_Format => "{0}: {1} {2}";
         public static string ScheduleRecordingStopped_ResolutionChanged => "{0}: the camera resolution was changed, scheduled video recording was stopped and saved as {1}";
         public static string ScheduleRegularIntervalCompleted => "scheduled monitoring at regular interval was completed.";
+        public static string ScheduleRegulatIntervalStoppedManually => "scheduled monitoring at regular interval was stopped manually.";
         public static string ScheduleVideoRecordingStartedInNewMediaFolder => "scheduled video recording was started in the new media folder.";
         public static string ScheduleVideoRecordingStartedInRenamedFolder => "scheduled video recording was started in the renamed media folder.";
         public static string ScheduleVideoRecordingStartedWithNewChanges => "scheduled video recording was started with the new changes.";
