@@ -668,7 +668,7 @@ namespace CameraMonitor
             resources.ApplyResources(this.muteButton, "exitToolButton");
             this.muteButton.Name = "exitToolButton";
             this.muteButton.Click += new EventHandler(this.OnEventLogViewClick);
-            this.iconList.ImageStream = (ImageListStreamer)resources.GetObject("cameraListImageList.ImageStream");
+            this.iconList.Images.Add(new Bitmap(16, 16)); // blank placeholder for the list's only image
             this.iconList.TransparentColor = Color.Transparent;
             this.iconList.Images.SetKeyName(0, "eye.png");
             this.layoutPanel.AllowDrop = true;

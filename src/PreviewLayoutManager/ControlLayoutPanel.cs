@@ -365,6 +365,12 @@ namespace PreviewLayoutManager
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
+            if (closeFullScreenButton == null)
+            {
+                // The buttons are still being added by the constructor.
+                return;
+            }
+
             if (controls.Count > 0)
             {
                 currentPage = Math.Min(currentPage, PageCount - 1);

@@ -66,7 +66,7 @@ namespace CameraMonitor.Tests
             panel.NavigateToPreviousPage();
             Assert.Equal(2, panel.CurrentPageNumber);
 
-            Assert.Equal(new[] { ArrowDirection.Right, ArrowDirection.Right, ArrowDirection.Left }, changes.Select(c => c.CycleDirection));
+            Assert.Equal("Right,Right,Left", string.Join(",", changes.Select(c => c.CycleDirection)));
             Assert.All(changes, c => Assert.False(c.IsPageCycled));
         }
 

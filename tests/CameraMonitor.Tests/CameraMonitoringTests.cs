@@ -1,0 +1,276 @@
+namespace CameraMonitor.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.IO;
+    using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
+    using System.Reflection;
+    using System.Threading;
+    using System.Windows.Forms;
+    using AppEventLog;
+    using ApplicationHost;
+    using Cameras;
+    using Cameras.Gdip;
+    using Cameras.Settings;
+    using Cameras.Settings.Ex;
+    using FrameRecorder;
+    using Monitoring2;
+    using Resources2;
+    using SecurityMonitorPro;
+    using SecurityMonitorPro.StringResource;
+    using Settings.DBPersisters;
+    using Xunit;
+
+    /// <summary>
+    /// The per-camera monitor (CameraMonitoring.CameraMonitor2) and the camera manager as the program
+    /// joins them, over an IP camera that is a local HTTP server serving a picture.
+    /// </summary>
+    public sealed class CameraMonitoringTests : IDisposable
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+        private static readonly Assembly Program = typeof(CameraMonitorBase).Assembly;
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "monitoring-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly int serverPort = FreePort();
+        private readonly Process server;
+        private readonly List<LogEntry> log = new List<LogEntry>();
+        private CameraMonitorBase monitor;
+
+        public CameraMonitoringTests()
+        {
+            var served = Path.Combine(folder, "served");
+            Directory.CreateDirectory(served);
+            using (var bitmap = new Bitmap(80, 60))
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                    graphics.Clear(Color.Gray);
+                bitmap.Save(Path.Combine(served, "frame.png"), ImageFormat.Png);
+            }
+
+            server = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            });
+            for (int i = 0; i < 50 && !ServerAnswers(); i++)
+                Thread.Sleep(100);
+        }
+
+        public void Dispose()
+        {
+            monitor?.Dispose();
+            if (!server.HasExited)
+                server.Kill();
+            server.Dispose();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void ManagerMakesAMonitorOfEveryStoredCameraWithUniqueNamesAndTrialLabels()
+        {
+            ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
+            SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings.RecordingFolderPath = Path.Combine(folder, "media");
+            var persister = new CameraSettingsPersisterUsingSQLite(ApplicationDatabaseManager.GetDMLManager());
+            string first = "Gate" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var gate = CreateSettings(first);
+            var twin = CreateSettings(first.ToUpperInvariant());
+            ((IPCameraCaptureSettings)twin.CaptureSettings).BrandName = "Acme";
+            ((IPCameraCaptureSettings)twin.CaptureSettings).ModelName = first;
+            persister.InsertCameraSettings(gate);
+            persister.InsertCameraSettings(twin);
+
+            Type managerType = Program.GetType("Application.CameraManager", true);
+            var manager = (IDisposable)Activator.CreateInstance(managerType, true);
+            var cameras = ((IEnumerable<ICamera>)managerType.GetProperty("Cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                .Where(camera => camera.Settings.RecordingFolder.StartsWith(folder, StringComparison.Ordinal)).ToList();
+
+            Assert.Equal(2, cameras.Count);
+            Assert.All(cameras, camera => Assert.Equal("CameraMonitor2", camera.GetType().Name));
+            // The second camera's name clashes (ignoring case), so it is named after brand and model.
+            Assert.Equal(new[] { first, "Acme" + first }, cameras.Select(camera => camera.Settings.DisplayName).OrderBy(name => name.Length));
+            Assert.All(cameras, camera => Assert.Equal(Path.Combine(folder, "media", camera.Settings.DisplayName), camera.Settings.RecordingFolder));
+            // An unregistered copy puts the trial label on every camera.
+            Assert.All(cameras, camera => Assert.Single(camera.Settings.PreviewSettings.TextLabels, label => label.IsTrialMessage));
+            foreach (var camera in cameras)
+                camera.Dispose();
+        }
+
+        [Fact]
+        public void ManualMotionMonitoringIsLoggedRememberedAndLimitedToTwoHours()
+        {
+            var settings = CreateSettings("Door");
+            monitor = StartCapturing(settings);
+
+            WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
+            Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Monitoring), "monitoring did not start");
+            string actions = settings.MonitoringSettings.GetActions().TrimEnd('.');
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.MotionDectionMonitoringStartedManually + StringLookup.cDlO19JtLvx(4236) + Strings.ActionWillBePerformed, "Door", actions));
+            Assert.True(settings.ActionToStartNextTime.HasFlag(CameraAction.StartMonitoring));
+            var limit = Field<System.Timers.Timer>("scheduleTimer");
+            Assert.True(limit.Enabled);
+            Assert.Equal(TimeSpan.FromHours(2).TotalMilliseconds, limit.Interval);
+
+            monitor.StopMonitoring();
+            Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Stopped));
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(StringLookup.cDlO19JtLvx(2252), "Door", Strings.MotionDetectionMonitoringStopped));
+            Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.StartMonitoring));
+            Assert.False(limit.Enabled);
+        }
+
+        [Fact]
+        public void ClosingThePurchaseReminderRefusesAManualStartInTheTrial()
+        {
+            monitor = StartCapturing(CreateSettings("Porch"));
+            int before = Logged().Count;
+            WithPurchaseReminderAnswered(false, () => monitor.StartMonitoring());
+            Thread.Sleep(500);
+            Assert.Equal(MonitoringState.Stopped, monitor.MonitoringStatus);
+            Assert.Equal(before, Logged().Count);
+        }
+
+        [Fact]
+        public void TheTrialLimitStopsMonitoringWithAWarningNotAManualStop()
+        {
+            var settings = CreateSettings("Yard");
+            monitor = StartCapturing(settings);
+            WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
+            Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Monitoring));
+            int before = Logged().Count;
+
+            Invoke("OnTimerElapsed", null, null);
+            Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Stopped), "the limit did not stop monitoring");
+            var written = Logged().Skip(before).ToList();
+            Assert.Contains(written, entry => entry.EntryType == LogEntryType.Warning);
+            Assert.DoesNotContain(written, entry => entry.Description == string.Format(StringLookup.cDlO19JtLvx(2252), "Yard", Strings.MotionDetectionMonitoringStopped));
+            Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.StartMonitoring));
+        }
+
+        [Fact]
+        public void BroadcastStopsByHandAndByTheTrialLimitAreLogged()
+        {
+            var settings = CreateSettings("Drive");
+            settings.BroadcastingSettings.BroadcastingIpAddress = "127.0.0.1";
+            settings.BroadcastingSettings.Port = FreePort();
+            monitor = StartCapturing(settings);
+
+            monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual);
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "broadcasting did not start");
+            monitor.StopBroadcasting(ReasonForStoppingBroadcasting.Manual);
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Stopped));
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.FormatColonAnd, "Drive", Strings.VideoBroadcastingWasStoppedManually));
+
+            monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual);
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting));
+            Assert.True(Field<System.Timers.Timer>("folderCheckTimer").Enabled, "no trial limit on broadcasting");
+            Invoke("OnUnregisteredLimitTimerElapsed", null, null);
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Stopped));
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.FormatColonAnd, "Drive", $"{Strings.VideoBroadcastingWasStoppedMessage}. {Strings.TrialVersionlimitationMessage}"));
+        }
+
+        private CameraSettingsDecor CreateSettings(string name)
+        {
+            var settings = (CameraSettingsDecor)CameraSettingsFactoryEx.Instance.CreateCameraSettings();
+            settings.DisplayName = name;
+            settings.RecordingFolder = Path.Combine(folder, "media", name);
+            settings.CaptureSettings = new IPCameraCaptureSettings { Url = $"http://127.0.0.1:{serverPort}/frame.png", IPAddress = "127.0.0.1", HttpPort = serverPort };
+            settings.MonitoringSettings.MonitoringType = MonitoringType.MotionDetection;
+            settings.MonitoringSettings.EnableAudioAlarm = false;
+            settings.MonitoringSettings.EnableVideoRecording = false;
+            settings.MonitoringSettings.EnableTakePhoto = false;
+            return settings;
+        }
+
+        /// <summary>A monitor over the factory's camera, capturing, as the camera manager makes it.</summary>
+        private CameraMonitorBase StartCapturing(ICameraSettings settings)
+        {
+            CameraFactory.InitializeFactory(RecorderFactory.Instance);
+            var camera = (IGdipCamera)CameraFactory.Instance.CreateCamera(settings);
+            var created = (CameraMonitorBase)Activator.CreateInstance(Program.GetType("CameraMonitoring.CameraMonitor2", true), camera);
+            created.AddWriteEventLogHandler((sender, e) => { lock (log) log.Add(e.LogEntry); });
+            created.StartCapture();
+            Assert.True(WaitFor(() => created.CaptureStatus == CaptureState.Capturing), "capture did not start");
+            return created;
+        }
+
+        /// <summary>Runs the action while a timer on this thread answers the purchase reminder it opens.</summary>
+        private static void WithPurchaseReminderAnswered(bool continueTrial, Action action)
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList())
+                    {
+                        Button proceed = form.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<Button>()).FirstOrDefault();
+                        if (continueTrial && proceed != null)
+                            proceed.PerformClick();
+                        else
+                            form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        private List<LogEntry> Logged()
+        {
+            lock (log)
+                return log.ToList();
+        }
+
+        private T Field<T>(string name) => (T)monitor.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monitor);
+
+        private void Invoke(string method, params object[] arguments) =>
+            monitor.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(monitor, arguments);
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed > Wait)
+                    return false;
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(50);
+            }
+
+            return true;
+        }
+
+        private bool ServerAnswers()
+        {
+            try
+            {
+                using (var client = new WebClient())
+                    client.DownloadData($"http://127.0.0.1:{serverPort}/frame.png");
+                return true;
+            }
+            catch (WebException)
+            {
+                return false;
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
