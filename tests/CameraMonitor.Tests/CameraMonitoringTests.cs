@@ -165,13 +165,13 @@ namespace CameraMonitor.Tests
             settings.BroadcastingSettings.Port = FreePort();
             monitor = StartCapturing(settings);
 
-            monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual);
+            WithPurchaseReminderAnswered(true, () => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "broadcasting did not start");
             monitor.StopBroadcasting(ReasonForStoppingBroadcasting.Manual);
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Stopped));
             Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.FormatColonAnd, "Drive", Strings.VideoBroadcastingWasStoppedManually));
 
-            monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual);
+            WithPurchaseReminderAnswered(true, () => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting));
             Assert.True(Field<System.Timers.Timer>("folderCheckTimer").Enabled, "no trial limit on broadcasting");
             Invoke("OnUnregisteredLimitTimerElapsed", null, null);
@@ -204,24 +204,38 @@ namespace CameraMonitor.Tests
             return created;
         }
 
-        /// <summary>Runs the action while a timer on this thread answers the purchase reminder it opens.</summary>
+        /// <summary>Runs the action while another thread answers the purchase reminder it opens.</summary>
         private static void WithPurchaseReminderAnswered(bool continueTrial, Action action)
         {
-            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            using (var done = new ManualResetEvent(false))
             {
-                timer.Tick += (sender, e) =>
+                var answerer = new Thread(() =>
                 {
-                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList())
+                    while (!done.WaitOne(200))
                     {
-                        Button proceed = form.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<Button>()).FirstOrDefault();
-                        if (continueTrial && proceed != null)
-                            proceed.PerformClick();
-                        else
-                            form.Close();
+                        foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && form.IsHandleCreated).ToList())
+                        {
+                            form.BeginInvoke(new Action(() =>
+                            {
+                                Button proceed = form.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<Button>()).FirstOrDefault();
+                                if (continueTrial && proceed != null)
+                                    proceed.PerformClick();
+                                else
+                                    form.Close();
+                            }));
+                        }
                     }
-                };
-                timer.Start();
-                action();
+                });
+                answerer.Start();
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    done.Set();
+                    answerer.Join();
+                }
             }
         }
 
