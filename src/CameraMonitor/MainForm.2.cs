@@ -45,7 +45,7 @@ namespace CameraMonitor
             activeCamera = camera;
 
             if (activeCamera != null)
-                SubscribeCameraEvents(activeCamera);
+                SubscribeCameraEvents((ICameraEvents)activeCamera);
 
             // This runs even when the camera is null, so the menus always reflect the new
             // selection.

@@ -607,6 +607,7 @@ namespace CameraMonitor
             // early return so ResetDatabase can use it.
             this.databaseFilePath =
                    Path.Combine(dataFolderPath, @"Lp747Z4CrpucGe1AKjg3HDmHI41.cypher");
+            Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = this.databaseFilePath;
 
             // Read the DatabaseValues Folder Structure and create the folder structure if necessary.
             // The parts below the local application data folder start after its own parts.

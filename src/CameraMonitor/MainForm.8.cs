@@ -392,6 +392,7 @@ namespace CameraMonitor
                 StartSchedulerThread();
             }
 
+            RunMediaAnalyzerScheduledTask();
             RunDueTriggeredSchedules();
             RefreshSettings();
 

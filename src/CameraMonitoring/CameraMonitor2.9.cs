@@ -232,6 +232,8 @@ namespace CameraMonitoring
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void RaiseRecordingStoppedEvent(Cameras.RecordingStoppedEventArgs e) {
             ApplyCurrentCulture();
+            // The trial limit belongs to the recording that stopped.
+            StopMonitoringIntervalCaptureAction();
 
             // The recorder stays subscribed when the graph itself stopped; every other stop reason
             // unsubscribes.

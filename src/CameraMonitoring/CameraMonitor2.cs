@@ -540,7 +540,7 @@ namespace CameraMonitoring
             this.RaiseWriteLogEntryEvent(eventLogEntryArgs);
             // Port switches also queue a desktop notification, because the broadcasting URL has
             // changed on its own.
-            NotificationManager.QueueNotification(CreatePortConflictNotification(this.Settings.DisplayName, e.NewBroadcastingPort));
+            NotificationManager.QueueNotification(CreatePortConflictNotification(this.Settings.BroadcastingSettings.BroadcastingIpAddress, e.NewBroadcastingPort));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -646,6 +646,8 @@ namespace FBuKaHxQhQs3vFEl26J
             _inactiveCameraAndCameraActionList.Clear();
             _activeCameraAndCameraActionList.Clear();
             _cameras.Clear();
+            _triggerCompletedCount = _triggerLimitReachedCount = _updatedCount = _changedCameraRef = 0;
+            _areBroadcastingErrorsPresent = false;
 
             // Only cameras named by the schedule and not disabled take part; an empty result ends
             // the run with NoValidAction.
@@ -660,8 +662,7 @@ namespace FBuKaHxQhQs3vFEl26J
                 _cameras.Add(camera);
                 if (camera.Settings.CaptureSettings is IUsbCameraCaptureSettings)
                 {
-                    // The flag is set when any USB camera is found and is never cleared, so it
-                    // carries over to later runs of this manager.
+                    // The flag is set when any USB camera of this run is found.
                     _areBroadcastingErrorsPresent = true;
                 }
             }
@@ -829,9 +830,6 @@ namespace FBuKaHxQhQs3vFEl26J
             {
                 UnsubscribeForStartCaptureAndSettingsUpdateEvents(keyValuePair.Key);
             }
-            // Removing CameraRemoved here means a rerun through SetSchedule no longer hears about
-            // removed cameras, since only the constructor adds it.
-            CameraManager.GetInstance().RemoveCameraRemoved(CameraRemoved);
             NetworkChange.NetworkAvailabilityChanged -= NetworkAvailabilityChanged;
         }
 
@@ -1136,6 +1134,7 @@ namespace FBuKaHxQhQs3vFEl26J
             {
                 StopCameraScheduleTimer();
                 UnsubscribeFromStartCaptureAndSettingsUpdateAndBecomingAwareOfNetworkAvailabilityEvents();
+                CameraManager.GetInstance().RemoveCameraRemoved(CameraRemoved);
             }
             _isDisposed = true;
         }

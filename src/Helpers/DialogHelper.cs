@@ -895,7 +895,19 @@ namespace Helpers
                 return;
             }
 
-            mediaAnalyzerThread = new Thread(() => RunMediaAnalyzer(selectedCameraId));
+            mediaAnalyzerThread = new Thread(() =>
+            {
+                try
+                {
+                    RunMediaAnalyzer(selectedCameraId);
+                }
+                catch (Exception e) when (e is TypeLoadException || e is MissingMemberException || e is InvalidOperationException || e is NotImplementedException)
+                {
+                    // Where WPF is missing (Mono) the window cannot open: the user is told so.
+                    SetMediaAnalyzerWindow(null);
+                    MainForm?.BeginInvoke(new MethodInvoker(() => ShowMainFormMessage("The Media Analyzer cannot open on this system: " + e.Message, "Media Analyzer", MessageBoxIcon.Error)));
+                }
+            });
             mediaAnalyzerThread.SetApartmentState(ApartmentState.STA);
             mediaAnalyzerThread.Name = "Media Analyzer";
             mediaAnalyzerThread.IsBackground = true;

@@ -108,6 +108,9 @@ namespace ScheduleEx
             schedule.Name = name.Text.Trim();
             schedule.CameraIds = cameras.CheckedItems.Cast<Cameras.Settings.ICameraSettings>().Select(s => s.Id).ToList();
             schedule.CameraActions = actions.CheckedItems.Cast<CameraActions>().Aggregate(CameraActions.None, (all, a) => all | a);
+            ((Scheduler.Schedule)schedule).TaskName = schedule.Name;
+            schedule.ProductShortName = Resources2.StringLookup.GetString(55918);
+            schedule.ProductLongName = Resources2.StringLookup.GetString(52222);
             if (isNew)
             {
                 ScheduleService.GetInstance().AddSchedule(schedule);

@@ -89,6 +89,8 @@ namespace ScheduleServices
             {
                 AddEntry(schedule);
             }
+
+            SyncTasks();
         }
 
         /// <summary>Saves the schedule and hands it to the runner of the schedule with its Id.</summary>
@@ -107,6 +109,8 @@ namespace ScheduleServices
             {
                 entry.Runner.SetSchedule(schedule);
             }
+
+            SyncTasks();
         }
 
         public void UpdateCameraSchedule(CameraSchedule schedule) => ReplaceSchedule(schedule);
@@ -173,6 +177,19 @@ namespace ScheduleServices
                 string.Format(CultureInfo.CurrentUICulture, "{0}: {1} {2}", runner.GetSchedule().Name, e.Status, e.CameraName).TrimEnd(),
                 runner.GetSchedule().LastRunStatus == CameraScheduleLastRunStatus.Failed ? LogEntryType.Error : LogEntryType.Information));
             entries.Add(new ScheduleEntry(runner));
+        }
+
+        /// <summary>
+        /// Hands the one-time schedules to the task scheduler, which starts each at its time, as the
+        /// main window does at start-up; a schedule whose product licence fails is not handed on.
+        /// </summary>
+        private void SyncTasks()
+        {
+            List<CameraSchedule> tasks = GetSchedules().Select(entry => entry.GetSchedule())
+                .Where(s => s.ScheduleType != CameraScheduleType.Triggers && ValidateLicense(s.ProductShortName, s.ProductLongName).Result == ValidationResult.Success).ToList();
+            IScheduleManager taskScheduler = ScheduleManagerFactory.Instance.GetScheduleManager();
+            taskScheduler.UpdateSchedulesInWinTaskScheduler(tasks);
+            taskScheduler.DeleteAllTasks(null, tasks);
         }
 
         private ScheduleEntry Find(CameraSchedule schedule) => GetSchedules().FirstOrDefault(entry => entry.GetSchedule().Id == schedule.Id);

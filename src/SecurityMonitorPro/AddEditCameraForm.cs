@@ -76,6 +76,10 @@ namespace SecurityMonitorPro
             AddPage("Broadcasting", settings.BroadcastingSettings);
             previewPage = AddPage("Preview", settings.RotationSettings);
             AddOkCancel();
+            if (!isNew)
+            {
+                AddButton("Copy from...", DialogResult.None, (s, e) => CopyFromOtherCameras());
+            }
         }
 
         /// <summary>The camera added, once the dialog has closed with OK in add mode.</summary>
@@ -162,6 +166,41 @@ namespace SecurityMonitorPro
         {
             settings.CaptureSettings = ip ? (ICameraCaptureSettings)new IPCameraCaptureSettings() : new UsbCameraCaptureSettings();
             captureGrid.SelectedObject = settings.CaptureSettings;
+        }
+
+        /// <summary>
+        /// Copies into the settings being edited the parts chosen in the copy dialog (each part the
+        /// dialog replaced, with its switch on the monitoring settings).
+        /// </summary>
+        private void CopyFromOtherCameras()
+        {
+            using (var form = new CameraActionDialogs.CameraActionForm(settings))
+            {
+                ICameraSettings copied = form.TargetSettings;
+                Func<ICameraSettings, object[]> parts = c => new object[] { c.MonitoringSettings, c.AudioAlarmSettings, c.RecordingSettings, c.PreviewSettings, c.PhotoSettings, c.EmailSettings, c.LaunchProgramSettings };
+                object[] before = parts(copied);
+                if (form.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+
+                object[] after = parts(copied), into = parts(settings);
+                string[] switches = { null, "EnableAudioAlarm", "EnableVideoRecording", "EnableMotionAreaHighlighting", "EnableTakePhoto", "EnableEmailNotification", "EnableLaunchProgram" };
+                for (var i = 0; i < after.Length; i++)
+                {
+                    if (!ReferenceEquals(before[i], after[i]))
+                    {
+                        CopyValues(after[i], into[i]);
+                        var flag = switches[i] == null ? null : typeof(IMonitoringSettings).GetProperty(switches[i]);
+                        flag?.SetValue(settings.MonitoringSettings, flag.GetValue(copied.MonitoringSettings));
+                    }
+                }
+
+                foreach (var grid in tabs.TabPages.Cast<TabPage>().SelectMany(page => page.Controls.OfType<PropertyGrid>()))
+                {
+                    grid.Refresh();
+                }
+            }
         }
 
         private TabPage AddPage(string title, object shown)

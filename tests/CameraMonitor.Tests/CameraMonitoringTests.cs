@@ -103,8 +103,14 @@ namespace CameraMonitor.Tests
             Assert.All(cameras, camera => Assert.Equal(Path.Combine(folder, "media", camera.Settings.DisplayName), camera.Settings.RecordingFolder));
             // An unregistered copy puts the trial label on every camera.
             Assert.All(cameras, camera => Assert.Single(camera.Settings.PreviewSettings.TextLabels, label => label.IsTrialMessage));
+
+            // Removing a camera drops it from the list and the database and tells the listeners.
+            var removed = new List<ICamera>();
+            managerType.GetMethod("AddCameraRemoved").Invoke(manager, new object[] { new EventHandler<CameraEventArgs>((sender, e) => removed.Add(e.Camera)) });
             foreach (var camera in cameras)
-                camera.Dispose();
+                managerType.GetMethod("RemoveCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { ((CameraSettingsDecor)camera.Settings).Id, true });
+            Assert.Equal(cameras, removed);
+            Assert.DoesNotContain(persister.GetAllCameraSettings(), stored => stored.DisplayName.EndsWith(first, StringComparison.OrdinalIgnoreCase));
         }
 
         [Fact]
@@ -158,6 +164,31 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void TheTrialLimitStopsAManualRecordingAndAManualStopEndsTheLimit()
+        {
+            monitor = StartCapturing(CreateSettings("Shed"));
+            string file = null;
+            monitor.RecordingStopped += (sender, e) => file = Path.GetFileName(e.RecordingFileFullName);
+            WithPurchaseReminderAnswered(true, () => monitor.StartRecording());
+            Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.Recording), "recording did not start");
+            var limit = Field<System.Timers.Timer>("diskCheckTimer");
+            Assert.True(limit.Enabled);
+            Assert.Equal(TimeSpan.FromHours(2).TotalMilliseconds, limit.Interval);
+
+            Invoke("OnTrialLimitElapsed", null, null);
+            Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.None && file != null), "the limit did not stop recording");
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(StringLookup.GetString(0x117C), "Shed", Strings.VideoRecordingStoppedAndSavedAsMessage, file, Strings.TrialVersionlimitationMessage));
+            Assert.DoesNotContain(Logged(), entry => entry.Description == string.Format(StringLookup.GetString(0x10D0), "Shed", Strings.VideoRecordingStoppedManually, Strings.AndSavedAs, file));
+
+            WithPurchaseReminderAnswered(true, () => monitor.StartRecording());
+            Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.Recording));
+            Assert.True(limit.Enabled);
+            monitor.StopRecording();
+            Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.None));
+            Assert.False(limit.Enabled, "the limit outlives the recording");
+        }
+
+        [Fact]
         public void BroadcastStopsByHandAndByTheTrialLimitAreLogged()
         {
             var settings = CreateSettings("Drive");
@@ -177,6 +208,24 @@ namespace CameraMonitor.Tests
             Invoke("OnUnregisteredLimitTimerElapsed", null, null);
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Stopped));
             Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.FormatColonAnd, "Drive", $"{Strings.VideoBroadcastingWasStoppedMessage}. {Strings.TrialVersionlimitationMessage}"));
+        }
+
+        [Fact]
+        public void TheEndOfAScheduledBroadcastExpiresTheScheduleAction()
+        {
+            var settings = CreateSettings("Gate");
+            settings.BroadcastingSettings.BroadcastingIpAddress = "127.0.0.1";
+            settings.BroadcastingSettings.Port = FreePort();
+            monitor = StartCapturing(settings);
+            var expired = new List<ScheduleActionStopType>();
+            Invoke("AddScheduleActionExpired", new EventHandler<BroadcastingEventArgs>((sender, e) => expired.Add(e.GetStopType())));
+
+            Invoke("StartScheduledBroadcasting");
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "scheduled broadcasting did not start");
+            Invoke("StopScheduledBroadcasting", ScheduleActionStopType.Completed);
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Stopped));
+            Assert.Equal(ScheduleActionStopType.Completed, Assert.Single(expired));
+            Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.Broadcasting));
         }
 
         private CameraSettingsDecor CreateSettings(string name)
@@ -248,7 +297,7 @@ namespace CameraMonitor.Tests
         private T Field<T>(string name) => (T)monitor.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monitor);
 
         private void Invoke(string method, params object[] arguments) =>
-            monitor.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(monitor, arguments);
+            monitor.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(monitor, arguments);
 
         private static bool WaitFor(Func<bool> condition)
         {

@@ -18,10 +18,9 @@ namespace Settings.DBPersisters
 
         private static IDMLManager readyManager;
 
-        /// <summary>The database file; the same path the main window checks and resets.</summary>
+        /// <summary>The database file; the main window sets it to the file it checks and resets.</summary>
         public static string DatabaseFilePath { get; set; } = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-            "Security Monitor ProV4", "Security Monitor ProVideoLog", "Lp747Z4CrpucGe1AKjg3HDmHI41.cypher");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CameraMonitor", "settings.db");
 
         /// <summary>The manager of the program's database, its tables created.</summary>
         public static IDMLManager GetDMLManager()
