@@ -22,6 +22,13 @@ namespace CameraMonitor.Tests
         [Fact]
         public void ShowsOneAtATimeSkipsDuplicatesAndWithdrawsResolved()
         {
+            // The manager is one per process: notifications other tests left are shown and closed first.
+            NotificationManager.Enabled = true;
+            for (int i = 0; i < 100; i++)
+            {
+                NotificationManager.OnNotificationClosed();
+            }
+
             var shown = new BlockingCollection<Notification>();
             var hidden = new ManualResetEventSlim();
             EventHandler<ShowNotificationRequestedEventArgs> onShow = (s, e) => shown.Add(e.Notification);

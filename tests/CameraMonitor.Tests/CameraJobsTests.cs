@@ -1,0 +1,336 @@
+namespace CameraMonitor.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.IO;
+    using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
+    using System.Reflection;
+    using System.Threading;
+    using System.Windows.Forms;
+    using AppEventLog;
+    using ApplicationHost;
+    using Cameras;
+    using Cameras.Gdip;
+    using Cameras.Settings;
+    using Cameras.Settings.Ex;
+    using FrameRecorder;
+    using Monitoring2;
+    using SecurityMonitorPro.StringResource;
+    using Xunit;
+
+    /// <summary>
+    /// The camera jobs of the main window as CameraMonitor2 runs them: preview, actions on motion,
+    /// photos, broadcasting, alarm actions and low disk space, over a local HTTP server as IP camera.
+    /// </summary>
+    public sealed class CameraJobsTests : IDisposable
+    {
+        private static readonly Assembly Program = typeof(CameraMonitorBase).Assembly;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "camera-jobs-" + Guid.NewGuid().ToString("N"));
+        private readonly string served;
+        private readonly int serverPort = FreePort();
+        private readonly List<Process> servers = new List<Process>();
+        private readonly List<LogEntry> log = new List<LogEntry>();
+        private CameraMonitorBase monitor;
+
+        public CameraJobsTests()
+        {
+            served = Path.Combine(folder, "served");
+            Directory.CreateDirectory(served);
+            Serve(Color.Gray);
+            StartServer("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
+        }
+
+        public void Dispose()
+        {
+            monitor?.Dispose();
+            foreach (var server in servers)
+            {
+                if (!server.HasExited)
+                    server.Kill();
+                server.Dispose();
+            }
+
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void AnUnreachableCameraShowsCaptureFailedAndLogsItWithTheSettingsLink()
+        {
+            var settings = CreateSettings("Lost");
+            ((IPCameraCaptureSettings)settings.CaptureSettings).Url = $"http://127.0.0.1:{FreePort()}/frame.png";
+            monitor = Create(settings);
+            monitor.StartCapture();
+            Assert.True(WaitFor(() => monitor.CaptureStatus == CaptureState.Failed), "capture did not fail");
+            var entry = Assert.IsAssignableFrom<HyperlinkedLogEntry>(Assert.Single(Logged(), e => e.Description == string.Format(Strings.FormatColonAnd, "Lost", Strings.VerifyCameraSettingsLogMessage)));
+            Assert.NotEmpty(entry.Links);
+        }
+
+        [Fact]
+        public void MotionRecordsTakesPhotosAndLaunchesTheProgram()
+        {
+            var settings = CreateSettings("Hall");
+            string marker = Path.Combine(folder, "launched");
+            settings.MonitoringSettings.EnableVideoRecording = true;
+            settings.MonitoringSettings.EnableTakePhoto = true;
+            settings.MonitoringSettings.EnableLaunchProgram = true;
+            settings.LaunchProgramSettings.ProgramName = "/usr/bin/touch";
+            settings.LaunchProgramSettings.Parameters = marker;
+            settings.RecordingSettings.RecordingDuration = 1;
+            monitor = StartCapturing(settings);
+            var completed = new List<string>();
+            monitor.RecordingCompleted += (sender, e) => completed.Add(e.RecordingFileFullName);
+            StartMonitoring();
+
+            Serve(Color.Red);
+            Assert.True(WaitFor(() => completed.Count > 0 && File.Exists(marker)), "no recording or launch on motion");
+            Assert.Equal(settings.RecordingFolder, Path.GetDirectoryName(completed[0]));
+            Assert.True(new FileInfo(completed[0]).Length > 0);
+            Assert.True(WaitFor(() => Directory.GetFiles(settings.RecordingFolder, "*.jpg").Any()), "no photo on motion");
+            // Stopping ends the photo action; its entry links the first photo.
+            monitor.StopMonitoring();
+            Assert.True(WaitFor(() => LinkedFiles().Any(file => file.EndsWith(".jpg", StringComparison.Ordinal))), "photo not logged with its link");
+        }
+
+        [Fact]
+        public void AProgramThatCannotStartIsLoggedWithItsFixLink()
+        {
+            var settings = CreateSettings("Attic");
+            settings.MonitoringSettings.MonitoringType = MonitoringType.RegularInterval;
+            settings.MonitoringSettings.Interval = 1;
+            settings.MonitoringSettings.EnableLaunchProgram = true;
+            settings.LaunchProgramSettings.ProgramName = Path.Combine(folder, "missing-program");
+            monitor = StartCapturing(settings);
+            StartMonitoring();
+            string expected = string.Format(Strings.UnableToLaunchSelectedProgram, "Attic", settings.LaunchProgramSettings.ProgramName);
+            Assert.True(WaitFor(() => Logged().OfType<HyperlinkedLogEntry>().Any(e => e.Description == expected && e.Links.Any())), "launch failure not logged");
+        }
+
+        [Fact]
+        public void EmailOnMotionReachesTheSmtpServerAndAFailureIsLoggedWithItsLink()
+        {
+            int smtpPort = FreePort();
+            var sink = StartServer("/usr/bin/python3", $"-m aiosmtpd -n -l 127.0.0.1:{smtpPort}", smtpPort);
+            var settings = CreateSettings("Gate");
+            settings.MonitoringSettings.EnableEmailNotification = true;
+            settings.EmailSettings.SmtpServerSettings = new SmtpServerSettings { Host = "127.0.0.1", Port = smtpPort };
+            settings.EmailSettings.From = "camera@example.org";
+            settings.EmailSettings.To = "owner@example.org";
+            settings.EmailSettings.Subject = "Motion";
+            var received = new List<string>();
+            sink.OutputDataReceived += (sender, e) => { lock (received) received.Add(e.Data); };
+            sink.BeginOutputReadLine();
+            monitor = StartCapturing(settings);
+            StartMonitoring();
+            Serve(Color.Red);
+            Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("owner@example.org")); }), "no mail reached the sink");
+            monitor.Dispose();
+
+            var failing = CreateSettings("Side");
+            failing.MonitoringSettings.EnableEmailNotification = true;
+            failing.EmailSettings = settings.EmailSettings;
+            failing.EmailSettings.SmtpServerSettings.Port = FreePort();
+            monitor = StartCapturing(failing);
+            StartMonitoring();
+            Serve(Color.White);
+            Assert.True(WaitFor(() => Logged().OfType<HyperlinkedLogEntry>().Any(e => e.EntryType == LogEntryType.Error && e.Links.Any())), "the failed e-mail was not logged: " + string.Join(" | ", Logged().Select(e => e.Description)));
+        }
+
+        [Fact]
+        public void APhotoByHandIsAJpegInTheMediaFolder()
+        {
+            var settings = CreateSettings("Desk");
+            monitor = StartCapturing(settings);
+            string photo = null;
+            monitor.PhotoTaken += (sender, e) => photo = e.FileFullName;
+            WithPurchaseReminderAnswered(() => monitor.TakePhoto());
+            Assert.True(WaitFor(() => photo != null), "no photo");
+            Assert.Equal(settings.RecordingFolder, Path.GetDirectoryName(photo));
+            using (var image = Image.FromFile(photo))
+                Assert.Equal(ImageFormat.Jpeg, image.RawFormat);
+            Assert.Contains(photo, LinkedFiles());
+        }
+
+        [Fact]
+        public void BroadcastingServesTheFrameAndLogsTheUrl()
+        {
+            var settings = CreateSettings("Porch");
+            settings.BroadcastingSettings.BroadcastingIpAddress = "127.0.0.1";
+            settings.BroadcastingSettings.Port = FreePort();
+            monitor = StartCapturing(settings);
+            WithPurchaseReminderAnswered(() => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
+            Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "broadcasting did not start");
+            using (var client = new WebClient())
+            using (var image = Image.FromStream(new MemoryStream(client.DownloadData($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/"))))
+                Assert.Equal(ImageFormat.Jpeg, image.RawFormat);
+            Assert.Contains(Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links), link => link.CommandArgs?.GetType().GetProperty("Url")?.GetValue(link.CommandArgs) as string == $"http://127.0.0.1:{settings.BroadcastingSettings.Port}/");
+        }
+
+        [Fact]
+        public void LowDiskSpaceWarnsWithLinksAndDeletesOldRecordings()
+        {
+            var settings = CreateSettings("Cellar");
+            var media = SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings;
+            media.RecordingFolderPath = Path.Combine(folder, "media");
+            media.DeletionMode = ApplicationSettings.MediaFileDeletionMode.FileAge;
+            media.MaxFileAgeInDaysThreshold = 2;
+            Directory.CreateDirectory(settings.RecordingFolder);
+            string old = Path.Combine(settings.RecordingFolder, "old.mjpeg"), recent = Path.Combine(settings.RecordingFolder, "recent.mjpeg");
+            File.WriteAllText(old, "x");
+            File.WriteAllText(recent, "x");
+            File.SetLastWriteTimeUtc(old, DateTime.UtcNow.AddDays(-10));
+            ulong limit = ValidationInformation.LowDiscSpaceNotificationUpperLimit;
+            ValidationInformation.LowDiscSpaceNotificationUpperLimit = ulong.MaxValue;
+            try
+            {
+                monitor = Create(settings);
+                monitor.GetType().GetMethod("RaiseEncounteredLowDiscSpaceEvent", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(monitor, new object[] { new EncounteredLowDiscSpaceEventArgs(settings.RecordingFolder) });
+            }
+            finally
+            {
+                ValidationInformation.LowDiscSpaceNotificationUpperLimit = limit;
+            }
+
+            Assert.True(WaitFor(() => !File.Exists(old)), "the old recording was kept");
+            Assert.True(File.Exists(recent));
+            Assert.Contains(Logged().OfType<HyperlinkedLogEntry>(), e => e.Links.Count() > 1);
+        }
+
+        private CameraSettingsDecor CreateSettings(string name)
+        {
+            var settings = (CameraSettingsDecor)CameraSettingsFactoryEx.Instance.CreateCameraSettings();
+            settings.DisplayName = name;
+            settings.RecordingFolder = Path.Combine(folder, "media", name);
+            settings.CaptureSettings = new IPCameraCaptureSettings { Url = $"http://127.0.0.1:{serverPort}/frame.png", IPAddress = "127.0.0.1", HttpPort = serverPort };
+            settings.MonitoringSettings.MonitoringType = MonitoringType.MotionDetection;
+            settings.MonitoringSettings.EnableAudioAlarm = false;
+            settings.MonitoringSettings.EnableVideoRecording = false;
+            settings.MonitoringSettings.EnableTakePhoto = false;
+            return settings;
+        }
+
+        private void Serve(Color color)
+        {
+            using (var bitmap = new Bitmap(80, 60))
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                    graphics.Clear(color);
+                bitmap.Save(Path.Combine(served, "next.png"), ImageFormat.Png);
+            }
+
+            File.Copy(Path.Combine(served, "next.png"), Path.Combine(served, "frame.png"), true);
+        }
+
+        private CameraMonitorBase Create(ICameraSettings settings)
+        {
+            CameraFactory.InitializeFactory(RecorderFactory.Instance);
+            var camera = (IGdipCamera)CameraFactory.Instance.CreateCamera(settings);
+            var created = (CameraMonitorBase)Activator.CreateInstance(Program.GetType("CameraMonitoring.CameraMonitor2", true), camera);
+            created.AddWriteEventLogHandler((sender, e) => { lock (log) log.Add(e.LogEntry); });
+            return created;
+        }
+
+        private CameraMonitorBase StartCapturing(ICameraSettings settings)
+        {
+            var created = Create(settings);
+            created.StartCapture();
+            Assert.True(WaitFor(() => created.CaptureStatus == CaptureState.Capturing), "capture did not start");
+            return created;
+        }
+
+        private void StartMonitoring()
+        {
+            WithPurchaseReminderAnswered(() => monitor.StartMonitoring());
+            Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Monitoring), "monitoring did not start");
+            Thread.Sleep(1500);
+        }
+
+        /// <summary>Runs the action while another thread goes on past the trial's purchase reminder.</summary>
+        private static void WithPurchaseReminderAnswered(Action action)
+        {
+            using (var done = new ManualResetEvent(false))
+            {
+                var answerer = new Thread(() =>
+                {
+                    while (!done.WaitOne(200))
+                    {
+                        foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && form.IsHandleCreated).ToList())
+                            form.BeginInvoke(new Action(() => form.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<Button>()).FirstOrDefault()?.PerformClick()));
+                    }
+                });
+                answerer.Start();
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    done.Set();
+                    answerer.Join();
+                }
+            }
+        }
+
+        private Process StartServer(string program, string arguments, int port)
+        {
+            var server = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            servers.Add(server);
+            WaitFor(() =>
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                        return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            });
+            return server;
+        }
+
+        private List<string> LinkedFiles() =>
+            Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links).Select(link => (link.CommandArgs as Recordings.RecordingFile)?.FileName).Where(file => file != null).ToList();
+
+        private List<LogEntry> Logged()
+        {
+            lock (log)
+                return log.ToList();
+        }
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed > TimeSpan.FromSeconds(20))
+                    return false;
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(50);
+            }
+
+            return true;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
