@@ -12,7 +12,7 @@ namespace MetadataStore
     /// <summary>
     /// The media-file records (recordings and photos) of the program's database.
     /// </summary>
-    public sealed class MediaFileMetadataStore : IMetadataStore<MediaFile>
+    public sealed class MediaFileMetadataStore : IMetadataStore<MediaFile>, IDisposable
     {
         private readonly IDMLManager dmlManager;
 
@@ -22,6 +22,9 @@ namespace MetadataStore
         }
 
         public string TableName { get; set; } = "MediaFiles";
+
+        /// <summary>Closes the store: the pooled connections to its database file are released.</summary>
+        public void Dispose() => dmlManager.ClearPool();
 
         public bool AddMetadata(MediaFile item, bool replace)
         {

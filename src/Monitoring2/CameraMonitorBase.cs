@@ -147,7 +147,7 @@ namespace Monitoring2
         public bool IsAudioAlarmRunning => alarmPlayer != null;
 
         /// <inheritdoc/>
-        public Image PreviewFrame => Camera.PreviewFrame;
+        public Image PreviewFrame => Camera?.PreviewFrame;
 
         /// <summary>Adds a handler of the log entries this camera writes.</summary>
         public void AddWriteEventLogHandler(EventHandler<WriteEventLogEventArgs> handler)

@@ -41,6 +41,8 @@ namespace CameraMonitor.Tests
         {
             served = Path.Combine(folder, "served");
             Directory.CreateDirectory(served);
+            // Earlier tests may have pointed the program's database at a folder they deleted; this one stays.
+            Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(Path.GetTempPath(), "camera-jobs.db");
             Serve(Color.Gray);
             StartServer("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
         }
@@ -207,6 +209,143 @@ namespace CameraMonitor.Tests
             Assert.Contains(Logged().OfType<HyperlinkedLogEntry>(), e => e.Links.Count() > 1);
         }
 
+        [Fact]
+        public void TheAudioAlarmOnMotionShowsTheAlarmWindowAndTurningItOffStopsIt()
+        {
+            var settings = CreateSettings("Yard");
+            settings.MonitoringSettings.EnableAudioAlarm = true;
+            settings.AudioAlarmSettings.AudioFilePath = Path.Combine(folder, "alarm.wav");
+            using (var writer = new BinaryWriter(File.Create(settings.AudioAlarmSettings.AudioFilePath)))
+            {
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEfmt "));
+                writer.Write(16);
+                writer.Write(new byte[8]);
+                writer.Write(1000);
+                writer.Write(new byte[4]);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+                writer.Write(60000);
+            }
+
+            AppNotificationManager.Notification shown = null;
+            EventHandler<AppNotificationManager.ShowNotificationRequestedEventArgs> onShow = (sender, e) => shown = e.Notification;
+            AppNotificationManager.NotificationManager.ShowNotificationRequested += onShow;
+            AppNotificationManager.NotificationManager.Enabled = true;
+            var cameras = (IList<ICamera>)Program.GetType("Application.CameraManager", true).GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            try
+            {
+                monitor = StartCapturing(settings);
+                cameras.Add(monitor);
+                StartMonitoring();
+                Serve(Color.Red);
+                // Notifications of earlier tests that wait in the queue are closed as the user would.
+                Assert.True(WaitFor(() => shown is AppNotificationManager.Notifications.AudioAlarmStartedNotification || CloseShownNotification()), "no alarm window on motion");
+                Assert.True(monitor.IsAudioAlarmRunning);
+                Assert.Equal(AppNotificationManager.NotificationCategory.Alert, shown.Category);
+                var turnOff = Assert.Single(shown.Message.Links);
+                turnOff.Command.Execute(turnOff.CommandArgs);
+                Assert.False(monitor.IsAudioAlarmRunning);
+                Assert.True(shown.IsResolved());
+            }
+            finally
+            {
+                cameras.Remove(monitor);
+                AppNotificationManager.NotificationManager.ShowNotificationRequested -= onShow;
+                AppNotificationManager.NotificationManager.Enabled = false;
+            }
+        }
+
+        [Fact]
+        public void FtpUploadOnMotionReachesTheServerAndIsCountedForTheSummary()
+        {
+            int ftpPort = FreePort();
+            string remote = Directory.CreateDirectory(Path.Combine(folder, "ftp")).FullName;
+            StartServer("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {ftpPort} -w -d {remote} -u tester -P secret", ftpPort);
+            var profile = new FileUploader.FtpUploadProfile { ProfileName = "Local", Host = "127.0.0.1", Port = ftpPort, UserName = "tester", Password = "secret" };
+            SecurityMonitorPro.FtpProfileManager.Instance.AddProfile(profile);
+            var settings = CreateSettings("Shed");
+            settings.MonitoringSettings.EnableTakePhoto = true;
+            settings.MonitoringSettings.EnableUploadMediaFiles = true;
+            settings.FtpUploadSettings.FtpProfileId = profile.Guid;
+            settings.FtpUploadSettings.UploadAction = UploadAction.Photo;
+            monitor = StartCapturing(settings);
+            StartMonitoring();
+            Serve(Color.Red);
+            Assert.True(WaitFor(() => Directory.GetFiles(remote, "*.jpg", SearchOption.AllDirectories).Any()), "nothing reached the FTP server");
+            Assert.True(WaitFor(() => SecurityMonitorPro.UploadServiceLocator.GetInstance().GetCurrentUploadedFilesCount(profile.Guid) > 0), "the upload was not counted");
+            monitor.Dispose();
+
+            // A server that is not there: the uploader reports the failed file of this camera, which the main window logs.
+            var failing = new FileUploader.FtpUploadProfile { ProfileName = "Gone", Host = "127.0.0.1", Port = FreePort(), UserName = "tester", Password = "secret" };
+            SecurityMonitorPro.FtpProfileManager.Instance.AddProfile(failing);
+            var failed = new List<FileUploader.LogLinkEntry>();
+            SecurityMonitorPro.UploadServiceLocator.GetInstance().AddFileUploaderStatusChangedEventHandler(failing.Guid, (sender, e) =>
+            {
+                if (e.NewStatus == FileUploader.FileUploaderStatus.FailedToUpload)
+                    lock (failed) failed.Add((FileUploader.LogLinkEntry)(object)e.FileSpecifications);
+            });
+            settings = CreateSettings("Barn");
+            settings.MonitoringSettings.EnableTakePhoto = true;
+            settings.MonitoringSettings.EnableUploadMediaFiles = true;
+            settings.FtpUploadSettings.FtpProfileId = failing.Guid;
+            settings.FtpUploadSettings.UploadAction = UploadAction.Photo;
+            monitor = StartCapturing(settings);
+            StartMonitoring();
+            Serve(Color.White);
+            Assert.True(WaitFor(() => { lock (failed) return failed.Any(file => file.GetCameraId() == settings.Id); }), "the failed upload was not reported");
+        }
+
+        [Fact]
+        public void TheTrialCapRefusesACameraAndACameraIsEditedThenRemovedAfterItsConfirmation()
+        {
+            var manager = Program.GetType("Application.CameraManager", true);
+            var dialogs = Program.GetType("Helpers.DialogHelper", true);
+            var cameras = (IList<ICamera>)manager.GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object instance = manager.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            manager.GetField("_cameraPersister", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite());
+            manager.GetMethod("AddNewCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { CreateSettings("Loft") });
+            var added = cameras.Last();
+            int id = ((CameraSettingsDecor)added.Settings).Id, count = cameras.Count;
+            try
+            {
+                while (cameras.Count < 16)
+                    cameras.Add(added);
+                Assert.Equal(new[] { Strings.PurchaseReminderDialogTitle }, Answering(() => dialogs.GetMethod("AddCameraWithLicenseCheck").Invoke(null, new object[] { null })));
+                Assert.Equal(16, cameras.Count);
+            }
+            finally
+            {
+                while (cameras.Count > count)
+                    cameras.RemoveAt(count);
+            }
+
+            var edited = (ICameraSettings)added.Settings.Clone();
+            edited.DisplayName = "Attic room";
+            manager.GetMethod("UpdateCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { edited });
+            Assert.Equal("Attic room", added.Settings.DisplayName);
+            Assert.Single(Answering(() => dialogs.GetMethod("RemoveCameraWithConfirmation").Invoke(null, new object[] { null, id, "Attic room" })));
+            Assert.DoesNotContain(added, cameras);
+        }
+
+        [Fact]
+        public void TheBroadcastSettingsPageRefusesAPortInUse()
+        {
+            var holder = new TcpListener(IPAddress.Any, 0);
+            holder.Start();
+            try
+            {
+                var pageType = Program.GetType("CameraSettingsUi.BroadcastSettingsPage", true);
+                using (var page = (Control)Activator.CreateInstance(pageType, CreateSettings("Roof")))
+                {
+                    ((Control)pageType.GetField("_portTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page)).Text = ((IPEndPoint)holder.LocalEndpoint).Port.ToString();
+                    Assert.False((bool)pageType.GetMethod("ValidatePage").Invoke(page, null));
+                }
+            }
+            finally
+            {
+                holder.Stop();
+            }
+        }
+
         private CameraSettingsDecor CreateSettings(string name)
         {
             var settings = (CameraSettingsDecor)CameraSettingsFactoryEx.Instance.CreateCameraSettings();
@@ -303,6 +442,40 @@ namespace CameraMonitor.Tests
 
         private List<string> LinkedFiles() =>
             Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links).Select(link => (link.CommandArgs as Recordings.RecordingFile)?.FileName).Where(file => file != null).ToList();
+
+        /// <summary>Runs the action, answering each dialog it shows with OK or Yes; returns their titles.</summary>
+        private static List<string> Answering(Action action)
+        {
+            var answered = new List<Form>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && !answered.Contains(form)).ToList())
+                    {
+                        answered.Add(form);
+                        var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK);
+                        if (button != null)
+                            button.PerformClick();
+                        else
+                            form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+
+            return answered.Select(form => form.Text).ToList();
+        }
+
+        private static bool CloseShownNotification()
+        {
+            AppNotificationManager.NotificationManager.OnNotificationClosed();
+            return false;
+        }
+
+        private static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         private List<LogEntry> Logged()
         {

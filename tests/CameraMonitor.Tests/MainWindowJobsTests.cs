@@ -104,13 +104,9 @@ namespace CameraMonitor.Tests
             return done();
         }
 
+        /// <summary>The window is left to end with the test process: its UI thread is a background thread.</summary>
         public void Dispose()
         {
-            if (ui.IsAlive)
-            {
-                Form.BeginInvoke(new Action(Form.Close));
-                ui.Join(TimeSpan.FromSeconds(30));
-            }
         }
 
         private bool Started() => (bool)MainType.GetField("startupFlag", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
@@ -178,7 +174,6 @@ namespace CameraMonitor.Tests
             app.Call("OnPreviewKeyDown", app.Form, new KeyEventArgs(Keys.PageDown));
             Assert.Equal(page, app.Ui(() => panel.CurrentPageNumber));
 
-            app.Call("UpdateMenuItemStates"); // cameras restored at start leave the item disabled (reported)
             app.Ui(() => Item<ToolStripMenuItem>("cycleCamerasMenuItem").PerformClick());
             Assert.True(PreviewLayoutManager.ControlLayoutPanel.EnableCameraCycle);
             app.Ui(() => Item<ToolStripMenuItem>("cycleCamerasMenuItem").PerformClick());

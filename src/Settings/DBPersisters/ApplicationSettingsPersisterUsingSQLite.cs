@@ -2,6 +2,7 @@ namespace Settings.DBPersisters
 {
     using System;
     using System.Data.SQLite;
+    using System.IO;
     using ApplicationSettings;
     using DatabaseManagerSQLite;
     using SettingsContract;
@@ -21,7 +22,16 @@ namespace Settings.DBPersisters
         public IApplicationSettings GetApplicationSettings()
         {
             var data = dmlManager.ExecuteScalar(new SQLiteCommand("SELECT Data FROM ApplicationSettings WHERE Id = 1"));
-            return data is string xml ? SettingsBase.FromXml<IApplicationSettings>(xml) : new AppSettings();
+            if (data is string xml)
+            {
+                return SettingsBase.FromXml<IApplicationSettings>(xml);
+            }
+
+            // A new install: its default folders are made, as the installer would make them.
+            var settings = new AppSettings();
+            Directory.CreateDirectory(settings.GeneralSettings.EventLogLocationFolder);
+            Directory.CreateDirectory(settings.GeneralSettings.MediaFileSettings.RecordingFolderPath);
+            return settings;
         }
 
         public void UpdateApplicationSettings(IApplicationSettings settings)
