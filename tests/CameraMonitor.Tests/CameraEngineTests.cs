@@ -1,5 +1,6 @@
 namespace CameraMonitor.Tests
 {
+    using static LocalServers;
     using System;
     using System.Diagnostics;
     using System.Drawing;
@@ -35,23 +36,13 @@ namespace CameraMonitor.Tests
             servedFolder = Path.Combine(folder, "served");
             Directory.CreateDirectory(servedFolder);
             ServePicture(Color.Black);
-            server = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {servedFolder}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            });
-            // Bounded wait until the server answers.
-            for (int i = 0; i < 50 && !ServerAnswers(); i++)
-                Thread.Sleep(100);
+            server = Start("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {servedFolder}", serverPort);
         }
 
         public void Dispose()
         {
             monitor?.Dispose();
-            if (!server.HasExited)
-                server.Kill();
-            server.Dispose();
+            Stop(server);
             try
             {
                 Directory.Delete(folder, true);
@@ -207,19 +198,6 @@ namespace CameraMonitor.Tests
             }
         }
 
-        private bool ServerAnswers()
-        {
-            try
-            {
-                using (var client = new WebClient())
-                    client.DownloadData($"http://127.0.0.1:{serverPort}/frame.png");
-                return true;
-            }
-            catch (WebException)
-            {
-                return false;
-            }
-        }
 
         private static void AssertJpegFile(string path)
         {
@@ -228,14 +206,6 @@ namespace CameraMonitor.Tests
             Assert.True(bytes.Length > 2 && bytes[0] == 0xFF && bytes[1] == 0xD8, "not a JPEG: " + path);
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         /// <summary>Records what the monitor raises.</summary>
         private sealed class TestMonitor : CameraMonitorBase

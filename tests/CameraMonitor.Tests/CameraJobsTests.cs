@@ -1,5 +1,6 @@
 namespace CameraMonitor.Tests
 {
+    using static LocalServers;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -50,12 +51,7 @@ namespace CameraMonitor.Tests
         public void Dispose()
         {
             monitor?.Dispose();
-            foreach (var server in servers)
-            {
-                if (!server.HasExited)
-                    server.Kill();
-                server.Dispose();
-            }
+            servers.ForEach(Stop);
 
             try
             {
@@ -423,20 +419,8 @@ namespace CameraMonitor.Tests
 
         private Process StartServer(string program, string arguments, int port)
         {
-            var server = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var server = Start(program, arguments, port);
             servers.Add(server);
-            WaitFor(() =>
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", port))
-                        return true;
-                }
-                catch (SocketException)
-                {
-                    return false;
-                }
-            });
             return server;
         }
 
@@ -497,13 +481,5 @@ namespace CameraMonitor.Tests
             return true;
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
     }
 }

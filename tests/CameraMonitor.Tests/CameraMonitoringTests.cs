@@ -1,5 +1,6 @@
 namespace CameraMonitor.Tests
 {
+    using static LocalServers;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -52,22 +53,13 @@ namespace CameraMonitor.Tests
                 bitmap.Save(Path.Combine(served, "frame.png"), ImageFormat.Png);
             }
 
-            server = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            });
-            for (int i = 0; i < 50 && !ServerAnswers(); i++)
-                Thread.Sleep(100);
+            server = Start("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
         }
 
         public void Dispose()
         {
             monitor?.Dispose();
-            if (!server.HasExited)
-                server.Kill();
-            server.Dispose();
+            Stop(server);
             try
             {
                 Directory.Delete(folder, true);
@@ -313,27 +305,6 @@ namespace CameraMonitor.Tests
             return true;
         }
 
-        private bool ServerAnswers()
-        {
-            try
-            {
-                using (var client = new WebClient())
-                    client.DownloadData($"http://127.0.0.1:{serverPort}/frame.png");
-                return true;
-            }
-            catch (WebException)
-            {
-                return false;
-            }
-        }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
     }
 }

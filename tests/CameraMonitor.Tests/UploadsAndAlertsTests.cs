@@ -1,3 +1,4 @@
+using static CameraMonitor.Tests.LocalServers;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -201,14 +202,6 @@ namespace CameraMonitor.Tests
             }
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         private static string ReadShared(string path)
         {

@@ -1,0 +1,51 @@
+namespace CameraMonitor.Tests
+{
+    using System.Diagnostics;
+    using System.Net;
+    using System.Net.Sockets;
+    using System.Threading;
+
+    /// <summary>
+    /// The loopback servers the tests start (HTTP camera, FTP, SMTP sink) and the free ports they take.
+    /// </summary>
+    internal static class LocalServers
+    {
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Starts the server and waits, at most five seconds, until it accepts on the port.</summary>
+        public static Process Start(string program, string arguments, int port)
+        {
+            var server = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            for (int i = 0; i < 50 && !Accepts(port); i++)
+                Thread.Sleep(100);
+            return server;
+        }
+
+        public static void Stop(Process server)
+        {
+            if (!server.HasExited)
+                server.Kill();
+            server.Dispose();
+        }
+
+        private static bool Accepts(int port)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port))
+                    return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+    }
+}
