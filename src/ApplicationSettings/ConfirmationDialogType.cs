@@ -12,7 +12,8 @@ namespace ApplicationSettings
         None = 0,
         No = None,
         YesNo = None,
-        QuestionYesNoDontShowAgain = 1,
+        /// <summary>The question with a "don't show again" box that DialogHelper records as Cancel.</summary>
+        QuestionYesNoDontShowAgain = Cancel,
         EventLog = 2,
         DisableRestoringActionsAfterLaunch = 4,
         /// <summary>Same bit as ApplicationHost.ConfirmationDialogs.CameraSettingsUpdated.</summary>

@@ -112,9 +112,8 @@ namespace CameraMonitor
 
             CameraAction cameraActions = CameraManager.GetCameraActions();
 
-            // The prompt appears only for a user-initiated close while an FTP, network or cloud
-            // transfer flag is set. Closes caused by Windows shutdown or the task manager never
-            // ask.
+            // The prompt appears only for a user-initiated close while a camera monitors, records
+            // or broadcasts. Closes caused by Windows shutdown or the task manager never ask.
             if (cameraActions != CameraAction.None &&
                 HasBlockingCameraActions(cameraActions)
                 && e.CloseReason == CloseReason.UserClosing
@@ -144,8 +143,8 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool HasBlockingCameraActions(CameraAction e)
         {
-            // Only transfer flags block closing. Other CameraAction flags, such as recording,
-            // never trigger the prompt.
+            // The transfer flags are the monitoring, recording and broadcasting flags that
+            // GetCameraActions sets.
             return e.HasFlag(CameraAction.FtpTransfer) ||
                    e.HasFlag(CameraAction.NetworkTransfer) ||
                    e.HasFlag(CameraAction.CloudTransfer);

@@ -271,7 +271,7 @@ namespace CameraMonitor
             // 104857600 bytes = 100 × 1024 × 1024. Schedules are saved only when the system drive
             // root has more than that free. Skipped schedules are force-stopped before being
             // saved.
-            if (IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(Path.GetPathRoot(Environment.SystemDirectory)) > 104857600) // 100MB
+            if (IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar)) > 104857600) // 100MB
             {
                 foreach (CameraScheduleActionTimer timer in ScheduleService.GetInstance().GetActionTimers())
                 {
@@ -536,6 +536,8 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeServices()
         {
+            // The first use of the camera manager loads the stored cameras that the preview shows.
+            CameraManager.GetInstance();
             InitializePreview();
             InitializeMonitoring();
             StartNotificationListener();

@@ -36,8 +36,8 @@ namespace Cameras.Settings.Ex
         Alarm = 32,
         MotionDetectionTrigger = 64,
         VideoClipSchedule = 128,
-        FtpTransfer = 256,
-        NetworkTransfer = 512,
-        CloudTransfer = 1024
+        FtpTransfer = Monitoring,
+        NetworkTransfer = Recording,
+        CloudTransfer = Broadcasting
     }
 }
