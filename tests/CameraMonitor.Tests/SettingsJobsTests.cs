@@ -36,8 +36,8 @@ namespace CameraMonitor.Tests
         public SettingsJobsTests()
         {
             Directory.CreateDirectory(folder);
-            ScheduleService.GetInstance().Dispose();
             ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
+            ScheduleService.GetInstance().Dispose();
         }
 
         public void Dispose()
