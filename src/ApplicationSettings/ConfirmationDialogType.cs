@@ -4,7 +4,8 @@ namespace ApplicationSettings
 
     /// <summary>
     /// Confirmation dialogs; as flags it is the set the user chose not to see again.
-    /// The plain yes/no dialogs (None, No, YesNo) have no "don't show again" box.
+    /// The plain yes/no dialogs (None, No, YesNo) have no "don't show again" box. The dialogs the
+    /// main window asks share their bits with the names DialogHelper records the choice under.
     /// </summary>
     [Flags]
     public enum ConfirmationDialogType
@@ -12,14 +13,13 @@ namespace ApplicationSettings
         None = 0,
         No = None,
         YesNo = None,
-        /// <summary>The question with a "don't show again" box that DialogHelper records as Cancel.</summary>
         QuestionYesNoDontShowAgain = Cancel,
-        EventLog = 2,
+        EventLog = EnteringEmptyValueForApiUrlFieldForCustomApiUrlOption,
         DisableRestoringActionsAfterLaunch = 4,
         /// <summary>Same bit as ApplicationHost.ConfirmationDialogs.CameraSettingsUpdated.</summary>
         CameraSettingsUpdated = 8,
-        FullScreenMultiMonitorYes = 16,
-        FullScreenMultiMonitorNo = 32,
+        FullScreenMultiMonitorYes = SwitchToDifferentWorkingFolder,
+        FullScreenMultiMonitorNo = ExportingAttributesFromMediaAnalyzerDataGrid,
         EnteringEmptyValueForApiUrlFieldForCustomApiUrlOption = 64,
         UpdatingFolderPathOnLostFocus = 128,
         SwitchToDifferentWorkingFolder = 256,

@@ -8,7 +8,8 @@ namespace ApplicationSettings
     [Flags]
     public enum EventLogPersistingModes
     {
-        Disabled = 0,
-        Timed = 1
+        None = 0,
+        Timed = 1,
+        Disabled = 2
     }
 }

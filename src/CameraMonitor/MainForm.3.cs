@@ -677,18 +677,13 @@ namespace CameraMonitor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private CameraWindow.CameraWindow FindCameraWindowById(int cameraId)
 		{
-			// Windows are matched by camera id, and the first one whose detached window is a
-			// DetachableCameraWindow is returned. The result is null when no matching window is
-			// detached.
-			return cameraWindows.Where(
+			// Windows are matched by camera id; the result is null when no window shows the camera.
+			return cameraWindows.FirstOrDefault(
 				cameraWindow =>
 				{
 					var camera = cameraWindow.Camera;
 					return camera != null && camera.CameraId == cameraId;
-				}).FirstOrDefault(
-					cameraWindow =>
-						cameraWindow.DetachedCameraWindow != null &&
-						cameraWindow.DetachedCameraWindow is DetachableCameraWindow);
+				});
 		}
 
 		#endregion

@@ -9,7 +9,7 @@ namespace CommandLineParser
 
         public ApplicationLaunchMode ApplicationLaunchMode { get; internal set; }
 
-        /// <summary>The backup file to restore, for Command.Backup.</summary>
+        /// <summary>The file the backup is written to, for Command.Backup.</summary>
         public string BackupFileName { get; internal set; }
 
         /// <summary>The task to run, for Command.RunMediaAnalyzerScheduledTask.</summary>

@@ -163,7 +163,16 @@ namespace FileUploader
         {
             if (client != null)
                 return client;
-            IFtpClient newClient = FtpClientFactory.Instance.CreateClient(ComponentFactory.Instance, FtpSettingsConverter.GetConnectionSettings(Profile));
+            IFtpClient newClient = Open(Profile);
+            lock (syncLock)
+                client = newClient;
+            return newClient;
+        }
+
+        /// <summary>Connects and logs in with a profile; a refused connection or login throws.</summary>
+        public static IFtpClient Open(IFtpUploadProfile profile)
+        {
+            IFtpClient newClient = FtpClientFactory.Instance.CreateClient(ComponentFactory.Instance, FtpSettingsConverter.GetConnectionSettings(profile));
             Exception error = null;
             var connectionSignal = new ManualResetEventSlim();
             newClient.ValidatingCertificate += (sender, e) => e.IsAccepted = true;
@@ -180,10 +189,8 @@ namespace FileUploader
             if (newClient.ConnectionStatus != ConnectionStatus.Connected)
             {
                 newClient.Dispose();
-                throw new IOException(Profile.Host, error);
+                throw new IOException(profile.Host, error);
             }
-            lock (syncLock)
-                client = newClient;
             return newClient;
         }
 

@@ -8,7 +8,7 @@ namespace FileUploader
     using SecurityMonitorPro;
 
     /// <summary>
-    /// Adds, edits and removes copies of the upload profiles, and stores them in the profile
+    /// Adds, edits, tests and removes copies of the upload profiles, and stores them in the profile
     /// manager on OK, once every profile is complete and at least one exists.
     /// </summary>
     public class ManageFtpUploadProfilesForm : PlainDialog
@@ -24,7 +24,7 @@ namespace FileUploader
 
         /// <summary>Opens the list with the given profile selected.</summary>
         public ManageFtpUploadProfilesForm(IFtpUploadProfile profile)
-            : base("Upload profiles", 560, 380)
+            : base("Upload profiles", 720, 380)
         {
             AddBody(grid);
             Controls.Add(list);
@@ -38,6 +38,7 @@ namespace FileUploader
             list.SelectedIndexChanged += (s, e) => grid.SelectedObject = list.SelectedItem;
             grid.PropertyValueChanged += (s, e) => list.Items[list.SelectedIndex] = list.SelectedItem;
             AddOkCancel();
+            AddButton("Test...", DialogResult.None, (s, e) => TestProfile());
             AddButton("Proxy...", DialogResult.None, (s, e) => EditProxy());
             AddButton("Remove", DialogResult.None, (s, e) => list.Items.Remove(list.SelectedItem));
             AddButton("Add", DialogResult.None, (s, e) => list.SelectedIndex = list.Items.Add(new FtpUploadProfile { ProfileName = "New profile", Host = string.Empty }));
@@ -103,6 +104,17 @@ namespace FileUploader
                 else
                 {
                     manager.UpdateProfile(profile);
+                }
+            }
+        }
+
+        private void TestProfile()
+        {
+            if (list.SelectedItem is FtpUploadProfile profile)
+            {
+                using (var form = new FtpForms.FtpTestForm(profile))
+                {
+                    form.ShowDialog(this);
                 }
             }
         }

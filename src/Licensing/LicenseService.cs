@@ -2,6 +2,7 @@ namespace Licensing
 {
     using System;
     using System.Drawing;
+    using System.Linq;
     using System.Windows.Forms;
     using Licensing2;
 
@@ -114,7 +115,12 @@ namespace Licensing
             if (trialTimer == null)
             {
                 trialTimer = new Timer { Interval = 60 * 1000 };
-                trialTimer.Tick += (sender, e) => CheckTrial();
+                // A window under a modal dialog does not close, so the check waits until none is open.
+                trialTimer.Tick += (sender, e) =>
+                {
+                    if (!System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(form => form.Modal))
+                        CheckTrial();
+                };
                 trialTimer.Start();
             }
         }

@@ -75,14 +75,15 @@ namespace MediaAnalyzerCore
             Fill(null);
         }
 
-        /// <summary>Deletes files from disk and tells subscribers which went.</summary>
+        /// <summary>Deletes files from disk and from the store, and tells subscribers which went.</summary>
         public void DeleteFiles(IEnumerable<MediaFile> files)
         {
             var deleted = new List<string>();
-            foreach (var path in files.Select(PathOf))
+            foreach (var file in files.ToList())
             {
-                File.Delete(path);
-                deleted.Add(path);
+                File.Delete(PathOf(file));
+                store.RemoveMetadata(file);
+                deleted.Add(PathOf(file));
             }
 
             mediaFilesDeleted?.Invoke(this, new MediaFilesDeletedEventArgs(deleted));

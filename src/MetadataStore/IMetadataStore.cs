@@ -13,6 +13,9 @@ namespace MetadataStore
         /// <summary>Adds a record; with replace, a record of the same id is overwritten.</summary>
         bool AddMetadata(T item, bool replace);
 
+        /// <summary>Removes the record of the item's id.</summary>
+        bool RemoveMetadata(T item);
+
         IEnumerable<T> GetAll();
     }
 }

@@ -33,12 +33,20 @@ namespace MetadataStore
                 "VALUES (@id, @camera, @name, @folder, @created, @size, @type, @log)");
             command.Parameters.AddWithValue("@id", item.FileId);
             command.Parameters.AddWithValue("@camera", item.CameraId);
-            command.Parameters.AddWithValue("@name", item.FileName);
-            command.Parameters.AddWithValue("@folder", item.FileParentFolder);
+            // Callers quote names for an SQL literal (Constants.SQLiteDQuote); parameters take them plain.
+            command.Parameters.AddWithValue("@name", item.FileName?.Replace(SecurityMonitorPro.Constants.SQLiteDQuote, SecurityMonitorPro.Constants.SQLiteSQuote));
+            command.Parameters.AddWithValue("@folder", item.FileParentFolder?.Replace(SecurityMonitorPro.Constants.SQLiteDQuote, SecurityMonitorPro.Constants.SQLiteSQuote));
             command.Parameters.AddWithValue("@created", item.FileCreationDateTime.ToString("o", CultureInfo.InvariantCulture));
             command.Parameters.AddWithValue("@size", item.FileSize);
             command.Parameters.AddWithValue("@type", (int)item.MediaFileType);
             command.Parameters.AddWithValue("@log", item.LogString);
+            return dmlManager.ExecuteNonQuery(command) == 1;
+        }
+
+        public bool RemoveMetadata(MediaFile item)
+        {
+            var command = new SQLiteCommand($"DELETE FROM [{TableName}] WHERE FileId = @id");
+            command.Parameters.AddWithValue("@id", item.FileId);
             return dmlManager.ExecuteNonQuery(command) == 1;
         }
 

@@ -1,18 +1,24 @@
 namespace SecurityMonitorPro
 {
     using System;
+    using System.Collections.ObjectModel;
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
     using Application;
     using Cameras;
+    using Cameras.Gdip;
     using Cameras.Settings;
     using Cameras.Settings.Ex;
+    using CameraSettingsData;
+    using CameraSettingsUi;
+    using Helpers;
     using Navigation;
 
     /// <summary>
     /// Adds a USB or IP camera, or edits a copy of a camera's settings: its name and capture
-    /// source, monitoring, recording, photos, broadcasting and preview.
+    /// source, monitoring, recording, photos, broadcasting and preview, with buttons that open
+    /// the feature dialogs of each part through <see cref="DialogHelper"/>.
     /// </summary>
     public class AddEditCameraForm : PlainDialog
     {
@@ -29,6 +35,8 @@ namespace SecurityMonitorPro
         private readonly TextBox displayName = new TextBox { Dock = DockStyle.Top };
 
         private readonly PropertyGrid captureGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, HelpVisible = false };
+
+        private readonly BroadcastSettingsPage broadcastPage;
 
         /// <summary>Opens the dialog to add a new camera.</summary>
         public AddEditCameraForm()
@@ -70,11 +78,25 @@ namespace SecurityMonitorPro
             displayName.Text = settings.DisplayName;
             captureGrid.SelectedObject = settings.CaptureSettings;
             tabs.TabPages.Add(generalPage);
-            AddPage("Monitoring", settings.MonitoringSettings);
-            AddPage("Recording", settings.RecordingSettings);
-            AddPage("Photos", settings.PhotoSettings);
-            AddPage("Broadcasting", settings.BroadcastingSettings);
-            previewPage = AddPage("Preview", settings.RotationSettings);
+            var camera = CameraManager.Cameras.FirstOrDefault(c => c.Settings.Id == settings.Id) as IGdipCamera;
+            AddPage("Monitoring", () => settings.MonitoringSettings,
+                ("Motion detection...", () => DialogHelper.EditMonitoringSettings(this, camera, settings, settings.MonitoringSettings, settings.RotationSettings)),
+                ("E-mail...", () => DialogHelper.EditEmailSettings(this, settings.EmailSettings, settings.MonitoringSettings.MonitoringType)),
+                ("Audio alarm...", () => DialogHelper.EditAudioAlarmSettings(this, settings.AudioAlarmSettings)),
+                ("Launch program...", () => DialogHelper.EditLaunchProgramSettings(this, settings.LaunchProgramSettings)),
+                ("FTP upload...", () => DialogHelper.EditFtpUploadSettings(this, settings)));
+            AddPage("Recording", () => settings.RecordingSettings,
+                ("Recording...", () => DialogHelper.EditRecordingSettings(this, settings, settings.RecordingSettings.RecordingType)));
+            AddPage("Photos", () => settings.PhotoSettings, ("Photos...", () => DialogHelper.EditPhotoSettings(this, settings)));
+            var broadcastingPage = new TabPage("Broadcasting");
+            broadcastingPage.Controls.Add(broadcastPage = new BroadcastSettingsPage(settings) { Dock = DockStyle.Fill });
+            broadcastPage.SetPageInViewRequested += (s, e) => tabs.SelectedTab = broadcastingPage;
+            tabs.TabPages.Add(broadcastingPage);
+            var labels = settings.PreviewSettings.TextLabels;
+            previewPage = AddPage("Preview", () => settings.RotationSettings,
+                ("Text label...", () => EditLabel(labels, l => !(l is IDateTimeLabelSettings), SettingsFactory.Instance.CreateTextLabelSettings(), l => DialogHelper.EditTextLabelSettings(this, l, settings.DisplayName))),
+                ("Date and time label...", () => EditLabel(labels, l => l is IDateTimeLabelSettings, new DateTimeLabelSettings(), l => DialogHelper.EditDateTimeLabelSettings(this, (IDateTimeLabelSettings)l))),
+                ("Image label...", () => EditLabel(settings.PreviewSettings.ImageLabels, l => true, new ImageLabelSettings(), l => DialogHelper.EditImageLabelSettings(this, l, true))));
             AddOkCancel();
             if (!isNew)
             {
@@ -114,17 +136,12 @@ namespace SecurityMonitorPro
                 return error;
             }
 
-            var broadcasting = settings.BroadcastingSettings;
-            if (broadcasting.Port < 1 || broadcasting.Port > 65535)
+            if (!broadcastPage.ValidatePage())
             {
-                return "The broadcasting port must be between 1 and 65535.";
+                return SecurityMonitorPro.StringResource.Strings.PortAlreadyinUsePleaseSelectaDifferentPortNumber;
             }
 
-            if (broadcasting.MaxConcurrentViewers < 1 || broadcasting.MaxConcurrentViewers > 5)
-            {
-                return "Between 1 and 5 viewers can watch a broadcast.";
-            }
-
+            CopyValues(((BroadcastingSettingsHolder)broadcastPage.GetPageData()).GetSettings(), settings.BroadcastingSettings);
             settings.DisplayName = name;
             return settings.CaptureSettings is IIPCameraCaptureSettings && !CameraManager.ConfirmIpCameraAdd(settings)
                 ? "Another camera uses this address." : null;
@@ -203,12 +220,45 @@ namespace SecurityMonitorPro
             }
         }
 
-        private TabPage AddPage(string title, object shown)
+        /// <summary>
+        /// Adds a page showing a part of the settings, with buttons that open its feature dialogs;
+        /// the grid shows the part again after each dialog, which may have replaced it.
+        /// </summary>
+        private TabPage AddPage(string title, Func<object> shown, params (string Text, Action Open)[] dialogs)
         {
             var page = new TabPage(title);
-            page.Controls.Add(new PropertyGrid { SelectedObject = shown, Dock = DockStyle.Fill, ToolbarVisible = false, HelpVisible = false });
+            var grid = new PropertyGrid { SelectedObject = shown(), Dock = DockStyle.Fill, ToolbarVisible = false, HelpVisible = false };
+            page.Controls.Add(grid);
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
+            foreach (var dialog in dialogs)
+            {
+                var button = new Button { Text = dialog.Text, AutoSize = true };
+                button.Click += (s, e) =>
+                {
+                    dialog.Open();
+                    grid.SelectedObject = shown();
+                };
+                buttons.Controls.Add(button);
+            }
+
+            page.Controls.Add(buttons);
             tabs.TabPages.Add(page);
             return page;
+        }
+
+        /// <summary>Edits the first label of a kind, or a new one that is added when the dialog returns it.</summary>
+        private static void EditLabel<T>(Collection<T> labels, Func<T, bool> ofKind, T newLabel, Func<T, T> edit) where T : class
+        {
+            T label = labels.FirstOrDefault(ofKind);
+            T edited = edit(label ?? newLabel);
+            if (edited != null && label == null)
+            {
+                labels.Add(edited);
+            }
+            else if (edited != null)
+            {
+                labels[labels.IndexOf(label)] = edited;
+            }
         }
     }
 }

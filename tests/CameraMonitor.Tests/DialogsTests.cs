@@ -195,6 +195,8 @@ namespace CameraMonitor.Tests
                 return true;
             }
 
+            public bool RemoveMetadata(MediaFile item) => files.Remove(item);
+
             public IEnumerable<MediaFile> GetAll() => files;
         }
     }

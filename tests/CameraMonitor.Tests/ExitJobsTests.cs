@@ -22,11 +22,13 @@ namespace CameraMonitor.Tests
             Assert.True(MainWindowFixture.Wait(() => monitoring(camera) != idle));
             app.Ui(() => app.Get<ToolStripMenuItem>("Layout4MenuItem").PerformClick());
 
-            // Monitoring makes the window ask first; Yes goes on with the close.
+            // Monitoring makes the window ask first and the log asks to be saved; Yes to both.
             app.Answer = f => f.GetType().Name == "ConfirmationMessageBox" ? (f.DialogResult = DialogResult.Yes) == DialogResult.Yes : f.Text == SecurityMonitorPro.StringResource.Strings.PurchaseReminderDialogTitle && MainWindowJobsTests.ClickContinue(f);
             app.Form.BeginInvoke(new Action(app.Form.Close));
             Assert.True(MainWindowFixture.Wait(() => app.Closed, 60), string.Join(" | ", app.Dialogs()));
             Assert.Contains(app.Dialogs(), d => d.StartsWith("ConfirmationMessageBox"));
+            Assert.Contains(app.Dialogs(), d => d.EndsWith(SecurityMonitorPro.StringResource.Strings.SaveEventLogMsgTitle));
+            Assert.NotEmpty(System.IO.Directory.GetFiles(ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogLocationFolder, "*.txt"));
             Assert.Equal(idle, monitoring(camera));
 
             var stored = Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite().GetAllCameraSettings()

@@ -125,6 +125,58 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void ImportFileSelectionHandsTheFileToTheNextPageAndHidesTheOthers()
+        {
+            string file = Path.Combine(folder, "cams.db");
+            File.WriteAllText(file, "x");
+            var selection = new kqmoSAx51IvV1qxTxbc.FileSelectionPage();
+            var skipped = new j5bTGG0b2YBXkREdtvN.JuGYHu0MNIuC9y4I2MB();
+            var next = new kr0hYI0sybR4M2xLKAu.hPBgqq0RR5UsZX6uudu();
+            var progress = (DSUtilities.Templates.Wizard.Page)typeof(kr0hYI0sybR4M2xLKAu.hPBgqq0RR5UsZX6uudu).Assembly
+                .GetType("ImportProgress.ImportProgressPage").GetConstructors()[0].Invoke(new object[] { null });
+            using (var wizard = new DSUtilities.Templates.Wizard.Wizard(selection, skipped, next, progress))
+            {
+                var pathBox = (System.Windows.Forms.TextBox)typeof(kqmoSAx51IvV1qxTxbc.FileSelectionPage)
+                    .GetField("pathBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(selection);
+                pathBox.Text = Path.Combine(folder, "missing.db");
+                wizard.MoveNext();
+                Assert.Same(selection, wizard.CurrentPage);
+
+                pathBox.Text = file;
+                wizard.MoveNext();
+                Assert.Same(next, wizard.CurrentPage);
+                var data = (EmlA6d0gt3MeyODLrwI.RURImV0n3aw9WxDjtms)next.GetPageData();
+                Assert.Equal((file, "cams.db"), (data.ImportFilePath, data.ImportFileName));
+                Assert.True(skipped.IsHidden && progress.IsHidden);
+            }
+        }
+
+        [Fact]
+        public void MediaStoreKeepsQuotedNamesPlainSoTheMediaDialogListsTheirFiles()
+        {
+            string previous = Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath;
+            Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
+            try
+            {
+                string camera = Directory.CreateDirectory(Path.Combine(folder, "Kid's room")).FullName;
+                File.WriteAllText(Path.Combine(camera, "Kid's room1.mjpeg"), "x");
+                var store = MetadataStore.MetadataStoreFactory<MediaAnalyzerCore.MediaFile>.GetInstance().GetMetadataStore(Settings.DBPersisters.ApplicationDatabaseManager.GetDMLManager());
+
+                // Quoted as the main window records a capture (Constants.SQLiteDQuote).
+                store.AddMetadata(new MediaAnalyzerCore.MediaFile { FileId = 7, FileName = "Kid''s room1.mjpeg", FileParentFolder = camera.Replace("'", "''") }, true);
+
+                using (var form = new MediaAnalyzerCore.MediaFileMetadataForm(store))
+                {
+                    Assert.Equal(Path.Combine(camera, "Kid's room1.mjpeg"), form.Files.Select(f => Path.Combine(f.FileParentFolder, f.FileName)).Single());
+                }
+            }
+            finally
+            {
+                Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = previous;
+            }
+        }
+
+        [Fact]
         public void DirectoryValidatorJudgesMissingReadOnlyAndGoodFolders()
         {
             IDirectoryValidator validator = IOFactory.Instance.CreateDirectoryValidator();

@@ -22,6 +22,8 @@ namespace Cameras.Settings
                 Dock = System.Windows.Forms.DockStyle.Bottom, Height = 170,
             };
             Controls.Add(server);
+            server.BringToFront();
+            Grid.BringToFront();
         }
 
         public IEmailSettings GetEmailSettings() => Edited;

@@ -62,7 +62,7 @@ namespace SecurityMonitorPro.StringResource
         public static string AudioServices => "Windows audio services";
         public static string Audio_Device_Disabled_LinkText => "Enable the audio device";
         public static string AuthenticationDetails => "authentication details";
-        public static string AuthenticationDetailsLogMessage => "Please specify the camera's authentication details.";
+        public static string AuthenticationDetailsLogMessage => "the camera's authentication details";
         public static string AutoFileDeletion_CreateTime => "Media files older than {0} days were deleted automatically ({1} files).";
         public static string AutoFileDeletion_DiskSize => "Media files were deleted automatically to keep {0} GB of free disk space ({1} files).";
         public static string BroadcastingIPAddressChanged => "the broadcasting IP address was changed.";
@@ -116,7 +116,7 @@ namespace SecurityMonitorPro.StringResource
         public static string CameraPreviewStopped => "camera preview was stopped.";
         public static string CameraPreviewStoppedManually => "camera preview was stopped manually.";
         public static string CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped => "camera resolution was changed, motion detection monitoring actions were stopped.";
-        public static string CameraSettings => "Camera settings";
+        public static string CameraSettings => "camera settings";
         public static string CameraSettingsChangedAndBroadcastingStoppedMessage => "{0}: camera settings were changed and video broadcasting was stopped.";
         public static string CameraSettingsChangedMotionDetectionStoppedMessage => "{0}: camera settings were changed and motion detection monitoring was stopped.";
         public static string CameraSettingsChangedRegularIntervalActionStopped => "{0}: camera settings were changed and monitoring at regular interval was stopped.";
@@ -160,7 +160,7 @@ namespace SecurityMonitorPro.StringResource
         public static string EventLogPanelHeaderShowEventLog => "Show Event Log";
         public static string EventLogUnableToSaveLog => "Unable to save the event log.";
         public static string EventLoggingSettingsMessage => "Event Logging settings";
-        public static string FTPUploadFailedLogMsg => "{0}: FTP upload failed.";
+        public static string FTPUploadFailedLogMsg => "{0}: FTP upload failed. Please verify the FTP upload settings.";
         public static string FTPUploadFailedLogMsgLink => "FTP upload settings";
         public static string FailedToLoadLicensingInformation => "Failed to load the licensing information.";
         public static string FileDeletedOrRenamed => "The file was deleted or renamed.";
@@ -253,8 +253,8 @@ namespace SecurityMonitorPro.StringResource
         public static string PleaseSelectDefferentFolder => "Please select a different folder.";
         public static string PleaseSelectDifferentFolderForAdvanceSettings => "select a different folder from Advanced settings";
         public static string PleaseSelectDiffererntFileName => "Please select a different file name.";
-        public static string PleaseSpecifyEmailServer => "Please specify the e-mail server.";
-        public static string PleaseVerifyEmailServer => "Please verify the e-mail server.";
+        public static string PleaseSpecifyEmailServer => "Please specify the e-mail server's authentication details.";
+        public static string PleaseVerifyEmailServer => "Please verify the e-mail server's authentication details.";
         public static string PleaseVerifyYourEmailSettings => "Please verify your e-mail settings.";
         public static string PortAlreadyinUsePleaseSelectaDifferentPortNumber => "The port is already in use. Please select a different port number.";
         public static string PreviousActionNotStartedDueToLowDiskSpaceMessage => "The previously running actions were not started because of low disk space on {0}.{1}Please free some disk space or select a different folder.";
@@ -347,7 +347,7 @@ namespace SecurityMonitorPro.StringResource
         public static string TurnOffAlarm => "Turn off alarm";
         public static string UNREGISTERED => "UNREGISTERED";
         public static string UnRegisteredVersionLimitActions => "The unregistered version limits the actions.";
-        public static string UnableToLaunchSelectedProgram => "{0}: unable to launch the selected program '{1}'.";
+        public static string UnableToLaunchSelectedProgram => "{0}: unable to launch the selected program '{1}'. Please verify the program location.";
         public static string UnableToOpenBrowserMsg => "Unable to open the web browser.{0}Please open the page manually.";
         public static string UnableToOpenBrowserMsgTitle => "Web browser";
         public static string UnableToOpenFile => "Unable to open the file.";
