@@ -365,6 +365,7 @@ namespace CameraMonitor
             RefreshAutoFileDeletion();
 
             SetCameraCycleEnabled(SettingsProvider.GetInstance().GetSettings().GeneralSettings.EnableCycleCameras);
+            ApplyStartupSettings();
         }
 
         /// <summary>
