@@ -44,7 +44,7 @@ namespace CameraMonitor.Tests
             Directory.CreateDirectory(served);
             // Earlier tests may have pointed the program's database at a folder they deleted; this one stays.
             Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(Path.GetTempPath(), "camera-jobs.db");
-            Serve(Color.Gray);
+            LocalServers.ServeFrame(served, Color.Gray);
             StartServer("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
         }
 
@@ -90,7 +90,7 @@ namespace CameraMonitor.Tests
             monitor.RecordingCompleted += (sender, e) => completed.Add(e.RecordingFileFullName);
             StartMonitoring();
 
-            Serve(Color.Red);
+            LocalServers.ServeFrame(served, Color.Red);
             Assert.True(WaitFor(() => completed.Count > 0 && File.Exists(marker)), "no recording or launch on motion");
             Assert.Equal(settings.RecordingFolder, Path.GetDirectoryName(completed[0]));
             Assert.True(new FileInfo(completed[0]).Length > 0);
@@ -130,7 +130,7 @@ namespace CameraMonitor.Tests
             sink.BeginOutputReadLine();
             monitor = StartCapturing(settings);
             StartMonitoring();
-            Serve(Color.Red);
+            LocalServers.ServeFrame(served, Color.Red);
             Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("owner@example.org")); }), "no mail reached the sink");
             monitor.Dispose();
 
@@ -140,7 +140,7 @@ namespace CameraMonitor.Tests
             failing.EmailSettings.SmtpServerSettings.Port = FreePort();
             monitor = StartCapturing(failing);
             StartMonitoring();
-            Serve(Color.White);
+            LocalServers.ServeFrame(served, Color.White);
             Assert.True(WaitFor(() => Logged().OfType<HyperlinkedLogEntry>().Any(e => e.EntryType == LogEntryType.Error && e.Links.Any())), "the failed e-mail was not logged: " + string.Join(" | ", Logged().Select(e => e.Description)));
         }
 
@@ -232,7 +232,7 @@ namespace CameraMonitor.Tests
                 monitor = StartCapturing(settings);
                 cameras.Add(monitor);
                 StartMonitoring();
-                Serve(Color.Red);
+                LocalServers.ServeFrame(served, Color.Red);
                 // Notifications of earlier tests that wait in the queue are closed as the user would.
                 Assert.True(WaitFor(() => shown is AppNotificationManager.Notifications.AudioAlarmStartedNotification || CloseShownNotification()), "no alarm window on motion");
                 Assert.True(monitor.IsAudioAlarmRunning);
@@ -265,7 +265,7 @@ namespace CameraMonitor.Tests
             settings.FtpUploadSettings.UploadAction = UploadAction.Photo;
             monitor = StartCapturing(settings);
             StartMonitoring();
-            Serve(Color.Red);
+            LocalServers.ServeFrame(served, Color.Red);
             Assert.True(WaitFor(() => Directory.GetFiles(remote, "*.jpg", SearchOption.AllDirectories).Any()), "nothing reached the FTP server");
             Assert.True(WaitFor(() => SecurityMonitorPro.UploadServiceLocator.GetInstance().GetCurrentUploadedFilesCount(profile.Guid) > 0), "the upload was not counted");
             monitor.Dispose();
@@ -286,7 +286,7 @@ namespace CameraMonitor.Tests
             settings.FtpUploadSettings.UploadAction = UploadAction.Photo;
             monitor = StartCapturing(settings);
             StartMonitoring();
-            Serve(Color.White);
+            LocalServers.ServeFrame(served, Color.White);
             Assert.True(WaitFor(() => { lock (failed) return failed.Any(file => file.GetCameraId() == settings.Id); }), "the failed upload was not reported");
         }
 
@@ -353,18 +353,6 @@ namespace CameraMonitor.Tests
             settings.MonitoringSettings.EnableVideoRecording = false;
             settings.MonitoringSettings.EnableTakePhoto = false;
             return settings;
-        }
-
-        private void Serve(Color color)
-        {
-            using (var bitmap = new Bitmap(80, 60))
-            {
-                using (var graphics = Graphics.FromImage(bitmap))
-                    graphics.Clear(color);
-                bitmap.Save(Path.Combine(served, "next.png"), ImageFormat.Png);
-            }
-
-            File.Copy(Path.Combine(served, "next.png"), Path.Combine(served, "frame.png"), true);
         }
 
         private CameraMonitorBase Create(ICameraSettings settings)

@@ -5,7 +5,6 @@ namespace CameraMonitor.Tests
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Drawing;
-    using System.Drawing.Imaging;
     using System.IO;
     using System.Linq;
     using System.Net;
@@ -46,12 +45,8 @@ namespace CameraMonitor.Tests
         {
             var served = Path.Combine(folder, "served");
             Directory.CreateDirectory(served);
-            using (var bitmap = new Bitmap(80, 60))
-            {
-                using (var graphics = Graphics.FromImage(bitmap))
-                    graphics.Clear(Color.Gray);
-                bitmap.Save(Path.Combine(served, "frame.png"), ImageFormat.Png);
-            }
+            LocalServers.ServeFrame(served, Color.Gray);
+            ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
 
             server = Start("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
         }
@@ -72,7 +67,6 @@ namespace CameraMonitor.Tests
         [Fact]
         public void ManagerMakesAMonitorOfEveryStoredCameraWithUniqueNamesAndTrialLabels()
         {
-            ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
             SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings.RecordingFolderPath = Path.Combine(folder, "media");
             var persister = new CameraSettingsPersisterUsingSQLite(ApplicationDatabaseManager.GetDMLManager());
             string first = "Gate" + Guid.NewGuid().ToString("N").Substring(0, 6);

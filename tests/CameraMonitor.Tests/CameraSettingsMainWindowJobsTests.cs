@@ -5,7 +5,6 @@ namespace CameraMonitor.Tests
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Drawing;
-    using System.Drawing.Imaging;
     using System.IO;
     using System.Linq;
     using System.Reflection;
@@ -171,7 +170,7 @@ namespace CameraMonitor.Tests
             }
 
             System.Threading.Thread.Sleep(1500);
-            Serve(Color.Red);
+            LocalServers.ServeFrame(folder, Color.Red);
 
             Assert.True(MainWindowFixture.Wait(() => Entries().Any(e => e.Description.Contains(good.ProfileName)), 40), "no upload summary");
             Assert.True(Directory.GetFiles(remote, "*.jpg", SearchOption.AllDirectories).Any());
@@ -265,7 +264,7 @@ namespace CameraMonitor.Tests
             if (served == null)
             {
                 int port = FreePort();
-                Serve(Color.Gray);
+                LocalServers.ServeFrame(folder, Color.Gray);
                 servers.Add(Start("/usr/bin/python3", $"-m http.server {port} --bind 127.0.0.1 --directory {folder}", port));
                 served = $"http://127.0.0.1:{port}/frame.png";
             }
@@ -297,18 +296,6 @@ namespace CameraMonitor.Tests
             FtpProfileManager.Instance.AddProfile(profile);
             profiles.Add(profile.Guid);
             return profile;
-        }
-
-        private void Serve(Color color)
-        {
-            using (var bitmap = new Bitmap(80, 60))
-            {
-                using (var graphics = Graphics.FromImage(bitmap))
-                    graphics.Clear(color);
-                bitmap.Save(Path.Combine(folder, "next.png"), ImageFormat.Png);
-            }
-
-            File.Copy(Path.Combine(folder, "next.png"), Path.Combine(folder, "frame.png"), true);
         }
 
         private static void Manager(string method, params object[] args)

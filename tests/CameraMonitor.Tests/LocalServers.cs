@@ -1,6 +1,9 @@
 namespace CameraMonitor.Tests
 {
     using System.Diagnostics;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.IO;
     using System.Net;
     using System.Net.Sockets;
     using System.Threading;
@@ -33,6 +36,19 @@ namespace CameraMonitor.Tests
             if (!server.HasExited)
                 server.Kill();
             server.Dispose();
+        }
+
+        /// <summary>Puts a frame of one colour in the folder the HTTP camera serves, whole at once.</summary>
+        public static void ServeFrame(string folder, Color color)
+        {
+            using (var bitmap = new Bitmap(80, 60))
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                    graphics.Clear(color);
+                bitmap.Save(Path.Combine(folder, "next.png"), ImageFormat.Png);
+            }
+
+            File.Copy(Path.Combine(folder, "next.png"), Path.Combine(folder, "frame.png"), true);
         }
 
         private static bool Accepts(int port)
