@@ -3,7 +3,6 @@ namespace CameraMonitor.Tests
     using static LocalServers;
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.IO;
@@ -16,10 +15,8 @@ namespace CameraMonitor.Tests
     using AppEventLog;
     using ApplicationHost;
     using Cameras;
-    using Cameras.Gdip;
     using Cameras.Settings;
     using Cameras.Settings.Ex;
-    using FrameRecorder;
     using Monitoring2;
     using SecurityMonitorPro.StringResource;
     using Xunit;
@@ -28,38 +25,13 @@ namespace CameraMonitor.Tests
     /// The camera jobs of the main window as CameraMonitor2 runs them: preview, actions on motion,
     /// photos, broadcasting, alarm actions and low disk space, over a local HTTP server as IP camera.
     /// </summary>
-    public sealed class CameraJobsTests : IDisposable
+    public sealed class CameraJobsTests : HttpCameraMonitorTests
     {
-        private static readonly Assembly Program = typeof(CameraMonitorBase).Assembly;
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "camera-jobs-" + Guid.NewGuid().ToString("N"));
-        private readonly string served;
-        private readonly int serverPort = FreePort();
-        private readonly List<Process> servers = new List<Process>();
-        private readonly List<LogEntry> log = new List<LogEntry>();
-        private CameraMonitorBase monitor;
-
         public CameraJobsTests()
+            : base("camera-jobs-")
         {
-            served = Path.Combine(folder, "served");
-            Directory.CreateDirectory(served);
             // Earlier tests may have pointed the program's database at a folder they deleted; this one stays.
             Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(Path.GetTempPath(), "camera-jobs.db");
-            LocalServers.ServeFrame(served, Color.Gray);
-            StartServer("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
-        }
-
-        public void Dispose()
-        {
-            monitor?.Dispose();
-            servers.ForEach(Stop);
-
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]
@@ -151,7 +123,7 @@ namespace CameraMonitor.Tests
             monitor = StartCapturing(settings);
             string photo = null;
             monitor.PhotoTaken += (sender, e) => photo = e.FileFullName;
-            WithPurchaseReminderAnswered(() => monitor.TakePhoto());
+            WithPurchaseReminderAnswered(true, () => monitor.TakePhoto());
             Assert.True(WaitFor(() => photo != null), "no photo");
             Assert.Equal(settings.RecordingFolder, Path.GetDirectoryName(photo));
             using (var image = Image.FromFile(photo))
@@ -166,7 +138,7 @@ namespace CameraMonitor.Tests
             settings.BroadcastingSettings.BroadcastingIpAddress = "127.0.0.1";
             settings.BroadcastingSettings.Port = FreePort();
             monitor = StartCapturing(settings);
-            WithPurchaseReminderAnswered(() => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
+            WithPurchaseReminderAnswered(true, () => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "broadcasting did not start");
             using (var client = new WebClient())
             using (var image = Image.FromStream(new MemoryStream(client.DownloadData($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/"))))
@@ -342,74 +314,11 @@ namespace CameraMonitor.Tests
             }
         }
 
-        private CameraSettingsDecor CreateSettings(string name)
-        {
-            var settings = (CameraSettingsDecor)CameraSettingsFactoryEx.Instance.CreateCameraSettings();
-            settings.DisplayName = name;
-            settings.RecordingFolder = Path.Combine(folder, "media", name);
-            settings.CaptureSettings = new IPCameraCaptureSettings { Url = $"http://127.0.0.1:{serverPort}/frame.png", IPAddress = "127.0.0.1", HttpPort = serverPort };
-            settings.MonitoringSettings.MonitoringType = MonitoringType.MotionDetection;
-            settings.MonitoringSettings.EnableAudioAlarm = false;
-            settings.MonitoringSettings.EnableVideoRecording = false;
-            settings.MonitoringSettings.EnableTakePhoto = false;
-            return settings;
-        }
-
-        private CameraMonitorBase Create(ICameraSettings settings)
-        {
-            CameraFactory.InitializeFactory(RecorderFactory.Instance);
-            var camera = (IGdipCamera)CameraFactory.Instance.CreateCamera(settings);
-            var created = (CameraMonitorBase)Activator.CreateInstance(Program.GetType("CameraMonitoring.CameraMonitor2", true), camera);
-            created.AddWriteEventLogHandler((sender, e) => { lock (log) log.Add(e.LogEntry); });
-            return created;
-        }
-
-        private CameraMonitorBase StartCapturing(ICameraSettings settings)
-        {
-            var created = Create(settings);
-            created.StartCapture();
-            Assert.True(WaitFor(() => created.CaptureStatus == CaptureState.Capturing), "capture did not start");
-            return created;
-        }
-
         private void StartMonitoring()
         {
-            WithPurchaseReminderAnswered(() => monitor.StartMonitoring());
+            WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
             Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Monitoring), "monitoring did not start");
             Thread.Sleep(1500);
-        }
-
-        /// <summary>Runs the action while another thread goes on past the trial's purchase reminder.</summary>
-        private static void WithPurchaseReminderAnswered(Action action)
-        {
-            using (var done = new ManualResetEvent(false))
-            {
-                var answerer = new Thread(() =>
-                {
-                    while (!done.WaitOne(200))
-                    {
-                        foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && form.IsHandleCreated).ToList())
-                            form.BeginInvoke(new Action(() => form.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<Button>()).FirstOrDefault()?.PerformClick()));
-                    }
-                });
-                answerer.Start();
-                try
-                {
-                    action();
-                }
-                finally
-                {
-                    done.Set();
-                    answerer.Join();
-                }
-            }
-        }
-
-        private Process StartServer(string program, string arguments, int port)
-        {
-            var server = Start(program, arguments, port);
-            servers.Add(server);
-            return server;
         }
 
         private List<string> LinkedFiles() =>
@@ -448,26 +357,5 @@ namespace CameraMonitor.Tests
 
         private static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
-
-        private List<LogEntry> Logged()
-        {
-            lock (log)
-                return log.ToList();
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed > TimeSpan.FromSeconds(20))
-                    return false;
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(50);
-            }
-
-            return true;
-        }
-
     }
 }

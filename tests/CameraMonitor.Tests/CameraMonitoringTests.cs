@@ -3,22 +3,16 @@ namespace CameraMonitor.Tests
     using static LocalServers;
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
-    using System.Drawing;
     using System.IO;
     using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
     using System.Reflection;
     using System.Threading;
     using System.Windows.Forms;
     using AppEventLog;
     using ApplicationHost;
     using Cameras;
-    using Cameras.Gdip;
     using Cameras.Settings;
     using Cameras.Settings.Ex;
-    using FrameRecorder;
     using Monitoring2;
     using Resources2;
     using SecurityMonitorPro;
@@ -30,38 +24,12 @@ namespace CameraMonitor.Tests
     /// The per-camera monitor (CameraMonitoring.CameraMonitor2) and the camera manager as the program
     /// joins them, over an IP camera that is a local HTTP server serving a picture.
     /// </summary>
-    public sealed class CameraMonitoringTests : IDisposable
+    public sealed class CameraMonitoringTests : HttpCameraMonitorTests
     {
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-        private static readonly Assembly Program = typeof(CameraMonitorBase).Assembly;
-
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "monitoring-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly int serverPort = FreePort();
-        private readonly Process server;
-        private readonly List<LogEntry> log = new List<LogEntry>();
-        private CameraMonitorBase monitor;
-
         public CameraMonitoringTests()
+            : base("monitoring-tests-")
         {
-            var served = Path.Combine(folder, "served");
-            Directory.CreateDirectory(served);
-            LocalServers.ServeFrame(served, Color.Gray);
             ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
-
-            server = Start("/usr/bin/python3", $"-m http.server {serverPort} --bind 127.0.0.1 --directory {served}", serverPort);
-        }
-
-        public void Dispose()
-        {
-            monitor?.Dispose();
-            Stop(server);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]
@@ -214,91 +182,9 @@ namespace CameraMonitor.Tests
             Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.Broadcasting));
         }
 
-        private CameraSettingsDecor CreateSettings(string name)
-        {
-            var settings = (CameraSettingsDecor)CameraSettingsFactoryEx.Instance.CreateCameraSettings();
-            settings.DisplayName = name;
-            settings.RecordingFolder = Path.Combine(folder, "media", name);
-            settings.CaptureSettings = new IPCameraCaptureSettings { Url = $"http://127.0.0.1:{serverPort}/frame.png", IPAddress = "127.0.0.1", HttpPort = serverPort };
-            settings.MonitoringSettings.MonitoringType = MonitoringType.MotionDetection;
-            settings.MonitoringSettings.EnableAudioAlarm = false;
-            settings.MonitoringSettings.EnableVideoRecording = false;
-            settings.MonitoringSettings.EnableTakePhoto = false;
-            return settings;
-        }
-
-        /// <summary>A monitor over the factory's camera, capturing, as the camera manager makes it.</summary>
-        private CameraMonitorBase StartCapturing(ICameraSettings settings)
-        {
-            CameraFactory.InitializeFactory(RecorderFactory.Instance);
-            var camera = (IGdipCamera)CameraFactory.Instance.CreateCamera(settings);
-            var created = (CameraMonitorBase)Activator.CreateInstance(Program.GetType("CameraMonitoring.CameraMonitor2", true), camera);
-            created.AddWriteEventLogHandler((sender, e) => { lock (log) log.Add(e.LogEntry); });
-            created.StartCapture();
-            Assert.True(WaitFor(() => created.CaptureStatus == CaptureState.Capturing), "capture did not start");
-            return created;
-        }
-
-        /// <summary>Runs the action while another thread answers the purchase reminder it opens.</summary>
-        private static void WithPurchaseReminderAnswered(bool continueTrial, Action action)
-        {
-            using (var done = new ManualResetEvent(false))
-            {
-                var answerer = new Thread(() =>
-                {
-                    while (!done.WaitOne(200))
-                    {
-                        foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && form.IsHandleCreated).ToList())
-                        {
-                            form.BeginInvoke(new Action(() =>
-                            {
-                                Button proceed = form.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<Button>()).FirstOrDefault();
-                                if (continueTrial && proceed != null)
-                                    proceed.PerformClick();
-                                else
-                                    form.Close();
-                            }));
-                        }
-                    }
-                });
-                answerer.Start();
-                try
-                {
-                    action();
-                }
-                finally
-                {
-                    done.Set();
-                    answerer.Join();
-                }
-            }
-        }
-
-        private List<LogEntry> Logged()
-        {
-            lock (log)
-                return log.ToList();
-        }
-
         private T Field<T>(string name) => (T)monitor.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monitor);
 
         private void Invoke(string method, params object[] arguments) =>
             monitor.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(monitor, arguments);
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed > Wait)
-                    return false;
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(50);
-            }
-
-            return true;
-        }
-
-
     }
 }
