@@ -113,10 +113,12 @@ namespace CameraMonitor.Tests
             Assert.Equal("Soon", ((Schedule)run).TaskName);
             // No camera of the schedule exists, so the run fails and says so in the log.
             Assert.True(WaitFor(() => run.LastRunStatus == CameraScheduleLastRunStatus.Failed));
-            lock (log)
+            // The status is set before the run's log entry is written, so the entry is waited for.
+            Assert.True(WaitFor(() =>
             {
-                Assert.Contains(log, entry => entry.Description.StartsWith("Soon: ", StringComparison.Ordinal) && entry.EntryType == LogEntryType.Error);
-            }
+                lock (log)
+                    return log.Any(entry => entry.Description.StartsWith("Soon: ", StringComparison.Ordinal) && entry.EntryType == LogEntryType.Error);
+            }), "the failed run was not logged");
         }
 
         [Fact]
