@@ -387,7 +387,7 @@ namespace CameraMonitor
             // The scheduler thread starts only for a visible, registered application with at least
             // one action timer and schedulerStarted false.
             if (Visible && ScheduleService.GetInstance().GetActionTimers().ToList().Count > 0
-                && !schedulerStarted && !RegistrationState.IsRegistered())
+                && !schedulerStarted && RegistrationState.IsRegistered())
             {
                 StartSchedulerThread();
             }

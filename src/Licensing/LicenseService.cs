@@ -1,10 +1,12 @@
 namespace Licensing
 {
     using System;
+    using System.Collections.Generic;
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
     using Licensing2;
+    using Settings.DBPersisters;
 
     /// <summary>
     /// The program's licence. A machine without a licence runs an unregistered trial counted from
@@ -25,7 +27,6 @@ namespace Licensing
         private LicenseInformation information = LicenseInformation.Trial;
         private EventHandler licensedInformationChanged;
         private EventHandler trialEnded;
-        private bool trialEndRaised;
         private Timer trialTimer;
 
         public static LicenseService Instance2() => instance;
@@ -100,26 +101,30 @@ namespace Licensing
                 return false;
             }
 
+            // A new licence file gives no new trial while the program's database is older.
             DateTime now = DateTime.UtcNow;
-            return now < licenseFile.FirstStart || now >= licenseFile.FirstStart.AddDays(TrialDays);
+            DateTime firstStart = ApplicationDatabaseManager.GetCreationTime() is DateTime made && made < licenseFile.FirstStart ? made : licenseFile.FirstStart;
+            return now < licenseFile.FirstStart || now >= firstStart.AddDays(TrialDays);
         }
 
         public void AddValidLicenseFoundHandler(EventHandler handler) => licensedInformationChanged += handler;
 
         public void RemoveLicensedInformationChanged(EventHandler handler) => licensedInformationChanged -= handler;
 
-        /// <summary>Adds a trial-ended handler; from then on the trial is checked every minute.</summary>
+        /// <summary>
+        /// Adds a trial-ended handler; from then on the trial is checked right after start-up and
+        /// then every minute.
+        /// </summary>
         public void AddTrialEndedHandler(EventHandler handler)
         {
             trialEnded += handler;
             if (trialTimer == null)
             {
-                trialTimer = new Timer { Interval = 60 * 1000 };
-                // A window under a modal dialog does not close, so the check waits until none is open.
+                trialTimer = new Timer { Interval = 1000 };
                 trialTimer.Tick += (sender, e) =>
                 {
-                    if (!System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(form => form.Modal))
-                        CheckTrial();
+                    trialTimer.Interval = 60 * 1000;
+                    CheckTrial();
                 };
                 trialTimer.Start();
             }
@@ -127,14 +132,29 @@ namespace Licensing
 
         public void RemoveProductActivationChanged(EventHandler handler) => trialEnded -= handler;
 
-        /// <summary>Calls the trial-ended handlers once when the trial has expired.</summary>
+        /// <summary>
+        /// Calls the trial-ended handlers when the trial has expired, at every check for as long as
+        /// it stays expired. A window under a modal dialog does not close, so open dialogs are
+        /// closed first and the handlers are called at the next check, a second later.
+        /// </summary>
         public void CheckTrial()
         {
-            if (!trialEndRaised && IsTrialExpired())
+            if (!IsTrialExpired())
             {
-                trialEndRaised = true;
-                trialTimer?.Stop();
+                return;
+            }
+
+            List<Form> dialogs = System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList();
+            if (dialogs.Count == 0)
+            {
                 trialEnded?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+
+            dialogs.ForEach(dialog => dialog.Close());
+            if (trialTimer != null)
+            {
+                trialTimer.Interval = 1000;
             }
         }
 

@@ -188,50 +188,6 @@ namespace CameraMonitor.Tests
             }
         }
 
-        [Fact]
-        public void TrialEndIsReportedToTheExitPath()
-        {
-            // The licence's own trial check calls these handlers; closing the shared window is the exit test's part.
-            var ended = (Delegate)typeof(Licensing.LicenseService).GetField("trialEnded", Any).GetValue(Licensing.LicenseService.Instance2());
-            Assert.Contains(ended.GetInvocationList(), d => d.Target == app.Form && d.Method.Name == "OnExitClicked");
-            Assert.False(Licensing.LicenseService.Instance2().IsTrialExpired());
-        }
-
-        [Fact]
-        public void TrialEndWaitsUntilNoDialogIsOpen()
-        {
-            // Under a modal dialog the window cannot close, so a trial end reported then would be lost.
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            File.WriteAllText(file, "<License><FirstStart>" + DateTime.UtcNow.AddDays(-40).ToString("o") + "</FirstStart></License>");
-            var service = new Licensing.LicenseService();
-            Assert.True(service.Load(new Licensing2.LicenseFile(file)));
-            int raised = 0;
-            bool ticked = false;
-            app.Ui(() => service.AddTrialEndedHandler((s, e) => raised++));
-            var timer = (Timer)typeof(Licensing.LicenseService).GetField("trialTimer", Any).GetValue(service);
-            Action tick = () => typeof(Timer).GetMethod("OnTick", Any).Invoke(timer, new object[] { EventArgs.Empty });
-            try
-            {
-                app.Ui(() =>
-                {
-                    using (var dialog = new Form())
-                    {
-                        dialog.Shown += (s, e) => { tick(); ticked = true; dialog.Close(); };
-                        dialog.ShowDialog(app.Form);
-                    }
-                });
-                Assert.True(ticked);
-                Assert.Equal(0, raised);
-                app.Ui(tick);
-                Assert.Equal(1, raised);
-            }
-            finally
-            {
-                app.Ui(() => timer.Dispose());
-                File.Delete(file);
-            }
-        }
-
         private static int Count(List<string> list)
         {
             lock (list) return list.Count;

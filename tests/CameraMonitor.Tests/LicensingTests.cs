@@ -65,7 +65,7 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void ExpiredTrialRaisesTrialEndedOnce()
+        public void ExpiredTrialEndsAtEveryCheck()
         {
             var service = new LicenseService();
             Assert.True(service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow.AddDays(-(LicenseService.TrialDays + 1))))));
@@ -76,7 +76,28 @@ namespace CameraMonitor.Tests
             service.CheckTrial();
 
             Assert.True(service.IsTrialExpired());
-            Assert.Equal(1, raised);
+            Assert.Equal(2, raised);
+        }
+
+        [Fact]
+        public void NewLicenseFileGivesNoNewTrialWhileTheDatabaseIsOlder()
+        {
+            string previous = Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath;
+            Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
+            try
+            {
+                Settings.DBPersisters.ApplicationDatabaseManager.GetDMLManager().ExecuteNonQuery(new System.Data.SQLite.SQLiteCommand(
+                    "UPDATE DatabaseCreated SET CreatedUtc = strftime('%Y-%m-%dT%H:%M:%SZ', 'now', '-31 days')"));
+                var service = new LicenseService();
+
+                Assert.True(service.Load(new LicenseFile(Path.Combine(folder, "License.xml"))));
+
+                Assert.True(service.IsTrialExpired());
+            }
+            finally
+            {
+                Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = previous;
+            }
         }
 
         [Fact]

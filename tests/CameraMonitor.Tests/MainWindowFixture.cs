@@ -16,7 +16,14 @@ namespace CameraMonitor.Tests
         private readonly List<string> dialogs = new List<string>();
 
         public MainWindowFixture()
+            : this(null)
         {
+        }
+
+        /// <summary>Starts the program with these command-line arguments, answering its dialogs from the start.</summary>
+        internal MainWindowFixture(Func<Form, bool> answer, params string[] args)
+        {
+            Answer = answer;
             var shown = new ManualResetEventSlim();
             ui = new Thread(() =>
             {
@@ -40,7 +47,7 @@ namespace CameraMonitor.Tests
                 };
                 closer.Start();
                 MainType.Assembly.GetType("CameraMonitor.Program")
-                    .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+                    .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
             });
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
