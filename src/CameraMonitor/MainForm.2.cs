@@ -54,7 +54,7 @@ namespace CameraMonitor
 
         private void InitializeWindow()
         {
-            // Without configured cameras the dialog helper is not set up and no camera window gets
+            // Without configured cameras the window is not restored and no camera window gets
             // focus.
             if (!EnsureCamerasConfigured()) return;
 

@@ -1279,7 +1279,7 @@ namespace EventLogViewer
         #region List panel events
 
         /// <summary>
-        /// Gets the last scroll position.
+        /// Suspends auto-scroll while the newest row is scrolled out of view.
         /// </summary>
         private void ListViewScrolled(object sender, EventArgs e)
         {
