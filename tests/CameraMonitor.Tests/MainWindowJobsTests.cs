@@ -102,6 +102,16 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void HiddenModeHotKeyShowsTheWindowAgain()
+        {
+            Keys key = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.HiddenModeHotkey & Keys.KeyCode;
+            app.Call("SetLockedState");
+            Assert.False(app.Ui(() => app.Form.Visible));
+            System.Diagnostics.Process.Start("xdotool", "key ctrl+alt+" + key.ToString().ToLowerInvariant()).WaitForExit();
+            Assert.True(MainWindowFixture.Wait(() => app.Ui(() => app.Form.Visible)), "the hot key did not show the window");
+        }
+
+        [Fact]
         public void LockedWindowUnlocksOnlyWithTheSettingsPassword()
         {
             var settings = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings;
