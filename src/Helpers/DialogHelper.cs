@@ -703,6 +703,7 @@ namespace Helpers
                 {
                     CloseNotificationWindow(NotificationWindowType.ApplicationSettingsForm);
                     MainForm.RefreshSettings();
+                    MainForm.Authenticate_Click();
                 }
             }
         }

@@ -112,17 +112,19 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void LockedWindowUnlocksOnlyWithTheSettingsPassword()
+        public void LockTurnedOnInTheSettingsUnlocksOnlyWithItsPassword()
         {
-            var settings = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings;
-            settings.IsAppLockEnabled = true;
-            settings.AppLockPassword = "s3cret";
-            app.Ui(() => app.Form.GetType().GetMethod("Authenticate_Click").Invoke(app.Form, null));
-            Assert.True(AuthenticationManager.LockPanel.IsAppLocked);
-
-            string typed = "wrong";
+            string typed = "s3cret";
             app.Answer = f =>
             {
+                if (f is SecurityMonitorPro.ApplicationSettingsForm form)
+                {
+                    ((ApplicationSettings.IApplicationSettings)form.GetType().GetField("settings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).GeneralSettings.IsAppLockEnabled = true;
+                    AllControls(form).OfType<TextBox>().Where(b => b.UseSystemPasswordChar).ToList().ForEach(b => b.Text = typed);
+                    form.BeginInvoke(new Action(() => form.Accept()));
+                    return true;
+                }
+
                 if (f.GetType().Name != "AuthenticationDialog") return false;
                 var box = AllControls(f).OfType<TextBox>().First();
                 box.Text = typed;
@@ -132,6 +134,9 @@ namespace CameraMonitor.Tests
             };
             try
             {
+                Assert.NotNull(app.Dialog(() => app.Call("OnSettingsClick", null, EventArgs.Empty)));
+                Assert.True(MainWindowFixture.Wait(() => AuthenticationManager.LockPanel.IsAppLocked), "turning the lock on did not lock");
+                typed = "wrong";
                 Assert.False((bool)app.Call("Authenticate"));
                 Assert.True(AuthenticationManager.LockPanel.IsAppLocked);
                 typed = "s3cret";
