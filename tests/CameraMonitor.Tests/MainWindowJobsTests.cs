@@ -102,17 +102,29 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void LockedWindowUnlocksOnlyWithTheSettingsPassword()
+        public void HiddenModeHotKeyShowsTheWindowAgain()
         {
-            var settings = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings;
-            settings.IsAppLockEnabled = true;
-            settings.AppLockPassword = "s3cret";
-            app.Ui(() => app.Form.GetType().GetMethod("Authenticate_Click").Invoke(app.Form, null));
-            Assert.True(AuthenticationManager.LockPanel.IsAppLocked);
+            Keys key = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.HiddenModeHotkey & Keys.KeyCode;
+            app.Call("SetLockedState");
+            Assert.False(app.Ui(() => app.Form.Visible));
+            System.Diagnostics.Process.Start("xdotool", "key ctrl+alt+" + key.ToString().ToLowerInvariant()).WaitForExit();
+            Assert.True(MainWindowFixture.Wait(() => app.Ui(() => app.Form.Visible)), "the hot key did not show the window");
+        }
 
-            string typed = "wrong";
+        [Fact]
+        public void LockTurnedOnInTheSettingsUnlocksOnlyWithItsPassword()
+        {
+            string typed = "s3cret";
             app.Answer = f =>
             {
+                if (f is SecurityMonitorPro.ApplicationSettingsForm form)
+                {
+                    ((ApplicationSettings.IApplicationSettings)form.GetType().GetField("settings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).GeneralSettings.IsAppLockEnabled = true;
+                    AllControls(form).OfType<TextBox>().Where(b => b.UseSystemPasswordChar).ToList().ForEach(b => b.Text = typed);
+                    form.BeginInvoke(new Action(() => form.Accept()));
+                    return true;
+                }
+
                 if (f.GetType().Name != "AuthenticationDialog") return false;
                 var box = AllControls(f).OfType<TextBox>().First();
                 box.Text = typed;
@@ -122,6 +134,9 @@ namespace CameraMonitor.Tests
             };
             try
             {
+                Assert.NotNull(app.Dialog(() => app.Call("OnSettingsClick", null, EventArgs.Empty)));
+                Assert.True(MainWindowFixture.Wait(() => AuthenticationManager.LockPanel.IsAppLocked), "turning the lock on did not lock");
+                typed = "wrong";
                 Assert.False((bool)app.Call("Authenticate"));
                 Assert.True(AuthenticationManager.LockPanel.IsAppLocked);
                 typed = "s3cret";
