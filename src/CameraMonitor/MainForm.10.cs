@@ -196,9 +196,9 @@ namespace CameraMonitor
             var actionMessage = string.Format(CultureInfo.InvariantCulture,
                 Strings.ViewEventLogFolder);
 
-            // The anchor text is the display string only. The folder is actually opened by the
-            // LinkInfo from CreateLinkInfos, which carries persistPath.
-            var entryMessageWithHtml = $@"{entryMessage} <a href=""file://{actionMessage}"">{actionMessage}</a>";
+            // The log shows plain text; the folder is opened by the LinkInfo from CreateLinkInfos,
+            // which covers the link words and carries persistPath.
+            var entryMessageWithHtml = $"{entryMessage} {actionMessage}";
 
             var linkInfos = CreateLinkInfos(actionMessage, entryMessageWithHtml, persistPath);
             var logEntry = LogEntryFactory.CreateLogEntry(entryMessageWithHtml, LogEntryType.Stamp, linkInfos);

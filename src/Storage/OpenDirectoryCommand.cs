@@ -3,6 +3,7 @@ namespace Storage
     using System.ComponentModel;
     using System.Diagnostics;
     using System.IO;
+    using System.Windows.Forms;
     using AppEventLog;
 
     /// <summary>
@@ -20,7 +21,7 @@ namespace Storage
             }
         }
 
-        /// <summary>Opens the folder; a system without a file browser leaves it unopened.</summary>
+        /// <summary>Opens the folder; where the system has no file browser, its path is shown to open by hand.</summary>
         internal static void Open(string folderPath)
         {
             try
@@ -29,6 +30,7 @@ namespace Storage
             }
             catch (Win32Exception)
             {
+                MessageBox.Show("Unable to open the folder. Please open " + folderPath + " manually.", "Folder", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
     }

@@ -280,11 +280,20 @@ namespace CameraMonitor.Tests
                 var open = Assert.Single(stamp.Links);
                 Assert.IsType<Storage.OpenDirectoryCommand>(open.Command);
                 Assert.Equal(Path.GetFullPath(folder).TrimEnd('/'), ((Storage.OpenDirectoryEventArgs)open.CommandArgs).FolderPath);
+                Assert.EndsWith(" " + Strings.ViewEventLogFolder, stamp.Description); // the link words alone, under the link
+                Assert.Equal(stamp.Description.Length - open.Length, open.Start);
+
+                // No file browser opens the folder here, so its path is shown to open by hand.
+                var shown = new List<string>();
+                app.Answer = f => { lock (shown) shown.AddRange(f.GetType().GetFields(Private).Select(x => x.GetValue(f) as string).Where(x => x != null)); return false; };
+                app.Dialog(() => open.Command.Execute(open.CommandArgs));
+                Assert.True(MainWindowFixture.Wait(() => { lock (shown) return shown.Any(x => x.Contains(Path.GetFullPath(folder).TrimEnd('/'))); }));
                 Assert.True(timer.Enabled, "the next save is scheduled");
                 Assert.True(timer.Interval > TimeSpan.FromHours(23).TotalMilliseconds);
             }
             finally
             {
+                app.Answer = null;
                 evl.PersistingMode = mode;
                 evl.PersistingInterval = interval;
                 app.Ui(() => ApplicationHost.SettingsProvider.GetInstance().Save(settings));
