@@ -21,7 +21,8 @@ namespace CameraMonitor.Tests
             var check = new Link(text.IndexOf("check connection"), "check connection".Length, "check", null);
             var links = new List<Link> { settings, check };
 
-            Assert.Same(settings, DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start)) + 1));
+            Assert.Null(DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start)) + 1)); // the space before the link
+            Assert.Same(settings, DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start + 1)) - 1));
             Assert.Same(check, DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, check.Start + check.Length)) - 1));
             Assert.Null(DSListView.FindLinkAt(text, links, Font, Width("Camera 1")));
             Assert.Null(DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start + settings.Length)) + 1));

@@ -183,9 +183,11 @@ namespace DSUtilities.Controls.DSListView
             }
         }
 
+        /// <summary>The width of the text's first characters, trailing spaces included (a closing bar keeps them in the measure).</summary>
         private static int MeasurePrefix(string text, int length, Font font)
         {
-            return length <= 0 ? 0 : TextRenderer.MeasureText(text.Substring(0, Math.Min(length, text.Length)), font, Size.Empty, TextFormatFlags.NoPadding | TextFormatFlags.SingleLine).Width;
+            const TextFormatFlags Flags = TextFormatFlags.NoPadding | TextFormatFlags.SingleLine;
+            return length <= 0 ? 0 : TextRenderer.MeasureText(text.Substring(0, Math.Min(length, text.Length)) + "|", font, Size.Empty, Flags).Width - TextRenderer.MeasureText("|", font, Size.Empty, Flags).Width;
         }
 
         private Rectangle CellBounds(ListViewItem item, int column)
