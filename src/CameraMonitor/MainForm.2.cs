@@ -407,6 +407,9 @@ namespace CameraMonitor
             SwapCameraWindows(e.OriginalIndex, e.NewIndex);
             // Applies swap to the controlLayoutPanel's data: order of controls in the cache.
             layoutPanel.SwapControls(e.OriginalIndex, e.NewIndex);
+            // The strip's bar moves to the selected camera's new place, so the page shown holds
+            // the highlighted thumbnail's camera.
+            thumbnailStrip.SelectControl(cameraWindows.IndexOf(FindSelectedWindow()));
             // The capacity is reapplied after both lists are swapped, so the visible pages match
             // the new order.
             UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);

@@ -79,6 +79,8 @@ namespace CameraMonitor.Tests
                 Assert.Same(firstThumb, app.Ui(() => strip.GetControl(1)));
                 Assert.Equal(new[] { second, first }, app.Ui(() => panel.ControlList.Take(2).ToArray()));
                 Assert.Equal(1, app.Ui(() => ((Cameras.Settings.Ex.CameraSettingsDecor)first.Camera.Settings).Index));
+                Func<int, bool> highlighted = i => (bool)strip.GetControl(i).GetType().GetProperty("IsSelected", Any).GetValue(strip.GetControl(i));
+                Assert.True(app.Ui(() => highlighted(0) && second.IsSelected && second.Visible && !first.Visible), "the highlighted thumbnail's camera is shown");
 
                 app.Ui(() => Drop(strip.GetControl(0), firstThumb));
                 Assert.Same(first, app.Ui(() => windows[0]));
