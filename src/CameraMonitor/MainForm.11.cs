@@ -507,10 +507,7 @@ namespace CameraMonitor
             // The saved bounds are assigned after the window state has been restored.
             Bounds = savedBounds;
             ApplyPreviewModes();
-            if (appearanceMonitor.IsHighContrastEnabled)
-            {
-                BackColor = SystemColors.Control;
-            }
+            BackColor = SystemColors.Control;
             ResumeLayout(true);
             int cameraWindowIndex = cameraWindows.IndexOf(FindSelectedWindow());
             // IndexOf returns -1 when no window is selected, and paging is skipped in that case.

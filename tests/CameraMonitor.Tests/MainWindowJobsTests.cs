@@ -58,12 +58,14 @@ namespace CameraMonitor.Tests
             app.Ui(() => Item<ToolStripMenuItem>("cycleCamerasMenuItem").PerformClick());
             Assert.False(PreviewLayoutManager.ControlLayoutPanel.EnableCameraCycle);
 
+            var colour = app.Ui(() => Item<Control>("bottomBar").BackColor);
             app.Ui(() => Item<ToolStripItem>("snapshotButton").PerformClick());
             Assert.True((bool)app.Call("IsInFullScreenLayout"));
             Assert.False(app.Ui(() => Item<ToolStrip>("menuStrip").Visible));
             app.Call("OnPreviewKeyDown", app.Form, new KeyEventArgs(Keys.Escape));
             Assert.False((bool)app.Call("IsInFullScreenLayout"));
             Assert.True(app.Ui(() => Item<ToolStrip>("menuStrip").Visible));
+            Assert.Equal(colour, app.Ui(() => Item<Control>("bottomBar").BackColor));
         }
 
         [Fact]
