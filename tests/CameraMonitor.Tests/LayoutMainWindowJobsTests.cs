@@ -257,7 +257,7 @@ namespace CameraMonitor.Tests
         private static void Drop(Control source, Control target) =>
             Raise(target, "OnDragDrop", new DragEventArgs(new DataObject(source), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
 
-        /// <summary>Turns the network alarm on, gives it its sound file and a capturing camera; undoes all three.</summary>
+        /// <summary>Turns the network alarm on, gives the test host the sound file shipped beside the program, and a capturing camera; undoes all three.</summary>
         private sealed class NetworkAlarmSetup : IDisposable
         {
             private readonly Cameras.ICamera started;
@@ -278,16 +278,7 @@ namespace CameraMonitor.Tests
                 var general = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings;
                 enabled = general.EnableRaisingAudioAlarmOnNetworkFailure;
                 general.EnableRaisingAudioAlarmOnNetworkFailure = true;
-                using (var writer = new BinaryWriter(File.Create(sound)))
-                {
-                    writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEfmt "));
-                    writer.Write(16);
-                    writer.Write(new byte[] { 1, 0, 1, 0, 0x40, 0x1F, 0, 0 });
-                    writer.Write(8000);
-                    writer.Write(new byte[] { 1, 0, 8, 0 });
-                    writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
-                    writer.Write(8000 * 60);
-                }
+                File.Copy(Path.Combine(Path.GetDirectoryName(MainWindowFixture.MainType.Assembly.Location), "43394"), sound, true); // the test host runs from elsewhere
 
                 AppNotificationManager.NotificationManager.OnNotificationClosed(); // one left shown by other tests
             }
