@@ -46,7 +46,6 @@ namespace Monitoring2
         private IAudioPlayer alarmPlayer;
         private bool alarmStopRequested;
         private EmailAlertSender emailSender;
-        private string lastPhotoFile;
 
         /// <summary>Creates the monitor of a camera.</summary>
         protected CameraMonitorBase(IGdipCamera camera)
@@ -536,7 +535,6 @@ namespace Monitoring2
             // put back here.
             var reason = nextPhotoReason;
             nextPhotoReason = PhotoCaptureReason.Manual;
-            lastPhotoFile = e.FileFullName;
             RaisePhotoTakenEvent(new PhotoTakenEventArgs(e.FileFullName, reason));
         }
 
@@ -745,7 +743,7 @@ namespace Monitoring2
             player.Dispose();
         }
 
-        /// <summary>Sends the e-mail of the e-mail settings, with the latest photo.</summary>
+        /// <summary>Sends the e-mail of the e-mail settings, with a picture of the frame that raised it.</summary>
         private void SendEmail(EmailType emailType)
         {
             if (emailSender == null)
@@ -759,7 +757,10 @@ namespace Monitoring2
                 return;
             RaiseStartingEmailNotificationEvent(new StartingEmailNotificationEventArgs(emailType));
             var body = string.Format(System.Globalization.CultureInfo.CurrentCulture, "{0}: {1}", Settings.DisplayName, DateTime.Now);
-            emailSender.Send(Settings.EmailSettings, emailType, body, lastPhotoFile);
+            string picture = null;
+            using (var frame = Settings.EmailSettings.AttachMedia ? Camera.PreviewFrame : null)
+                frame?.Save(picture = Path.Combine(Path.GetTempPath(), "camera" + CameraId + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
+            emailSender.Send(Settings.EmailSettings, emailType, body, picture);
         }
 
         private void LaunchProgram()

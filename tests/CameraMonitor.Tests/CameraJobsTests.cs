@@ -87,7 +87,7 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void EmailOnMotionReachesTheSmtpServerAndAFailureIsLoggedWithItsLink()
+        public void EmailOnMotionReachesTheSmtpServerWithItsPictureAndAFailureIsLoggedWithItsLink()
         {
             int smtpPort = FreePort();
             var sink = StartServer("/usr/bin/python3", $"-m aiosmtpd -n -l 127.0.0.1:{smtpPort}", smtpPort);
@@ -97,6 +97,7 @@ namespace CameraMonitor.Tests
             settings.EmailSettings.From = "camera@example.org";
             settings.EmailSettings.To = "owner@example.org";
             settings.EmailSettings.Subject = "Motion";
+            settings.EmailSettings.AttachMedia = true;
             var received = new List<string>();
             sink.OutputDataReceived += (sender, e) => { lock (received) received.Add(e.Data); };
             sink.BeginOutputReadLine();
