@@ -1,6 +1,7 @@
 // Stand-in for the DirectShow sound playback device (the machine has no sound device): it reads a
 // WAV file's header and "plays" the file by waiting for the duration that header gives, raising
-// Started and Completed as the device would. A missing or non-WAV file fails to open.
+// Started and Completed as the device would. A missing file fails to open; a file that is no WAV
+// fails with the device's text for a sound that cannot be played (hidden string 2274).
 namespace DSPlayerBasedAudioPlayer
 {
     using System;
@@ -27,7 +28,7 @@ namespace DSPlayerBasedAudioPlayer
             using (var reader = new BinaryReader(File.OpenRead(path)))
             {
                 if (ReadTag(reader) != "RIFF" || reader.ReadInt32() < 0 || ReadTag(reader) != "WAVE")
-                    throw new InvalidDataException(path);
+                    throw new InvalidDataException(StringLookup.cDlO19JtLvx(2274));
                 int byteRate = 0;
                 while (reader.BaseStream.Position + 8 <= reader.BaseStream.Length)
                 {
@@ -44,7 +45,7 @@ namespace DSPlayerBasedAudioPlayer
                     else
                         reader.BaseStream.Seek(size, SeekOrigin.Current);
                 }
-                throw new InvalidDataException(path);
+                throw new InvalidDataException(StringLookup.cDlO19JtLvx(2274));
             }
         }
 

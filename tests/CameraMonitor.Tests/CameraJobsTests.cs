@@ -105,6 +105,8 @@ namespace CameraMonitor.Tests
             StartMonitoring();
             LocalServers.ServeFrame(served, Color.Red);
             Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("owner@example.org")); }), "no mail reached the sink");
+            // The first motion's mail already carries a picture.
+            Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("image/jpeg")); }), "the mail has no picture");
             monitor.Dispose();
 
             var failing = CreateSettings("Side");
@@ -221,6 +223,19 @@ namespace CameraMonitor.Tests
                 AppNotificationManager.NotificationManager.ShowNotificationRequested -= onShow;
                 AppNotificationManager.NotificationManager.Enabled = false;
             }
+        }
+
+        [Fact]
+        public void AnAudioAlarmFileThatCannotBePlayedIsLogged()
+        {
+            var settings = CreateSettings("Porch");
+            settings.MonitoringSettings.EnableAudioAlarm = true;
+            settings.AudioAlarmSettings.AudioFilePath = Path.Combine(folder, "alarm.txt");
+            File.WriteAllText(settings.AudioAlarmSettings.AudioFilePath, "no sound");
+            monitor = StartCapturing(settings);
+            StartMonitoring();
+            LocalServers.ServeFrame(served, Color.Red);
+            Assert.True(WaitFor(() => Logged().Any(e => e.EntryType == LogEntryType.Error && e.Description.Contains(Resources2.StringLookup.GetString(2352)))), "the alarm that did not sound was not logged");
         }
 
         [Fact]
