@@ -14,9 +14,13 @@ namespace SecurityMonitorPro
             : base("Upload - " + settings.DisplayName, settings.FtpUploadSettings, "FtpFolderPath", "UploadAction", "AfterUploadDeleteLocalFiles",
                   "ResizeImage", "NewImageSize", "IsRenamePhotoFileOptionSelected", "RenamePhotoFileOption", "FileName", "MaxSequenceNumber")
         {
-            profiles.Items.AddRange(FtpProfileManager.Instance.FtpUploadProfiles.Cast<object>().ToArray());
-            profiles.SelectedItem = profiles.Items.Cast<IUploadProfile>().FirstOrDefault(p => p.Guid == Copy.FtpProfileId);
+            FillProfiles(Copy.FtpProfileId);
             Controls.Add(profiles);
+            AddButton("Profiles...", DialogResult.None, (s, e) =>
+            {
+                Helpers.DialogHelper.ConfirmFtpSetup(this);
+                FillProfiles((profiles.SelectedItem as IUploadProfile)?.Guid);
+            });
         }
 
         public IFtpUploadSettings GetFtpUploadSettings() => Edited;
@@ -39,6 +43,14 @@ namespace SecurityMonitorPro
             }
 
             return Copy.IsRenamePhotoFileOptionSelected && Copy.MaxSequenceNumber <= 0 ? "The highest sequence number must be positive." : null;
+        }
+
+        /// <summary>Lists the stored profiles with the one of this Guid chosen.</summary>
+        private void FillProfiles(string chosenGuid)
+        {
+            profiles.Items.Clear();
+            profiles.Items.AddRange(FtpProfileManager.Instance.FtpUploadProfiles.Cast<object>().ToArray());
+            profiles.SelectedItem = profiles.Items.Cast<IUploadProfile>().FirstOrDefault(p => p.Guid == chosenGuid);
         }
 
         protected override void OnAccepted()

@@ -250,6 +250,33 @@ namespace CameraMonitor.Tests
             Assert.Equal(closed, ((IFtpUploadProfile)FtpProfileManager.Instance.GetProfile(stored[1].Guid)).Port);
         }
 
+        [Fact]
+        public void TheUploadSettingsReachTheProfileListAndTheirChoiceShowsItsChanges()
+        {
+            AddProfile("Old", 21);
+            string added = "New" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var settings = CameraSettingsFactoryEx.Instance.CreateCameraSettings();
+            List<string> choice = null;
+            Through(
+                () => Dialogs.GetMethod("EditFtpUploadSettings").Invoke(null, new object[] { app.Form, settings }),
+                (typeof(FtpUploadSettingsForm), f =>
+                {
+                    Click(f, "Profiles...");
+                    choice = Field<ComboBox>(f, "profiles").Items.Cast<IUploadProfile>().Select(p => p.ProfileName).ToList();
+                    Click(f, "Cancel");
+                }),
+                (typeof(ManageFtpUploadProfilesForm), f =>
+                {
+                    Click(f, "Add");
+                    var profile = (FtpUploadProfile)Field<ListBox>(f, "list").SelectedItem;
+                    (profile.ProfileName, profile.Host, profile.UserName, profile.Password) = (added, "127.0.0.1", "tester", "secret");
+                    profiles.Add(profile.Guid);
+                    Click(f, "OK");
+                }));
+
+            Assert.Contains(added, choice);
+        }
+
         private static void Alarms(ICameraSettings settings, string profileGuid)
         {
             settings.MonitoringSettings.EnableTakePhoto = true;
