@@ -163,13 +163,13 @@ namespace CameraActionDialogs
         private void OnCameraSelectionChanged(object sender, System.Windows.Forms.ListViewItemSelectionChangedEventArgs args)
         {
             System.Windows.Forms.ListViewItem cameraItem = this.cameraListView.Items[args.Item.Index];
-            // OnCameraSelectionChanged also fires when an item is deselected. An empty selection
-            // clears the actions list and disables Add All.
+            // OnCameraSelectionChanged also fires when an item is deselected. A deselection clears
+            // the actions list and disables Add All.
             if (cameraItem.Index <= -1)
             {
                 return;
             }
-            if (this.cameraListView.SelectedItems.Count > 0)
+            if (args.IsSelected)
             {
                 this.LoadActions((Cameras.Settings.ICameraSettings)cameraItem.Tag);
                 this.addAllButton.Enabled = true;

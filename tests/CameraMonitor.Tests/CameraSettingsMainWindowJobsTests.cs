@@ -277,6 +277,20 @@ namespace CameraMonitor.Tests
             Assert.Contains(added, choice);
         }
 
+        [Fact]
+        public void TheCopyDialogOpensWithTheFirstCamerasSettingsListed()
+        {
+            app.EnsureCameras(2);
+            var settings = ((ICamera)app.AllCameras()[0]).Settings;
+            Type copyForm = Program.GetType("CameraActionDialogs.CameraActionForm", true);
+            bool filled = app.Ui(() =>
+            {
+                using (var form = (Form)Activator.CreateInstance(copyForm, Any, null, new object[] { settings }, null))
+                    return Field<ListView>(form, "availableActionsListView").Items.Count > 0 && Field<Button>(form, "addAllButton").Enabled;
+            });
+            Assert.True(filled, "the copy dialog opened empty");
+        }
+
         private static void Alarms(ICameraSettings settings, string profileGuid)
         {
             settings.MonitoringSettings.EnableTakePhoto = true;
