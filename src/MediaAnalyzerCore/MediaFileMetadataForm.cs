@@ -115,7 +115,14 @@ namespace MediaAnalyzerCore
         {
             foreach (var file in Selected)
             {
-                Process.Start(PathOf(file));
+                try
+                {
+                    Process.Start(PathOf(file));
+                }
+                catch (Exception e) when (e is System.ComponentModel.Win32Exception || e is InvalidOperationException || e is FileNotFoundException)
+                {
+                    MessageBox.Show(this, "Unable to open the file. Please open " + PathOf(file) + " manually.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
             }
         }
 

@@ -150,6 +150,32 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void MediaFileThatTheSystemCannotOpenIsShownToOpenByHand()
+        {
+            string path = Path.Combine(folder, "c.avi");
+            File.WriteAllText(path, "c");
+            string shown = null;
+            var closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    shown = string.Join(" ", box.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Select(f => f.GetValue(box)).OfType<string>());
+                    box.Close();
+                }
+            };
+            using (closer)
+            using (var form = new MediaFileMetadataForm(new FakeStore(new MediaFile { FileId = 1, FileName = "c.avi", FileParentFolder = folder }), "c.avi"))
+            {
+                form.Show();
+                closer.Start();
+                form.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Open").PerformClick();
+            }
+
+            Assert.Contains(path, shown);
+        }
+
+        [Fact]
         public void BackupDialogCopiesDatabaseOnlyToExistingFolder()
         {
             var previous = ApplicationDatabaseManager.DatabaseFilePath;
