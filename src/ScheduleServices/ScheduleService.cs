@@ -173,6 +173,7 @@ namespace ScheduleServices
         private void AddEntry(CameraSchedule schedule)
         {
             var runner = new CameraScheduleManager(schedule);
+            runner.AddStatusChangedHandler((sender, e) => persister.Save(runner.GetSchedule()));
             runner.AddStatusChangedHandler((sender, e) => WriteLog(
                 string.Format(CultureInfo.CurrentUICulture, "{0}: {1} {2}", runner.GetSchedule().Name, e.Status, e.CameraName).TrimEnd(),
                 runner.GetSchedule().LastRunStatus == CameraScheduleLastRunStatus.Failed ? LogEntryType.Error : LogEntryType.Information));

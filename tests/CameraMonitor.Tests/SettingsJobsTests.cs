@@ -122,7 +122,7 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void ScheduleNamedOnTheCommandLineRunsOnStart()
+        public void ScheduleNamedOnTheCommandLineRunsOnStartAndItsLastRunIsStored()
         {
             var schedule = new Schedule { Name = "Night", TaskName = "NightTask", CameraActions = CameraActions.Broadcast, Triggers = { new ScheduleTrigger { StartDateTime = DateTime.Now.AddDays(1), Duration = TimeSpan.FromMinutes(1) } } };
             ScheduleService.GetInstance().AddSchedule(schedule);
@@ -134,6 +134,8 @@ namespace CameraMonitor.Tests
 
             Assert.True(schedule.LastRunTime > DateTime.Now.AddMinutes(-1));
             Assert.Equal(CameraScheduleLastRunStatus.Failed, schedule.LastRunStatus);
+            CameraSchedule stored = new SchedulePersister(ApplicationDatabaseManager.GetDMLManager()).GetAllSchedules().Single();
+            Assert.Equal((schedule.LastRunStatus, schedule.LastRunTime), (stored.LastRunStatus, stored.LastRunTime));
         }
 
         [Fact]
