@@ -250,6 +250,47 @@ namespace CameraMonitor.Tests
             Assert.Equal(closed, ((IFtpUploadProfile)FtpProfileManager.Instance.GetProfile(stored[1].Guid)).Port);
         }
 
+        [Fact]
+        public void TheUploadSettingsReachTheProfileListAndTheirChoiceShowsItsChanges()
+        {
+            AddProfile("Old", 21);
+            string added = "New" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var settings = CameraSettingsFactoryEx.Instance.CreateCameraSettings();
+            List<string> choice = null;
+            Through(
+                () => Dialogs.GetMethod("EditFtpUploadSettings").Invoke(null, new object[] { app.Form, settings }),
+                (typeof(FtpUploadSettingsForm), f =>
+                {
+                    Click(f, "Profiles...");
+                    choice = Field<ComboBox>(f, "profiles").Items.Cast<IUploadProfile>().Select(p => p.ProfileName).ToList();
+                    Click(f, "Cancel");
+                }),
+                (typeof(ManageFtpUploadProfilesForm), f =>
+                {
+                    Click(f, "Add");
+                    var profile = (FtpUploadProfile)Field<ListBox>(f, "list").SelectedItem;
+                    (profile.ProfileName, profile.Host, profile.UserName, profile.Password) = (added, "127.0.0.1", "tester", "secret");
+                    profiles.Add(profile.Guid);
+                    Click(f, "OK");
+                }));
+
+            Assert.Contains(added, choice);
+        }
+
+        [Fact]
+        public void TheCopyDialogOpensWithTheFirstCamerasSettingsListed()
+        {
+            app.EnsureCameras(2);
+            var settings = ((ICamera)app.AllCameras()[0]).Settings;
+            Type copyForm = Program.GetType("CameraActionDialogs.CameraActionForm", true);
+            bool filled = app.Ui(() =>
+            {
+                using (var form = (Form)Activator.CreateInstance(copyForm, Any, null, new object[] { settings }, null))
+                    return Field<ListView>(form, "availableActionsListView").Items.Count > 0 && Field<Button>(form, "addAllButton").Enabled;
+            });
+            Assert.True(filled, "the copy dialog opened empty");
+        }
+
         private static void Alarms(ICameraSettings settings, string profileGuid)
         {
             settings.MonitoringSettings.EnableTakePhoto = true;
