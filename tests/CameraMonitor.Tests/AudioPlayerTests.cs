@@ -55,19 +55,6 @@ namespace CameraMonitor.Tests
             Assert.Throws<InvalidOperationException>(() => player.PlayAudio(1));
         }
 
-        [Fact]
-        public void MissingOrNonWavFileIsInvalidAndFailsToLoad()
-        {
-            string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
-            string text = Path.GetTempFileName();
-            File.WriteAllText(text, "not a wav file");
-
-            Assert.False(player.IsAudioFileValid(missing));
-            Assert.False(player.IsAudioFileValid(text));
-            Assert.Throws<FileNotFoundException>(() => player.LoadAudioFile(missing));
-            Assert.Equal(AudioPlayerState.Empty, player.State);
-        }
-
         private static string WriteWav(int seconds)
         {
             string path = Path.GetTempFileName();

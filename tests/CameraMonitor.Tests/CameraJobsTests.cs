@@ -95,7 +95,7 @@ namespace CameraMonitor.Tests
             settings.MonitoringSettings.EnableEmailNotification = true;
             settings.EmailSettings.SmtpServerSettings = new SmtpServerSettings { Host = "127.0.0.1", Port = smtpPort };
             settings.EmailSettings.From = "camera@example.org";
-            settings.EmailSettings.To = "owner@example.org";
+            settings.EmailSettings.To = "owner@example.org, second@example.org";
             settings.EmailSettings.Subject = "Motion";
             settings.EmailSettings.AttachMedia = true;
             var received = new List<string>();
@@ -104,7 +104,7 @@ namespace CameraMonitor.Tests
             monitor = StartCapturing(settings);
             StartMonitoring();
             LocalServers.ServeFrame(served, Color.Red);
-            Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("owner@example.org")); }), "no mail reached the sink");
+            Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("second@example.org")) && received.Any(line => line != null && line.StartsWith("Subject: Motion", StringComparison.Ordinal)); }), "no mail reached both recipients");
             // The first motion's mail already carries a picture.
             Assert.True(WaitFor(() => { lock (received) return received.Any(line => line != null && line.Contains("image/jpeg")); }), "the mail has no picture");
             monitor.Dispose();

@@ -14,26 +14,32 @@ namespace CameraMonitor.Tests
         private static int Width(string text) => TextRenderer.MeasureText(text, Font, Size.Empty, TextFormatFlags.NoPadding | TextFormatFlags.SingleLine).Width;
 
         [Fact]
-        public void LinkHitTestFindsTheLinkUnderThePointerAndNothingBesideIt()
+        public void ALogRowsLinkIsClickedOnItsWordsAndNotOnTheSpaceBeforeThem()
         {
-            const string text = "Camera 1 stopped. Open settings or check connection.";
-            var settings = new Link(text.IndexOf("Open settings"), "Open settings".Length, "settings", null);
-            var check = new Link(text.IndexOf("check connection"), "check connection".Length, "check", null);
-            var links = new List<Link> { settings, check };
+            const string text = "Camera 1 stopped. Open settings.";
+            var link = new Link(text.IndexOf("Open"), "Open settings".Length, "settings", null);
+            using (var form = new Form { ClientSize = new Size(600, 100) })
+            {
+                var list = new DSListView { View = View.Details, Dock = DockStyle.Fill, ShowTextAsLinks = true, Font = Font };
+                list.Columns.Add("Time", 60);
+                list.Columns.Add("Description", 500);
+                var item = new ListViewItem("12:00");
+                item.SubItems.Add(new ListViewSubItemExtended(item, text, new List<Link> { link }));
+                list.Items.Add(item);
+                form.Controls.Add(list);
+                form.Show();
+                var clicked = new List<Link>();
+                list.LinkTextClicked += (sender, e) => clicked.Add(e.Link);
+                Rectangle cell = item.SubItems[1].Bounds;
+                // The text is drawn two pixels into its cell.
+                System.Action<int> click = x => typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.X + 2 + x, cell.Y + cell.Height / 2, 0) });
 
-            Assert.Null(DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start)) + 1)); // the space before the link
-            Assert.Same(settings, DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start + 1)) - 1));
-            Assert.Same(check, DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, check.Start + check.Length)) - 1));
-            Assert.Null(DSListView.FindLinkAt(text, links, Font, Width("Camera 1")));
-            Assert.Null(DSListView.FindLinkAt(text, links, Font, Width(text.Substring(0, settings.Start + settings.Length)) + 1));
-            Assert.Null(DSListView.FindLinkAt(text, links, Font, Width(text) + 5));
-        }
-
-        [Fact]
-        public void ClickableLinkOfAnEmptyRangeIsNeverHit()
-        {
-            var links = new List<Link> { new Link(3, 0, "none", null) };
-            Assert.Null(DSListView.FindLinkAt("abcdef", links, Font, Width("abc")));
+                click(Width("Camera 1 stopped.") + 1);
+                Assert.Empty(clicked);
+                click(Width("Camera 1 stopped. O") - 1);
+                Assert.Same(link, Assert.Single(clicked));
+            }
         }
 
         [Fact]

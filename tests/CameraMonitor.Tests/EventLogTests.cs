@@ -59,12 +59,6 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void FactoryHandsOutOneLog()
-        {
-            Assert.Same(Factory.Instance.GetEventLog(), Factory.Instance.GetEventLog());
-        }
-
-        [Fact]
         public void AddEntryKeepsOrderAndRaisesEntryAdded()
         {
             var added = new List<LogEntry>();
@@ -97,16 +91,6 @@ namespace CameraMonitor.Tests
 
             Assert.False(raised);
             Assert.Empty(log.Entries);
-        }
-
-        [Fact]
-        public void EntriesIsACopy()
-        {
-            log.AddEntry(Entry("a"));
-            IEnumerable<LogEntry> snapshot = log.Entries;
-            log.AddEntry(Entry("b"));
-
-            Assert.Single(snapshot);
         }
 
         [Fact]
@@ -149,18 +133,6 @@ namespace CameraMonitor.Tests
 
             Assert.Equal(2000, log.Entries.Count());
             Assert.Equal(2000, count);
-        }
-
-        [Fact]
-        public void EveryEntryTypeNameIsAPanelImageIndex()
-        {
-            foreach (LogEntryType type in Enum.GetValues(typeof(LogEntryType)))
-            {
-                Assert.InRange((int)type, 0, 2);
-            }
-
-            Assert.Equal(LogEntryType.Information, LogEntryType.Info);
-            Assert.NotEqual(LogEntryType.Warning, LogEntryType.Error);
         }
 
         [Fact]

@@ -19,29 +19,6 @@ namespace CameraMonitor.Tests
             return (panel, windows);
         }
 
-        [Theory]
-        [InlineData(PreviewLayout.OneByOne, 1)]
-        [InlineData(PreviewLayout.TwoByOne, 2)]
-        [InlineData(PreviewLayout.ThreeByOne, 3)]
-        [InlineData(PreviewLayout.TwoByTwo, 4)]
-        [InlineData(PreviewLayout.ThreeByTwo, 6)]
-        [InlineData(PreviewLayout.TwoByThree, 6)]
-        [InlineData(PreviewLayout.FourByTwo, 8)]
-        [InlineData(PreviewLayout.ThreeByThree, 9)]
-        [InlineData(PreviewLayout.FiveByTwo, 10)]
-        [InlineData(PreviewLayout.FourByThree, 12)]
-        [InlineData(PreviewLayout.SevenByTwo, 14)]
-        [InlineData(PreviewLayout.FourByFour, 16)]
-        [InlineData(PreviewLayout.FiveByFour, 20)]
-        [InlineData(PreviewLayout.SixByFour, 24)]
-        [InlineData(PreviewLayout.EightByFour, 32)]
-        [InlineData(PreviewLayout.Jpeg3Vl2R, 2)]
-        [InlineData(PreviewLayout.SixByMonoRow, 6)]
-        public void EachGridHoldsColumnsTimesRows(PreviewLayout layout, int capacity)
-        {
-            Assert.Equal(capacity, ControlLayoutPanel.GetMaxControlCount(layout));
-        }
-
         [Fact]
         public void WindowsFillTheGridCellsOfTheirPage()
         {

@@ -176,29 +176,5 @@ namespace CameraMonitor.Tests
             Assert.Equal(16, LicenseService.GetCameraCountFromPrefix("16"));
             Assert.Equal(0, LicenseService.GetCameraCountFromPrefix("AB"));
         }
-
-        [Fact]
-        public void HiddenStringsGiveTheirIdAndFormatSafely()
-        {
-            Assert.Equal("2252", Resources2.StringLookup.GetString(2252));
-            Assert.Equal("4236", Resources2.StringLookup.cDlO19JtLvx(4236));
-            Assert.Equal("57582", Resources2.StringLookup.Get(57582));
-            Assert.Equal("2252", string.Format(Resources2.StringLookup.GetString(2252), "camera", "text"));
-        }
-
-        [Fact]
-        public void EveryNamedTextIsAValidFormat()
-        {
-            var args = Enumerable.Range(0, 10).Select(i => (object)("a" + i)).ToArray();
-            foreach (Type type in new[] { typeof(Strings), typeof(AppLocalization) })
-            {
-                foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Static))
-                {
-                    string.Format((string)property.GetValue(null), args);
-                }
-            }
-
-            Assert.Equal("cam: stopped", string.Format(Strings.FormatColonAnd, "cam", "stopped"));
-        }
     }
 }

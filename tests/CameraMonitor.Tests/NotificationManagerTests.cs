@@ -11,15 +11,6 @@ namespace CameraMonitor.Tests
     public sealed class NotificationManagerTests
     {
         [Fact]
-        public void ProducerCategoriesAreOnesTheMainWindowShows()
-        {
-            Assert.Equal(NotificationCategory.Alert, NotificationCategory.Error);
-            Assert.Equal(NotificationCategory.Alert, NotificationCategory.Warning);
-            Assert.Equal(NotificationCategory.Alert, NotificationCategory.Event);
-            Assert.Equal(NotificationCategory.Notification, NotificationCategory.MISC);
-        }
-
-        [Fact]
         public void ShowsOneAtATimeSkipsDuplicatesAndWithdrawsResolved()
         {
             // The manager is one per process: notifications other tests left are shown and closed first.

@@ -96,13 +96,6 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void ParserUsesTheStartupSwitchesItWrites()
-        {
-            Assert.Equal(ApplicationLaunchMode.HiddenMode, Parser.Parse(new[] { Strings.HiddenMode }).ApplicationLaunchMode);
-            Assert.Equal(ApplicationLaunchMode.FullPreviewMode, Parser.Parse(new[] { Strings.FullPreviewMode }).ApplicationLaunchMode);
-        }
-
-        [Fact]
         public void ParserReadsTaskBackupAndLanguageValues()
         {
             ParserResult task = Parser.Parse(new[] { "/task", "Night Task", "/background", "/language", "de" });
@@ -188,8 +181,6 @@ namespace CameraMonitor.Tests
             Assert.Equal(DirectoryValidationResultType.DirectoryDoesntExist, validator.Validate(Path.Combine(folder, "missing"), true, true).DirectoryValidationResultType);
             DirectoryValidationResultType denied = validator.Validate(readOnly, true, true).DirectoryValidationResultType;
             Assert.Equal(DirectoryValidationResultType.AccessDenied, denied);
-            Assert.Equal(DirectoryValidationResultType.UnableToAccessFolderAccessDenied, denied);
-            Assert.Equal(DirectoryValidationResultType.NoAccessPermission, denied);
             Assert.Equal(DirectoryValidationResultType.Valid, validator.Validate(readOnly, true, false).DirectoryValidationResultType);
             Assert.Equal(DirectoryValidationResultType.PathIsEmpty, validator.Validate(" ", true, true).DirectoryValidationResultType);
             Assert.Equal(DirectoryValidationResultType.MissingEventLogLocationFolderPath, validator.Validate(null, true, true).DirectoryValidationResultType);

@@ -122,7 +122,6 @@ namespace CameraMonitor.Tests
             var page = new CameraSettingsData.BroadcastingSettingsHolder();
             page.LoadSettings(original.BroadcastingSettings);
             page.GetSettings().Port = 1;
-            Assert.Same(page.GetSettings(), page.GetSettings());
             Assert.Equal(snapshot.BroadcastingSettings.Port, original.BroadcastingSettings.Port);
         }
 

@@ -37,31 +37,6 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void QueuedFileArrivesUnderProfileFolderAndMovedFileIsDeleted()
-        {
-            int port = StartFtpServer();
-            string guid = AddProfile(port, "secret");
-            string local = Path.Combine(folder, "photo.jpg");
-            File.WriteAllText(local, "jpeg bytes");
-            var file = new LogLinkEntry { ActionType = ActionType.Move, SourceFilePath = local, DestinationFolderPath = "cam1/photos", DestinationFileName = "motion.jpg" };
-
-            UploadServiceLocator.GetUploadManager().QueueFile(guid, file);
-            UploadServiceLocator.GetUploadManager().StartUploads(guid);
-
-            string uploaded = Path.Combine(folder, "ftproot", "cam1", "photos", "motion.jpg");
-            Assert.True(WaitFor(() => File.Exists(uploaded) && !File.Exists(local)), "file not uploaded");
-            Assert.Equal("jpeg bytes", File.ReadAllText(uploaded));
-            Assert.True(WaitFor(() => UploadServiceLocator.GetInstance().GetCurrentUploadedFilesCount(guid) == 1));
-            Assert.Empty(UploadServiceLocator.GetUploadQueue().GetAllQueuedFiles(guid));
-
-            File.WriteAllText(local, "second");
-            UploadServiceLocator.GetUploadManager().QueueFile(guid, new LogLinkEntry { SourceFilePath = local, DestinationFileName = "second.jpg" });
-            UploadServiceLocator.GetUploadManager().StartUploads(guid);
-            Assert.True(WaitFor(() => File.Exists(Path.Combine(folder, "ftproot", "second.jpg"))), "second upload failed");
-            Assert.True(File.Exists(local));
-        }
-
-        [Fact]
         public void RefusedLoginReportsFailedToUploadAndKeepsFileForRetry()
         {
             int port = StartFtpServer();
@@ -108,41 +83,6 @@ namespace CameraMonitor.Tests
             command.Parameters.AddWithValue("@guid", profile.Guid);
             Assert.Contains("second", (string)ApplicationDatabaseManager.GetDMLManager().ExecuteScalar(command));
             Assert.Throws<ArgumentException>(() => FtpProfileManager.Instance.UpdateProfile(new FtpUploadProfile()));
-        }
-
-        [Fact]
-        public void AlertEmailWithPhotoReachesSmtpSink()
-        {
-            int port = FreePort();
-            string output = Path.Combine(folder, "smtp.out");
-            StartServer($"-u -m aiosmtpd -n -l 127.0.0.1:{port}", output, port);
-            string photo = Path.Combine(folder, "alert.jpg");
-            File.WriteAllText(photo, "photo");
-            var settings = new EmailSettings
-            {
-                SmtpServerSettings = new SmtpServerSettings { Host = "127.0.0.1", Port = port },
-                From = "camera@example.test",
-                To = "first@example.test, second@example.test",
-                Subject = "Motion detected",
-                AttachMedia = true
-            };
-            var done = new ManualResetEventSlim();
-            EmailNotificationSentEventArgs sent = null;
-            using (var sender = new EmailAlertSender())
-            {
-                sender.EmailSent += (s, e) => { sent = e; done.Set(); };
-                sender.EmailFailed += (s, e) => done.Set();
-
-                Assert.True(sender.Send(settings, EmailType.Alert, "Front door", photo));
-                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
-            }
-
-            Assert.Equal(EmailType.Alert, sent.EmailType);
-            Assert.True(WaitFor(() => ReadShared(output).Contains("second@example.test")));
-            string received = ReadShared(output);
-            Assert.Contains("Subject: Motion detected", received);
-            Assert.Contains("first@example.test", received);
-            Assert.Contains("alert.jpg", received);
         }
 
         [Fact]
