@@ -6,6 +6,8 @@ namespace CameraWindow
     using System.Windows.Forms;
     using Cameras;
     using DSUtilities.Localization;
+    using Helpers;
+    using Licensing;
 
     /// <summary>
     /// One slot of the preview grid: shows its camera's latest frame with the camera's name and
@@ -164,8 +166,8 @@ namespace CameraWindow
             }
         }
 
-        /// <summary>Whether this slot (its index is the window's Text) is within the licensed camera count.</summary>
-        private bool IsSlotLicensed => !int.TryParse(Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int slot) || slot < LicensedCameraCount;
+        /// <summary>Whether this slot (its index is the window's Text) can take a camera: within the licensed camera count, or the trial's maximum while unregistered.</summary>
+        private bool IsSlotLicensed => !int.TryParse(Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int slot) || slot < (LicenseService.Instance2().IsRegistered() ? LicensedCameraCount : DialogHelper.MaximumNumberOfTrialCameras);
 
         /// <summary>Draws a frame whole and in proportion (Default) or stretched over the area.</summary>
         internal static void DrawFrame(Graphics graphics, Image frame, Rectangle area, PreviewMode mode)

@@ -7,7 +7,7 @@ namespace CameraWindow
     /// </summary>
     public class CameraWindowBase : UserControl
     {
-        /// <summary>Slots at or past this count offer a licence purchase instead of adding a camera.</summary>
+        /// <summary>Once registered, slots at or past this count offer a licence purchase instead of adding a camera.</summary>
         public static int LicensedCameraCount { get; set; } = 1;
     }
 }

@@ -40,7 +40,7 @@ namespace Helpers
 
         private const int MaximumNumberOfCameras = 32;
 
-        private const short MaximumNumberOfTrialCameras = 16;
+        internal const short MaximumNumberOfTrialCameras = 16;
 
         #endregion
 

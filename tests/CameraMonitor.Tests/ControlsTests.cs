@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DSUtilities.Controls.DSListView;
 using DSUtilities.Templates.Wizard;
@@ -33,6 +34,19 @@ namespace CameraMonitor.Tests
         {
             var links = new List<Link> { new Link(3, 0, "none", null) };
             Assert.Null(DSListView.FindLinkAt("abcdef", links, Font, Width("abc")));
+        }
+
+        [Fact]
+        public void EmptyWindowsOfTheTrialOfferToAddACameraUpToItsMaximumAndThePurchaseBeyond()
+        {
+            using (var within = new CameraWindow.CameraWindow { Text = "15" })
+            using (var beyond = new CameraWindow.CameraWindow { Text = "16" })
+            {
+                within.SetAddCameraLnkVisibility(true);
+                beyond.SetAddCameraLnkVisibility(true);
+                Assert.Equal("Add a camera", within.Controls.OfType<LinkLabel>().Single().Text);
+                Assert.NotEqual("Add a camera", beyond.Controls.OfType<LinkLabel>().Single().Text);
+            }
         }
 
         [Fact]
