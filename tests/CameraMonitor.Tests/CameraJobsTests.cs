@@ -314,6 +314,15 @@ namespace CameraMonitor.Tests
             }
         }
 
+        [Fact]
+        public void StartRecordingWhileMonitoringAsksYesOrNoAndYesStartsTheRecording()
+        {
+            monitor = StartCapturing(CreateSettings("Stairs"));
+            StartMonitoring();
+            Answering(() => monitor.StartRecording());
+            Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.Recording), "recording did not start");
+        }
+
         private void StartMonitoring()
         {
             WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
@@ -324,7 +333,7 @@ namespace CameraMonitor.Tests
         private List<string> LinkedFiles() =>
             Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links).Select(link => (link.CommandArgs as Recordings.RecordingFile)?.FileName).Where(file => file != null).ToList();
 
-        /// <summary>Runs the action, answering each dialog it shows with OK or Yes; returns their titles.</summary>
+        /// <summary>Runs the action, answering each dialog it shows with OK, Yes or Continue; returns their titles.</summary>
         private static List<string> Answering(Action action)
         {
             var answered = new List<Form>();
@@ -335,7 +344,7 @@ namespace CameraMonitor.Tests
                     foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && !answered.Contains(form)).ToList())
                     {
                         answered.Add(form);
-                        var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK);
+                        var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK || b.Text == Strings.ContinueWithMnemonic);
                         if (button != null)
                             button.PerformClick();
                         else

@@ -5,7 +5,7 @@ namespace DSUtilities.CustomMessageBox
     using SecurityMonitorPro;
 
     /// <summary>
-    /// A message box that asks Yes or No for a question or warning and shows OK otherwise, with
+    /// A message box that asks Yes or No, or shows OK for an error, with
     /// an optional "do not show again" box and an optional heading. Closing it gives Cancel.
     /// </summary>
     internal class ConfirmationMessageBox : PlainDialog
@@ -28,7 +28,7 @@ namespace DSUtilities.CustomMessageBox
 
             dontShowAgain.Visible = showDontShowAgain;
             Controls.Add(dontShowAgain);
-            if (icon == MessageBoxIcon.Question || icon == MessageBoxIcon.Warning)
+            if (icon != MessageBoxIcon.Error)
             {
                 AddButton("No", DialogResult.No);
                 AcceptButton = AddButton("Yes", DialogResult.Yes);
