@@ -137,12 +137,12 @@ namespace CameraSettingsUi
                 // The stored port is taken by another camera or fails the bind test, so the
                 // nearest usable one is chosen instead.
                 var freePort = FindFreePort(settings.Port);
-                // The chosen port is written to the live camera settings and saved through
-                // UpdateCamera before the user confirms the page. Reopening the page then shows
-                // the same port.
+                // The chosen port is written to the dialog's settings and a copy of them is saved
+                // through UpdateCamera before the user confirms the page. Reopening the page then
+                // shows the same port.
                 _cameraSettings.BroadcastingSettings.Port = freePort;
                 _portTextBox.Text = freePort.ToString(CultureInfo.InvariantCulture);
-                CameraManager.GetInstance().UpdateCamera(_cameraSettings);
+                CameraManager.GetInstance().UpdateCamera((ICameraSettings)_cameraSettings.Clone());
             }
         }
 
@@ -187,7 +187,7 @@ namespace CameraSettingsUi
                         // The stored address is no longer present on this machine. The first local
                         // address replaces it and is saved right away.
                         _addressComboBox.SelectedItem = _cameraSettings.BroadcastingSettings.BroadcastingIpAddress = (string)_addressComboBox.Items[0];
-                        CameraManager.GetInstance().UpdateCamera(_cameraSettings);
+                        CameraManager.GetInstance().UpdateCamera((ICameraSettings)_cameraSettings.Clone());
                     }
                 }
                 else
@@ -211,7 +211,7 @@ namespace CameraSettingsUi
                     // saved.
                     _cameraSettings.BroadcastingSettings.BroadcastingIpAddress = _addressComboBox.Items[0].ToString();
                     _ipAddressLabel.Text = _addressComboBox.Items[0].ToString();
-                    CameraManager.GetInstance().UpdateCamera(_cameraSettings);
+                    CameraManager.GetInstance().UpdateCamera((ICameraSettings)_cameraSettings.Clone());
                 }
 
                 _addressComboBox.Visible = false;

@@ -315,6 +315,35 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void AfterTheBroadcastPageMovesATakenPortTheDialogsEditsStayInTheDialog()
+        {
+            var manager = Program.GetType("Application.CameraManager", true);
+            var cameras = (IList<ICamera>)manager.GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object instance = manager.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            manager.GetField("_cameraPersister", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite());
+            manager.GetMethod("AddNewCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { CreateSettings("Tower") });
+            var camera = cameras.Last();
+            var holder = new TcpListener(IPAddress.Any, camera.Settings.BroadcastingSettings.Port);
+            holder.Start();
+            try
+            {
+                var working = (ICameraSettings)camera.Settings.Clone();
+                using ((Control)Activator.CreateInstance(Program.GetType("CameraSettingsUi.BroadcastSettingsPage", true), working))
+                {
+                    Assert.Equal(working.BroadcastingSettings.Port, camera.Settings.BroadcastingSettings.Port);
+                    Assert.NotEqual(((IPEndPoint)holder.LocalEndpoint).Port, camera.Settings.BroadcastingSettings.Port);
+                    working.DisplayName = "Cancelled";
+                    Assert.Equal("Tower", camera.Settings.DisplayName);
+                }
+            }
+            finally
+            {
+                holder.Stop();
+                cameras.Remove(camera);
+            }
+        }
+
+        [Fact]
         public void StartRecordingWhileMonitoringAsksYesOrNoAndYesStartsTheRecording()
         {
             monitor = StartCapturing(CreateSettings("Stairs"));
