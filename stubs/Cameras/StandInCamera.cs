@@ -1,15 +1,18 @@
 // Stand-in for the camera device (DirectShow/IP camera capture, motion detector, video encoder,
 // broadcaster). An IP camera's frames come from an HTTP GET of the URL in its capture settings;
 // a USB camera draws its own frame (device name and time). Motion is the share of changed pixels
-// between two frames against the monitoring sensitivity. Recording writes the frames to a file in
-// the recording folder, a photo is a JPEG, broadcasting serves the latest frame over HTTP.
+// between two frames against the monitoring sensitivity; while it lasts, the preview marks it as the
+// monitoring settings choose (border, changed area outlined or filled). Recording writes the frames
+// to a file in the recording folder, a photo is a JPEG, broadcasting serves the latest frames over HTTP.
 namespace Cameras.Gdip
 {
     using System;
+    using System.Collections.Generic;
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.Globalization;
     using System.IO;
+    using System.Linq;
     using System.Net;
     using System.Net.NetworkInformation;
     using System.Threading;
@@ -33,6 +36,7 @@ namespace Cameras.Gdip
         private volatile bool captureRunning;
         private Bitmap latestFrame;
         private Bitmap previousGrid;
+        private List<Point> motionCells;
         private DateTime motionSuppressedUntil;
         private volatile bool monitoring;
         private FrameFileRecorder recorder;
@@ -90,7 +94,7 @@ namespace Cameras.Gdip
             get
             {
                 lock (frameLock)
-                    return latestFrame == null ? null : new Bitmap(latestFrame);
+                    return latestFrame == null ? null : Highlight(new Bitmap(latestFrame), motionCells, settings.MonitoringSettings);
             }
         }
 
@@ -169,7 +173,7 @@ namespace Cameras.Gdip
             PhotoTaken?.Invoke(this, new PhotoTakenEventArgs(path, PhotoCaptureReason.Manual));
         }
 
-        /// <summary>Serves the latest frame on the broadcasting address and port.</summary>
+        /// <summary>Serves the latest frames on the broadcasting address and port.</summary>
         public void StartBroadcasting(ReasonForStartingBroadcasting reason)
         {
             if (broadcaster != null)
@@ -179,7 +183,7 @@ namespace Cameras.Gdip
             var url = string.Format(CultureInfo.InvariantCulture, "http://{0}:{1}/", host, broadcasting.Port);
             try
             {
-                broadcaster = new FrameBroadcaster(url, () => PreviewFrame);
+                broadcaster = new FrameBroadcaster(url, () => PreviewFrame, () => settings.BroadcastingSettings);
             }
             catch (Exception ex) when (ex is HttpListenerException || ex is System.Net.Sockets.SocketException || ex is ArgumentException || ex is InvalidOperationException)
             {
@@ -339,10 +343,13 @@ namespace Cameras.Gdip
             previousGrid = grid;
             if (previous == null)
                 return;
-            var share = ChangedShare(previous, grid);
+            var changed = ChangedCells(previous, grid);
             previous.Dispose();
             var monitoringSettings = settings.MonitoringSettings;
-            if (monitoring && share * 100 >= Math.Max(1, monitoringSettings.MotionTrigger) && DateTime.Now >= motionSuppressedUntil)
+            bool motion = monitoring && changed.Count * 100.0 / (grid.Width * grid.Height) >= Math.Max(1, monitoringSettings.MotionTrigger);
+            lock (frameLock)
+                motionCells = motion ? changed : null;
+            if (motion && DateTime.Now >= motionSuppressedUntil)
             {
                 motionSuppressedUntil = DateTime.Now.AddSeconds(monitoringSettings.IntervalToSuppressMotionDetection);
                 MotionDetected?.Invoke(this, new MotionDetectedEventArgs());
@@ -365,20 +372,43 @@ namespace Cameras.Gdip
             }
         }
 
-        /// <summary>Share (0..1) of the pixels whose colour changed between two frames of equal size.</summary>
-        private static double ChangedShare(Bitmap a, Bitmap b)
+        /// <summary>The pixels whose colour changed between two frames of equal size.</summary>
+        private static List<Point> ChangedCells(Bitmap a, Bitmap b)
         {
-            int changed = 0;
+            var changed = new List<Point>();
             for (int y = 0; y < a.Height; y++)
             {
                 for (int x = 0; x < a.Width; x++)
                 {
                     Color p = a.GetPixel(x, y), q = b.GetPixel(x, y);
                     if (Math.Abs(p.R - q.R) > PixelThreshold || Math.Abs(p.G - q.G) > PixelThreshold || Math.Abs(p.B - q.B) > PixelThreshold)
-                        changed++;
+                        changed.Add(new Point(x, y));
                 }
             }
-            return (double)changed / (a.Width * a.Height);
+            return changed;
+        }
+
+        /// <summary>Marks the motion grid's changed cells on a preview frame in the highlight colour: a border, and the area outlined or filled.</summary>
+        private static Bitmap Highlight(Bitmap frame, List<Point> cells, IMonitoringSettings monitoring)
+        {
+            if (cells == null)
+                return frame;
+            float width = (float)frame.Width / MotionGrid.Width, height = (float)frame.Height / MotionGrid.Height;
+            using (var graphics = Graphics.FromImage(frame))
+            using (var pen = new Pen(monitoring.MotionHighlightColor, 3))
+            using (var brush = new SolidBrush(Color.FromArgb(96, monitoring.MotionHighlightColor)))
+            {
+                if (monitoring.EnableCameraBorderHighlighting)
+                    graphics.DrawRectangle(pen, 1, 1, frame.Width - 3, frame.Height - 3);
+                if (monitoring.EnableMotionAreaHighlighting && monitoring.HighlightPreviewType == HighlightPreviewType.Fill)
+                    cells.ForEach(cell => graphics.FillRectangle(brush, cell.X * width, cell.Y * height, width, height));
+                if (monitoring.EnableMotionAreaHighlighting && monitoring.HighlightPreviewType == HighlightPreviewType.Rectangle)
+                {
+                    int left = cells.Min(c => c.X), top = cells.Min(c => c.Y);
+                    graphics.DrawRectangle(pen, left * width, top * height, (cells.Max(c => c.X) + 1 - left) * width, (cells.Max(c => c.Y) + 1 - top) * height);
+                }
+            }
+            return frame;
         }
 
         private static CaptureFailureReason GetFailureReason(Exception ex)

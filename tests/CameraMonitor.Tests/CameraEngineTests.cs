@@ -79,6 +79,28 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void MotionIsMarkedOnThePreviewInTheHighlightColourWhileItLasts()
+        {
+            var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
+            settings.MonitoringSettings.EnableMotionAreaHighlighting = false;
+            settings.MonitoringSettings.MotionHighlightColor = Color.Lime;
+            settings.RecordingSettings.FramesPerSecond = 1;
+            monitor = StartCapturing(settings);
+            monitor.StartMonitoring();
+            ServePicture(Color.White);
+            Assert.True(monitor.Motion.WaitOne(Wait), "motion not detected");
+            using (var preview = (Bitmap)monitor.PreviewFrame)
+            {
+                Assert.Equal(Color.Lime.ToArgb(), preview.GetPixel(1, 1).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), preview.GetPixel(40, 30).ToArgb());
+            }
+
+            Thread.Sleep(2500);
+            using (var preview = (Bitmap)monitor.PreviewFrame)
+                Assert.Equal(Color.White.ToArgb(), preview.GetPixel(1, 1).ToArgb());
+        }
+
+        [Fact]
         public void UnreachableCameraRaisesCaptureFailed()
         {
             var settings = CreateSettings($"http://127.0.0.1:{FreePort()}/frame.png");
@@ -140,18 +162,25 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void BroadcastingServesTheLatestFrame()
+        public void BroadcastingServesTheChosenResolutionAndTurnsAwayViewersPastTheMaximum()
         {
             var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
             settings.BroadcastingSettings.BroadcastingIpAddress = "127.0.0.1";
             settings.BroadcastingSettings.Port = FreePort();
+            settings.BroadcastingSettings.VideoResolution = new Size(40, 30);
+            settings.BroadcastingSettings.MaxConcurrentViewers = 1;
             monitor = StartCapturing(settings);
             monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual);
             Assert.Equal(BroadcastingState.Broadcasting, monitor.BroadcastingStatus);
 
-            using (var client = new WebClient())
-            using (var image = Image.FromStream(new MemoryStream(client.DownloadData($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/"))))
-                Assert.Equal(new Size(80, 60), image.Size);
+            string url = $"http://127.0.0.1:{settings.BroadcastingSettings.Port}/";
+            using (var viewer = WebRequest.Create(url).GetResponse())
+            using (var image = FirstFrame(viewer))
+            {
+                Assert.Equal(new Size(40, 30), image.Size);
+                var refused = Assert.Throws<WebException>(() => WebRequest.Create(url).GetResponse());
+                Assert.Equal(HttpStatusCode.ServiceUnavailable, ((HttpWebResponse)refused.Response).StatusCode);
+            }
 
             monitor.StopBroadcasting(ReasonForStoppingBroadcasting.Manual);
             Assert.Equal(BroadcastingState.Stopped, monitor.BroadcastingStatus);

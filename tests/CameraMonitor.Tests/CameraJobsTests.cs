@@ -140,8 +140,8 @@ namespace CameraMonitor.Tests
             monitor = StartCapturing(settings);
             WithPurchaseReminderAnswered(true, () => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "broadcasting did not start");
-            using (var client = new WebClient())
-            using (var image = Image.FromStream(new MemoryStream(client.DownloadData($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/"))))
+            using (var viewer = WebRequest.Create($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/").GetResponse())
+            using (var image = FirstFrame(viewer))
                 Assert.Equal(ImageFormat.Jpeg, image.RawFormat);
             Assert.Contains(Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links), link => link.CommandArgs?.GetType().GetProperty("Url")?.GetValue(link.CommandArgs) as string == $"http://127.0.0.1:{settings.BroadcastingSettings.Port}/");
         }

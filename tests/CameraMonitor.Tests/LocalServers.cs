@@ -6,6 +6,7 @@ namespace CameraMonitor.Tests
     using System.IO;
     using System.Net;
     using System.Net.Sockets;
+    using System.Text;
     using System.Threading;
 
     /// <summary>
@@ -49,6 +50,33 @@ namespace CameraMonitor.Tests
             }
 
             File.Copy(Path.Combine(folder, "next.png"), Path.Combine(folder, "frame.png"), true);
+        }
+
+        /// <summary>The first frame of the Motion-JPEG stream that a broadcast sends its viewer.</summary>
+        public static Image FirstFrame(WebResponse viewer)
+        {
+            var stream = viewer.GetResponseStream();
+            int length = 0;
+            for (string line = ReadLine(stream); line.Length > 0 || length == 0; line = ReadLine(stream))
+            {
+                if (line.StartsWith("Content-Length:"))
+                    length = int.Parse(line.Substring(15));
+            }
+
+            var jpeg = new byte[length];
+            for (int read = 0; read < length; read += stream.Read(jpeg, read, length - read))
+            {
+            }
+
+            return Image.FromStream(new MemoryStream(jpeg));
+        }
+
+        private static string ReadLine(Stream stream)
+        {
+            var line = new StringBuilder();
+            for (int b = stream.ReadByte(); b != '\n'; b = stream.ReadByte())
+                line.Append(b < 0 ? throw new EndOfStreamException() : (char)b);
+            return line.ToString().Trim();
         }
 
         private static bool Accepts(int port)
