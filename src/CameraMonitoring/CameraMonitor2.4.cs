@@ -705,6 +705,12 @@ namespace CameraMonitoring
             // needs a case.
             switch (mediaFileSettings.DeletionMode)
             {
+                case MediaFileDeletionMode.None:
+                    iSetting.DeletionCriteria = AutoFileDeletionCriteria.None;
+                    break;
+                case MediaFileDeletionMode.All:
+                    iSetting.DeletionCriteria = AutoFileDeletionCriteria.All;
+                    break;
                 case MediaFileDeletionMode.FileAge:
                     iSetting.DeletionCriteria = AutoFileDeletionCriteria.MaxFileAge;
                     break;

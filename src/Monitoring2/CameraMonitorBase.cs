@@ -778,17 +778,8 @@ namespace Monitoring2
 
         #endregion
 
-        private static ulong GetFreeSpace(string folder)
-        {
-            try
-            {
-                return (ulong)new DriveInfo(Path.GetPathRoot(Path.GetFullPath(folder))).AvailableFreeSpace;
-            }
-            catch (Exception ex) when (ex is IOException || ex is ArgumentException || ex is UnauthorizedAccessException || ex is NotSupportedException)
-            {
-                return ulong.MaxValue;
-            }
-        }
+        /// <summary>Free space on the file system that holds the folder.</summary>
+        private static ulong GetFreeSpace(string folder) => DSUtilities.IO.IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(folder);
 
         private static bool IsNetworkPath(string path)
         {

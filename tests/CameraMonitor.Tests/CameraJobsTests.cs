@@ -178,6 +178,31 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void LowDiskSpaceOnTheRecordingFoldersOwnFileSystemWarnsWhileMonitoring()
+        {
+            string shm = Path.Combine("/dev/shm", Path.GetFileName(folder));
+            var settings = CreateSettings("Vault");
+            settings.RecordingFolder = Directory.CreateDirectory(Path.Combine(shm, "Vault")).FullName;
+            SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings.DeletionMode = ApplicationSettings.MediaFileDeletionMode.None;
+            ulong own = Available("/dev/shm"), other = Available(folder), limit = ValidationInformation.LowDiscSpaceNotificationUpperLimit;
+            ValidationInformation.LowDiscSpaceNotificationUpperLimit = (own / 2) + (other / 2);
+            ValidationInformation.EnableLowDiscSpaceNotificationToBeTriggered = true;
+            try
+            {
+                monitor = StartCapturing(settings);
+                StartMonitoring();
+                LocalServers.ServeFrame(served, Color.Red);
+                Assert.Equal(own < other, WaitFor(() => Logged().Any(e => e.EntryType == LogEntryType.Warning && e.Description.Contains(Strings.DiskCleanUP))));
+            }
+            finally
+            {
+                ValidationInformation.LowDiscSpaceNotificationUpperLimit = limit;
+                ValidationInformation.EnableLowDiscSpaceNotificationToBeTriggered = false;
+                Directory.Delete(shm, true);
+            }
+        }
+
+        [Fact]
         public void TheAudioAlarmOnMotionShowsTheAlarmWindowAndTurningItOffStopsIt()
         {
             var settings = CreateSettings("Yard");
@@ -357,6 +382,13 @@ namespace CameraMonitor.Tests
             WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
             Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Monitoring), "monitoring did not start");
             Thread.Sleep(1500);
+        }
+
+        /// <summary>The bytes free on the file system holding the path, as df reports them.</summary>
+        private static ulong Available(string path)
+        {
+            using (var df = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("df", "-B1 --output=avail " + path) { UseShellExecute = false, RedirectStandardOutput = true }))
+                return ulong.Parse(df.StandardOutput.ReadToEnd().Split('\n')[1].Trim());
         }
 
         private List<string> LinkedFiles() =>

@@ -4,6 +4,7 @@ namespace DSUtilities.IO
     using System.IO;
     using System.Linq;
     using System.Security;
+    using Mono.Unix.Native;
 
     /// <summary>
     /// Checks a folder through the file system: its root, its existence, then reading and
@@ -18,13 +19,15 @@ namespace DSUtilities.IO
         {
             try
             {
-                // The drive whose root is the longest start of the full path holds it.
-                string fullPath = Path.GetFullPath(path);
-                DriveInfo drive = DriveInfo.GetDrives()
-                    .Where(d => d.IsReady && fullPath.StartsWith(d.RootDirectory.FullName, StringComparison.OrdinalIgnoreCase))
-                    .OrderByDescending(d => d.RootDirectory.FullName.Length)
-                    .FirstOrDefault();
-                return drive == null ? 0 : (ulong)drive.AvailableFreeSpace;
+                // The file system that holds the path's nearest existing folder is measured, also
+                // one that DriveInfo does not list (a tmpfs or network mount).
+                string folder = Path.GetFullPath(path);
+                while (folder != null && !Directory.Exists(folder))
+                {
+                    folder = Path.GetDirectoryName(folder);
+                }
+
+                return Syscall.statvfs(folder, out Statvfs stat) == 0 ? stat.f_bavail * stat.f_frsize : 0;
             }
             catch (Exception ex) when (ex is IOException || ex is ArgumentException || ex is UnauthorizedAccessException || ex is SecurityException || ex is NotSupportedException)
             {
