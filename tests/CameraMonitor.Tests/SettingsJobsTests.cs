@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -166,6 +167,18 @@ namespace CameraMonitor.Tests
 
             Assert.Equal(7, SettingsProvider.GetInstance().GetSettings().GeneralSettings.CycleCamerasInterval);
             Assert.True(Directory.Exists(Path.Combine(folder, "media")));
+        }
+
+        [Fact]
+        public void TheSettingsListsOfferEachHandledDeletionModeAndMonitoringTypeOnce()
+        {
+            var media = SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings;
+            Assert.Equal(
+                new object[] { ApplicationSettings.MediaFileDeletionMode.None, ApplicationSettings.MediaFileDeletionMode.CreateTime, ApplicationSettings.MediaFileDeletionMode.DiskUsage, ApplicationSettings.MediaFileDeletionMode.All },
+                TypeDescriptor.GetProperties(media)["DeletionMode"].Converter.GetStandardValues().Cast<object>());
+            Assert.Equal(
+                new object[] { MonitoringType.MotionDetection, MonitoringType.RegularInterval },
+                TypeDescriptor.GetProperties(new MonitoringSettings())["MonitoringType"].Converter.GetStandardValues().Cast<object>());
         }
 
         private static object Call(object target, string method, params object[] arguments) =>
