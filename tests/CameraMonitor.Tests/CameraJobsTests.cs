@@ -143,8 +143,8 @@ namespace CameraMonitor.Tests
             monitor = StartCapturing(settings);
             WithPurchaseReminderAnswered(true, () => monitor.StartBroadcasting(ReasonForStartingBroadcasting.Manual));
             Assert.True(WaitFor(() => monitor.BroadcastingStatus == BroadcastingState.Broadcasting), "broadcasting did not start");
-            using (var client = new WebClient())
-            using (var image = Image.FromStream(new MemoryStream(client.DownloadData($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/"))))
+            using (var viewer = WebRequest.Create($"http://127.0.0.1:{settings.BroadcastingSettings.Port}/").GetResponse())
+            using (var image = FirstFrame(viewer))
                 Assert.Equal(ImageFormat.Jpeg, image.RawFormat);
             Assert.Contains(Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links), link => link.CommandArgs?.GetType().GetProperty("Url")?.GetValue(link.CommandArgs) as string == $"http://127.0.0.1:{settings.BroadcastingSettings.Port}/");
         }
@@ -178,6 +178,31 @@ namespace CameraMonitor.Tests
             Assert.True(WaitFor(() => !File.Exists(old)), "the old recording was kept");
             Assert.True(File.Exists(recent));
             Assert.Contains(Logged().OfType<HyperlinkedLogEntry>(), e => e.Links.Count() > 1);
+        }
+
+        [Fact]
+        public void LowDiskSpaceOnTheRecordingFoldersOwnFileSystemWarnsWhileMonitoring()
+        {
+            string shm = Path.Combine("/dev/shm", Path.GetFileName(folder));
+            var settings = CreateSettings("Vault");
+            settings.RecordingFolder = Directory.CreateDirectory(Path.Combine(shm, "Vault")).FullName;
+            SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings.DeletionMode = ApplicationSettings.MediaFileDeletionMode.None;
+            ulong own = Available("/dev/shm"), other = Available(folder), limit = ValidationInformation.LowDiscSpaceNotificationUpperLimit;
+            ValidationInformation.LowDiscSpaceNotificationUpperLimit = (own / 2) + (other / 2);
+            ValidationInformation.EnableLowDiscSpaceNotificationToBeTriggered = true;
+            try
+            {
+                monitor = StartCapturing(settings);
+                StartMonitoring();
+                LocalServers.ServeFrame(served, Color.Red);
+                Assert.Equal(own < other, WaitFor(() => Logged().Any(e => e.EntryType == LogEntryType.Warning && e.Description.Contains(Strings.DiskCleanUP))));
+            }
+            finally
+            {
+                ValidationInformation.LowDiscSpaceNotificationUpperLimit = limit;
+                ValidationInformation.EnableLowDiscSpaceNotificationToBeTriggered = false;
+                Directory.Delete(shm, true);
+            }
         }
 
         [Fact]
@@ -330,6 +355,44 @@ namespace CameraMonitor.Tests
             }
         }
 
+        [Fact]
+        public void AfterTheBroadcastPageMovesATakenPortTheDialogsEditsStayInTheDialog()
+        {
+            var manager = Program.GetType("Application.CameraManager", true);
+            var cameras = (IList<ICamera>)manager.GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object instance = manager.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            manager.GetField("_cameraPersister", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite());
+            manager.GetMethod("AddNewCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { CreateSettings("Tower") });
+            var camera = cameras.Last();
+            var holder = new TcpListener(IPAddress.Any, camera.Settings.BroadcastingSettings.Port);
+            holder.Start();
+            try
+            {
+                var working = (ICameraSettings)camera.Settings.Clone();
+                using ((Control)Activator.CreateInstance(Program.GetType("CameraSettingsUi.BroadcastSettingsPage", true), working))
+                {
+                    Assert.Equal(working.BroadcastingSettings.Port, camera.Settings.BroadcastingSettings.Port);
+                    Assert.NotEqual(((IPEndPoint)holder.LocalEndpoint).Port, camera.Settings.BroadcastingSettings.Port);
+                    working.DisplayName = "Cancelled";
+                    Assert.Equal("Tower", camera.Settings.DisplayName);
+                }
+            }
+            finally
+            {
+                holder.Stop();
+                cameras.Remove(camera);
+            }
+        }
+
+        [Fact]
+        public void StartRecordingWhileMonitoringAsksYesOrNoAndYesStartsTheRecording()
+        {
+            monitor = StartCapturing(CreateSettings("Stairs"));
+            StartMonitoring();
+            Answering(() => monitor.StartRecording());
+            Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.Recording), "recording did not start");
+        }
+
         private void StartMonitoring()
         {
             WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
@@ -337,10 +400,17 @@ namespace CameraMonitor.Tests
             Thread.Sleep(1500);
         }
 
+        /// <summary>The bytes free on the file system holding the path, as df reports them.</summary>
+        private static ulong Available(string path)
+        {
+            using (var df = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("df", "-B1 --output=avail " + path) { UseShellExecute = false, RedirectStandardOutput = true }))
+                return ulong.Parse(df.StandardOutput.ReadToEnd().Split('\n')[1].Trim());
+        }
+
         private List<string> LinkedFiles() =>
             Logged().OfType<HyperlinkedLogEntry>().SelectMany(e => e.Links).Select(link => (link.CommandArgs as Recordings.RecordingFile)?.FileName).Where(file => file != null).ToList();
 
-        /// <summary>Runs the action, answering each dialog it shows with OK or Yes; returns their titles.</summary>
+        /// <summary>Runs the action, answering each dialog it shows with OK, Yes or Continue; returns their titles.</summary>
         private static List<string> Answering(Action action)
         {
             var answered = new List<Form>();
@@ -351,7 +421,7 @@ namespace CameraMonitor.Tests
                     foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal && !answered.Contains(form)).ToList())
                     {
                         answered.Add(form);
-                        var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK);
+                        var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK || b.Text == Strings.ContinueWithMnemonic);
                         if (button != null)
                             button.PerformClick();
                         else

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DSUtilities.Controls.DSListView;
 using DSUtilities.Templates.Wizard;
@@ -39,6 +40,19 @@ namespace CameraMonitor.Tests
                 Assert.Empty(clicked);
                 click(Width("Camera 1 stopped. O") - 1);
                 Assert.Same(link, Assert.Single(clicked));
+            }
+        }
+
+        [Fact]
+        public void EmptyWindowsOfTheTrialOfferToAddACameraUpToItsMaximumAndThePurchaseBeyond()
+        {
+            using (var within = new CameraWindow.CameraWindow { Text = "15" })
+            using (var beyond = new CameraWindow.CameraWindow { Text = "16" })
+            {
+                within.SetAddCameraLnkVisibility(true);
+                beyond.SetAddCameraLnkVisibility(true);
+                Assert.Equal("Add a camera", within.Controls.OfType<LinkLabel>().Single().Text);
+                Assert.NotEqual("Add a camera", beyond.Controls.OfType<LinkLabel>().Single().Text);
             }
         }
 
