@@ -345,8 +345,8 @@ namespace CameraSettingsUi
             _page.GetSettings().Port = Convert.ToInt32(_portTextBox.Text);
 
             // This parses the selected "WIDTHxHEIGHT" text. For example, "640x480" gives a Size of
-            // 640 by 480. With none selected (none stored) the stored resolution stays.
-            _page.GetSettings().VideoResolution = _resolutionComboBox.SelectedItem == null ? _page.GetSettings().VideoResolution :
+            // 640 by 480.
+            _page.GetSettings().VideoResolution =
                 new Size(
                     Convert.ToInt32(_resolutionComboBox.SelectedItem.ToString().Split('x')[0]),
                     Convert.ToInt32(_resolutionComboBox.SelectedItem.ToString().Split('x')[1]));

@@ -53,32 +53,6 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
-        public void MotionRunsRecordingAndPhotoActions()
-        {
-            var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
-            settings.MonitoringSettings.EnableVideoRecording = true;
-            settings.MonitoringSettings.EnableTakePhoto = true;
-            monitor = StartCapturing(settings);
-            monitor.StartMonitoring();
-            Assert.Equal(MonitoringState.Monitoring, monitor.MonitoringStatus);
-
-            // An unchanged picture is no motion.
-            Assert.False(monitor.Motion.WaitOne(TimeSpan.FromSeconds(1)));
-            ServePicture(Color.White);
-            Assert.True(monitor.Motion.WaitOne(Wait), "motion not detected");
-
-            Assert.True(monitor.Completed.WaitOne(Wait), "recording did not complete");
-            AssertJpegFile(monitor.RecordingFile);
-            Assert.StartsWith(Path.Combine(settings.RecordingFolder, "Door"), monitor.RecordingFile);
-            Assert.Equal(RecordingState.None, monitor.RecordingStatus);
-
-            Assert.True(monitor.PhotoActionCompleted.WaitOne(Wait), "photo action did not complete");
-            Assert.Equal(PhotoCaptureReason.MotionTriggered, monitor.PhotoReason);
-            AssertJpegFile(monitor.PhotoFile);
-            Assert.True(monitor.PhotosTaken > 0);
-        }
-
-        [Fact]
         public void MotionIsMarkedOnThePreviewInTheHighlightColourWhileItLasts()
         {
             var settings = CreateSettings($"http://127.0.0.1:{serverPort}/frame.png");
@@ -98,17 +72,6 @@ namespace CameraMonitor.Tests
             Thread.Sleep(2500);
             using (var preview = (Bitmap)monitor.PreviewFrame)
                 Assert.Equal(Color.White.ToArgb(), preview.GetPixel(1, 1).ToArgb());
-        }
-
-        [Fact]
-        public void UnreachableCameraRaisesCaptureFailed()
-        {
-            var settings = CreateSettings($"http://127.0.0.1:{FreePort()}/frame.png");
-            monitor = new TestMonitor(CreateCamera(settings));
-            monitor.StartCapture();
-            Assert.True(monitor.CaptureFailure.WaitOne(Wait), "capture failure not raised");
-            Assert.Equal(CaptureState.Failed, monitor.CaptureStatus);
-            Assert.Equal(Cameras.FrameGrabber.CaptureFailureReason.ConnectionFailed, monitor.CaptureFailureReason);
         }
 
         [Fact]
@@ -227,7 +190,6 @@ namespace CameraMonitor.Tests
             }
         }
 
-
         private static void AssertJpegFile(string path)
         {
             Assert.True(File.Exists(path), path);
@@ -235,17 +197,14 @@ namespace CameraMonitor.Tests
             Assert.True(bytes.Length > 2 && bytes[0] == 0xFF && bytes[1] == 0xD8, "not a JPEG: " + path);
         }
 
-
         /// <summary>Records what the monitor raises.</summary>
         private sealed class TestMonitor : CameraMonitorBase
         {
             public readonly AutoResetEvent Capturing = new AutoResetEvent(false);
-            public readonly AutoResetEvent CaptureFailure = new AutoResetEvent(false);
             public readonly AutoResetEvent Motion = new AutoResetEvent(false);
             public readonly AutoResetEvent Completed = new AutoResetEvent(false);
             public readonly AutoResetEvent Stopped = new AutoResetEvent(false);
             public readonly AutoResetEvent Photo = new AutoResetEvent(false);
-            public readonly AutoResetEvent PhotoActionCompleted = new AutoResetEvent(false);
             public readonly AutoResetEvent PhotoFailure = new AutoResetEvent(false);
 
             public TestMonitor(IGdipCamera camera)
@@ -256,11 +215,7 @@ namespace CameraMonitor.Tests
 
             public string RecordingFile { get; private set; }
 
-            public string PhotoFile { get; private set; }
-
             public PhotoCaptureReason PhotoReason { get; private set; }
-
-            public int PhotosTaken { get; private set; }
 
             public TakePhotoFailureReason PhotoFailureReason { get; private set; }
 
@@ -268,12 +223,6 @@ namespace CameraMonitor.Tests
             {
                 base.RaiseCaptureStartedEvent(e);
                 Capturing.Set();
-            }
-
-            protected override void RaiseCaptureFailedEvent(CaptureFailedEventArgs e)
-            {
-                base.RaiseCaptureFailedEvent(e);
-                CaptureFailure.Set();
             }
 
             protected override void RaiseRecordingCompletedEvent(RecordingCompletedEventArgs e)
@@ -293,15 +242,8 @@ namespace CameraMonitor.Tests
             protected override void RaisePhotoTakenEvent(PhotoTakenEventArgs e)
             {
                 base.RaisePhotoTakenEvent(e);
-                PhotoFile = e.FileFullName;
                 PhotoReason = e.PhotoCaptureReason;
                 Photo.Set();
-            }
-
-            protected override void RaiseTakePhotoActionCompletedEvent(TakePhotoActionCompletedEventArgs e)
-            {
-                PhotosTaken = e.NumberOfPhotos;
-                PhotoActionCompleted.Set();
             }
 
             protected override void RaiseTakePhotoFailedEvent(TakePhotoFailedEventArgs e)

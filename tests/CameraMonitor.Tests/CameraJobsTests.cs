@@ -380,7 +380,7 @@ namespace CameraMonitor.Tests
             finally
             {
                 holder.Stop();
-                cameras.Remove(camera);
+                manager.GetMethod("RemoveCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { ((CameraSettingsDecor)camera.Settings).Id, true });
             }
         }
 

@@ -34,6 +34,26 @@ namespace CameraMonitor.Tests
             return path;
         }
 
+        /// <summary>
+        /// The trial-ended calls made by the checks; the service's timer is stopped after them, so
+        /// that it closes no later test's dialogs.
+        /// </summary>
+        private static int TrialEndedCount(LicenseService service, Action checks)
+        {
+            int raised = 0;
+            service.AddTrialEndedHandler((sender, e) => raised++);
+            try
+            {
+                checks();
+            }
+            finally
+            {
+                ((System.Windows.Forms.Timer)typeof(LicenseService).GetField("trialTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service)).Dispose();
+            }
+
+            return raised;
+        }
+
         [Fact]
         public void FreshMachineIsUnregisteredTrialWithLimits()
         {
@@ -69,14 +89,12 @@ namespace CameraMonitor.Tests
         {
             var service = new LicenseService();
             Assert.True(service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow.AddDays(-(LicenseService.TrialDays + 1))))));
-            int raised = 0;
-            service.AddTrialEndedHandler((sender, e) => raised++);
-
-            service.CheckTrial();
-            service.CheckTrial();
-
+            Assert.Equal(2, TrialEndedCount(service, () =>
+            {
+                service.CheckTrial();
+                service.CheckTrial();
+            }));
             Assert.True(service.IsTrialExpired());
-            Assert.Equal(2, raised);
         }
 
         [Fact]
@@ -105,12 +123,7 @@ namespace CameraMonitor.Tests
         {
             var service = new LicenseService();
             service.Load(new LicenseFile(WriteLicenseFile(DateTime.UtcNow.AddDays(-(LicenseService.TrialDays - 1)))));
-            int raised = 0;
-            service.AddTrialEndedHandler((sender, e) => raised++);
-
-            service.CheckTrial();
-
-            Assert.Equal(0, raised);
+            Assert.Equal(0, TrialEndedCount(service, service.CheckTrial));
         }
 
         [Fact]

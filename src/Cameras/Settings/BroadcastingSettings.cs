@@ -29,7 +29,7 @@ namespace Cameras.Settings
             BroadcastingIpAddress = string.Empty;
             Bitrate = BroadcastingBitrate.Bitrate256Mbs;
             MaxConcurrentViewers = 3;
-            VideoResolution = null;
+            VideoResolution = new Size(320, 240);
         }
     }
 }
