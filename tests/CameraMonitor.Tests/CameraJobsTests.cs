@@ -306,13 +306,9 @@ namespace CameraMonitor.Tests
         [Fact]
         public void TheTrialCapRefusesACameraAndACameraIsEditedThenRemovedAfterItsConfirmation()
         {
-            var manager = Program.GetType("Application.CameraManager", true);
+            var (manager, instance, added) = AddManagedCamera("Loft");
             var dialogs = Program.GetType("Helpers.DialogHelper", true);
             var cameras = (IList<ICamera>)manager.GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            object instance = manager.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            manager.GetField("_cameraPersister", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite());
-            manager.GetMethod("AddNewCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { CreateSettings("Loft") });
-            var added = cameras.Last();
             int id = ((CameraSettingsDecor)added.Settings).Id, count = cameras.Count;
             try
             {
@@ -358,12 +354,7 @@ namespace CameraMonitor.Tests
         [Fact]
         public void AfterTheBroadcastPageMovesATakenPortTheDialogsEditsStayInTheDialog()
         {
-            var manager = Program.GetType("Application.CameraManager", true);
-            var cameras = (IList<ICamera>)manager.GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            object instance = manager.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            manager.GetField("_cameraPersister", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite());
-            manager.GetMethod("AddNewCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { CreateSettings("Tower") });
-            var camera = cameras.Last();
+            var (manager, instance, camera) = AddManagedCamera("Tower");
             var holder = new TcpListener(IPAddress.Any, camera.Settings.BroadcastingSettings.Port);
             holder.Start();
             try
@@ -391,6 +382,16 @@ namespace CameraMonitor.Tests
             StartMonitoring();
             Answering(() => monitor.StartRecording());
             Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.Recording), "recording did not start");
+        }
+
+        /// <summary>Adds a camera as the camera manager does, stored through the test database; returns the manager's type, the manager and the camera.</summary>
+        private (Type, object, ICamera) AddManagedCamera(string name)
+        {
+            var manager = Program.GetType("Application.CameraManager", true);
+            object instance = manager.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            manager.GetField("_cameraPersister", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, Settings.DBPersisters.DbPersisterFactory.Instance.CreateCameraSettingsPersisterUsingSQLite());
+            manager.GetMethod("AddNewCamera", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { CreateSettings(name) });
+            return (manager, instance, ((IList<ICamera>)manager.GetField("_cameras", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Last());
         }
 
         private void StartMonitoring()
