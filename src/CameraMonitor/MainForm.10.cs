@@ -272,7 +272,7 @@ namespace CameraMonitor
         private static Cursor GetCustomCursor()
         {
             return new Cursor(NativeMethods.LoadImage(IntPtr.Zero, "#32646", 2u,
-                0, 0, 16u));
+                0, 0, 0x8000u));
         }
 
         /// <summary>
@@ -309,10 +309,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LockPanel_Unlock(object sender, EventArgs e)
         {
-            // Unlocking turns app lock off and saves the settings. The next Authenticate_Click
-            // will not lock again until the setting is re-enabled.
-            SettingsProvider.GetInstance().GetSettings().GeneralSettings.IsAppLockEnabled = false;
-            applicationSettingsPersister.UpdateApplicationSettings(SettingsProvider.GetInstance().GetSettings());
+            // Unlocking leaves app lock enabled, so the next Authenticate_Click locks again.
             HideLockFormsAndCameraWindow();
             CameraWindow.CameraWindow activeWindow = FindSelectedWindow();
 

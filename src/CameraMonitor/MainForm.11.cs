@@ -198,16 +198,11 @@ namespace CameraMonitor
             Timer timer = keyValuePair.Select(kvp => kvp.Value).FirstOrDefault();
             if (timer == null) return;
 
-            // Every new Uploading status restarts the 60 second interval. Any other status stops
-            // the timer, so a completed batch is only logged by OnUploadTimerElapsed when the
-            // uploader goes back to Uploading later.
+            // Every new Uploading status starts the 60 second interval. Other statuses leave the
+            // timer running, so OnUploadTimerElapsed logs the files uploaded before them.
             if (e.NewStatus == FileUploaderStatus.Uploading)
             {
                 timer.Start();
-            }
-            else
-            {
-                timer.Stop();
             }
 
             // Only a failed upload produces a log entry here. All other statuses only drive the
@@ -229,7 +224,7 @@ namespace CameraMonitor
             // link opens the settings of the camera that failed.
             eventLog.AddEntry(CreateLogEntry(string.Format(Thread.CurrentThread.CurrentUICulture,
                                                            StringResource.Strings.FTPUploadFailedLogMsg, cameraName),
-                                             LogEntryType.Information,
+                                             LogEntryType.Error,
                                              new List<LinkInfo>
                                              {
                                                  LogEntryFactory.CreateLinkInfo(
@@ -287,10 +282,10 @@ namespace CameraMonitor
             switch (e.KeyCode)
             {
                 case Keys.PageUp:
-                    layoutPanel.NavigateToNextPage();
+                    layoutPanel.NavigateToPreviousPage();
                     break;
                 case Keys.PageDown:
-                    layoutPanel.NavigateToPreviousPage();
+                    layoutPanel.NavigateToNextPage();
                     break;
             }
         }

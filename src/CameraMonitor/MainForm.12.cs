@@ -281,10 +281,9 @@ namespace CameraMonitor
                     continue;
                 }
 
-                // The start is compared against midnight today. A trigger starting at any time
-                // after midnight today is skipped on this run, while one starting on or before
-                // midnight runs.
-                if (trigger.StartDateTime > DateTime.Now.Date)
+                // A trigger whose start is still to come is skipped on this run, while one
+                // starting now or earlier runs.
+                if (trigger.StartDateTime > DateTime.Now)
                 {
                     continue;
                 }

@@ -473,11 +473,13 @@ namespace CameraMonitor
 
         private static bool IsLaunchOnStartupEnabled()
         {
-            var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop");
-            if (key != null)
+            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop"))
             {
-                int.TryParse((string)key.GetValue("ScreenSaveActive"), out var screenSaveActve);
-                return screenSaveActve == 1;
+                if (key != null)
+                {
+                    int.TryParse((string)key.GetValue("ScreenSaveActive"), out var screenSaveActve);
+                    return screenSaveActve == 1;
+                }
             }
 
             return false;
@@ -541,14 +543,13 @@ namespace CameraMonitor
             // BuildAutoFileDeletionSettings has stored a snapshot.
             if (!HasMediaSettingsChanged()) return;
 
-            // Building the settings replaces the stored snapshot before the service state is
-            // checked.
+            // Building the settings replaces the stored snapshot, so the new settings are applied
+            // whatever the service state.
             IAutoFileDeletionSettings settings = BuildAutoFileDeletionSettings();
-            // New settings and a forced pass are applied only while the service is
-            // WaitingForTrigger.
+            AutoFileDeletionServicesProxy.Instance.ApplyAutoFileDeletionSettings(settings);
+            // A forced pass is made only while the service is WaitingForTrigger.
             if (((IBackgroundService)AutoFileDeletionServicesProxy.Instance).State != State.WaitingForTrigger) return;
 
-            AutoFileDeletionServicesProxy.Instance.ApplyAutoFileDeletionSettings(settings);
             AutoFileDeletionServicesProxy.Instance.ForceDeleteFilesAsync(true);
         }
 

@@ -90,6 +90,7 @@ namespace CameraMonitor {
 	        // thread.
 	        if (this.InvokeRequired) {
                 this.Invoke(new MethodInvoker(() =>OnCameraConnected(e, i)));
+                return;
   } else {            if (!hideRequested) {switch (layoutPanel.CameraCount + 1) {case 2 :if (layoutPanel.PreviewLayout != PreviewLayout.Symmetric)break;ApplyPreviewLayout(PreviewLayout.Traditional);break;case 3 :if (layoutPanel.PreviewLayout != PreviewLayout.Traditional)break;ApplyPreviewLayout(PreviewLayout.Asymmetric);break;}}ApplyCameraSettingsOnUi(i.Camera.Settings);bool o = ((CameraSettingsDecor)i.Camera.Settings).Disabled ;if (o)i.Camera.StopCapture();
 // The count has 1 added because the connecting camera is not yet in the layout. Going to 2 cameras
 // switches Symmetric to Traditional, and going to 3 switches Traditional to Asymmetric. Other

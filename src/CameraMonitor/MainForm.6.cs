@@ -411,13 +411,19 @@ namespace CameraMonitor
         private static string QueryWmiFirstValue()
         {
             string productName = String.Empty;
-            var searcher = new System.Management.ManagementObjectSearcher(Resources2.StringLookup.GetString(56884));
-            foreach (var item in searcher.Get())
+            using (var searcher = new System.Management.ManagementObjectSearcher(Resources2.StringLookup.GetString(56884)))
+            using (var results = searcher.Get())
             {
-                // A null property value would throw here, because ToString is called on it
-                // directly.
-                productName = item[Resources2.StringLookup.GetString(56970)].ToString();
-                break;
+                foreach (var item in results)
+                {
+                    using (item)
+                    {
+                        // A null property value would throw here, because ToString is called on it
+                        // directly.
+                        productName = item[Resources2.StringLookup.GetString(56970)].ToString();
+                    }
+                    break;
+                }
             }
             return productName;
         }
@@ -431,10 +437,13 @@ namespace CameraMonitor
         {
             try
             {
-                var searcher = new System.Management.ManagementClass(Resources2.StringLookup.GetString(56988));
-                // The unboxing cast requires the property to hold a uint. Any other type throws an
-                // InvalidCastException, which is not caught here.
-                return searcher.GetInstances().Cast<System.Management.ManagementObject>().Any(im => (uint)im[Resources2.StringLookup.GetString(56989)] == featureId);
+                using (var searcher = new System.Management.ManagementClass(Resources2.StringLookup.GetString(56988)))
+                using (var instances = searcher.GetInstances())
+                {
+                    // The unboxing cast requires the property to hold a uint. Any other type throws an
+                    // InvalidCastException, which is not caught here.
+                    return instances.Cast<System.Management.ManagementObject>().Any(im => (uint)im[Resources2.StringLookup.GetString(56989)] == featureId);
+                }
             }
             catch (System.Management.ManagementException)
             {

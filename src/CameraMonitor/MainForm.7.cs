@@ -238,10 +238,12 @@ namespace CameraMonitor
             minimizeCount++;
 
             // The timer is rebuilt and started only when restoreTimer already exists. If it is
-            // null, the method returns without starting a timer. CreateRestoreTimer replaces the
-            // existing instance without stopping it or detaching its Tick handler.
+            // null, the method returns without starting a timer. The existing instance is
+            // released before CreateRestoreTimer replaces it.
             if (restoreTimer == null)
                 return;
+            restoreTimer.Tick -= new EventHandler(OnMaximizeTimerTick);
+            restoreTimer.Dispose();
             CreateRestoreTimer();
             restoreExpired = false;
             restoreTimer.Start();

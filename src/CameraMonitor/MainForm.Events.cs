@@ -119,9 +119,9 @@ namespace CameraMonitor
                 return;
             }
 
-            // A photo is taken while capturing, or when the camera's settings mark it Disabled.
-            // Any other state does nothing.
-            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing || ((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
+            // A photo is taken only while capturing and when the camera's settings do not mark it
+            // Disabled. Any other state does nothing.
+            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing && !((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
             {
                 GetActiveCamera().TakePhoto();
             }

@@ -305,6 +305,7 @@ namespace CameraMonitor
         private void OnBalloonTipClicked(object sender, EventArgs e)
         {
             NotificationManager.OnNotificationClosed();
+            trayIcon2.Visible = false;
 
             // A message without links is only reported closed, and no command runs.
             if (currentNotification.Message.Links == null)
@@ -315,8 +316,6 @@ namespace CameraMonitor
 
             if (link.Command.CanExecute(link.CommandArgs))
                 link.Command.Execute(link.CommandArgs);
-
-            trayIcon2.Visible = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -388,13 +387,15 @@ namespace CameraMonitor
                 // Blocks until OnShowNotificationRequested signals. The loop never exits and ends
                 // with the process only because its thread is a background thread.
                 notificationSignal.WaitOne();
+                // Read once: another thread may store the next notification while this one is shown.
+                Notification notification = currentNotification;
 
-                if (currentNotification.Category == NotificationCategory.Alert)
+                if (notification.Category == NotificationCategory.Alert)
                 {
                     ShowAlarmForm();
                 }
 
-                else if (currentNotification.Category == NotificationCategory.Notification)
+                else if (notification.Category == NotificationCategory.Notification)
                 {
                     // Invoke needs a window handle, so the balloon icon is created on the UI
                     // thread only once the form has a handle and is not disposed. Until then no
@@ -409,8 +410,8 @@ namespace CameraMonitor
                     {
                         // Messages in this category must be LogEntry objects, or these casts
                         // throw. ToToolTipIcon accepts only Information, Warning and Error.
-                        trayIcon2.BalloonTipIcon = ToToolTipIcon(((LogEntry)currentNotification.Message).EntryType);
-                        trayIcon2.BalloonTipText = ((LogEntry)currentNotification.Message).Description;
+                        trayIcon2.BalloonTipIcon = ToToolTipIcon(((LogEntry)notification.Message).EntryType);
+                        trayIcon2.BalloonTipText = ((LogEntry)notification.Message).Description;
                     }
 
                     // In a multi-view preview, the window found by that class name is brought to
@@ -426,7 +427,7 @@ namespace CameraMonitor
                     // The timeout is DisplayInterval in milliseconds. For example, 8 seconds gives
                     // 8000.
                     if (trayIcon2 != null)
-                        trayIcon2.ShowBalloonTip((int)currentNotification.DisplayInterval.TotalMilliseconds);
+                        trayIcon2.ShowBalloonTip((int)notification.DisplayInterval.TotalMilliseconds);
                 }
             }
         }
@@ -556,10 +557,8 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void StopAllAudioAlarms()
         {
-            // Runs on the background thread started in OnMainFormClosing.
-            if (alarmForm == null)
-                return;
-
+            // Runs on the background thread started in OnMainFormClosing, after the closed dialog
+            // may already have been cleared.
             if (currentNotification.GetType() != typeof(AudioAlarmStartedNotification))
                 return;
 

@@ -136,8 +136,8 @@ namespace Monitoring2
         /// <summary>Gets why capture last failed.</summary>
         public Cameras.FrameGrabber.CaptureFailureReason CaptureFailureReason { get; private set; }
 
-        /// <inheritdoc/>
-        public Cameras.AudioPlayerState AudioPlayerState => Camera.AudioPlayerState;
+        /// <summary>Gets the state of the camera's audio, which plays while its audio alarm sounds.</summary>
+        public Cameras.AudioPlayerState AudioPlayerState => IsAudioAlarmRunning ? Cameras.AudioPlayerState.PlayingAudio : Camera.AudioPlayerState;
 
         /// <inheritdoc/>
         public bool AudioPlaybackEnabled => Camera.AudioPlaybackEnabled;

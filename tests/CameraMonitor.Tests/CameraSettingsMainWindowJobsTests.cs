@@ -191,6 +191,24 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void UploadSummaryIsLoggedWhenTheNextFileOfTheBatchFails()
+        {
+            int ftpPort = FreePort();
+            servers.Add(Start("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {ftpPort} -w -d {Directory.CreateDirectory(Path.Combine(folder, "ftp")).FullName} -u tester -P secret", ftpPort));
+            var profile = AddProfile("Batch", ftpPort);
+            Assert.True(MainWindowFixture.Wait(() => app.Get<Dictionary<string, System.Timers.Timer>>("debounceTimers").ContainsKey(profile.Guid)));
+            app.Get<Dictionary<string, System.Timers.Timer>>("debounceTimers")[profile.Guid].Interval = 1000;
+            string photo = Path.Combine(folder, "photo.jpg");
+            File.WriteAllText(photo, "jpeg");
+
+            UploadServiceLocator.GetUploadQueue().QueueFile(profile.Guid, new LogLinkEntry { SourceFilePath = photo });
+            UploadServiceLocator.GetUploadQueue().QueueFile(profile.Guid, new LogLinkEntry { SourceFilePath = Path.Combine(folder, "missing.jpg") });
+            UploadServiceLocator.GetUploadManager().StartUploads(profile.Guid);
+
+            Assert.True(MainWindowFixture.Wait(() => Entries().Any(e => e.Description.Contains(profile.ProfileName)), 10), "no upload summary");
+        }
+
+        [Fact]
         public void ProfilesDialogAddsTestsEditsAndRemovesProfiles()
         {
             int ftpPort = FreePort();

@@ -75,6 +75,37 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void DeletionSettingsChangedWhileTheDeletionServiceIsStoppedReachItsNextPass()
+        {
+            var service = BackgroundServices.AutoFileDeletionServicesProxy.Instance;
+            var settings = SettingsProvider.GetInstance().GetSettings();
+            var media = settings.GeneralSettings.MediaFileSettings;
+            string folderBefore = media.RecordingFolderPath;
+            var modeBefore = media.DeletionMode;
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "aged-" + Guid.NewGuid().ToString("N"))).FullName;
+            string old = Path.Combine(folder, "old.mjpeg");
+            File.WriteAllText(old, "x");
+            File.SetLastWriteTimeUtc(old, DateTime.UtcNow.AddDays(-10));
+            app.Ui(service.StopService);
+            try
+            {
+                media.RecordingFolderPath = folder;
+                media.DeletionMode = ApplicationSettings.MediaFileDeletionMode.FileAge;
+                media.MaxFileAgeInDaysThreshold = 2;
+                app.Ui(() => SettingsProvider.GetInstance().PersistApplicationSettings(settings));
+                app.Ui(service.StartService);
+                Assert.True(MainWindowFixture.Wait(() => !File.Exists(old)), "the new deletion settings were dropped");
+            }
+            finally
+            {
+                media.RecordingFolderPath = folderBefore;
+                media.DeletionMode = modeBefore;
+                app.Ui(() => SettingsProvider.GetInstance().PersistApplicationSettings(settings));
+                app.Ui(service.StartService);
+            }
+        }
+
+        [Fact]
         public void BackupNamedOnTheCommandLineOpensTheBackupDialogWithThatFile()
         {
             string file = Path.Combine(Path.GetTempPath(), "cmdline-" + Guid.NewGuid().ToString("N") + ".bak");

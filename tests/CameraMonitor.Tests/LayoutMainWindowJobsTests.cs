@@ -152,6 +152,41 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void ClosingTheAudioAlarmWindowStopsTheCamerasAlarm()
+        {
+            app.EnsureCameras(1);
+            var camera = (Monitoring2.CameraMonitorBase)app.AllCameras().First();
+            string sound = camera.Settings.AudioAlarmSettings.AudioFilePath;
+            camera.Settings.AudioAlarmSettings.AudioFilePath = Path.GetTempFileName();
+            using (var writer = new BinaryWriter(File.Create(camera.Settings.AudioAlarmSettings.AudioFilePath)))
+            {
+                // A minute of sound at 1000 bytes a second.
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEfmt "));
+                writer.Write(16);
+                writer.Write(new byte[8]);
+                writer.Write(1000);
+                writer.Write(new byte[4]);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+                writer.Write(60000);
+            }
+
+            AppNotificationManager.NotificationManager.OnNotificationClosed(); // one left shown by other tests
+            try
+            {
+                app.Ui(() => typeof(Monitoring2.CameraMonitorBase).GetMethod("StartAudioAlarm", Any).Invoke(camera, null));
+                Assert.True(MainWindowFixture.Wait(() => app.Get<Form>("alarmForm")?.Visible == true), "no alarm window");
+                app.Ui(() => app.Get<Form>("alarmForm").Close());
+                Assert.True(MainWindowFixture.Wait(() => !camera.IsAudioAlarmRunning), "the alarm still sounds");
+            }
+            finally
+            {
+                app.Ui(camera.StopAudioAlarmAction);
+                File.Delete(camera.Settings.AudioAlarmSettings.AudioFilePath);
+                camera.Settings.AudioAlarmSettings.AudioFilePath = sound;
+            }
+        }
+
+        [Fact]
         public void HelpMenuPagesGoToTheBrowserOrAreShownToOpenByHand()
         {
             var opened = new List<string>();

@@ -50,7 +50,7 @@ namespace CameraMonitor.Tests
             app.Call("OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
             Assert.NotEqual(page, app.Ui(() => panel.CurrentPageNumber));
             Assert.True(app.Ui(() => panel.CurrentPageNumber) > 0, "page " + page);
-            app.Call("OnPreviewKeyDown", app.Form, new KeyEventArgs(Keys.PageDown));
+            app.Call("OnPreviewKeyDown", app.Form, new KeyEventArgs(Keys.PageUp));
             Assert.Equal(page, app.Ui(() => panel.CurrentPageNumber));
 
             app.Ui(() => Item<ToolStripMenuItem>("cycleCamerasMenuItem").PerformClick());
@@ -145,10 +145,12 @@ namespace CameraMonitor.Tests
                 Assert.True((bool)app.Call("Authenticate"));
                 Assert.False(AuthenticationManager.LockPanel.IsAppLocked);
                 Assert.Null(app.Get<Control>("lockPanel"));
+                Assert.True(ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.IsAppLockEnabled, "unlocking turned the lock off");
             }
             finally
             {
                 app.Answer = null;
+                ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.IsAppLockEnabled = false;
             }
         }
 
