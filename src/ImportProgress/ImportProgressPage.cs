@@ -175,6 +175,13 @@ namespace ImportProgress
 			// Handlers are detached so the page holds no references to the finished worker.
 			worker.RunWorkerCompleted -= Worker_RunWorkerCompleted;
 			worker.ProgressChanged -= Worker_ProgressChanged;
+			// A failure in the background work is shown in the status label and ends the page, so
+			// the wizard can be finished.
+			if (e.Error != null)
+			{
+				statusLabel.Text = e.Error.Message;
+				RaisePageStatusChangedEvent(PageStatus.Completed);
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -172,6 +172,28 @@ namespace CameraMonitor.Tests
         }
 
         [Fact]
+        public void AnImportThatFailsInTheBackgroundSaysWhyAndCanBeFinished()
+        {
+            var page = (DSUtilities.Templates.Wizard.Page)Program.GetType("ImportProgress.ImportProgressPage", true).GetConstructors()[0].Invoke(new object[] { null });
+            ((UyAdrG0U9IEDdrY7hYa.HlpyR80JSfvA4KF5BZe)page.GetPageData()).FileLocation = SettingsProvider.GetInstance().GetSettings().ApplicationState.ImportExportFolderLocation;
+            // The database cannot be opened, so storing the import folder fails in the background work.
+            ApplicationDatabaseManager.DatabaseFilePath = folder;
+            using (var wizard = new DSUtilities.Templates.Wizard.Wizard(page))
+            {
+                wizard.Show();
+                var buttons = wizard.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>();
+                bool finishable = WaitFor(() =>
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    return buttons.Any(button => button.Text == "Finish" && button.Enabled);
+                });
+                ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
+                Assert.True(finishable, "the failed import cannot be finished");
+                Assert.NotEmpty(Find<Label>(page, "statusLabel").Text);
+            }
+        }
+
+        [Fact]
         public void TheSettingsListsOfferEachHandledDeletionModeAndMonitoringTypeOnce()
         {
             var media = SettingsProvider.GetInstance().GetSettings().GeneralSettings.MediaFileSettings;
