@@ -423,9 +423,9 @@ namespace CameraActionDialogs
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void UpdateAddButtons()
         {
-            // matchCount accumulates over the entries checked so far. The method returns at the
-            // first entry where the running total differs from the number of available items, and
-            // the add buttons are disabled only while the two stay equal.
+            // matchCount accumulates over the entries checked so far. Once it reaches the number of
+            // available items, every action of the selected camera is already added and the add
+            // buttons are disabled.
             int matchCount = 0;
             CameraActionForm.CopyItemMatcher matcher;
             foreach (System.Windows.Forms.ListViewItem selectedItem in this.selectedActionsListView.Items)
@@ -434,11 +434,10 @@ namespace CameraActionDialogs
                 matcher.Owner = this;
                 matcher.copyListItem = selectedItem;
                 matchCount += this.availableActionsListView.Items.Cast<System.Windows.Forms.ListViewItem>().Count(matcher.MatchesAvailable);
-                if (matchCount != this.availableActionsListView.Items.Count)
+                if (matchCount == this.availableActionsListView.Items.Count)
                 {
-                    return;
+                    this.addButton.Enabled = this.addAllButton.Enabled = false;
                 }
-                this.addButton.Enabled = this.addAllButton.Enabled = false;
             }
         }
 
@@ -466,6 +465,7 @@ namespace CameraActionDialogs
                 }
                 if (matchIndex > -1)
                 {
+                    this.availableActionsListView.ItemSelectionChanged -= new System.Windows.Forms.ListViewItemSelectionChangedEventHandler(this.OnAvailableActionSelectionChanged);
                     this.availableActionsListView.ItemSelectionChanged += new System.Windows.Forms.ListViewItemSelectionChangedEventHandler(this.OnAvailableActionSelectionChanged);
                 }
             }
