@@ -367,11 +367,12 @@ namespace EventLogViewer
 
         private string TruncateRecentEventText(int textWidth)
         {
-            // Keeps a share of the characters equal to the share of pixels that fit. For example,
-            // a 300 px header with a 120-character text measuring 600 px keeps 300 * 120 / 600 =
-            // 60 characters. Multiplying before dividing keeps the integer result from collapsing
-            // to zero.
-            int length = m_HeaderPanel.Width * m_RecentEventText.Length / textWidth;
+            // Keeps a share of the characters equal to the share of pixels that fit beside the
+            // expand/collapse button. For example, 300 px left beside the button with a
+            // 120-character text measuring 600 px keeps 300 * 120 / 600 = 60 characters.
+            // Multiplying before dividing keeps the integer result from collapsing to zero; a header
+            // no wider than the button keeps none.
+            int length = Math.Max(0, m_HeaderPanel.Width - m_ButtonExpandCollapse.Width) * m_RecentEventText.Length / textWidth;
             // Clamps the count so Substring never reads past the end of the text.
             int visibleLength = length > m_RecentEventText.Length ? m_RecentEventText.Length : length;
             string visibleText = m_RecentEventText.Substring(0, visibleLength);
@@ -972,7 +973,7 @@ namespace EventLogViewer
                         return string.Empty;
                     }
 
-                    return string.Format(CultureInfo.CurrentUICulture, fileValidator.GetDefaultFileName(cameraName + Strings.DateTimeSeparator));
+                    return string.Format(CultureInfo.CurrentUICulture, "{0}", fileValidator.GetDefaultFileName(cameraName + Strings.DateTimeSeparator));
                 }
             }
 
