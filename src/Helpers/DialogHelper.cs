@@ -679,6 +679,7 @@ namespace Helpers
             }
             catch (SocketException)
             {
+                socket.Close();
                 return false;
             }
         }
@@ -1535,7 +1536,10 @@ namespace Helpers
 
         public static void ShowEnableDeviceDialog()
         {
-            new EnableDeviceMessageBox(DeviceType.Camera).ShowDialog();
+            using (var messageBox = new EnableDeviceMessageBox(DeviceType.Camera))
+            {
+                messageBox.ShowDialog();
+            }
         }
 
         public static void ShowEnableAudioServiceMessage()
@@ -1545,7 +1549,10 @@ namespace Helpers
 
         public static void ShowEnableOtherDeviceDialog()
         {
-            new EnableDeviceMessageBox(DeviceType.Microphone).ShowDialog();
+            using (var messageBox = new EnableDeviceMessageBox(DeviceType.Microphone))
+            {
+                messageBox.ShowDialog();
+            }
         }
 
         public static void ShowSchedulerDialog(IWin32Window owner)
