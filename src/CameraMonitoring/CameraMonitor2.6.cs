@@ -397,7 +397,8 @@ namespace CameraMonitoring
         }
         private static void AcceptCertificate(object sender, FtpTransferCore.FtpComponentContract.EventArgs.ValidatingCertificateEventArgs e)
         {
-            e.IsAccepted = true;
+            // IsAccepted arrives as whether the certificate passed the system's checks, and is kept,
+            // so only a certificate the system trusts is accepted.
         }
 
         private static void AcceptSshFingerprint(object sender, FtpTransferCore.FtpComponentContract.EventArgs.SshFingerprintEventArgs e)
