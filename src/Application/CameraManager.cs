@@ -230,8 +230,8 @@ namespace Application
 
         public static bool NameExists(string displayName)
         {
-            // ToList forces the Index ordering to run at once, so the comparison works on a
-            // snapshot rather than a live view of _cameras.
+            // Cameras is a snapshot taken under the lock, so the comparison does not see the
+            // list change while it runs.
             return Cameras.ToList().Any(camera => String.Compare(camera.Settings.DisplayName, displayName, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
@@ -514,9 +514,13 @@ namespace Application
         {
             CameraAction cameraAction = CameraAction.None;
 
-            // A copy is taken, but without the lock, so a camera added or removed meanwhile can
-            // still disturb the copy.
-            ICamera[] cameras = _cameras.ToArray();
+            // The copy is taken under the lock, so a camera added or removed meanwhile cannot
+            // disturb it.
+            ICamera[] cameras;
+            lock (_cameraMgrSyncRoot)
+            {
+                cameras = _cameras.ToArray();
+            }
 
             foreach (var camera in cameras)
             {
@@ -569,12 +573,12 @@ namespace Application
         {
             get
             {
-                IOrderedEnumerable<ICamera> allCameras = null;
+                List<ICamera> allCameras = null;
                 lock (_cameraMgrSyncRoot)
                 {
-                    // The ordering is lazy, so the lock covers only building the query; _cameras
-                    // is read later, outside the lock, each time the result is enumerated.
-                    allCameras = _cameras.OrderBy(camera => ((CameraSettingsDecor)camera.Settings).Index);
+                    // The ordered copy is made inside the lock, so callers enumerate a snapshot
+                    // that a camera added or removed meanwhile cannot disturb.
+                    allCameras = _cameras.OrderBy(camera => ((CameraSettingsDecor)camera.Settings).Index).ToList();
                 }
 
                 return allCameras;
