@@ -147,10 +147,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         }
                         else
                         {
-                            // Unlike the other branches, this one uses the three-argument format
-                            // and adds the motion-detected text even though this is a scheduled
-                            // start.
-                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2220), Camera.Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio), LogEntryType.Information)));
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio), LogEntryType.Information)));
                         }
                         break;
                     case Cameras.RecordingStartReason.Manual:
@@ -222,10 +219,22 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                 switch (e.Reason)
                 {
                     case Cameras.RecordingStartReason.VideoParametersChanged:
-                        // This path always logs "started without audio" and runs the audio check,
-                        // without first testing whether audio capture actually started.
-                        WarnIfNoAudioDevices();
-                        incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio);
+                        // A null settings object (for example an IP camera) or an empty audio
+                        // device name counts as video-only; otherwise the entry says whether audio
+                        // capture started, and the audio check runs only when it did not.
+                        if (usbCameraCaptureSettings == null || string.IsNullOrEmpty(usbCameraCaptureSettings.AudioDeviceSettings.Name))
+                        {
+                            incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStarted);
+                        }
+                        else if (AudioCaptureStatus != CaptureState.Started)
+                        {
+                            WarnIfNoAudioDevices();
+                            incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio);
+                        }
+                        else
+                        {
+                            incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio);
+                        }
                         WriteEventLogEventArgs e2 = new WriteEventLogEventArgs(CreateCameraLogEntry(incompleteInitialization, LogEntryType.Information));
                         RaiseWriteLogEntryEvent(e2);
                         break;
