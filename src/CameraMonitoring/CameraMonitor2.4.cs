@@ -104,9 +104,9 @@ namespace CameraMonitoring
             // if user is going to disable camera
             else if (!wasCameraDisabled && cameraDisabled)
             {
-                // When disabling, the check runs against the current settings rather than the
-                // incoming ones.
-                this.StartCaptureIfAllowed(((ICameraProperties)Camera).Settings);
+                // The incoming settings are disabled, so capture is not started and a running
+                // camera's activity is stopped.
+                this.StartCaptureIfAllowed(e);
             }
             else
             {
@@ -268,9 +268,9 @@ namespace CameraMonitoring
             // off; the flag is updated at the end so later calls do nothing.
             if (!this.isFeatureEnabled && LicenseService.Instance2().LicenseValid())
             {
-                // Monitoring is stopped and not restarted, while recording is stopped and
-                // restarted; both use the application-registered reason. The two are checked as
-                // alternatives, as in GetPendingActionsMessage.
+                // Monitoring is only stopped here, and its stop handler starts it again for the
+                // application-registered reason; recording is stopped and restarted here. The two
+                // are checked as alternatives, as in GetPendingActionsMessage.
                 if (((ICameraProperties)Camera).MonitoringStatus == MonitoringState.Watching)
                 {
                     this.SetStopAction(ActionStopType.ApplicationRegistered);
