@@ -254,8 +254,7 @@ namespace CameraMonitoring
                         break;
                     case CaptureFailureReason.UsbCameraConnectionFailed:
                         {
-                            // This message uses a different format string from the other cases.
-                            string message = string.Format(CultureInfo.CurrentUICulture, StringResource.Strings.ItemsSelectedForWriting, Camera.Settings.DisplayName,
+                            string message = string.Format(CultureInfo.CurrentUICulture, StringResource.Strings.FormatColonAnd, Camera.Settings.DisplayName,
                                 StringResource.Strings.UsbCameraConnectionFailedLogMessage);
                             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(message, LogEntryType.Information)));
                         }
