@@ -69,7 +69,7 @@ namespace FBuKaHxQhQs3vFEl26J
         private readonly object _interruptedLocker;
         private EventHandler<EventArgs> _interrupted;
 
-        private bool _isEnabled;
+        private bool _isEnabled = true;
 
         internal CameraSchedule GetSchedule()
         {
@@ -198,9 +198,9 @@ namespace FBuKaHxQhQs3vFEl26J
             // The timer starts before the cameras are gathered, so every early exit below has to
             // stop it again or a later Elapsed would fire on a dead run.
             StartCameraScheduleTimer();
-            // IsEnabled being true blocks the run and reports NotStarted; the timer started just
-            // above is torn down again before returning.
-            if (IsEnabled())
+            // A runner that is not enabled reports NotStarted; the timer started just above is torn
+            // down again before returning.
+            if (!IsEnabled())
             {
                 FailCameraSchedule(ScheduleStatus.NotStarted);
                 StopCameraScheduleTimer();
@@ -499,7 +499,9 @@ namespace FBuKaHxQhQs3vFEl26J
                         else
                         {
                             // Broadcasting waits for the network; NetworkAvailabilityChanged
-                            // starts it later if enough time is left.
+                            // starts it later if enough time is left. It is subscribed once,
+                            // however many cameras wait, as it starts every waiting broadcast.
+                            NetworkChange.NetworkAvailabilityChanged -= NetworkAvailabilityChanged;
                             NetworkChange.NetworkAvailabilityChanged += NetworkAvailabilityChanged;
                         }
                         break;
@@ -934,9 +936,10 @@ namespace FBuKaHxQhQs3vFEl26J
         private void CameraRemoved(object sender, CameraEventArgs e)
         {
             int cameraId = GetCameraId(e.Camera);
-            // Counts removed cameras that belonged to this schedule, even ones skipped this run;
+            // Counts removed cameras that belonged to this schedule, even ones skipped this run,
+            // and cameras of this run whose Id the camera manager already took off the schedule;
             // the timer's end handler then reports CamerasRemoved.
-            if (GetSchedule().CameraIds.Contains(cameraId))
+            if (GetSchedule().CameraIds.Contains(cameraId) || ContainsCamera(cameraId))
             {
                 _changedCameraRef++;
             }
@@ -1039,9 +1042,9 @@ namespace FBuKaHxQhQs3vFEl26J
 
         private void TriggerTimeElapsed(object sender, ElapsedEventArgs e)
         {
-            // An empty active list means the run already ended through stop events or camera
-            // removal, so the timer has nothing to report.
-            if (_activeCameraAndCameraActionList.Count == 0) return;
+            // A run that already ended through stop events has nothing to report; one whose
+            // cameras were all removed is still in progress and is reported below.
+            if (GetSchedule().LastRunStatus != CameraScheduleLastRunStatus.InProgress) return;
 
             SetThreadCulture();
             // Handlers are removed before the actions are stopped, so the stop events raised by
