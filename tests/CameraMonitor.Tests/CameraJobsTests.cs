@@ -384,6 +384,33 @@ namespace CameraMonitor.Tests
             Assert.True(WaitFor(() => monitor.RecordingStatus == RecordingState.Recording), "recording did not start");
         }
 
+        [Fact]
+        public void AScheduleRunWhoseCamerasAreRemovedEndsReportingTheRemoval()
+        {
+            ScheduleServices.ScheduleService.GetInstance().Dispose();
+            var log = new List<string>();
+            ScheduleServices.ScheduleService.GetInstance().AddCameraScheduleElapsed((sender, e) => { lock (log) log.Add(e.LogEntry.Description); });
+            var (manager, instance, disabled) = AddManagedCamera("Kennel");
+            var (_, _, removed) = AddManagedCamera("Coop");
+            ((CameraSettingsDecor)disabled.Settings).Disabled = true;
+            int disabledId = ((CameraSettingsDecor)disabled.Settings).Id, removedId = ((CameraSettingsDecor)removed.Settings).Id;
+            var schedule = new Scheduler.Schedule { Name = "Coop", CameraIds = { disabledId, removedId }, CameraActions = ScheduleEx.CameraActions.Broadcast, Triggers = { new ScheduleEx.ScheduleTrigger { StartDateTime = DateTime.Now, Duration = TimeSpan.FromSeconds(2) } } };
+            ScheduleServices.ScheduleService.GetInstance().AddSchedule(schedule);
+            MethodInfo remove = manager.GetMethod("RemoveCamera", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                ScheduleServices.ScheduleService.GetInstance().GetSchedules().Single(entry => entry.GetSchedule() == schedule).RunScheduledActions();
+                remove.Invoke(instance, new object[] { removedId, true });
+                Assert.True(WaitFor(() => { lock (log) return log.Contains("Coop: CamerasRemoved"); }), "the removal was not reported: " + string.Join(" | ", log));
+                Assert.Equal(ScheduleEx.CameraScheduleLastRunStatus.Interrupted, schedule.LastRunStatus);
+            }
+            finally
+            {
+                remove.Invoke(instance, new object[] { disabledId, true });
+                ScheduleServices.ScheduleService.GetInstance().Dispose();
+            }
+        }
+
         /// <summary>Adds a camera as the camera manager does, stored through the test database; returns the manager's type, the manager and the camera.</summary>
         private (Type, object, ICamera) AddManagedCamera(string name)
         {

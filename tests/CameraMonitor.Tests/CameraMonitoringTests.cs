@@ -182,6 +182,26 @@ namespace CameraMonitor.Tests
             Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.Broadcasting));
         }
 
+        [Fact]
+        public void DisablingAnIdleCameraDoesNotStartItsCapture()
+        {
+            var settings = CreateSettings("Barn");
+            monitor = Create(settings);
+            var disabled = (CameraSettingsDecor)settings.Clone();
+            disabled.Disabled = true;
+            monitor.ApplySettings(disabled);
+            Thread.Sleep(1000);
+            Assert.Equal(CaptureState.None, monitor.CaptureStatus);
+        }
+
+        [Fact]
+        public void ARecordingRestartedForNewVideoParametersOnAnIpCameraIsLoggedWithoutAnAudioWarning()
+        {
+            monitor = Create(CreateSettings("Lane"));
+            Invoke("RaiseRecordingStartedEvent", new RecordingStartedEventArgs(RecordingStartReason.VideoParametersChanged));
+            Assert.Equal(LogEntryType.Information, Assert.Single(Logged()).EntryType);
+        }
+
         private T Field<T>(string name) => (T)monitor.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monitor);
 
         private void Invoke(string method, params object[] arguments) =>

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BackgroundServices;
 using CommandLineParser;
 using DatabaseManagerSQLite;
 using DSUtilities.IO;
 using Scheduler;
 using ScheduleEx;
+using ScheduleServices;
 using SecurityMonitorPro.StringResource;
 using Xunit;
 
@@ -80,6 +82,32 @@ namespace CameraMonitor.Tests
 
             persister.Delete(first);
             Assert.Equal("B", persister.GetAllSchedules().Single().Name);
+        }
+
+        [Fact]
+        public void AnEnabledScheduleRunsAtItsTime()
+        {
+            string previous = Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath;
+            Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = Path.Combine(folder, "app.db");
+            ScheduleService.GetInstance().Dispose();
+            try
+            {
+                var log = new List<string>();
+                ScheduleService.GetInstance().AddCameraScheduleElapsed((sender, e) => log.Add(e.LogEntry.Description));
+                ScheduleService.GetInstance().AddSchedule(new Schedule { Name = "Noon", CameraIds = { 9999 }, CameraActions = CameraActions.Broadcast, Triggers = { new ScheduleTrigger { StartDateTime = DateTime.Now, Duration = TimeSpan.FromMinutes(1) } } });
+                ScheduleEntry entry = ScheduleService.GetInstance().GetSchedules().Single();
+                object runner = typeof(ScheduleEntry).GetProperty("Runner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(entry);
+                runner.GetType().GetMethod("SetEnabled", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(runner, new object[] { true });
+
+                entry.RunScheduledActions();
+                // The run starts; as no camera of the schedule exists, it ends there.
+                Assert.Equal(new[] { "Noon: NoValidAction" }, log);
+            }
+            finally
+            {
+                ScheduleService.GetInstance().Dispose();
+                Settings.DBPersisters.ApplicationDatabaseManager.DatabaseFilePath = previous;
+            }
         }
 
         [Theory]
