@@ -273,7 +273,11 @@ namespace CameraMonitoring
 
             if (ftpUploadReset && string.Compare(lastNotificationText, ftpProfileId, StringComparison.OrdinalIgnoreCase) == 0)
             {
-                pendingLinkEntries.Add(fileSpecs);
+                lock (pendingLinkEntries)
+                {
+                    pendingLinkEntries.Add(fileSpecs);
+                }
+
                 if (isFtpUploading)
                 {
                     return;
@@ -281,8 +285,8 @@ namespace CameraMonitoring
 
                 var thread = new Thread(RunUploadWorker);
                 thread.CurrentCulture = thread.CurrentUICulture = LanguageManager.Instance.GetCurrentCultureInfo();
-                thread.Start();
                 isFtpUploading = true;
+                thread.Start();
                 return;
             }
 
@@ -315,7 +319,7 @@ namespace CameraMonitoring
 
                 case RenamePhotoFileOptions.AppendTimeStamp:
                     return string.Format("{0}_{1}.jpg", Settings.FtpUploadSettings.FileName,
-                        DateTime.Now.ToString("_yyyy_MM_dd_hh_mm_ss_ff"));
+                        DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_ff"));
 
                 case RenamePhotoFileOptions.AppendSequenceNumber:
                     if (retryCount > Settings.FtpUploadSettings.MaxSequenceNumber)
@@ -373,8 +377,11 @@ namespace CameraMonitoring
             isFtpUploading = false;
 
             var pendingFilesList = new List<LogLinkEntry>();
-            pendingFilesList.AddRange(pendingLinkEntries);
-            pendingLinkEntries.Clear();
+            lock (pendingLinkEntries)
+            {
+                pendingFilesList.AddRange(pendingLinkEntries);
+                pendingLinkEntries.Clear();
+            }
 
             //Queue all pending files queued for the session
             foreach (var fileSpecifications in pendingFilesList)
