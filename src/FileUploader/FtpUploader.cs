@@ -175,7 +175,6 @@ namespace FileUploader
             IFtpClient newClient = FtpClientFactory.Instance.CreateClient(ComponentFactory.Instance, FtpSettingsConverter.GetConnectionSettings(profile));
             Exception error = null;
             var connectionSignal = new ManualResetEventSlim();
-            newClient.ValidatingCertificate += (sender, e) => e.IsAccepted = true;
             var sftpClient = newClient as SftpClient;
             if (sftpClient != null)
                 sftpClient.ValidateFingerprint += (sender, e) => e.Accept = true;
