@@ -211,16 +211,7 @@ namespace CameraMonitor.Tests
             var settings = CreateSettings("Yard");
             settings.MonitoringSettings.EnableAudioAlarm = true;
             settings.AudioAlarmSettings.AudioFilePath = Path.Combine(folder, "alarm.wav");
-            using (var writer = new BinaryWriter(File.Create(settings.AudioAlarmSettings.AudioFilePath)))
-            {
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEfmt "));
-                writer.Write(16);
-                writer.Write(new byte[8]);
-                writer.Write(1000);
-                writer.Write(new byte[4]);
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
-                writer.Write(60000);
-            }
+            LocalServers.WriteMinuteOfSound(settings.AudioAlarmSettings.AudioFilePath);
 
             AppNotificationManager.Notification shown = null;
             EventHandler<AppNotificationManager.ShowNotificationRequestedEventArgs> onShow = (sender, e) => shown = e.Notification;

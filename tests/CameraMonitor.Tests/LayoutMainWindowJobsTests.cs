@@ -158,17 +158,7 @@ namespace CameraMonitor.Tests
             var camera = (Monitoring2.CameraMonitorBase)app.AllCameras().First();
             string sound = camera.Settings.AudioAlarmSettings.AudioFilePath;
             camera.Settings.AudioAlarmSettings.AudioFilePath = Path.GetTempFileName();
-            using (var writer = new BinaryWriter(File.Create(camera.Settings.AudioAlarmSettings.AudioFilePath)))
-            {
-                // A minute of sound at 1000 bytes a second.
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEfmt "));
-                writer.Write(16);
-                writer.Write(new byte[8]);
-                writer.Write(1000);
-                writer.Write(new byte[4]);
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
-                writer.Write(60000);
-            }
+            LocalServers.WriteMinuteOfSound(camera.Settings.AudioAlarmSettings.AudioFilePath);
 
             AppNotificationManager.NotificationManager.OnNotificationClosed(); // one left shown by other tests
             try

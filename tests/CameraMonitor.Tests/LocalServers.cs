@@ -10,7 +10,7 @@ namespace CameraMonitor.Tests
     using System.Threading;
 
     /// <summary>
-    /// The loopback servers the tests start (HTTP camera, FTP, SMTP sink) and the free ports they take.
+    /// The loopback servers the tests start (HTTP camera, FTP, SMTP sink), the free ports they take, and the alarm sound they play.
     /// </summary>
     internal static class LocalServers
     {
@@ -50,6 +50,21 @@ namespace CameraMonitor.Tests
             }
 
             File.Copy(Path.Combine(folder, "next.png"), Path.Combine(folder, "frame.png"), true);
+        }
+
+        /// <summary>Writes a WAV file that plays for a minute (1000 bytes a second), as an alarm sound.</summary>
+        public static void WriteMinuteOfSound(string path)
+        {
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write(Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEfmt "));
+                writer.Write(16);
+                writer.Write(new byte[8]);
+                writer.Write(1000);
+                writer.Write(new byte[4]);
+                writer.Write(Encoding.ASCII.GetBytes("data"));
+                writer.Write(60000);
+            }
         }
 
         /// <summary>The first frame of the Motion-JPEG stream that a broadcast sends its viewer.</summary>
