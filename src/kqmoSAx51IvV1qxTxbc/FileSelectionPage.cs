@@ -4,7 +4,7 @@ namespace kqmoSAx51IvV1qxTxbc
     using System.Windows.Forms;
     using BrIThY0IN7rJhXbN5Rs;
     using DSUtilities.Templates.Wizard;
-    using Pm3sMA0A8e1R9t8iwbl;
+    using FileSelectionNavigation;
 
     /// <summary>
     /// The import wizard's first page: picks the file to import, which must exist.

@@ -7,7 +7,7 @@ using ImportProgress;
 using kr0hYI0sybR4M2xLKAu;
 using j5bTGG0b2YBXkREdtvN;
 
-namespace Pm3sMA0A8e1R9t8iwbl
+namespace FileSelectionNavigation
 {
 	internal sealed class FileSelectionPageNavigator : PageNavigator
 	{
