@@ -667,7 +667,7 @@ namespace CameraMonitor
                                                         LogEntryFactory.CreateLinkInfo(
                                                             SecurityMonitorPro.StringResource.Strings.EventLogDisabledManuallyMsg,
                                                             SecurityMonitorPro.StringResource.Strings.EnableEventLoggingLinkMsg,
-                                                            new Si0valeQhOHd2YsDAIP.SettingsLinkAction(), null)
+                                                            new EventLogCommands.SettingsLinkAction(), null)
                                                 }));
                 }
                 else

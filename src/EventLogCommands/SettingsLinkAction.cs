@@ -1,4 +1,4 @@
-namespace Si0valeQhOHd2YsDAIP
+namespace EventLogCommands
 {
     /// <summary>
     /// The "enable event logging" link: <see cref="EnableEventLog"/> under the name the main

@@ -1,4 +1,4 @@
-namespace Si0valeQhOHd2YsDAIP
+namespace EventLogCommands
 {
 	using System.Linq;
 	using AppEventLog;
