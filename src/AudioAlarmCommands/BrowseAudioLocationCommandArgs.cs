@@ -1,4 +1,4 @@
-namespace ulrdMtep2xAbPFNdFpK
+namespace AudioAlarmCommands
 {
     using System.Windows.Forms;
     using AppEventLog;
