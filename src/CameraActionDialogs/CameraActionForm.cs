@@ -591,7 +591,7 @@ namespace CameraActionDialogs
             this.SuspendLayout();
             this.descriptionLabel.AutoSize = true;
             this.descriptionLabel.Location = new System.Drawing.Point(9, 42);
-            this.descriptionLabel.Name = "LtjO0aUbVRC";
+            this.descriptionLabel.Name = "descriptionLabel";
             this.descriptionLabel.Size = new System.Drawing.Size(437, 26);
             this.descriptionLabel.TabIndex = 8;
             this.descriptionLabel.Text = "Add a custom setting to the recording tasks. The custom settings determines which event is launched when recording of motion detec" +
@@ -599,12 +599,12 @@ namespace CameraActionDialogs
             this.selectCameraLabel.AutoSize = true;
             this.selectCameraLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
             this.selectCameraLabel.Location = new System.Drawing.Point(8, 73);
-            this.selectCameraLabel.Name = "gdDO0pCkTR2";
+            this.selectCameraLabel.Name = "selectCameraLabel";
             this.selectCameraLabel.Size = new System.Drawing.Size(253, 15);
             this.selectCameraLabel.TabIndex = 9;
             this.selectCameraLabel.Text = "1. Select an available camera to add a custom setting to";
             this.cameraSeparator.Location = new System.Drawing.Point(261, 81);
-            this.cameraSeparator.Name = "OyxO0nZ3ZZU";
+            this.cameraSeparator.Name = "cameraSeparator";
             this.cameraSeparator.Size = new System.Drawing.Size(187, 3);
             this.cameraSeparator.TabIndex = 10;
             this.cameraSeparator.TabStop = false;
@@ -616,7 +616,7 @@ namespace CameraActionDialogs
             this.cameraListView.HideSelection = false;
             this.cameraListView.Location = new System.Drawing.Point(11, 104);
             this.cameraListView.MultiSelect = false;
-            this.cameraListView.Name = "eP9O0z7V9Mx";
+            this.cameraListView.Name = "cameraListView";
             this.cameraListView.ShowItemToolTips = true;
             this.cameraListView.Size = new System.Drawing.Size(437, 150);
             this.cameraListView.TabIndex = 0;
@@ -628,7 +628,7 @@ namespace CameraActionDialogs
             this.selectActionsLabel.AutoSize = true;
             this.selectActionsLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
             this.selectActionsLabel.Location = new System.Drawing.Point(8, 261);
-            this.selectActionsLabel.Name = "ka7O0IKySFx";
+            this.selectActionsLabel.Name = "selectActionsLabel";
             this.selectActionsLabel.Size = new System.Drawing.Size(241, 15);
             this.selectActionsLabel.TabIndex = 1;
             this.selectActionsLabel.Text = "2. Select actions to associate with this setting";
@@ -639,7 +639,7 @@ namespace CameraActionDialogs
             this.availableActionsListView.FullRowSelect = true;
             this.availableActionsListView.HideSelection = false;
             this.availableActionsListView.Location = new System.Drawing.Point(11, 292);
-            this.availableActionsListView.Name = "i72O0Mr8vrn";
+            this.availableActionsListView.Name = "availableActionsListView";
             this.availableActionsListView.ShowItemToolTips = true;
             this.availableActionsListView.Size = new System.Drawing.Size(114, 151);
             this.availableActionsListView.TabIndex = 1;
@@ -658,7 +658,7 @@ namespace CameraActionDialogs
             this.selectedActionsListView.HideSelection = false;
             this.selectedActionsListView.Location = new System.Drawing.Point(175, 292);
             this.selectedActionsListView.MultiSelect = false;
-            this.selectedActionsListView.Name = "QTcO0lm5Kj9";
+            this.selectedActionsListView.Name = "selectedActionsListView";
             this.selectedActionsListView.ShowItemToolTips = true;
             this.selectedActionsListView.Size = new System.Drawing.Size(273, 151);
             this.selectedActionsListView.TabIndex = 5;
@@ -670,13 +670,13 @@ namespace CameraActionDialogs
             this.eventColumnHeader.Text = "Event";
             this.eventColumnHeader.Width = 97;
             this.actionsSeparator.Location = new System.Drawing.Point(248, 269);
-            this.actionsSeparator.Name = "fwwO0gD0jAI";
+            this.actionsSeparator.Name = "actionsSeparator";
             this.actionsSeparator.Size = new System.Drawing.Size(200, 3);
             this.actionsSeparator.TabIndex = 11;
             this.actionsSeparator.TabStop = false;
             this.addButton.Enabled = false;
             this.addButton.Location = new System.Drawing.Point(135, 332);
-            this.addButton.Name = "fvbO0htigpL";
+            this.addButton.Name = "addButton";
             this.addButton.Size = new System.Drawing.Size(30, 23);
             this.addButton.TabIndex = 2;
             this.addButton.Text = "->";
@@ -684,7 +684,7 @@ namespace CameraActionDialogs
             this.addButton.Click += new System.EventHandler(this.OnAddButtonClick);
             this.addAllButton.Enabled = false;
             this.addAllButton.Location = new System.Drawing.Point(135, 362);
-            this.addAllButton.Name = "mHNO0swtXTm";
+            this.addAllButton.Name = "addAllButton";
             this.addAllButton.Size = new System.Drawing.Size(30, 23);
             this.addAllButton.TabIndex = 3;
             this.addAllButton.Text = "All";
@@ -692,7 +692,7 @@ namespace CameraActionDialogs
             this.addAllButton.Click += new System.EventHandler(this.OnAddAllButtonClick);
             this.removeButton.Enabled = false;
             this.removeButton.Location = new System.Drawing.Point(135, 392);
-            this.removeButton.Name = "ABNO0dv6JBk";
+            this.removeButton.Name = "removeButton";
             this.removeButton.Size = new System.Drawing.Size(30, 23);
             this.removeButton.TabIndex = 4;
             this.removeButton.Text = "<-";
@@ -702,12 +702,12 @@ namespace CameraActionDialogs
             this.commandPanel.Controls.Add(this.saveButton);
             this.commandPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.commandPanel.Location = new System.Drawing.Point(0, 459);
-            this.commandPanel.Name = "LrPO0Jmv13d";
+            this.commandPanel.Name = "commandPanel";
             this.commandPanel.Size = new System.Drawing.Size(459, 45);
             this.commandPanel.TabIndex = 12;
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.cancelButton.Location = new System.Drawing.Point(373, 11);
-            this.cancelButton.Name = "Zcq";
+            this.cancelButton.Name = "cancelButton";
             this.cancelButton.Size = new System.Drawing.Size(75, 23);
             this.cancelButton.TabIndex = 9;
             this.cancelButton.Text = "Cancel";
@@ -715,7 +715,7 @@ namespace CameraActionDialogs
             this.saveButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.saveButton.Enabled = false;
             this.saveButton.Location = new System.Drawing.Point(291, 11);
-            this.saveButton.Name = "w3O";
+            this.saveButton.Name = "saveButton";
             this.saveButton.Size = new System.Drawing.Size(75, 23);
             this.saveButton.TabIndex = 8;
             this.saveButton.Text = "Save";
@@ -725,7 +725,7 @@ namespace CameraActionDialogs
             this.titleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
             this.titleLabel.ForeColor = System.Drawing.Color.FromArgb(0, 51, 153);
             this.titleLabel.Location = new System.Drawing.Point(8, 12);
-            this.titleLabel.Name = "vDo";
+            this.titleLabel.Name = "titleLabel";
             this.titleLabel.Size = new System.Drawing.Size(204, 15);
             this.titleLabel.TabIndex = 79;
             this.titleLabel.Text = "Add a custom setting to the task";
@@ -749,7 +749,7 @@ namespace CameraActionDialogs
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "OF5O0McfhXj";
+            this.Name = "CameraActionForm";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
