@@ -101,7 +101,7 @@ namespace CameraActionDialogs
             if (this.cameraListView.SelectedIndices.Count > 0)
             {
                 int existingIndex;
-                System.Windows.Forms.ListViewItem actionItem, newItem;
+                System.Windows.Forms.ListViewItem actionItem;
                 foreach (System.Windows.Forms.ListViewItem availableItem in this.availableActionsListView.Items)
                 {
                     CameraActionForm.ActionItemMatcher matcher = new CameraActionForm.ActionItemMatcher();
@@ -111,9 +111,8 @@ namespace CameraActionDialogs
                     {
                         existingIndex = selectedItem.Index;
                     }
-                    newItem = new System.Windows.Forms.ListViewItem(availableItem.Text);
-                    newItem.Tag = ((Cameras.Settings.Ex.CameraSettingsDecor)this.cameraListView.SelectedItems[0].Tag).Id;
-                    actionItem = newItem;
+                    actionItem = new System.Windows.Forms.ListViewItem(availableItem.Text);
+                    actionItem.Tag = ((Cameras.Settings.Ex.CameraSettingsDecor)this.cameraListView.SelectedItems[0].Tag).Id;
                     actionItem.SubItems.Add(this.cameraListView.Items[this.cameraListView.SelectedIndices[0]].Text);
                     // The item is marked before it is added, so OnAvailableActionSelectionChanged
                     // treats it as already added.
@@ -261,7 +260,7 @@ namespace CameraActionDialogs
             {
                 this.availableActionsListView.Items.Add(SecurityMonitorPro.StringResource.Strings.CameraActionLaunchProgram);
             }
-            if ((object)settings.EmailSettings.SmtpServerSettings != null)
+            if (settings.EmailSettings.SmtpServerSettings != null)
             {
                 this.availableActionsListView.Items.Add(SecurityMonitorPro.StringResource.Strings.CameraActionEmailSettings);
             }
@@ -271,7 +270,6 @@ namespace CameraActionDialogs
         private void AddSelectedAction()
         {
             int existingIndex, availableIndex;
-            System.Windows.Forms.ListViewItem newItem;
             // With an empty selected list the action is simply added at index 0. Otherwise an
             // existing entry with the same action text, from any camera, is replaced, so each
             // action text appears at most once.
@@ -291,8 +289,7 @@ namespace CameraActionDialogs
                 this.ReplaceAction(existingIndex);
                 return;
             }
-            newItem = this.CreateSelectedActionItem(out availableIndex);
-            this.selectedActionsListView.Items.Add(newItem);
+            this.selectedActionsListView.Items.Add(this.CreateSelectedActionItem(out availableIndex));
             this.MarkActionAdded(0, availableIndex);
             this.SelectNextAction(availableIndex);
         }
@@ -347,8 +344,7 @@ namespace CameraActionDialogs
         private void ReplaceAction(int index)
         {
             int actionIndex;
-            System.Windows.Forms.ListViewItem newItem = this.CreateSelectedActionItem(out actionIndex);
-            this.selectedActionsListView.Items[index] = newItem;
+            this.selectedActionsListView.Items[index] = this.CreateSelectedActionItem(out actionIndex);
             this.MarkActionAdded(index, actionIndex);
             this.SelectNextAction(actionIndex);
         }
@@ -836,7 +832,7 @@ namespace CameraActionDialogs
             {
                 // Cameras are compared by the Id on their settings, so two cameras with the same
                 // display name are still told apart.
-                return !(((Cameras.Settings.Ex.CameraSettingsDecor)(object)this.settings).Id == ((Cameras.Settings.Ex.CameraSettingsDecor)(object)pair.camera.Settings).Id);
+                return !(((Cameras.Settings.Ex.CameraSettingsDecor)this.settings).Id == ((Cameras.Settings.Ex.CameraSettingsDecor)pair.camera.Settings).Id);
             }
         }
 
