@@ -106,7 +106,7 @@ namespace CameraActionDialogs
                 {
                     CameraActionForm.ActionItemMatcher matcher = new CameraActionForm.ActionItemMatcher();
                     existingIndex = -1;
-                    matcher.items = availableItem;
+                    matcher.availableItem = availableItem;
                     foreach (System.Windows.Forms.ListViewItem selectedItem in this.selectedActionsListView.Items.Cast<System.Windows.Forms.ListViewItem>().Where(matcher.Matches))
                     {
                         existingIndex = selectedItem.Index;
@@ -201,7 +201,7 @@ namespace CameraActionDialogs
                     if ((int)selectedItem.Tag == ((Cameras.Settings.Ex.CameraSettingsDecor)cameraItem.Tag).Id)
                     {
                         CameraActionForm.ActionPairFactory factory = new CameraActionForm.ActionPairFactory();
-                        factory.values = selectedItem;
+                        factory.selectedItem = selectedItem;
                         // Each available action is paired with the entry's action text. Only pairs
                         // whose texts are equal go on to CopySetting, so an entry copies at most
                         // as many times as its text appears in the available list.
@@ -453,7 +453,7 @@ namespace CameraActionDialogs
                 CameraActionForm.ActionItemContext actionContext = new CameraActionForm.ActionItemContext();
                 actionContext.CameraContext = cameraContext;
                 matchIndex = -1;
-                actionContext.values = selectedItem;
+                actionContext.selectedItem = selectedItem;
                 foreach (System.Windows.Forms.ListViewItem availableItem in this.availableActionsListView.Items.Cast<System.Windows.Forms.ListViewItem>().Where(actionContext.Matches))
                 {
                     matchIndex = availableItem.Index;
@@ -789,7 +789,7 @@ namespace CameraActionDialogs
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static System.Windows.Forms.ListViewItem GetCameraItem(CameraListPair<Cameras.ICamera, System.Windows.Forms.ListViewItem> pair)
         {
-            return pair.cameraList;
+            return pair.cameraItem;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -802,24 +802,24 @@ namespace CameraActionDialogs
 
         private sealed class ActionItemMatcher
         {
-            public System.Windows.Forms.ListViewItem items;
+            public System.Windows.Forms.ListViewItem availableItem;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool Matches(System.Windows.Forms.ListViewItem copylistItem)
             {
                 // This matches on action text only and ignores the camera column.
-                return copylistItem.SubItems[0].Text.Equals(this.items.Text);
+                return copylistItem.SubItems[0].Text.Equals(this.availableItem.Text);
             }
         }
 
         private sealed class ActionPairFactory
         {
-            public System.Windows.Forms.ListViewItem values;
+            public System.Windows.Forms.ListViewItem selectedItem;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public ActionSelection<System.Windows.Forms.ListViewItem, string> CreatePair(System.Windows.Forms.ListViewItem availableSettingItem)
             {
-                return new ActionSelection<System.Windows.Forms.ListViewItem, string>(availableSettingItem, this.values.SubItems[0].Text);
+                return new ActionSelection<System.Windows.Forms.ListViewItem, string>(availableSettingItem, this.selectedItem.SubItems[0].Text);
             }
         }
 
@@ -858,14 +858,14 @@ namespace CameraActionDialogs
         private sealed class ActionItemContext
         {
             public CameraActionForm.CameraItemContext CameraContext;
-            public System.Windows.Forms.ListViewItem values;
+            public System.Windows.Forms.ListViewItem selectedItem;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool Matches(System.Windows.Forms.ListViewItem availableListValues)
             {
                 // This is the same test as CopyItemMatcher, but made against the camera item
                 // passed to MarkExistingActions rather than the current selection.
-                return this.values.SubItems[0].Text.Equals(availableListValues.SubItems[0].Text) && this.values.SubItems[1].Text.Equals(this.CameraContext.cameralistItem.Text);
+                return this.selectedItem.SubItems[0].Text.Equals(availableListValues.SubItems[0].Text) && this.selectedItem.SubItems[1].Text.Equals(this.CameraContext.cameralistItem.Text);
             }
         }
     }

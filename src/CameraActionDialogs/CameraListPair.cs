@@ -7,12 +7,12 @@ namespace CameraActionDialogs
     {
         public readonly TCamera camera;
 
-        public readonly TItem cameraList;
+        public readonly TItem cameraItem;
 
-        public CameraListPair(TCamera camera, TItem cameraList)
+        public CameraListPair(TCamera camera, TItem cameraItem)
         {
             this.camera = camera;
-            this.cameraList = cameraList;
+            this.cameraItem = cameraItem;
         }
     }
 }
