@@ -92,11 +92,9 @@ namespace ImportProgress
 		protected override void OnPageShown()
 		{
 			RaisePageStatusChangedEvent(PageStatus.Normal);
-			ImportProgressPage page = this;
-			BackgroundWorker backgroundWorker = new BackgroundWorker();
-			backgroundWorker.WorkerSupportsCancellation = true;
-			backgroundWorker.WorkerReportsProgress = true;
-			page.worker = backgroundWorker;
+			worker = new BackgroundWorker();
+			worker.WorkerSupportsCancellation = true;
+			worker.WorkerReportsProgress = true;
 			worker.DoWork += Worker_DoWork;
 			worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
 			worker.ProgressChanged += Worker_ProgressChanged;
@@ -191,7 +189,7 @@ namespace ImportProgress
 			// true here while the removal loop runs.
 			if (!e.Lb7LOjgghg())
 			{
-				AddEventLogEntry(((ICameraProperties)e.Camera).Settings.DisplayName, ((CameraSettingsDecor)((ICameraProperties)e.Camera).Settings).Id, isRemovingCameras);
+				AddEventLogEntry(e.Camera.Settings.DisplayName, ((CameraSettingsDecor)e.Camera.Settings).Id, isRemovingCameras);
 			}
 		}
 
@@ -200,7 +198,7 @@ namespace ImportProgress
 		{
 			isRemovingCameras = true;
 			List<ICamera> cameras = CameraManager.Cameras.ToList();
-			List<int> cameraIds = cameras.Select((ICamera c) => ((CameraSettingsDecor)((ICameraProperties)c).Settings).Id).ToList();
+			List<int> cameraIds = cameras.Select(c => ((CameraSettingsDecor)c.Settings).Id).ToList();
 			// Cameras are removed in reverse of their listed order. Both lists are reversed
 			// together so that each index still pairs a name with its id.
 			cameraIds.Reverse();
@@ -214,7 +212,7 @@ namespace ImportProgress
 					// An early return leaves isRemovingCameras set to true.
 					return;
 				}
-				worker.ReportProgress(progressStep, ((ICameraProperties)cameras[i]).Settings.DisplayName);
+				worker.ReportProgress(progressStep, cameras[i].Settings.DisplayName);
 				if (worker.CancellationPending)
 				{
 					return;
