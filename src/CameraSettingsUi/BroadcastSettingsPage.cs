@@ -470,7 +470,7 @@ namespace CameraSettingsUi
 
             // Otherwise this scans upward from 1030 through 65534 and returns the first port that
             // both binds and is unused by any other camera.
-            for (var i = 1030; i < 65535; i++)
+            for (var i = 1030; i < IPEndPoint.MaxPort; i++)
             {
                 localEndPoint = new IPEndPoint(IPAddress.Any, i);
 

@@ -639,7 +639,7 @@ namespace Helpers
                 return port;
             }
 
-            for (var i = 1030; i < 65535; i++)
+            for (var i = 1030; i < IPEndPoint.MaxPort; i++)
             {
                 ipEndPoint = new IPEndPoint(IPAddress.Any, i);
 
