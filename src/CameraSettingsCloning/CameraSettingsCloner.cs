@@ -11,9 +11,9 @@ namespace CameraSettingsCloning
 {
     internal class CameraSettingsCloner
     {
-        public List<ICameraSettings> CloneCameraSettings(IEnumerable<ICameraSettings> e)
+        public List<ICameraSettings> CloneCameraSettings(IEnumerable<ICameraSettings> settings)
         {
-            return e.Select(CloneSettings)
+            return settings.Select(CloneSettings)
                 .ToList();
         }
 
@@ -22,16 +22,16 @@ namespace CameraSettingsCloning
         /// keeps the factory defaults. The recording and photo file name prefixes are set to the
         /// source's display name.
         /// </summary>
-        private static ICameraSettings CloneSettings(ICameraSettings e)
+        private static ICameraSettings CloneSettings(ICameraSettings source)
         {
             var cameraSettings = CameraSettingsFactoryEx.Instance.CreateCameraSettings();
-            cameraSettings.DisplayName = e.DisplayName;
+            cameraSettings.DisplayName = source.DisplayName;
             // These are reference assignments, so the clone shares these settings objects with the
             // source.
-            cameraSettings.CaptureSettings = e.CaptureSettings;
-            cameraSettings.PreviewSettings = e.PreviewSettings;
-            cameraSettings.RecordingSettings.FileNamePrefix = e.DisplayName;
-            cameraSettings.PhotoSettings.FileNamePrefix = e.DisplayName;
+            cameraSettings.CaptureSettings = source.CaptureSettings;
+            cameraSettings.PreviewSettings = source.PreviewSettings;
+            cameraSettings.RecordingSettings.FileNamePrefix = source.DisplayName;
+            cameraSettings.PhotoSettings.FileNamePrefix = source.DisplayName;
             return cameraSettings;
         }
     }

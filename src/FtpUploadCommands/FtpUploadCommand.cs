@@ -49,29 +49,29 @@ namespace FtpUploadCommands
         /// Returns null when no camera has this id or when the camera has no FTP profile id set.
         /// The cast in AsFtpProfile throws if the stored profile is not an FTP profile.
         /// </summary>
-        private static IFtpUploadProfile GetFtpProfileForCamera(int e)
+        private static IFtpUploadProfile GetFtpProfileForCamera(int cameraId)
         {
             return Application.CameraManager.Cameras
-                .Where(r => ((Cameras.Settings.Ex.CameraSettingsDecor)r.Settings).Id == e)
+                .Where(r => ((Cameras.Settings.Ex.CameraSettingsDecor)r.Settings).Id == cameraId)
                 .Where(HasFtpProfile)
                 .Select(GetFtpProfile)
                 .Select(AsFtpProfile)
                 .FirstOrDefault();
         }
 
-        private static bool HasFtpProfile(Cameras.ICamera e)
+        private static bool HasFtpProfile(Cameras.ICamera camera)
         {
-            return !string.IsNullOrEmpty(e.Settings.FtpUploadSettings.FtpProfileId);
+            return !string.IsNullOrEmpty(camera.Settings.FtpUploadSettings.FtpProfileId);
         }
 
-        private static IUploadProfile GetFtpProfile(Cameras.ICamera e)
+        private static IUploadProfile GetFtpProfile(Cameras.ICamera camera)
         {
-            return SecurityMonitorPro.FtpProfileManager.Instance.GetProfile(e.Settings.FtpUploadSettings.FtpProfileId);
+            return SecurityMonitorPro.FtpProfileManager.Instance.GetProfile(camera.Settings.FtpUploadSettings.FtpProfileId);
         }
 
-        private static IFtpUploadProfile AsFtpProfile(IUploadProfile e)
+        private static IFtpUploadProfile AsFtpProfile(IUploadProfile profile)
         {
-            return (IFtpUploadProfile)e;
+            return (IFtpUploadProfile)profile;
         }
     }
 }

@@ -13,9 +13,9 @@ namespace ImportEvents
 
 		[SpecialName]
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void SetMessage(string e)
+		public void SetMessage(string value)
 		{
-			message = e;
+			message = value;
 		}
 
 		[SpecialName]

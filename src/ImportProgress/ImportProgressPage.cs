@@ -58,11 +58,11 @@ namespace ImportProgress
 
 		[SpecialName]
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void RequestCancel(bool e)
+		public void RequestCancel(bool cancel)
 		{
 			// Only a true value requests cancellation. False does nothing, because a started
 			// worker cannot be resumed.
-			if (e && worker != null)
+			if (cancel && worker != null)
 			{
 				worker.CancelAsync();
 			}

@@ -12,11 +12,11 @@ namespace App.CameraSettingsForms
     {
         private ICameraSettings cameraSettings;
         internal ICameraSettings GetCameraSettings() => this.cameraSettings;
-        internal void SetCameraSettings(ICameraSettings e) => this.cameraSettings = e;
+        internal void SetCameraSettings(ICameraSettings value) => this.cameraSettings = value;
 
 		private string title;
         internal string GetTitle() => this.title;
-        internal void SetTitle(string e) => this.title = e;
+        internal void SetTitle(string value) => this.title = value;
 
 		/// <summary>
 		/// Set independently of the settings, so the page's camera and its settings are not kept in
