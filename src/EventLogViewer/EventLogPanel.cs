@@ -384,7 +384,7 @@ namespace EventLogViewer
         private void ShowCameraHeader()
         {
             // The gap after the header text is -3 at 100% scaling or below and 13 above it. It is
-            // multiplied by the scale factor at line 368. For example, a 120 px text at scale 1.5
+            // multiplied by the scale factor where the combo is placed. For example, a 120 px text at scale 1.5
             // puts the combo at 120 + 13 * 1.5 = 139.
             int offset = DpiScaleFactors.ScaleFactorX <= 1d ? -3 : 13;
 
