@@ -975,7 +975,7 @@ namespace Helpers
             SetMediaAnalyzerWindow(null);
         }
 
-        public static void ShowFolderSelectionDialog(string fileName)
+        public static void ShowMediaFilesDialog(string fileName)
         {
             RestoreMainFormIfMinimized();
 
@@ -992,7 +992,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowFolderSelectionDialogForOwner(string fileName, IWin32Window owner)
+        public static void ShowMediaFilesDialogForOwner(string fileName, IWin32Window owner)
         {
             RestoreMainFormIfMinimized();
 
@@ -1009,7 +1009,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowFolderSelectionWithMetadata(string fileName, IMetadataStore<MediaFile> db)
+        public static void ShowMediaFilesDialogWithStore(string fileName, IMetadataStore<MediaFile> db)
         {
             RestoreMainFormIfMinimized();
 
@@ -1026,7 +1026,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowFolderMetadataDialog(string fileName, IWin32Window owner, IMetadataStore<MediaFile> db)
+        public static void ShowMediaFilesDialogForOwnerWithStore(string fileName, IWin32Window owner, IMetadataStore<MediaFile> db)
         {
             RestoreMainFormIfMinimized();
 

@@ -47,10 +47,10 @@ namespace App.Commands.FileAccessCheck
 			// chosen depends on which of owner window and metadata store are present.
 			if (form == null)
 			{
-				if ((cmdArgs.ParentWindow == null) && (cmdArgs.MetadataStore == null)) DialogHelper.ShowFolderSelectionDialog(cmdArgs.FileName);
-				else if (cmdArgs.ParentWindow == null) DialogHelper.ShowFolderSelectionWithMetadata(cmdArgs.FileName, cmdArgs.MetadataStore);
-				else if (cmdArgs.MetadataStore == null) DialogHelper.ShowFolderSelectionDialogForOwner(cmdArgs.FileName, cmdArgs.ParentWindow);
-				else DialogHelper.ShowFolderMetadataDialog(cmdArgs.FileName, cmdArgs.ParentWindow, cmdArgs.MetadataStore);
+				if ((cmdArgs.ParentWindow == null) && (cmdArgs.MetadataStore == null)) DialogHelper.ShowMediaFilesDialog(cmdArgs.FileName);
+				else if (cmdArgs.ParentWindow == null) DialogHelper.ShowMediaFilesDialogWithStore(cmdArgs.FileName, cmdArgs.MetadataStore);
+				else if (cmdArgs.MetadataStore == null) DialogHelper.ShowMediaFilesDialogForOwner(cmdArgs.FileName, cmdArgs.ParentWindow);
+				else DialogHelper.ShowMediaFilesDialogForOwnerWithStore(cmdArgs.FileName, cmdArgs.ParentWindow, cmdArgs.MetadataStore);
 			}
 		}
 
