@@ -623,7 +623,7 @@ namespace CameraMonitor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ToggleLockedStateIfConfirmed(object sender, EventArgs e)
         {
-            if (DialogHelper.ShowDialogAndGetResult(this))
+            if (DialogHelper.ConfirmHiddenMode(this))
             {
                 SetLockedState();
             }

@@ -811,7 +811,7 @@ namespace Helpers
             }
         }
 
-        public static bool ShowDialogAndGetResult(IWin32Window parent)
+        public static bool ConfirmHiddenMode(IWin32Window parent)
         {
             using (var messageBox = new SendEmailForm())
             {
@@ -1163,10 +1163,10 @@ namespace Helpers
             return result;
         }
 
-        private static ConfirmationResult CreateConfirmationResult(DialogResult e)
+        private static ConfirmationResult CreateConfirmationResult(DialogResult dialogResult)
         {
             ConfirmationResult result = new ConfirmationResult();
-            result.SetDialogResult(e);
+            result.SetDialogResult(dialogResult);
             result.SetDontShowAgain(confirmationDialog.IsDontShowAgainChecked());
             return result;
         }
