@@ -101,19 +101,18 @@ namespace CameraActionDialogs
             if (this.cameraListView.SelectedIndices.Count > 0)
             {
                 int existingIndex;
-                System.Windows.Forms.ListViewItem actionItem, newItem;
+                System.Windows.Forms.ListViewItem actionItem;
                 foreach (System.Windows.Forms.ListViewItem availableItem in this.availableActionsListView.Items)
                 {
                     CameraActionForm.ActionItemMatcher matcher = new CameraActionForm.ActionItemMatcher();
                     existingIndex = -1;
-                    matcher.items = availableItem;
+                    matcher.availableItem = availableItem;
                     foreach (System.Windows.Forms.ListViewItem selectedItem in this.selectedActionsListView.Items.Cast<System.Windows.Forms.ListViewItem>().Where(matcher.Matches))
                     {
                         existingIndex = selectedItem.Index;
                     }
-                    newItem = new System.Windows.Forms.ListViewItem(availableItem.Text);
-                    newItem.Tag = ((Cameras.Settings.Ex.CameraSettingsDecor)this.cameraListView.SelectedItems[0].Tag).Id;
-                    actionItem = newItem;
+                    actionItem = new System.Windows.Forms.ListViewItem(availableItem.Text);
+                    actionItem.Tag = ((Cameras.Settings.Ex.CameraSettingsDecor)this.cameraListView.SelectedItems[0].Tag).Id;
                     actionItem.SubItems.Add(this.cameraListView.Items[this.cameraListView.SelectedIndices[0]].Text);
                     // The item is marked before it is added, so OnAvailableActionSelectionChanged
                     // treats it as already added.
@@ -202,7 +201,7 @@ namespace CameraActionDialogs
                     if ((int)selectedItem.Tag == ((Cameras.Settings.Ex.CameraSettingsDecor)cameraItem.Tag).Id)
                     {
                         CameraActionForm.ActionPairFactory factory = new CameraActionForm.ActionPairFactory();
-                        factory.values = selectedItem;
+                        factory.selectedItem = selectedItem;
                         // Each available action is paired with the entry's action text. Only pairs
                         // whose texts are equal go on to CopySetting, so an entry copies at most
                         // as many times as its text appears in the available list.
@@ -261,7 +260,7 @@ namespace CameraActionDialogs
             {
                 this.availableActionsListView.Items.Add(SecurityMonitorPro.StringResource.Strings.CameraActionLaunchProgram);
             }
-            if ((object)settings.EmailSettings.SmtpServerSettings != null)
+            if (settings.EmailSettings.SmtpServerSettings != null)
             {
                 this.availableActionsListView.Items.Add(SecurityMonitorPro.StringResource.Strings.CameraActionEmailSettings);
             }
@@ -271,7 +270,6 @@ namespace CameraActionDialogs
         private void AddSelectedAction()
         {
             int existingIndex, availableIndex;
-            System.Windows.Forms.ListViewItem newItem;
             // With an empty selected list the action is simply added at index 0. Otherwise an
             // existing entry with the same action text, from any camera, is replaced, so each
             // action text appears at most once.
@@ -291,8 +289,7 @@ namespace CameraActionDialogs
                 this.ReplaceAction(existingIndex);
                 return;
             }
-            newItem = this.CreateSelectedActionItem(out availableIndex);
-            this.selectedActionsListView.Items.Add(newItem);
+            this.selectedActionsListView.Items.Add(this.CreateSelectedActionItem(out availableIndex));
             this.MarkActionAdded(0, availableIndex);
             this.SelectNextAction(availableIndex);
         }
@@ -347,8 +344,7 @@ namespace CameraActionDialogs
         private void ReplaceAction(int index)
         {
             int actionIndex;
-            System.Windows.Forms.ListViewItem newItem = this.CreateSelectedActionItem(out actionIndex);
-            this.selectedActionsListView.Items[index] = newItem;
+            this.selectedActionsListView.Items[index] = this.CreateSelectedActionItem(out actionIndex);
             this.MarkActionAdded(index, actionIndex);
             this.SelectNextAction(actionIndex);
         }
@@ -457,7 +453,7 @@ namespace CameraActionDialogs
                 CameraActionForm.ActionItemContext actionContext = new CameraActionForm.ActionItemContext();
                 actionContext.CameraContext = cameraContext;
                 matchIndex = -1;
-                actionContext.values = selectedItem;
+                actionContext.selectedItem = selectedItem;
                 foreach (System.Windows.Forms.ListViewItem availableItem in this.availableActionsListView.Items.Cast<System.Windows.Forms.ListViewItem>().Where(actionContext.Matches))
                 {
                     matchIndex = availableItem.Index;
@@ -591,7 +587,7 @@ namespace CameraActionDialogs
             this.SuspendLayout();
             this.descriptionLabel.AutoSize = true;
             this.descriptionLabel.Location = new System.Drawing.Point(9, 42);
-            this.descriptionLabel.Name = "LtjO0aUbVRC";
+            this.descriptionLabel.Name = "descriptionLabel";
             this.descriptionLabel.Size = new System.Drawing.Size(437, 26);
             this.descriptionLabel.TabIndex = 8;
             this.descriptionLabel.Text = "Add a custom setting to the recording tasks. The custom settings determines which event is launched when recording of motion detec" +
@@ -599,12 +595,12 @@ namespace CameraActionDialogs
             this.selectCameraLabel.AutoSize = true;
             this.selectCameraLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
             this.selectCameraLabel.Location = new System.Drawing.Point(8, 73);
-            this.selectCameraLabel.Name = "gdDO0pCkTR2";
+            this.selectCameraLabel.Name = "selectCameraLabel";
             this.selectCameraLabel.Size = new System.Drawing.Size(253, 15);
             this.selectCameraLabel.TabIndex = 9;
             this.selectCameraLabel.Text = "1. Select an available camera to add a custom setting to";
             this.cameraSeparator.Location = new System.Drawing.Point(261, 81);
-            this.cameraSeparator.Name = "OyxO0nZ3ZZU";
+            this.cameraSeparator.Name = "cameraSeparator";
             this.cameraSeparator.Size = new System.Drawing.Size(187, 3);
             this.cameraSeparator.TabIndex = 10;
             this.cameraSeparator.TabStop = false;
@@ -616,7 +612,7 @@ namespace CameraActionDialogs
             this.cameraListView.HideSelection = false;
             this.cameraListView.Location = new System.Drawing.Point(11, 104);
             this.cameraListView.MultiSelect = false;
-            this.cameraListView.Name = "eP9O0z7V9Mx";
+            this.cameraListView.Name = "cameraListView";
             this.cameraListView.ShowItemToolTips = true;
             this.cameraListView.Size = new System.Drawing.Size(437, 150);
             this.cameraListView.TabIndex = 0;
@@ -628,7 +624,7 @@ namespace CameraActionDialogs
             this.selectActionsLabel.AutoSize = true;
             this.selectActionsLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
             this.selectActionsLabel.Location = new System.Drawing.Point(8, 261);
-            this.selectActionsLabel.Name = "ka7O0IKySFx";
+            this.selectActionsLabel.Name = "selectActionsLabel";
             this.selectActionsLabel.Size = new System.Drawing.Size(241, 15);
             this.selectActionsLabel.TabIndex = 1;
             this.selectActionsLabel.Text = "2. Select actions to associate with this setting";
@@ -639,7 +635,7 @@ namespace CameraActionDialogs
             this.availableActionsListView.FullRowSelect = true;
             this.availableActionsListView.HideSelection = false;
             this.availableActionsListView.Location = new System.Drawing.Point(11, 292);
-            this.availableActionsListView.Name = "i72O0Mr8vrn";
+            this.availableActionsListView.Name = "availableActionsListView";
             this.availableActionsListView.ShowItemToolTips = true;
             this.availableActionsListView.Size = new System.Drawing.Size(114, 151);
             this.availableActionsListView.TabIndex = 1;
@@ -658,7 +654,7 @@ namespace CameraActionDialogs
             this.selectedActionsListView.HideSelection = false;
             this.selectedActionsListView.Location = new System.Drawing.Point(175, 292);
             this.selectedActionsListView.MultiSelect = false;
-            this.selectedActionsListView.Name = "QTcO0lm5Kj9";
+            this.selectedActionsListView.Name = "selectedActionsListView";
             this.selectedActionsListView.ShowItemToolTips = true;
             this.selectedActionsListView.Size = new System.Drawing.Size(273, 151);
             this.selectedActionsListView.TabIndex = 5;
@@ -670,13 +666,13 @@ namespace CameraActionDialogs
             this.eventColumnHeader.Text = "Event";
             this.eventColumnHeader.Width = 97;
             this.actionsSeparator.Location = new System.Drawing.Point(248, 269);
-            this.actionsSeparator.Name = "fwwO0gD0jAI";
+            this.actionsSeparator.Name = "actionsSeparator";
             this.actionsSeparator.Size = new System.Drawing.Size(200, 3);
             this.actionsSeparator.TabIndex = 11;
             this.actionsSeparator.TabStop = false;
             this.addButton.Enabled = false;
             this.addButton.Location = new System.Drawing.Point(135, 332);
-            this.addButton.Name = "fvbO0htigpL";
+            this.addButton.Name = "addButton";
             this.addButton.Size = new System.Drawing.Size(30, 23);
             this.addButton.TabIndex = 2;
             this.addButton.Text = "->";
@@ -684,7 +680,7 @@ namespace CameraActionDialogs
             this.addButton.Click += new System.EventHandler(this.OnAddButtonClick);
             this.addAllButton.Enabled = false;
             this.addAllButton.Location = new System.Drawing.Point(135, 362);
-            this.addAllButton.Name = "mHNO0swtXTm";
+            this.addAllButton.Name = "addAllButton";
             this.addAllButton.Size = new System.Drawing.Size(30, 23);
             this.addAllButton.TabIndex = 3;
             this.addAllButton.Text = "All";
@@ -692,7 +688,7 @@ namespace CameraActionDialogs
             this.addAllButton.Click += new System.EventHandler(this.OnAddAllButtonClick);
             this.removeButton.Enabled = false;
             this.removeButton.Location = new System.Drawing.Point(135, 392);
-            this.removeButton.Name = "ABNO0dv6JBk";
+            this.removeButton.Name = "removeButton";
             this.removeButton.Size = new System.Drawing.Size(30, 23);
             this.removeButton.TabIndex = 4;
             this.removeButton.Text = "<-";
@@ -702,12 +698,12 @@ namespace CameraActionDialogs
             this.commandPanel.Controls.Add(this.saveButton);
             this.commandPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.commandPanel.Location = new System.Drawing.Point(0, 459);
-            this.commandPanel.Name = "LrPO0Jmv13d";
+            this.commandPanel.Name = "commandPanel";
             this.commandPanel.Size = new System.Drawing.Size(459, 45);
             this.commandPanel.TabIndex = 12;
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.cancelButton.Location = new System.Drawing.Point(373, 11);
-            this.cancelButton.Name = "Zcq";
+            this.cancelButton.Name = "cancelButton";
             this.cancelButton.Size = new System.Drawing.Size(75, 23);
             this.cancelButton.TabIndex = 9;
             this.cancelButton.Text = "Cancel";
@@ -715,7 +711,7 @@ namespace CameraActionDialogs
             this.saveButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.saveButton.Enabled = false;
             this.saveButton.Location = new System.Drawing.Point(291, 11);
-            this.saveButton.Name = "w3O";
+            this.saveButton.Name = "saveButton";
             this.saveButton.Size = new System.Drawing.Size(75, 23);
             this.saveButton.TabIndex = 8;
             this.saveButton.Text = "Save";
@@ -725,7 +721,7 @@ namespace CameraActionDialogs
             this.titleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
             this.titleLabel.ForeColor = System.Drawing.Color.FromArgb(0, 51, 153);
             this.titleLabel.Location = new System.Drawing.Point(8, 12);
-            this.titleLabel.Name = "vDo";
+            this.titleLabel.Name = "titleLabel";
             this.titleLabel.Size = new System.Drawing.Size(204, 15);
             this.titleLabel.TabIndex = 79;
             this.titleLabel.Text = "Add a custom setting to the task";
@@ -749,7 +745,7 @@ namespace CameraActionDialogs
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "OF5O0McfhXj";
+            this.Name = "CameraActionForm";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
@@ -793,7 +789,7 @@ namespace CameraActionDialogs
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static System.Windows.Forms.ListViewItem GetCameraItem(CameraListPair<Cameras.ICamera, System.Windows.Forms.ListViewItem> pair)
         {
-            return pair.cameraList;
+            return pair.cameraItem;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -806,24 +802,24 @@ namespace CameraActionDialogs
 
         private sealed class ActionItemMatcher
         {
-            public System.Windows.Forms.ListViewItem items;
+            public System.Windows.Forms.ListViewItem availableItem;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool Matches(System.Windows.Forms.ListViewItem copylistItem)
             {
                 // This matches on action text only and ignores the camera column.
-                return copylistItem.SubItems[0].Text.Equals(this.items.Text);
+                return copylistItem.SubItems[0].Text.Equals(this.availableItem.Text);
             }
         }
 
         private sealed class ActionPairFactory
         {
-            public System.Windows.Forms.ListViewItem values;
+            public System.Windows.Forms.ListViewItem selectedItem;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public ActionSelection<System.Windows.Forms.ListViewItem, string> CreatePair(System.Windows.Forms.ListViewItem availableSettingItem)
             {
-                return new ActionSelection<System.Windows.Forms.ListViewItem, string>(availableSettingItem, this.values.SubItems[0].Text);
+                return new ActionSelection<System.Windows.Forms.ListViewItem, string>(availableSettingItem, this.selectedItem.SubItems[0].Text);
             }
         }
 
@@ -836,7 +832,7 @@ namespace CameraActionDialogs
             {
                 // Cameras are compared by the Id on their settings, so two cameras with the same
                 // display name are still told apart.
-                return !(((Cameras.Settings.Ex.CameraSettingsDecor)(object)this.settings).Id == ((Cameras.Settings.Ex.CameraSettingsDecor)(object)pair.camera.Settings).Id);
+                return !(((Cameras.Settings.Ex.CameraSettingsDecor)this.settings).Id == ((Cameras.Settings.Ex.CameraSettingsDecor)pair.camera.Settings).Id);
             }
         }
 
@@ -862,14 +858,14 @@ namespace CameraActionDialogs
         private sealed class ActionItemContext
         {
             public CameraActionForm.CameraItemContext CameraContext;
-            public System.Windows.Forms.ListViewItem values;
+            public System.Windows.Forms.ListViewItem selectedItem;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool Matches(System.Windows.Forms.ListViewItem availableListValues)
             {
                 // This is the same test as CopyItemMatcher, but made against the camera item
                 // passed to MarkExistingActions rather than the current selection.
-                return this.values.SubItems[0].Text.Equals(availableListValues.SubItems[0].Text) && this.values.SubItems[1].Text.Equals(this.CameraContext.cameralistItem.Text);
+                return this.selectedItem.SubItems[0].Text.Equals(availableListValues.SubItems[0].Text) && this.selectedItem.SubItems[1].Text.Equals(this.CameraContext.cameralistItem.Text);
             }
         }
     }

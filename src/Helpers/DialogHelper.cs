@@ -639,7 +639,7 @@ namespace Helpers
                 return port;
             }
 
-            for (var i = 1030; i < 65535; i++)
+            for (var i = 1030; i < IPEndPoint.MaxPort; i++)
             {
                 ipEndPoint = new IPEndPoint(IPAddress.Any, i);
 
@@ -811,7 +811,7 @@ namespace Helpers
             }
         }
 
-        public static bool ShowDialogAndGetResult(IWin32Window parent)
+        public static bool ConfirmHiddenMode(IWin32Window parent)
         {
             using (var messageBox = new SendEmailForm())
             {
@@ -975,7 +975,7 @@ namespace Helpers
             SetMediaAnalyzerWindow(null);
         }
 
-        public static void ShowFolderSelectionDialog(string fileName)
+        public static void ShowMediaFilesDialog(string fileName)
         {
             RestoreMainFormIfMinimized();
 
@@ -992,7 +992,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowFolderSelectionDialogForOwner(string fileName, IWin32Window owner)
+        public static void ShowMediaFilesDialogForOwner(string fileName, IWin32Window owner)
         {
             RestoreMainFormIfMinimized();
 
@@ -1009,7 +1009,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowFolderSelectionWithMetadata(string fileName, IMetadataStore<MediaFile> db)
+        public static void ShowMediaFilesDialogWithStore(string fileName, IMetadataStore<MediaFile> db)
         {
             RestoreMainFormIfMinimized();
 
@@ -1026,7 +1026,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowFolderMetadataDialog(string fileName, IWin32Window owner, IMetadataStore<MediaFile> db)
+        public static void ShowMediaFilesDialogForOwnerWithStore(string fileName, IWin32Window owner, IMetadataStore<MediaFile> db)
         {
             RestoreMainFormIfMinimized();
 
@@ -1163,10 +1163,10 @@ namespace Helpers
             return result;
         }
 
-        private static ConfirmationResult CreateConfirmationResult(DialogResult e)
+        private static ConfirmationResult CreateConfirmationResult(DialogResult dialogResult)
         {
             ConfirmationResult result = new ConfirmationResult();
-            result.SetDialogResult(e);
+            result.SetDialogResult(dialogResult);
             result.SetDontShowAgain(confirmationDialog.IsDontShowAgainChecked());
             return result;
         }
