@@ -1,4 +1,4 @@
-namespace RebexFtpComponent
+namespace FtpComponent
 {
     using System;
     using System.IO;

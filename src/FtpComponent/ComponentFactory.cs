@@ -1,4 +1,4 @@
-namespace RebexFtpComponent
+namespace FtpComponent
 {
     using FtpTransferCore;
     using FtpTransferCore.ClientSettings;

@@ -1,4 +1,4 @@
-namespace RebexFtpComponent
+namespace FtpComponent
 {
     using FluentFTP;
     using FluentFTP.Proxy.SyncProxy;
