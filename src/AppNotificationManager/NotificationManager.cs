@@ -2,7 +2,6 @@ namespace AppNotificationManager
 {
     using System;
     using System.Threading;
-    using Notifications2;
 
     /// <summary>
     /// Queues notifications and hands them to the main window one at a time. The shown one stays

@@ -11,7 +11,6 @@ using AuthenticationManager;
 using Helpers;
 using Logging;
 using Media;
-using Notifications2;
 using RecordingSupport;
 using SecurityMonitorPro;
 using SecurityMonitorPro.StringResource;

@@ -21,7 +21,6 @@ using Cameras.Settings.Ex;
 using CameraWindow;
 using Licensing;
 using LinkActions;
-using Notifications2;
 using PreviewLayoutManager;
 using Resources2;
 using SecurityMonitorPro.StringResource;

@@ -21,7 +21,6 @@ using Helpers;
 using Confirmation;
 using Connectivity;
 using CameraEvents;
-using Notifications2;
 using Media;
 using Resources2;
 using Logging;

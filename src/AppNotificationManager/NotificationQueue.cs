@@ -1,7 +1,6 @@
-namespace Notifications2
+namespace AppNotificationManager
 {
     using System.Collections.Generic;
-    using AppNotificationManager;
 
     /// <summary>The notifications waiting to be shown, in order, without two of the same kind and text.</summary>
     internal sealed class NotificationQueue
