@@ -31,7 +31,7 @@ namespace Alarms
         }
 
         /// <summary>Closes the window on a hide request, from any thread, without the user's acknowledgement.</summary>
-        public void nA8o1bAI1r()
+        public void CloseNotification()
         {
             if (InvokeRequired)
                 BeginInvoke(new MethodInvoker(Close));
@@ -40,7 +40,7 @@ namespace Alarms
         }
 
         /// <summary>Fills the window with the message and its links and shows it. The window keeps system colours in every theme.</summary>
-        public void CZYop0xKC7(HyperlinkedLogEntry message, ControlsTheme theme)
+        public void ShowNotification(HyperlinkedLogEntry message, ControlsTheme theme)
         {
             Text = System.Windows.Forms.Application.ProductName;
             messageLabel.Text = message.Description;

@@ -329,7 +329,7 @@ namespace CameraMonitor
                 // Tells OnAlarmFormClosed that this close came from a hide request, so it is not
                 // reported back as a close by the user.
                 closingFromHide = true;
-                alarmForm.nA8o1bAI1r();
+                alarmForm.CloseNotification();
             }
         }
 
@@ -480,7 +480,7 @@ namespace CameraMonitor
                 alarmForm.FormClosing += OnMainFormClosing;
 
                 ControlsTheme theme = ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.Theme;
-                alarmForm.CZYop0xKC7(currentNotification.Message, theme);
+                alarmForm.ShowNotification(currentNotification.Message, theme);
             }
         }
 
