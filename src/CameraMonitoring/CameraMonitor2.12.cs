@@ -30,7 +30,7 @@ namespace CameraMonitoring
                 // skipped, with it only a Yes answer goes on.
                 if (!confirm || Helpers.DialogHelper.ShowConfirmationDialog(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(4614), Strings.MonitoringIsRunningMessage, 
                     System.Environment.NewLine, Camera.Settings.DisplayName, Strings.StopOtherActionAndStartRecordingQuestion),
-                    string.Format(CultureInfo.CurrentUICulture, Strings.ActionsRunningForCameraMsgTitle), MessageBoxIcon.Asterisk, ConfirmationDialogType.None).jI50kt2nT0() == DialogResult.Yes)
+                    string.Format(CultureInfo.CurrentUICulture, Strings.ActionsRunningForCameraMsgTitle), MessageBoxIcon.Asterisk, ConfirmationDialogType.None).GetDialogResult() == DialogResult.Yes)
                 {
                     if (confirm)
                     {

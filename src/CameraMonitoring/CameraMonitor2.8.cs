@@ -483,7 +483,7 @@ namespace CameraMonitoring
 				// When e is true the call comes from the user, who must confirm with Yes before
 				// the recording is interrupted. Any other answer, including closing the dialog,
 				// leaves the recording running and monitoring not started.
-				if (e && DialogHelper.ShowConfirmationDialog(SecurityMonitorPro.StringResource.Strings.RecordingInProgressForCameraMessage + Environment.NewLine + ((ICameraProperties)base.Camera).Settings.DisplayName + Environment.NewLine + Environment.NewLine + SecurityMonitorPro.StringResource.Strings.StopOtherActionAndStartMonitoringQuestion, SecurityMonitorPro.StringResource.Strings.ActionsRunningForCameraMsgTitle, MessageBoxIcon.Asterisk, ConfirmationDialogType.No).jI50kt2nT0() != DialogResult.Yes)
+				if (e && DialogHelper.ShowConfirmationDialog(SecurityMonitorPro.StringResource.Strings.RecordingInProgressForCameraMessage + Environment.NewLine + ((ICameraProperties)base.Camera).Settings.DisplayName + Environment.NewLine + Environment.NewLine + SecurityMonitorPro.StringResource.Strings.StopOtherActionAndStartMonitoringQuestion, SecurityMonitorPro.StringResource.Strings.ActionsRunningForCameraMsgTitle, MessageBoxIcon.Asterisk, ConfirmationDialogType.No).GetDialogResult() != DialogResult.Yes)
 				{
 					return;
 				}

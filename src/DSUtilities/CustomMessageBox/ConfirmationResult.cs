@@ -27,7 +27,7 @@ namespace DSUtilities.CustomMessageBox
             return Result;
         }
 
-        public DialogResult jI50kt2nT0()
+        public DialogResult GetDialogResult()
         {
             return Result;
         }
