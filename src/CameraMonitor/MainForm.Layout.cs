@@ -131,7 +131,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsFolderReady(string folderPath)
         {
-            if (NativeMethods.EPoOBmhagaq(folderPath))
+            if (NativeMethods.IsNetworkFolder(folderPath))
             {
                 return IOFactory.Instance.CreateDirectoryValidator().Validate(folderPath, true, true).DirectoryValidationResultType == DirectoryValidationResultType.UnableToAccessFolderMightBeNetworkJailed;
             }

@@ -81,7 +81,7 @@ namespace SecurityMonitorPro
         /// <summary>A UNC path (\\server\share) or a path on a network drive.</summary>
         public static bool IsNetworkPath(string path) => IsUncPath(path) || IsNetworkDrive(path);
 
-        public static bool EPoOBmhagaq(string folderPath) => IsNetworkPath(folderPath);
+        public static bool IsNetworkFolder(string folderPath) => IsNetworkPath(folderPath);
 
         public static bool IsNetworkedResource(string path) => IsNetworkPath(path);
 
