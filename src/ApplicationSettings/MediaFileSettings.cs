@@ -26,7 +26,7 @@ namespace ApplicationSettings
         {
             RecordingFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CameraMonitor", "Recordings");
             MaxFileAgeInDaysThreshold = 30;
-            MinFreeDiskSpaceThreshold = 1024L * 1024 * 1024;
+            MinFreeDiskSpaceThreshold = SecurityMonitorPro.Constants.OneGb;
             DeletionMode = MediaFileDeletionMode.None;
         }
     }
