@@ -22,7 +22,7 @@ using FtpTransferCore.ClientSettings;
 using Logging;
 using Media;
 using Monitoring2;
-using FtpComponent;
+using RebexFtpComponent;
 using RecordingSupport;
 using Resources2;
 using SecurityMonitorPro;

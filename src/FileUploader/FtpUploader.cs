@@ -6,7 +6,7 @@ namespace FileUploader
     using System.Threading;
     using FtpTransferCore;
     using FtpTransferCore.FtpComponentContract.Enums;
-    using FtpComponent;
+    using RebexFtpComponent;
     using SecurityMonitorPro;
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace FtpTransferCore
 {
     using FtpTransferCore.ClientSettings;
-    using FtpComponent;
+    using RebexFtpComponent;
 
     /// <summary>Creates the client for a connection's protocol from a component's factory.</summary>
     public sealed class FtpClientFactory

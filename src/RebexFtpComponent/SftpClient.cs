@@ -1,4 +1,4 @@
-namespace FtpComponent
+namespace RebexFtpComponent
 {
     using System;
     using System.IO;

@@ -1,4 +1,4 @@
-namespace FtpComponent
+namespace RebexFtpComponent
 {
     using FluentFTP;
     using FluentFTP.Proxy.SyncProxy;
