@@ -256,7 +256,7 @@ namespace CameraMonitor
         {
             LockPanel.LockApplication();
 
-            // The cursor is kept in a field so that ResetCursor can destroy its handle on unlock.
+            // The cursor is kept in a field so that DestroyCustomCursor can destroy its handle on unlock.
             // Every locked form shares this one instance.
             arrowCursor = GetCustomCursor();
 
@@ -321,7 +321,7 @@ namespace CameraMonitor
                     activeWindow.Focus();
                 }
             }
-            ResetCursor();
+            DestroyCustomCursor();
             Cursor = Cursors.Default;
         }
 
@@ -335,7 +335,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ResetCursor()
+        private void DestroyCustomCursor()
         {
             if (arrowCursor == null)
             {

@@ -780,7 +780,7 @@ namespace CameraMonitor
             camera.MotionDetected += OnMotionDetected;
             camera.RecordingCompleted += OnRecordingCompleted;
             camera.RecordingStopped += OnRecordingStopped;
-            camera.AudioAlarmStopped += OnCameraStateChanged2;
+            camera.AudioAlarmStopped += OnAudioAlarmStopped;
             camera.AudioAlarmCompleted += OnCameraListChanged;
             camera.AudioAlarmFailed += OnAudioAlarmFailed;
             ((Monitoring2.CameraMonitorBase)camera).AddWriteEventLogHandler(OnWriteEventLog);

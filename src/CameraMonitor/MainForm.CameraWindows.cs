@@ -75,15 +75,15 @@ namespace CameraMonitor {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleCameraSettingsRequested (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;DialogHelper.EditCameraSettings(this , ((CameraSettingsDecor)o.Camera.Settings).Id , ActivationMode.Default);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleCameraRenameRequested (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;DialogHelper.RemoveCameraWithConfirmation(this , ((CameraSettingsDecor)o.Camera.Settings).Id , ((CameraSettingsDecor)o.Camera.Settings).DisplayName);}
+        private void HandleRemoveCameraClicked (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;DialogHelper.RemoveCameraWithConfirmation(this , ((CameraSettingsDecor)o.Camera.Settings).Id , ((CameraSettingsDecor)o.Camera.Settings).DisplayName);}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleCameraPropertiesRequested (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;ShowCameraProperties(o.Camera);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleSelectedCameraSettings (object e, System.EventArgs i){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
+        private void HandleVideoPropertiesClicked (object e, System.EventArgs i){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetSelectedCameraId (){var e = CameraWindow.CameraWindow.SelectedCameraWindow.Camera ;var i = (CameraSettingsDecor)e.Settings ;return i.Id;}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleSelectedCameraShortcut (object e, System.EventArgs i){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
+        private void HandleAudioPropertiesClicked (object e, System.EventArgs i){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCameraConnected (object e, CameraEventArgs i){
 	        // Camera events can arrive off the UI thread, so the call is re-entered on the form's

@@ -727,7 +727,7 @@ namespace CameraMonitor
             if (DialogHelper.GetMediaAnalyzerWindow() != null)
             {
                 Dispatcher dispatcher = DialogHelper.GetMediaAnalyzerWindow().Dispatcher;
-                dispatcher.BeginInvoke(new Action(CloseMainWindow), new object[0]);
+                dispatcher.BeginInvoke(new Action(CloseMediaAnalyzerWindow), new object[0]);
             }
         }
 

@@ -295,7 +295,7 @@ namespace CameraMonitor
                 -= new EventHandler(OnSystemColorChanged);
             FtpProfileManager.Instance.NewProfileAdded
                 -= new EventHandler<ProfileEventArgs>(OnProfileAdded);
-            SubscribeGlobalEvents();
+            UnsubscribeGlobalEvents();
             UnsubscribePreviewEvents();
 
             CameraWindow.CameraWindow.SelectedCameraWindowChanged

@@ -413,11 +413,11 @@ namespace CameraMonitor
 			{
 				cameraHandler.AddCameraClicked += OnAboutClick;
 				cameraHandler.PurchaseLicenseClicked += OpenPurchaseLicensePage;
-				cameraHandler.RemoveCameraClicked += HandleCameraRenameRequested;
+				cameraHandler.RemoveCameraClicked += HandleRemoveCameraClicked;
 				cameraHandler.EditCameraRequested += HandleCameraSettingsRequested;
 				cameraHandler.CameraPropertiesClicked += HandleCameraPropertiesRequested;
-				cameraHandler.VideoPropertiesClicked += HandleSelectedCameraSettings;
-				cameraHandler.AudioPropertiesClicked += HandleSelectedCameraShortcut;
+				cameraHandler.VideoPropertiesClicked += HandleVideoPropertiesClicked;
+				cameraHandler.AudioPropertiesClicked += HandleAudioPropertiesClicked;
 				cameraHandler.CameraWindowKeyDown += OnCameraWindowKeyDown;
 				cameraHandler.CameraActionInProgress += OnCameraActionInProgress;
 				cameraHandler.PtzControlMouseEnter += OnCycleMouseEnter;

@@ -32,7 +32,7 @@ namespace CameraMonitor
     internal sealed partial class MainForm : Form, IAuthenticator, ILockable
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SubscribeGlobalEvents()
+        private void UnsubscribeGlobalEvents()
         {
             // unregister Camera Manager events
             CameraManager.GetInstance().RemoveCameraAdded(OnCameraConnected);
@@ -71,11 +71,11 @@ namespace CameraMonitor
             {
                 window.AddCameraClicked -= OnAboutClick;
                 window.PurchaseLicenseClicked -= OpenPurchaseLicensePage;
-                window.RemoveCameraClicked -= HandleCameraRenameRequested;
+                window.RemoveCameraClicked -= HandleRemoveCameraClicked;
                 window.EditCameraRequested -= HandleCameraSettingsRequested;
                 window.CameraPropertiesClicked -= HandleCameraPropertiesRequested;
-                window.VideoPropertiesClicked -= HandleSelectedCameraSettings;
-                window.AudioPropertiesClicked -= HandleSelectedCameraShortcut;
+                window.VideoPropertiesClicked -= HandleVideoPropertiesClicked;
+                window.AudioPropertiesClicked -= HandleAudioPropertiesClicked;
                 window.CameraWindowKeyDown -= OnCameraWindowKeyDown;
                 window.PtzControlMouseEnter -= OnCycleMouseEnter;
                 window.PtzControlMouseLeave -= OnCycleMouseLeave;
@@ -266,7 +266,7 @@ namespace CameraMonitor
             // unsubscribe from the events for that camera
             camera.RecordingCompleted -= OnRecordingCompleted;
             camera.RecordingStopped -= OnRecordingStopped;
-            camera.AudioAlarmStopped -= OnCameraStateChanged2;
+            camera.AudioAlarmStopped -= OnAudioAlarmStopped;
             camera.AudioAlarmCompleted -= OnCameraListChanged;
             camera.AudioAlarmFailed -= OnAudioAlarmFailed;
             ((CameraMonitorBase) (object) camera).RemoveWriteEventLog(OnWriteEventLog);

@@ -648,7 +648,7 @@ namespace CameraMonitor
         /// Closes the media analyzer window.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void CloseMainWindow()
+        private static void CloseMediaAnalyzerWindow()
         {
             ((System.Windows.Window)DialogHelper.GetMediaAnalyzerWindow()).Close();
         }

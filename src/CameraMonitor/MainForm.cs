@@ -353,7 +353,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCameraStateChanged2(object sender, EventArgs e)
+        private void OnAudioAlarmStopped(object sender, EventArgs e)
         {
             CloseAudioAlarmIfAllCamerasOk();
         }
