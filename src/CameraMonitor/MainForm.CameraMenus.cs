@@ -276,7 +276,7 @@ namespace CameraMonitor
             UpdateBroadcastMenu();
         }
 
-        private void UpdatePreviewLayout()
+        private void UpdateThumbnailStrip()
         {
             // The strip is hidden when there are no cameras, or when the current layout can show
             // every camera at once.

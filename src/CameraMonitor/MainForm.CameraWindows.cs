@@ -26,12 +26,12 @@ namespace CameraMonitor {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private CameraWindow.CameraWindow FindSelectedWindow (){return cameraWindows.FirstOrDefault(IsSelectedWindow);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private CameraWindow.CameraWindow FindFirstWindow (){return cameraWindows.FirstOrDefault(IsCameraUnassigned);}
+        private CameraWindow.CameraWindow FindFirstEmptyWindow (){return cameraWindows.FirstOrDefault(IsCameraUnassigned);}
         /// <summary>
         /// The window whose camera has this settings id; null when no window shows that camera.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private CameraWindow.CameraWindow FindWindowByCameraId (int cameraSettingsId){return cameraWindows.FirstOrDefault(window => window.Camera != null && ((CameraSettingsDecor)window.Camera.Settings).Id == cameraSettingsId);}
+        private CameraWindow.CameraWindow FindWindowByCameraId (int cameraSettingsId){return cameraWindows.FirstOrDefault(window => window.Camera != null && window.Camera.Settings.Id == cameraSettingsId);}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplyPreviewModes (){foreach (var window in GetCameraWindows().Where(HasCamera))window.PreviewMode = GetPreviewMode(window.Camera.Settings.CaptureSettings);}
         /// <summary>
@@ -39,7 +39,7 @@ namespace CameraMonitor {
         /// plain stretch.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private PreviewMode GetPreviewMode (ICameraCaptureSettings e){if (IsMultiPageLayout() || IsPlmActive())return e.ResizePreviewToFitInWindow ? PreviewMode.ResizableStretchToFit : PreviewMode.Default;return e.ResizePreviewToFitInWindow ? PreviewMode.StretchToFit : PreviewMode.Default;}
+        private PreviewMode GetPreviewMode (ICameraCaptureSettings captureSettings){if (IsMultiPageLayout() || IsPlmActive())return captureSettings.ResizePreviewToFitInWindow ? PreviewMode.ResizableStretchToFit : PreviewMode.Default;return captureSettings.ResizePreviewToFitInWindow ? PreviewMode.StretchToFit : PreviewMode.Default;}
         /// <summary>
         /// Any layout other than these three counts as multi-page.
         /// </summary>
@@ -48,65 +48,65 @@ namespace CameraMonitor {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsPlmActive (){return layoutPanel.PlmMode == PlmMode.Contract || layoutPanel.PlmMode == PlmMode.MergeInToSecondMonitor;}
         /// <summary>
-        /// Captures the current count before adding so GetRange(i, e) hands the layout only the new
-        /// windows. With 4 existing windows and e = 3 it passes indexes 4 to 6. When e is 0 nothing
-        /// is added and an empty range is passed.
+        /// Captures the current count before adding so GetRange(firstNewIndex, count) hands the layout
+        /// only the new windows. With 4 existing windows and count = 3 it passes indexes 4 to 6. When
+        /// count is 0 nothing is added and an empty range is passed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddCameraWindows (int e){var i = cameraWindows.Count ;for (int o = 0 ; o < e ; o++) {var t = CreateCameraWindow() ;cameraWindows.Add(t) ;}layoutPanel.AddRange(cameraWindows.GetRange(i , e)) ;}
+        private void AddCameraWindows (int count){var firstNewIndex = cameraWindows.Count ;for (int n = 0 ; n < count ; n++) {var window = CreateCameraWindow() ;cameraWindows.Add(window) ;}layoutPanel.AddRange(cameraWindows.GetRange(firstNewIndex , count)) ;}
         /// <summary>
         /// The caption is the count before this window is added to the list, so the first window
         /// gets "0". Windows start hidden and fill their layout cell with no margin.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private CameraWindow.CameraWindow CreateCameraWindow (){var e = new CameraWindow.CameraWindow() ;e.Margin = new Padding(0) ;e.Text = cameraWindows.Count.ToString(CultureInfo.InvariantCulture) ;e.Padding = new Padding(0) ;e.Dock = DockStyle.Fill ;e.AllowDrop = false ;e.Visible = false ;return e ;}
+        private CameraWindow.CameraWindow CreateCameraWindow (){var window = new CameraWindow.CameraWindow() ;window.Margin = new Padding(0) ;window.Text = cameraWindows.Count.ToString(CultureInfo.InvariantCulture) ;window.Padding = new Padding(0) ;window.Dock = DockStyle.Fill ;window.AllowDrop = false ;window.Visible = false ;return window ;}
         /// <summary>
         /// Only 1 to 3 pages get an in-view count on the strip. Any other value sets 0 and hides
         /// the strip. Page adjustments are made only in the default PLM mode.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateLayoutCapacity (int e){switch (e) {case 1 : case 2 : case 3 :thumbnailStrip.ControlInViewCount = e;break;default :thumbnailStrip.ControlInViewCount = 0;break;}if (layoutPanel.PlmMode == PlmMode.Default) {switch (e) {case 1 : UpdatePreviewLayout();break;case 2 : UpdatePreviewLayout();break;case 3 : UpdatePreviewLayout();break;default :HideThumbnailStrip();break;}int i = cameraWindows.IndexOf(FindSelectedWindow());if (i >= 0 && i < cameraWindows.Count) {if (layoutPanel.PreviewLayout == PreviewLayout.Asymmetric || layoutPanel.PreviewLayout == PreviewLayout.Traditional) {layoutPanel.ShowPageContainingControl(cameraWindows[i] , true);}if (thumbnailStrip.Visible) {layoutPanel.ShowPageContainingControl(cameraWindows[thumbnailStrip.ControlInViewIndicatorStartIndex] , true);}}}}
+        private void UpdateLayoutCapacity (int layoutCapacity){switch (layoutCapacity) {case 1 : case 2 : case 3 :thumbnailStrip.ControlInViewCount = layoutCapacity;break;default :thumbnailStrip.ControlInViewCount = 0;break;}if (layoutPanel.PlmMode == PlmMode.Default) {switch (layoutCapacity) {case 1 : UpdateThumbnailStrip();break;case 2 : UpdateThumbnailStrip();break;case 3 : UpdateThumbnailStrip();break;default :HideThumbnailStrip();break;}int selectedIndex = cameraWindows.IndexOf(FindSelectedWindow());if (selectedIndex >= 0 && selectedIndex < cameraWindows.Count) {if (layoutPanel.PreviewLayout == PreviewLayout.Asymmetric || layoutPanel.PreviewLayout == PreviewLayout.Traditional) {layoutPanel.ShowPageContainingControl(cameraWindows[selectedIndex] , true);}if (thumbnailStrip.Visible) {layoutPanel.ShowPageContainingControl(cameraWindows[thumbnailStrip.ControlInViewIndicatorStartIndex] , true);}}}}
         /// <summary>
         /// The add-camera link is shown only on the first empty window, and only when no camera is
         /// shown in the Symmetric layout.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateAddCameraLink (){var e = FindFirstWindow();if (!(e != null))return;if (layoutPanel.CameraCount == 0 && layoutPanel.PreviewLayout == PreviewLayout.Symmetric)e.SetAddCameraLnkVisibility(true);else e.SetAddCameraLnkVisibility(false);}
+        private void UpdateAddCameraLink (){var emptyWindow = FindFirstEmptyWindow();if (emptyWindow == null)return;if (layoutPanel.CameraCount == 0 && layoutPanel.PreviewLayout == PreviewLayout.Symmetric)emptyWindow.SetAddCameraLnkVisibility(true);else emptyWindow.SetAddCameraLnkVisibility(false);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleCameraSettingsRequested (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;DialogHelper.EditCameraSettings(this , ((CameraSettingsDecor)o.Camera.Settings).Id , ActivationMode.Default);}
+        private void HandleCameraSettingsRequested (object sender, System.EventArgs e){var window = sender as CameraWindow.CameraWindow ;if (window == null)return;DialogHelper.EditCameraSettings(this , window.Camera.Settings.Id , ActivationMode.Default);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleRemoveCameraClicked (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;DialogHelper.RemoveCameraWithConfirmation(this , ((CameraSettingsDecor)o.Camera.Settings).Id , ((CameraSettingsDecor)o.Camera.Settings).DisplayName);}
+        private void HandleRemoveCameraClicked (object sender, System.EventArgs e){var window = sender as CameraWindow.CameraWindow ;if (window == null)return;DialogHelper.RemoveCameraWithConfirmation(this , window.Camera.Settings.Id , window.Camera.Settings.DisplayName);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleCameraPropertiesRequested (object e, System.EventArgs i){var o = e as CameraWindow.CameraWindow ;if (o == null)return;ShowCameraProperties(o.Camera);}
+        private void HandleCameraPropertiesRequested (object sender, System.EventArgs e){var window = sender as CameraWindow.CameraWindow ;if (window == null)return;ShowCameraProperties(window.Camera);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleVideoPropertiesClicked (object e, System.EventArgs i){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
+        private void HandleVideoPropertiesClicked (object sender, System.EventArgs e){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private int GetSelectedCameraId (){var e = CameraWindow.CameraWindow.SelectedCameraWindow.Camera ;var i = (CameraSettingsDecor)e.Settings ;return i.Id;}
+        private int GetSelectedCameraId (){return CameraWindow.CameraWindow.SelectedCameraWindow.Camera.Settings.Id;}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleAudioPropertiesClicked (object e, System.EventArgs i){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
+        private void HandleAudioPropertiesClicked (object sender, System.EventArgs e){DialogHelper.EditCameraSettings(this , GetSelectedCameraId() , ActivationMode.Default);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCameraConnected (object e, CameraEventArgs i){
+        private void OnCameraConnected (object sender, CameraEventArgs e){
 	        // Camera events can arrive off the UI thread, so the call is re-entered on the form's
 	        // thread.
 	        if (this.InvokeRequired) {
-                this.Invoke(new MethodInvoker(() =>OnCameraConnected(e, i)));
+                this.Invoke(new MethodInvoker(() =>OnCameraConnected(sender, e)));
                 return;
-  } else {            if (!hideRequested) {switch (layoutPanel.CameraCount + 1) {case 2 :if (layoutPanel.PreviewLayout != PreviewLayout.Symmetric)break;ApplyPreviewLayout(PreviewLayout.Traditional);break;case 3 :if (layoutPanel.PreviewLayout != PreviewLayout.Traditional)break;ApplyPreviewLayout(PreviewLayout.Asymmetric);break;}}ApplyCameraSettingsOnUi(i.Camera.Settings);bool o = ((CameraSettingsDecor)i.Camera.Settings).Disabled ;if (o)i.Camera.StopCapture();
+  } else {            if (!hideRequested) {switch (layoutPanel.CameraCount + 1) {case 2 :if (layoutPanel.PreviewLayout != PreviewLayout.Symmetric)break;ApplyPreviewLayout(PreviewLayout.Traditional);break;case 3 :if (layoutPanel.PreviewLayout != PreviewLayout.Traditional)break;ApplyPreviewLayout(PreviewLayout.Asymmetric);break;}}ApplyCameraSettingsOnUi(e.Camera.Settings);bool disabled = e.Camera.Settings.Disabled ;if (disabled)e.Camera.StopCapture();
 // The count has 1 added because the connecting camera is not yet in the layout. Going to 2 cameras
 // switches Symmetric to Traditional, and going to 3 switches Traditional to Asymmetric. Other
 // layouts are left alone. A disabled camera is stopped. Capture is started only if the camera is
 // not already capturing, paused or finished recording.
-AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutPanel.CurrentLayoutCapacity , layoutPanel.PreviewLayout);layoutPanel.ShowPageContainingControl(FindSelectedWindow() , false);SubscribeCameraEvents(i.Camera);if (!o && i.Camera.CaptureStatus != CaptureState.Capturing && i.Camera.CaptureStatus != CaptureState.Paused && i.Camera.CaptureStatus != CaptureState.RecordingComplete)((CameraMonitor2)i.Camera).StartCapture();UpdateAddCameraLink();}if (!hideRequested)UpdatePreviewLayout2();}
+AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutPanel.CurrentLayoutCapacity , layoutPanel.PreviewLayout);layoutPanel.ShowPageContainingControl(FindSelectedWindow() , false);SubscribeCameraEvents(e.Camera);if (!disabled && e.Camera.CaptureStatus != CaptureState.Capturing && e.Camera.CaptureStatus != CaptureState.Paused && e.Camera.CaptureStatus != CaptureState.RecordingComplete)e.Camera.StartCapture();UpdateAddCameraLink();}if (!hideRequested)FitLayoutToCameraCount();}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCameraSettingsChanged (object e, CameraEventArgs i){
+        private void OnCameraSettingsChanged (object sender, CameraEventArgs e){
 	        // A missing camera or a camera with no preview window is ignored.
-	        if (i.Camera == null)return;RefreshCameraSettingsOnUi(i.Camera.Settings);var o = FindWindowByCameraId(((CameraSettingsDecor)i.Camera.Settings).Id);
+	        if (e.Camera == null)return;RefreshCameraSettingsOnUi(e.Camera.Settings);var window = FindWindowByCameraId(e.Camera.Settings.Id);
 	        // A detached form for the same window is refreshed as well, so both show the new
 	        // settings.
-	        if (o == null)return;o.IsPreviewDisabled = ((CameraSettingsDecor)i.Camera.Settings).Disabled;o.OnCameraSettingsUpdated();if (ContainsDetachedEntry(o.Guid)) {var t = GetDetachedForm(o.Guid);t.OnCameraSettingsUpdated();}
+	        if (window == null)return;window.IsPreviewDisabled = e.Camera.Settings.Disabled;window.OnCameraSettingsUpdated();if (ContainsDetachedEntry(window.Guid)) {var detachedForm = GetDetachedForm(window.Guid);detachedForm.OnCameraSettingsUpdated();}
             // There may be no thumbnail for this index, so it is null-checked. Disabling a camera
             // also stops its capture.
-            o.PreviewMode = GetPreviewMode(i.Camera.Settings.CaptureSettings);int x = cameraWindows.IndexOf(o);ThumbnailStripControl.CameraThumbnail a = thumbnailStrip.GetControl(x);if (a != null)a.IsDisabled = o.IsPreviewDisabled;if (o.IsPreviewDisabled)i.Camera.StopCapture();}
+            window.PreviewMode = GetPreviewMode(e.Camera.Settings.CaptureSettings);int index = cameraWindows.IndexOf(window);ThumbnailStripControl.CameraThumbnail thumbnail = thumbnailStrip.GetControl(index);if (thumbnail != null)thumbnail.IsDisabled = window.IsPreviewDisabled;if (window.IsPreviewDisabled)e.Camera.StopCapture();}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCameraRemoved (object sender, CameraEventArgs e){
 	        // The return stops the rest from also running on the calling thread after the
@@ -114,47 +114,47 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
 	        if (this.InvokeRequired) {
                 this.Invoke((MethodInvoker)(() =>OnCameraRemoved(sender, e)));
                 return ;
-            }CameraWindow.CameraWindow window = FindWindowByCameraId(((CameraSettingsDecor)e.Camera.Settings).Id);
+            }CameraWindow.CameraWindow window = FindWindowByCameraId(e.Camera.Settings.Id);
             // The order matters. RemoveThumbnailFor looks the window up by its current index, and
             // ReleaseCameraWindow then moves the window to the end of the list, which shifts every
             // later index. Full screen is left only once no cameras remain.
-            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!hideRequested)UpdatePreviewLayout2();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
+            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!hideRequested)FitLayoutToCameraCount();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
         /// <summary>
         /// Must run while the window still sits at its original index, because the thumbnail strip
         /// is addressed by that index.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RemoveThumbnailFor (CameraWindow.CameraWindow e){int i = cameraWindows.IndexOf(e) ;ThumbnailStripControl.CameraThumbnail o = thumbnailStrip.GetControl(i) ;o.KeyDown -= new KeyEventHandler(OnThumbnailKeyDown) ;thumbnailStrip.RemoveThumbnail(o) ;}
+        private void RemoveThumbnailFor (CameraWindow.CameraWindow window){int index = cameraWindows.IndexOf(window) ;ThumbnailStripControl.CameraThumbnail thumbnail = thumbnailStrip.GetControl(index) ;thumbnail.KeyDown -= new KeyEventHandler(OnThumbnailKeyDown) ;thumbnailStrip.RemoveThumbnail(thumbnail) ;}
         /// <summary>
         /// The post is asynchronous on the WPF window's dispatcher. It is skipped when that window
         /// is not open.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void PostCameraEventToDispatcher (CameraEventArgs e){var t = new CameraEventPoster() ;t.cameraEventArgs = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new Action(t.RemoveCamera2));}
+        private static void PostCameraEventToDispatcher (CameraEventArgs e){var poster = new CameraEventPoster() ;poster.cameraEventArgs = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new Action(poster.RemoveCamera));}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableToolStripItems (){
             PreviewMenuItem.Enabled = startMonitoringMenuItem.Enabled = WindowMenuItem.Enabled = SettingsMenuItem.Enabled = true ;}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ReleaseCameraWindow (CameraWindow.CameraWindow e){e.AllowDrop = false ;bool i = e.IsSelected ;int o = cameraWindows.IndexOf(e) ;e.ContextMenuStripChanged -= new System.EventHandler(SyncThumbnailContextMenu) ;e.RemoveCamera();MoveWindowToEnd(e);if (i) SelectNearbyWindow(o) ;ShowSelectedWindowPage();EnableLastWindowPainting() ;}
+        private void ReleaseCameraWindow (CameraWindow.CameraWindow window){window.AllowDrop = false ;bool wasSelected = window.IsSelected ;int index = cameraWindows.IndexOf(window) ;window.ContextMenuStripChanged -= new System.EventHandler(SyncThumbnailContextMenu) ;window.RemoveCamera();MoveWindowToEnd(window);if (wasSelected) SelectNearbyWindow(index) ;ShowSelectedWindowPage();EnableLastWindowPainting() ;}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CloseDetachedForm (CameraWindow.CameraWindow e){if (!ContainsDetachedEntry(e.Guid))return ;DetachCameraForm i = GetDetachedForm(e.Guid) ;i.Close() ;}
+        private void CloseDetachedForm (CameraWindow.CameraWindow window){if (!ContainsDetachedEntry(window.Guid))return ;DetachCameraForm form = GetDetachedForm(window.Guid) ;form.Close() ;}
         /// <summary>
         /// The window is kept rather than disposed. It is reused as an empty slot at the end of
         /// both the list and the layout, and every window's index is then refreshed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MoveWindowToEnd (CameraWindow.CameraWindow e){cameraWindows.Remove(e);cameraWindows.Add(e);layoutPanel.MoveControlToLastIndex(e);UpdateAllWindows();}
+        private void MoveWindowToEnd (CameraWindow.CameraWindow window){cameraWindows.Remove(window);cameraWindows.Add(window);layoutPanel.MoveControlToLastIndex(window);UpdateAllWindows();}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateAllWindows (){foreach (var window in cameraWindows)UpdateCameraIndex(window);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowSelectedWindowPage (){var e = FindSelectedWindow() ;if (e != null && layoutPanel.IsLayoutDetached() == false)layoutPanel.ShowPageContainingControl(e , false) ;}
+        private void ShowSelectedWindowPage (){var selectedWindow = FindSelectedWindow() ;if (selectedWindow != null && layoutPanel.IsLayoutDetached() == false)layoutPanel.ShowPageContainingControl(selectedWindow , false) ;}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void EnableLastWindowPainting (){var e = layoutPanel.GetLastCameraWindowOnCurrentPage() ;if (e.Camera != null)e.SkipPainting = false ;}
+        private void EnableLastWindowPainting (){var lastWindow = layoutPanel.GetLastCameraWindowOnCurrentPage() ;if (lastWindow.Camera != null)lastWindow.SkipPainting = false ;}
         /// <summary>
         /// An entry is written only when event logging is enabled and the event's own check passes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void LogCameraEvent (CameraEventArgs e){var i = SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.EventLogSettings.Enabled;var o = ((CameraSettingsDecor)e.Camera.Settings).Id ;if (e.Lb7LOjgghg ()){if (i) LogCameraRemoved (e.Camera.Settings.DisplayName , o);}}
+        private static void LogCameraEvent (CameraEventArgs e){var eventLogEnabled = SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.EventLogSettings.Enabled;var cameraId = e.Camera.Settings.Id ;if (e.Lb7LOjgghg ()){if (eventLogEnabled) LogCameraRemoved (e.Camera.Settings.DisplayName , cameraId);}}
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnDeactivate (System.EventArgs e){base.OnDeactivate(e);layoutPanel.OnFocusShiftedToAnotherForm() ;}
         /// <summary>
@@ -162,11 +162,11 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         /// analyzer window is not open.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void ApplyCameraSettingsOnUi (ICameraSettings e){var closure = new AddCameraClosure() ;closure.cameraSettings = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new System.Action(closure.AddCamera2));}
+        private static void ApplyCameraSettingsOnUi (ICameraSettings cameraSettings){var closure = new AddCameraClosure() ;closure.cameraSettings = cameraSettings ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new System.Action(closure.AddCamera));}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void RefreshCameraSettingsOnUi (ICameraSettings e){var closure = new ModifyCameraClosure() ;closure.cameraSettings = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new System.Action(closure.ModifyCamera2));}
+        private static void RefreshCameraSettingsOnUi (ICameraSettings cameraSettings){var closure = new ModifyCameraClosure() ;closure.cameraSettings = cameraSettings ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new System.Action(closure.ModifyCamera));}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void LogCameraRemoved (string e, int i){var o = string.Format(CultureInfo.CurrentUICulture , StringLookup.cDlO19JtLvx(2252) , e , StringResource.Strings.Camera_was_removed) ;var t = LogEntryFactory.oWP14GkIMW(o , LogEntryType.Information , i) ;Factory.Instance.GetEventLog().AddEntry(t) ;}
+        private static void LogCameraRemoved (string cameraName, int cameraId){var message = string.Format(CultureInfo.CurrentUICulture , StringLookup.cDlO19JtLvx(2252) , cameraName , StringResource.Strings.Camera_was_removed) ;var entry = LogEntryFactory.oWP14GkIMW(message , LogEntryType.Information , cameraId) ;Factory.Instance.GetEventLog().AddEntry(entry) ;}
         /// <summary>
         /// At most one disabled camera is re-enabled per call, and only when the license allows
         /// more activated cameras than are enabled now. The settings are cloned and passed to
@@ -180,17 +180,17 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         /// holds the old third window. If none of these has a camera, the active camera is cleared.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SelectNearbyWindow (int e){CameraWindow.CameraWindow window = null ;if (e < cameraWindows.Count && cameraWindows[e].Camera != null)window = cameraWindows[e];else if (e + 1 >= 0 && e + 1 < cameraWindows.Count && cameraWindows[e + 1].Camera != null)window = cameraWindows[e + 1];else if (e - 1 >= 0 && cameraWindows.Count > 0 && cameraWindows[e - 1].Camera != null)window = cameraWindows[e - 1];if (window == null){SetActiveCamera(null);return ;}window.IsSelected = true ;}
+        private void SelectNearbyWindow (int index){CameraWindow.CameraWindow window = null ;if (index < cameraWindows.Count && cameraWindows[index].Camera != null)window = cameraWindows[index];else if (index + 1 >= 0 && index + 1 < cameraWindows.Count && cameraWindows[index + 1].Camera != null)window = cameraWindows[index + 1];else if (index - 1 >= 0 && cameraWindows.Count > 0 && cameraWindows[index - 1].Camera != null)window = cameraWindows[index - 1];if (window == null){SetActiveCamera(null);return ;}window.IsSelected = true ;}
         /// <summary>
         /// USB properties are shown against this form's handle, with SetCameraCycling called before and
         /// after the dialog. For IP cameras, a false result shows a browser error message.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowCameraProperties (ICamera e){if (e == null)return;if (e.Settings.CaptureSettings is IUsbCameraCaptureSettings){SetCameraCycling(false);CameraPropertyProvider.DisplayCameraProperties(Handle , (IUsbCameraCaptureSettings)e.Settings.CaptureSettings);SetCameraCycling(true);}else if (e.Settings.CaptureSettings is IIPCameraCaptureSettings){var t = CameraPropertyProvider.DisplayCameraProperties((IIPCameraCaptureSettings)e.Settings.CaptureSettings) ;if (t == false)DialogHelper.ShowBrowserErrorMessage(this);}}
+        private void ShowCameraProperties (ICamera camera){if (camera == null)return;if (camera.Settings.CaptureSettings is IUsbCameraCaptureSettings){SetCameraCycling(false);CameraPropertyProvider.DisplayCameraProperties(Handle , (IUsbCameraCaptureSettings)camera.Settings.CaptureSettings);SetCameraCycling(true);}else if (camera.Settings.CaptureSettings is IIPCameraCaptureSettings){var shown = CameraPropertyProvider.DisplayCameraProperties((IIPCameraCaptureSettings)camera.Settings.CaptureSettings) ;if (shown == false)DialogHelper.ShowBrowserErrorMessage(this);}}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ContainsDetachedEntry (System.Guid e){var matcher = new DetachedFormGuidMatcher() ;matcher.guid = e ;return detachedWindows.Any(matcher.MatchesFormGuid);}
+        private bool ContainsDetachedEntry (System.Guid guid){var matcher = new DetachedFormGuidMatcher() ;matcher.guid = guid ;return detachedWindows.Any(matcher.MatchesFormGuid);}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private DetachCameraForm GetDetachedForm (System.Guid e){return FindDetachedWindow(e).GetDetachedForm();}
+        private DetachCameraForm GetDetachedForm (System.Guid guid){return FindDetachedWindow(guid).GetDetachedForm();}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCameraDetached (object sender, DetachedCameraEventArgs e){DetachCameraWindow((CameraWindow.CameraWindow)sender , e);}
         /// <summary>
@@ -198,6 +198,6 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         /// an open form, nothing is done.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void DetachCameraWindow (CameraWindow.CameraWindow sender, DetachedCameraEventArgs e){sender.ContextMenuReInitialized += new System.EventHandler(OnCameraContextMenuReinitialized) ;DetachCameraForm form ;if (HasDetachedWindow(sender.Guid)){var t = FindDetachedWindow(sender.Guid) ;if (t.HasDetachedForm()) return ;form = new DetachCameraForm(e, t.GetFormState());t.SetDetachedForm(form);}else{form = new DetachCameraForm(e);detachedWindows.Add(CreateDetachedWindowEntry(sender , form));}SubscribeDetachedWindowEvents(form);form.Show();if (e.MoveToCursorLocation)form.MoveToCursorPosition();ThumbnailStripControl.CameraThumbnail thumbnail = GetCameraThumbnail(sender);if (thumbnail != null)thumbnail.OnCameraDetached();sender.OnDetached();}
+        private void DetachCameraWindow (CameraWindow.CameraWindow sender, DetachedCameraEventArgs e){sender.ContextMenuReInitialized += new System.EventHandler(OnCameraContextMenuReinitialized) ;DetachCameraForm form ;if (HasDetachedWindow(sender.Guid)){var entry = FindDetachedWindow(sender.Guid) ;if (entry.HasDetachedForm()) return ;form = new DetachCameraForm(e, entry.GetFormState());entry.SetDetachedForm(form);}else{form = new DetachCameraForm(e);detachedWindows.Add(CreateDetachedWindowEntry(sender , form));}SubscribeDetachedWindowEvents(form);form.Show();if (e.MoveToCursorLocation)form.MoveToCursorPosition();ThumbnailStripControl.CameraThumbnail thumbnail = GetCameraThumbnail(sender);if (thumbnail != null)thumbnail.OnCameraDetached();sender.OnDetached();}
     }
 }

@@ -164,7 +164,7 @@ namespace CameraMonitor
 		{
 			public SecurityMonitorPro.CameraEventArgs cameraEventArgs;
 
-			public void RemoveCamera2()
+			public void RemoveCamera()
 			{
 				Helpers.DialogHelper.GetMediaAnalyzerWindow()?.RemoveCamera(this.cameraEventArgs.Camera.Settings);
 			}
@@ -177,7 +177,7 @@ namespace CameraMonitor
 		{
 			public Cameras.Settings.ICameraSettings cameraSettings;
 
-			public void AddCamera2()
+			public void AddCamera()
 			{
 				Helpers.DialogHelper.GetMediaAnalyzerWindow()?.AddCamera(this.cameraSettings);
 			}
@@ -190,7 +190,7 @@ namespace CameraMonitor
 		{
 			public Cameras.Settings.ICameraSettings cameraSettings;
 
-			public void ModifyCamera2()
+			public void ModifyCamera()
 			{
 				Helpers.DialogHelper.GetMediaAnalyzerWindow()?.ModifyCamera(this.cameraSettings);
 			}

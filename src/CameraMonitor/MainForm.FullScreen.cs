@@ -587,7 +587,7 @@ namespace CameraMonitor
             {
                 if (value)
                 {
-                    UpdatePreviewLayout();
+                    UpdateThumbnailStrip();
                 }
                 else
                 {

@@ -370,7 +370,7 @@ namespace CameraMonitor
 		#endregion
         #region Media View
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void UpdatePreviewLayout2()
+		private void FitLayoutToCameraCount()
         {
             // Picks the smallest layout that fits the camera count. Zero cameras still get
             // OneByOne, and 25 or more get EightByFour.

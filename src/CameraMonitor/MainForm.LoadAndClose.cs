@@ -508,7 +508,7 @@ namespace CameraMonitor
                 SetCameraCycleEnabled(true);
             }
 
-            UpdatePreviewLayout();
+            UpdateThumbnailStrip();
 
             eventLogEnabled = SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EventLogSettings.Enabled;
             ScheduleEventLogSave();

@@ -359,7 +359,7 @@ namespace CameraMonitor
 			}
 			else
 			{
-				UpdatePreviewLayout2();
+				FitLayoutToCameraCount();
 			}
 
 			// The windows must exist before SubscribeCameraWindowEvents, which walks the layout

@@ -36,10 +36,10 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddCameraWindow(ICamera camera, bool setActive)
         {
-            // The first window from FindFirstWindow is reused if there is one. Otherwise a new
+            // The first window from FindFirstEmptyWindow is reused if there is one. Otherwise a new
             // window is created and added both to cameraWindows and to the layout panel, so the
             // list and the panel keep holding the same windows.
-            var cameraWindow = FindFirstWindow();
+            var cameraWindow = FindFirstEmptyWindow();
 
             if (cameraWindow == null)
             {
