@@ -162,8 +162,8 @@ namespace CameraMonitor
 				this.helpMenuItem,
 				this.settingsMenuItem
 			});
-            resources.ApplyResources(this.menuStrip, "qlTzsJ0w2d");
-            this.menuStrip.Name = "qlTzsJ0w2d";
+            resources.ApplyResources(this.menuStrip, "menuStrip");
+            this.menuStrip.Name = "menuStrip";
             this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.openLogMenuItem,
