@@ -59,7 +59,7 @@ namespace CameraMonitor
 				// below step for step.
 				BeginInvoke((MethodInvoker) delegate
 				                            	{
-				                            		isExiting2 = isNetworkAvailable;
+				                            		networkAvailable = isNetworkAvailable;
 
 				                            		if (audioPlayer == null)
 				                            		{
@@ -81,10 +81,10 @@ namespace CameraMonitor
 				return;
 			}
 
-			// isExiting2 holds the latest network availability. NetworkCheckCallback hands it to
+			// networkAvailable holds the latest network availability. NetworkCheckCallback hands it to
 			// the network-unavailable notification, and OnPlayingStopped writes no log entry while
 			// it is true.
-			isExiting2 = isNetworkAvailable;
+			networkAvailable = isNetworkAvailable;
 
 			if (audioPlayer == null)
 			{
@@ -226,7 +226,7 @@ namespace CameraMonitor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool NetworkCheckCallback(Notification notification)
 		{
-			return isExiting2;
+			return networkAvailable;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -294,7 +294,7 @@ namespace CameraMonitor
 			}
 
 			// The stopped entry is logged only while the network is still unavailable.
-			if (!isExiting2)
+			if (!networkAvailable)
 			{
 				eventLog.AddEntry(
 					LogEntryFactory.TextAsLogEntry(String.Format(CultureInfo.CurrentUICulture, Strings.MainFormAudioPlayer_PlayingStoppedLogMsg), LogEntryType.Event));

@@ -56,7 +56,7 @@ namespace CameraMonitor
         private NotifyIcon trayIcon2;
         private bool activateOnBalloonClose;
         private ICamera activeCamera;
-        private bool isExiting2;
+        private bool networkAvailable;
         private readonly List<CameraWindow.CameraWindow> cameraWindows;
         private int firstVisibleOffset;
         private bool hideRequested;
