@@ -420,10 +420,10 @@ namespace CameraMonitor
                     notificationSignal = null;
                 }
 
-                if (trayIcon2 != null)
+                if (balloonIcon != null)
                 {
-                    trayIcon2.Dispose();
-                    trayIcon2 = null;
+                    balloonIcon.Dispose();
+                    balloonIcon = null;
                 }
                 if (GetMetadataStore() != null)
                 {

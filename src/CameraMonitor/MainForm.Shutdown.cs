@@ -164,11 +164,11 @@ namespace CameraMonitor
             NotificationManager.HideCurrentNotificationRequested -= OnHideNotificationRequested;
             
             // Hide the tray icon.
-            if (trayIcon2 != null)
+            if (balloonIcon != null)
             {
-                trayIcon2.Visible = false;
-                trayIcon2.BalloonTipClosed -= OnBalloonTipClosed;
-                trayIcon2.BalloonTipClicked -= OnBalloonTipClicked;
+                balloonIcon.Visible = false;
+                balloonIcon.BalloonTipClosed -= OnBalloonTipClosed;
+                balloonIcon.BalloonTipClicked -= OnBalloonTipClicked;
             }
         }
 

@@ -416,24 +416,24 @@ namespace CameraMonitor
         /// Initializes the notify icon.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void InitializeTrayIcon()
+        private void InitializeBalloonIcon()
         {
             // Passing components makes the form's container own the icon, so the icon is disposed
             // along with the form.
-            trayIcon2 = new NotifyIcon(components) {Icon = Icon, BalloonTipTitle = "Security Monitor Pro"};
+            balloonIcon = new NotifyIcon(components) {Icon = Icon, BalloonTipTitle = "Security Monitor Pro"};
 
-            trayIcon2.BalloonTipClosed += OnBalloonTipClosed;
-            trayIcon2.BalloonTipClicked += OnBalloonTipClicked;
+            balloonIcon.BalloonTipClosed += OnBalloonTipClosed;
+            balloonIcon.BalloonTipClicked += OnBalloonTipClicked;
         }
 
         /// <summary>
         /// Shows the notify icon.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowTrayIcon()
+        private void ShowBalloonIcon()
         {
-            // The icon must be created by InitializeTrayIcon before this is called.
-            trayIcon2.Visible = true;
+            // The icon must be created by InitializeBalloonIcon before this is called.
+            balloonIcon.Visible = true;
         }
 
         /// <summary>

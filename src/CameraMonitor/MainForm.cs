@@ -53,7 +53,7 @@ namespace CameraMonitor
         /// Balloon icon. It is created on the UI thread only when the first balloon notification
         /// arrives.
         /// </summary>
-        private NotifyIcon trayIcon2;
+        private NotifyIcon balloonIcon;
         private bool activateOnBalloonClose;
         private ICamera activeCamera;
         private bool networkAvailable;
@@ -298,14 +298,14 @@ namespace CameraMonitor
             }
 
             // The balloon icon is hidden again after each balloon closes.
-            trayIcon2.Visible = false;
+            balloonIcon.Visible = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnBalloonTipClicked(object sender, EventArgs e)
         {
             NotificationManager.OnNotificationClosed();
-            trayIcon2.Visible = false;
+            balloonIcon.Visible = false;
 
             // A message without links is only reported closed, and no command runs.
             if (currentNotification.Message.Links == null)
@@ -400,18 +400,18 @@ namespace CameraMonitor
                     // Invoke needs a window handle, so the balloon icon is created on the UI
                     // thread only once the form has a handle and is not disposed. Until then no
                     // balloon is shown.
-                    if (trayIcon2 == null && IsHandleCreated && !IsDisposed)
-                        Invoke(new MethodInvoker(InitializeTrayIcon));
+                    if (balloonIcon == null && IsHandleCreated && !IsDisposed)
+                        Invoke(new MethodInvoker(InitializeBalloonIcon));
 
                     if (IsHandleCreated)
-                        Invoke(new MethodInvoker(ShowTrayIcon));
+                        Invoke(new MethodInvoker(ShowBalloonIcon));
 
-                    if (trayIcon2 != null)
+                    if (balloonIcon != null)
                     {
                         // Messages in this category must be LogEntry objects, or these casts
                         // throw. ToToolTipIcon accepts only Information, Warning and Error.
-                        trayIcon2.BalloonTipIcon = ToToolTipIcon(((LogEntry)notification.Message).EntryType);
-                        trayIcon2.BalloonTipText = ((LogEntry)notification.Message).Description;
+                        balloonIcon.BalloonTipIcon = ToToolTipIcon(((LogEntry)notification.Message).EntryType);
+                        balloonIcon.BalloonTipText = ((LogEntry)notification.Message).Description;
                     }
 
                     // In a multi-view preview, the window found by that class name is brought to
@@ -426,8 +426,8 @@ namespace CameraMonitor
 
                     // The timeout is DisplayInterval in milliseconds. For example, 8 seconds gives
                     // 8000.
-                    if (trayIcon2 != null)
-                        trayIcon2.ShowBalloonTip((int)notification.DisplayInterval.TotalMilliseconds);
+                    if (balloonIcon != null)
+                        balloonIcon.ShowBalloonTip((int)notification.DisplayInterval.TotalMilliseconds);
                 }
             }
         }

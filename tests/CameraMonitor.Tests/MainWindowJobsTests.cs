@@ -198,8 +198,8 @@ namespace CameraMonitor.Tests
                 Message = new AppEventLog.HyperlinkedLogEntry { Description = "Disk almost full", EntryType = AppEventLog.LogEntryType.Warning },
                 DisplayInterval = TimeSpan.FromSeconds(2)
             });
-            Assert.True(MainWindowFixture.Wait(() => app.Get<NotifyIcon>("trayIcon2")?.BalloonTipText == "Disk almost full"));
-            Assert.True(app.Get<NotifyIcon>("trayIcon2").Visible);
+            Assert.True(MainWindowFixture.Wait(() => app.Get<NotifyIcon>("balloonIcon")?.BalloonTipText == "Disk almost full"));
+            Assert.True(app.Get<NotifyIcon>("balloonIcon").Visible);
             AppNotificationManager.NotificationManager.OnNotificationClosed();
 
             AppNotificationManager.NotificationManager.QueueNotification(new ShownNotification
