@@ -588,8 +588,7 @@ namespace CameraMonitor
         {
             // Zero, negative and any value above 24 all map to EightByFour. Capacity 5 maps to
             // ThreeByTwo and 6 maps to TwoByThree.
-            int x = layoutCapacity;
-            switch (x)
+            switch (layoutCapacity)
             {
                 case 1:
                     return PreviewLayout.OneByOne;
@@ -641,8 +640,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
 		private static int RoundToLayoutCapacity(int camerasCount)
         {
-            int x = camerasCount;
-            switch (x)
+            switch (camerasCount)
             {
                 case 1:
                     return 1;

@@ -695,25 +695,25 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemEnterLicense_Click(object e, EventArgs i)
+        private void ToolStripMenuItemEnterLicense_Click(object sender, EventArgs e)
         {
             DialogHelper.ShowLicenseEntryDialog(this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemPurchaseAdditionalLicense_Click(object e, EventArgs i)
+        private void ToolStripMenuItemPurchaseAdditionalLicense_Click(object sender, EventArgs e)
         {
             ProductServices.Instance.OpenPurchaseAdditonalLicenseWebPage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemPurchase_Click(object e, EventArgs i)
+        private void ToolStripMenuItemPurchase_Click(object sender, EventArgs e)
         {
             ProductServices.Instance.OpenPurchaseWebPage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemPricingForNewPC_Click(object e, EventArgs i)
+        private void ToolStripMenuItemPricingForNewPC_Click(object sender, EventArgs e)
         {
             ProductServices.Instance.OpenPricingWebPageForNewPC();
         }
@@ -743,7 +743,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void backupToolStripMenuItem_Click(object e, EventArgs i)
+        private void backupToolStripMenuItem_Click(object sender, EventArgs e)
         {
             using (BackupForm backupForm = new BackupForm())
             {
@@ -764,7 +764,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void termsToolStripMenuItem_Click(object e, EventArgs i)
+        private void termsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             using (TermsForm termsForm = new TermsForm())
             {
