@@ -279,16 +279,16 @@ namespace CameraMonitor
 
             // The cast assumes camera.Settings is a CameraSettingsDecor. Any other type throws
             // InvalidCastException here.
-            var sticameraSettings = (CameraSettingsDecor)camera.Settings;
+            var cameraSettings = (CameraSettingsDecor)camera.Settings;
 
-            AddMediaFileRecord(sticameraSettings, mediaFilePath, mediaType, isTemporaryFile);
+            AddMediaFileRecord(cameraSettings, mediaFilePath, mediaType, isTemporaryFile);
 
             // Camera settings are persisted only the first time a file makes the camera visible in
             // the media analyzer, not on every capture.
-            if (sticameraSettings.ShowInMediaAnalyzer) return;
+            if (cameraSettings.ShowInMediaAnalyzer) return;
 
-            sticameraSettings.ShowInMediaAnalyzer = true;
-            cameraSettingsPersister.UpdateCameraSettings(sticameraSettings);
+            cameraSettings.ShowInMediaAnalyzer = true;
+            cameraSettingsPersister.UpdateCameraSettings(cameraSettings);
         }
 
         /// <summary>
