@@ -124,7 +124,7 @@ namespace CameraMonitor
 
             // For a camera marked Disabled, four items are forced back on after the capture-based
             // updates above.
-            if (((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
+            if (GetActiveCamera().Settings.Disabled)
             {
                 startMonitoringMenuItem.Enabled = PreviewMenuItem.Enabled = SettingsMenuItem.Enabled = WindowMenuItem.Enabled = true;
             }
@@ -152,7 +152,7 @@ namespace CameraMonitor
                 : Strings.StartRecording;
             // While recording is Preparing the item is disabled, unless the camera is marked
             // Disabled.
-            startMonitoringMenuItem.Enabled = ((CameraSettingsDecor)camera.Settings).Disabled ||
+            startMonitoringMenuItem.Enabled = camera.Settings.Disabled ||
                                   ((camera.CaptureStatus == CaptureState.Started &&
                                   !(camera.RecordingStatus == RecordingState.Preparing)));
         }
@@ -175,7 +175,7 @@ namespace CameraMonitor
                     break;
             }
 
-            SettingsMenuItem.Enabled = ((CameraSettingsDecor)camera.Settings).Disabled || camera.CaptureStatus == CaptureState.Started;
+            SettingsMenuItem.Enabled = camera.Settings.Disabled || camera.CaptureStatus == CaptureState.Started;
         }
 
         private void UpdateMonitoringMenu()
@@ -197,7 +197,7 @@ namespace CameraMonitor
                     break;
             }
 
-            PreviewMenuItem.Enabled = ((CameraSettingsDecor)camera.Settings).Disabled ||
+            PreviewMenuItem.Enabled = camera.Settings.Disabled ||
                                       camera.CaptureStatus == CaptureState.Started && !(camera.RecordingStatus == RecordingState.Preparing);
         }
 

@@ -71,7 +71,7 @@ namespace CameraMonitor
             }
 
             var current = GetActiveCamera();
-            Helpers.DialogHelper.RemoveCameraWithConfirmation(this, ((CameraSettingsDecor)current.Settings).Id, ((CameraSettingsDecor)current.Settings).DisplayName);
+            Helpers.DialogHelper.RemoveCameraWithConfirmation(this, current.Settings.Id, current.Settings.DisplayName);
         }
 
         private void OnBringCamerasToFrontClick(object sender, EventArgs e)
@@ -121,7 +121,7 @@ namespace CameraMonitor
 
             // A photo is taken only while capturing and when the camera's settings do not mark it
             // Disabled. Any other state does nothing.
-            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing && !((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
+            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing && !GetActiveCamera().Settings.Disabled)
             {
                 GetActiveCamera().TakePhoto();
             }

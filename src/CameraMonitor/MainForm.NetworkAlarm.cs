@@ -374,7 +374,7 @@ namespace CameraMonitor
 				// The camera whose settings index equals the saved selected index is added as
 				// selected.
 				AddCameraWindow(camera,
-				                (((CameraSettingsDecor) camera.Settings).Index ==
+				                (camera.Settings.Index ==
 				                 SettingsProvider.Instance().GetSettings().ApplicationState.SelectedCameraIndex));
 				// The layout is reapplied after each camera is added.
 				ApplyPreviewLayout(layoutPanel.PreviewLayout);

@@ -344,7 +344,7 @@ namespace CameraMonitor
             {
                 // The saved value is the camera's settings Index, not its window position. The
                 // value -1 marks that no camera window with a camera is selected.
-                int selectedCameraIndex = ((CameraSettingsDecor) selectedItem.Camera.Settings).Index;
+                int selectedCameraIndex = selectedItem.Camera.Settings.Index;
                 ApplicationHost.SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.SelectedCameraIndex = selectedCameraIndex;
             }
             else
