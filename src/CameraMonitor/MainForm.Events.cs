@@ -476,17 +476,17 @@ namespace CameraMonitor
             // breaks its localization silently.
             var resources = new ComponentResourceManager(typeof(MainForm));
             // update menus
-            foreach (var t in Controls)
+            foreach (var control in Controls)
             {
-                if (t is MenuStrip)
+                if (control is MenuStrip)
                 {
                     // Only direct child strips of the form are visited. Strips nested inside other
                     // containers are not relocalized.
-                    LocalizeMenuStrip(t, resources);
+                    LocalizeMenuStrip(control, resources);
                 }
-                else if (t is ToolStrip)
+                else if (control is ToolStrip)
                 {
-                    LocalizeToolStrip(t, resources);
+                    LocalizeToolStrip(control, resources);
                 }
             }
 
@@ -501,9 +501,9 @@ namespace CameraMonitor
         private void LocalizeMenuStrip(object menuStrip, ComponentResourceManager resources)
         {
             var menu = (MenuStrip)menuStrip;
-            foreach (ToolStripItem m in menu.Items)
+            foreach (ToolStripItem item in menu.Items)
             {
-                LocalizeMenuItem(m, resources, currentCulture);                
+                LocalizeMenuItem(item, resources, currentCulture);                
             }
         }
 
@@ -511,20 +511,20 @@ namespace CameraMonitor
         {
             var buttons = ((ToolStrip)toolStrip).Items.Cast<ToolStripItem>();
 
-            foreach (var b in buttons.Where(item => !(item is ToolStripSeparator)))
+            foreach (var button in buttons.Where(item => !(item is ToolStripSeparator)))
             {
-                if (b is ToolStripSplitButton)
+                if (button is ToolStripSplitButton)
                 {
-                    var ssb = (ToolStripSplitButton)b;
-                    LocalizeSplitButtonItems(ssb, resources, currentCulture);
+                    var splitButton = (ToolStripSplitButton)button;
+                    LocalizeSplitButtonItems(splitButton, resources, currentCulture);
                     // The split button's drop-down items are localized first, then the button
                     // itself. Separators in the drop-down must also be ToolStripItems, which the
                     // cast assumes.
-                    resources.ApplyResources(b, b.Name, currentCulture);
+                    resources.ApplyResources(button, button.Name, currentCulture);
                 }
                 else
                 {
-                    resources.ApplyResources(b, b.Name, currentCulture);
+                    resources.ApplyResources(button, button.Name, currentCulture);
                 }
             }
         }
@@ -533,8 +533,8 @@ namespace CameraMonitor
         {
             // The Launch item is found by its fixed position 8 in the Tools drop-down. Adding or
             // removing items before it changes which item gets this text.
-            var n = toolsMenuItem.DropDownItems[8];
-            n.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;            
+            var launchItem = toolsMenuItem.DropDownItems[8];
+            launchItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;            
         }
 
         private void ApplyCameraSettings()
@@ -564,9 +564,9 @@ namespace CameraMonitor
         /// <param name="splitButton">The strip drop down button.</param>
         private static void LocalizeSplitButtonItems(ToolStripSplitButton splitButton, ComponentResourceManager resources, CultureInfo culture)
         {
-            foreach (var n in splitButton.DropDownItems)
+            foreach (ToolStripItem item in splitButton.DropDownItems)
             {
-                resources.ApplyResources((ToolStripItem)n, ((ToolStripItem)n).Name, culture);
+                resources.ApplyResources(item, item.Name, culture);
             }
         }
 
@@ -585,13 +585,13 @@ namespace CameraMonitor
             var stripMenuItem = (ToolStripMenuItem)item;
             // Only two levels below the top item are localized. Deeper submenus keep their old
             // text.
-            foreach (var n in stripMenuItem.DropDownItems.OfType<ToolStripMenuItem>())
+            foreach (var subItem in stripMenuItem.DropDownItems.OfType<ToolStripMenuItem>())
             {
-                foreach (var m in n.DropDownItems.OfType<ToolStripMenuItem>())
+                foreach (var subSubItem in subItem.DropDownItems.OfType<ToolStripMenuItem>())
                 {
-                    resources.ApplyResources(m, m.Name, culture);
+                    resources.ApplyResources(subSubItem, subSubItem.Name, culture);
                 }
-                resources.ApplyResources(n, n.Name, culture);
+                resources.ApplyResources(subItem, subItem.Name, culture);
             }
 
             resources.ApplyResources(item, item.Name, culture);
