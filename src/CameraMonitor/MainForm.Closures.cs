@@ -50,7 +50,7 @@ namespace CameraMonitor
 			}
 		}
 
-		private sealed class CameraIdFilter
+		private sealed class FeatureIdFilter
 		{
 			public uint FeatureId;
 
@@ -119,7 +119,7 @@ namespace CameraMonitor
 			}
 		}
 
-		private sealed class CameraIdFilter2
+		private sealed class CameraIdFilter
 		{
 			public int cameraId;
 
