@@ -91,12 +91,12 @@ namespace CameraMonitor {
 	        if (this.InvokeRequired) {
                 this.Invoke(new MethodInvoker(() =>OnCameraConnected(sender, e)));
                 return;
-  } else {            if (!hideRequested) {switch (layoutPanel.CameraCount + 1) {case 2 :if (layoutPanel.PreviewLayout != PreviewLayout.Symmetric)break;ApplyPreviewLayout(PreviewLayout.Traditional);break;case 3 :if (layoutPanel.PreviewLayout != PreviewLayout.Traditional)break;ApplyPreviewLayout(PreviewLayout.Asymmetric);break;}}ApplyCameraSettingsOnUi(e.Camera.Settings);bool disabled = e.Camera.Settings.Disabled ;if (disabled)e.Camera.StopCapture();
+  } else {            if (!layoutSelectedByUser) {switch (layoutPanel.CameraCount + 1) {case 2 :if (layoutPanel.PreviewLayout != PreviewLayout.Symmetric)break;ApplyPreviewLayout(PreviewLayout.Traditional);break;case 3 :if (layoutPanel.PreviewLayout != PreviewLayout.Traditional)break;ApplyPreviewLayout(PreviewLayout.Asymmetric);break;}}ApplyCameraSettingsOnUi(e.Camera.Settings);bool disabled = e.Camera.Settings.Disabled ;if (disabled)e.Camera.StopCapture();
 // The count has 1 added because the connecting camera is not yet in the layout. Going to 2 cameras
 // switches Symmetric to Traditional, and going to 3 switches Traditional to Asymmetric. Other
 // layouts are left alone. A disabled camera is stopped. Capture is started only if the camera is
 // not already capturing, paused or finished recording.
-AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutPanel.CurrentLayoutCapacity , layoutPanel.PreviewLayout);layoutPanel.ShowPageContainingControl(FindSelectedWindow() , false);SubscribeCameraEvents(e.Camera);if (!disabled && e.Camera.CaptureStatus != CaptureState.Capturing && e.Camera.CaptureStatus != CaptureState.Paused && e.Camera.CaptureStatus != CaptureState.RecordingComplete)e.Camera.StartCapture();UpdateAddCameraLink();}if (!hideRequested)FitLayoutToCameraCount();}
+AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutPanel.CurrentLayoutCapacity , layoutPanel.PreviewLayout);layoutPanel.ShowPageContainingControl(FindSelectedWindow() , false);SubscribeCameraEvents(e.Camera);if (!disabled && e.Camera.CaptureStatus != CaptureState.Capturing && e.Camera.CaptureStatus != CaptureState.Paused && e.Camera.CaptureStatus != CaptureState.RecordingComplete)e.Camera.StartCapture();UpdateAddCameraLink();}if (!layoutSelectedByUser)FitLayoutToCameraCount();}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCameraSettingsChanged (object sender, CameraEventArgs e){
 	        // A missing camera or a camera with no preview window is ignored.
@@ -118,7 +118,7 @@ AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
             // The order matters. RemoveThumbnailFor looks the window up by its current index, and
             // ReleaseCameraWindow then moves the window to the end of the list, which shifts every
             // later index. Full screen is left only once no cameras remain.
-            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!hideRequested)FitLayoutToCameraCount();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
+            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!layoutSelectedByUser)FitLayoutToCameraCount();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
         /// <summary>
         /// Must run while the window still sits at its original index, because the thumbnail strip
         /// is addressed by that index.

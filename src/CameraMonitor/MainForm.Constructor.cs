@@ -476,7 +476,7 @@ namespace CameraMonitor
             }
             SystemEvents.TimeChanged += new EventHandler(OnSystemTimeChanged);
 
-            this.hideRequested = SettingsProvider.GetInstance().GetSettings().ApplicationState.PreviewLayoutSelectedByUser;
+            this.layoutSelectedByUser = SettingsProvider.GetInstance().GetSettings().ApplicationState.PreviewLayoutSelectedByUser;
             #region Initialized after MainForm is loaded and displayed.
 
             // Unregistered copies skip InitializeServices and just show the thumbnail strip.

@@ -259,9 +259,9 @@ namespace CameraMonitor
 
         private void OnAutoLayoutClick(object sender, EventArgs e)
         {
-            // hideRequested is set before the layout is applied so that the layout code sees the
+            // layoutSelectedByUser is set before the layout is applied so that the layout code sees the
             // flag.
-            hideRequested = true;
+            layoutSelectedByUser = true;
             ApplyAutoLayout();
         }
 
@@ -308,7 +308,7 @@ namespace CameraMonitor
 
         private void OnSystemTrayDoubleClick(object sender, EventArgs e)
         {
-            hideRequested = true;
+            layoutSelectedByUser = true;
             ApplyPreviewLayout(SelectLayoutFromMenu(sender));
         }
 

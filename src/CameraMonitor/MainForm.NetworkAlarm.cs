@@ -353,7 +353,7 @@ namespace CameraMonitor
 			layoutPanel.FullScreenFormAllControlsMouseLeave += OnCycleMouseLeave;
 
 			ControlLayoutPanel.ControlDroppedOutside += OnControlDroppedOutside;
-			if (hideRequested)
+			if (layoutSelectedByUser)
 			{
 				ApplyPreviewLayout(SettingsProvider.Instance().GetSettings().ApplicationState.PreviewLayout);
 			}

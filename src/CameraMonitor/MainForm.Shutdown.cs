@@ -336,7 +336,7 @@ namespace CameraMonitor
                 layoutPanel.CurrentPageNumber;
 
             ApplicationHost.SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.PreviewLayoutSelectedByUser =
-                hideRequested;
+                layoutSelectedByUser;
 
             var selectedItem = FindSelectedWindow();
 

@@ -59,7 +59,7 @@ namespace CameraMonitor
         private bool networkAvailable;
         private readonly List<CameraWindow.CameraWindow> cameraWindows;
         private int firstVisibleOffset;
-        private bool hideRequested;
+        private bool layoutSelectedByUser;
         private List<CameraWindow.DetachCameraForm> detachedForms;
         private readonly IWindowsAppearanceMonitor appearanceMonitor;
         private readonly List<DetachedWindowEntry> detachedWindows;
