@@ -454,8 +454,8 @@ namespace CameraMonitor
 
             // These fire whenever any modal dialog opens or closes on this thread, not only for
             // detached forms.
-            System.Windows.Forms.Application.EnterThreadModal += new EventHandler(OnDetachedFormsOpened);
-            System.Windows.Forms.Application.LeaveThreadModal += new EventHandler(OnDetachedFormsClosed);
+            System.Windows.Forms.Application.EnterThreadModal += new EventHandler(OnEnterThreadModal);
+            System.Windows.Forms.Application.LeaveThreadModal += new EventHandler(OnLeaveThreadModal);
 
             FtpProfileManager.Instance.NewProfileAdded += new EventHandler<ProfileEventArgs>(OnProfileAdded);
 

@@ -15,7 +15,7 @@ namespace CameraMonitor
     {
         #region Events
 
-        private void OnCameraRefreshTick(object sender, EventArgs e)
+        private void OnCameraPropertiesClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -53,17 +53,17 @@ namespace CameraMonitor
         }
 
 
-        private void OnHelpClick(object sender, EventArgs e)
+        private void OnAddCameraMenuClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
-        private void OnHideClick(object sender, EventArgs e)
+        private void OnRefreshCameraViewClick(object sender, EventArgs e)
         {
             InitializeWindow();
         }
 
-        private void OnAddToDashboardClick(object sender, EventArgs e)
+        private void OnRemoveCameraClick(object sender, EventArgs e)
         {
             if (GetActiveCamera() == null)
             {
@@ -74,7 +74,7 @@ namespace CameraMonitor
             Helpers.DialogHelper.RemoveCameraWithConfirmation(this, current.Settings.Id, current.Settings.DisplayName);
         }
 
-        private void OnBringCamerasToFrontClick(object sender, EventArgs e)
+        private void OnCameraSettingsClick(object sender, EventArgs e)
         {
             // Detached camera windows that are TopMost would cover the modal settings dialog. Only
             // the forms that were TopMost when captured get it back afterwards, because the list
@@ -87,7 +87,7 @@ namespace CameraMonitor
             SetFormsTopMost(forms);
         }
 
-        private void OnCameraViewClick(object sender, EventArgs e)
+        private void OnEditCameraClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.EditCameraSettings(this, GetSelectedCameraId(), Navigation.ActivationMode.GridLayout);
         }
@@ -97,12 +97,12 @@ namespace CameraMonitor
             SetCameraCycleEnabled(cycleCamerasMenuItem.Checked);
         }
 
-        private void OnStartRecordingClick(object sender, EventArgs e)
+        private void OnSubscriptionStatusClick(object sender, EventArgs e)
         {
             ApplyFullScreenPreference();
         }
 
-        private void OnStopRecordingClick(object sender, EventArgs e)
+        private void OnSupportClick(object sender, EventArgs e)
         {
             ShowRegistrationPromptIfNeeded();
         }
@@ -127,7 +127,7 @@ namespace CameraMonitor
             }
         }
 
-        private void OnRemoveCameraClick(object sender, EventArgs e)
+        private void OnToggleRecordingClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -144,7 +144,7 @@ namespace CameraMonitor
             UpdateMonitoringMenu();
         }
 
-        private void OnMoveCameraClick(object sender, EventArgs e)
+        private void OnToggleMonitoringClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -161,7 +161,7 @@ namespace CameraMonitor
             UpdateMonitoringMenu();
         }
 
-        private void OnResetCameraClick(object sender, EventArgs e)
+        private void OnToggleBroadcastingClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -177,7 +177,7 @@ namespace CameraMonitor
             UpdateBroadcastMenu();
         }
 
-        private void OnMinimizeClick(object sender, EventArgs e)
+        private void OnSchedulerClick(object sender, EventArgs e)
         {
             RequestLock();
         }
@@ -192,27 +192,27 @@ namespace CameraMonitor
             Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
-        private void OnLockClick(object sender, EventArgs e)
+        private void OnRecordingsAndPhotosClick(object sender, EventArgs e)
         {
             SyncMediaMetadata();
         }
 
-        private void OnGeneralSettingsClick(object sender, EventArgs e)
+        private void OnSettingsToolClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.General, null, false);
         }
 
-        private void OnAboutClick(object sender, EventArgs e)
+        private void OnAddCameraToolClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
-        private void OnTrayRestoreClick(object sender, EventArgs e)
+        private void OnSchedulerToolClick(object sender, EventArgs e)
         {
             RequestLock();
         }
 
-        private void OnCameraSetupClick(object sender, EventArgs e)
+        private void OnInformationToolClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -222,7 +222,7 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowInfoDialog(this);
         }
 
-        private void OnExportClick(object sender, EventArgs e)
+        private void OnAboutToolClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -232,32 +232,32 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowAboutBox(this);
         }
 
-        private void OnStopRecordingToolClick(object sender, EventArgs e)
+        private void OnSupportToolClick(object sender, EventArgs e)
         {
             ShowRegistrationPromptIfNeeded();
         }
 
-        private void OnStartRecordingToolClick(object sender, EventArgs e)
+        private void OnSubscriptionStatusToolClick(object sender, EventArgs e)
         {
             ApplyFullScreenPreference();
         }
 
-        private void OnLockToolClick(object sender, EventArgs e)
+        private void OnRecordingsAndPhotosToolClick(object sender, EventArgs e)
         {
             SyncMediaMetadata();
         }
 
-        private void OnHideModeClick(object sender, EventArgs e)
+        private void OnRefreshCameraViewToolClick(object sender, EventArgs e)
         {
             InitializeWindow();
         }
 
-        private void OnGeneralSettingsToolClick(object sender, EventArgs e)
+        private void OnGeneralSettingsClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.General, null, false);
         }
 
-        private void OnAutoLayoutClick(object sender, EventArgs e)
+        private void OnNextLayoutClick(object sender, EventArgs e)
         {
             // layoutSelectedByUser is set before the layout is applied so that the layout code sees the
             // flag.
@@ -270,17 +270,17 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.Advanced, null, false);
         }
 
-        private void OnDropDownOpening(object sender, EventArgs e)
+        private void OnHelpContentsToolClick(object sender, EventArgs e)
         {
             ToolStripMenuItemHelpContents_Click(this, e);
         }
 
-        private void OnEventLogViewClick(object sender, EventArgs e)
+        private void OnActivateLicenseToolClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.ActivateLicense(this);
         }
 
-        private void OnPurchaseClick(object sender, EventArgs e)
+        private void OnPurchaseToolClick(object sender, EventArgs e)
         {
             DSUtilities.ProductServices.Instance.OpenPurchaseWebPage();
         }
@@ -300,13 +300,13 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.General, null, false);
         }
 
-        private void OnCloseAllWindowsClick(object sender, EventArgs e)
+        private void OnTrayOpenClick(object sender, EventArgs e)
         {
             HideTrayIcon();
             RestoreFromTray();
         }
 
-        private void OnSystemTrayDoubleClick(object sender, EventArgs e)
+        private void OnLayoutMenuItemClick(object sender, EventArgs e)
         {
             layoutSelectedByUser = true;
             ApplyPreviewLayout(SelectLayoutFromMenu(sender));
@@ -369,10 +369,10 @@ namespace CameraMonitor
         }
 
         /// <summary>
-        /// Undoes OnDetachedFormsOpened in reverse: restores TopMost, resets the shutting-down flag
+        /// Undoes OnEnterThreadModal in reverse: restores TopMost, resets the shutting-down flag
         /// to false and re-enables interaction.
         /// </summary>
-        private void OnDetachedFormsClosed(object sender, EventArgs e)
+        private void OnLeaveThreadModal(object sender, EventArgs e)
         {
             SetFormsTopMost(detachedForms);
             Helpers.DialogHelper.SetIsShuttingDown(false);
@@ -394,11 +394,11 @@ namespace CameraMonitor
         }
 
         /// <summary>
-        /// Pairs with OnDetachedFormsClosed. The captured list is kept in detachedForms so the
+        /// Pairs with OnLeaveThreadModal. The captured list is kept in detachedForms so the
         /// close handler restores the same forms. If a second open comes before a close, the first
         /// capture is overwritten and those forms stay non-TopMost.
         /// </summary>
-        private void OnDetachedFormsOpened(object sender, EventArgs e)
+        private void OnEnterThreadModal(object sender, EventArgs e)
         {
             detachedForms = GetOpenDetachedForms();
             ClearTopMost(detachedForms);

@@ -327,8 +327,8 @@ namespace CameraMonitor
             ((IBackgroundService)AutoFileDeletionServicesProxy.Instance).StopService();
             AutoFileDeletionServicesProxy.Instance.AutoFileDeletionCompleted
                 -= new EventHandler<AutoFileDeletionCompletedEventArgs>(OnAutoFileDeletionCompleted);
-            System.Windows.Forms.Application.EnterThreadModal -= new EventHandler(OnDetachedFormsOpened);
-            System.Windows.Forms.Application.LeaveThreadModal -= new EventHandler(OnDetachedFormsClosed);
+            System.Windows.Forms.Application.EnterThreadModal -= new EventHandler(OnEnterThreadModal);
+            System.Windows.Forms.Application.LeaveThreadModal -= new EventHandler(OnLeaveThreadModal);
             SystemEvents.TimeChanged -= new EventHandler(OnSystemTimeChanged);
 
             if (restoreTimer != null)

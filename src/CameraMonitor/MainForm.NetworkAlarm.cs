@@ -411,7 +411,7 @@ namespace CameraMonitor
 		{
 			foreach (var cameraHandler in GetCameraWindows())
 			{
-				cameraHandler.AddCameraClicked += OnAboutClick;
+				cameraHandler.AddCameraClicked += OnAddCameraToolClick;
 				cameraHandler.PurchaseLicenseClicked += OpenPurchaseLicensePage;
 				cameraHandler.RemoveCameraClicked += HandleRemoveCameraClicked;
 				cameraHandler.EditCameraRequested += HandleCameraSettingsRequested;

@@ -69,7 +69,7 @@ namespace CameraMonitor
             // unsubscribe events
             foreach (var window in GetCameraWindows())
             {
-                window.AddCameraClicked -= OnAboutClick;
+                window.AddCameraClicked -= OnAddCameraToolClick;
                 window.PurchaseLicenseClicked -= OpenPurchaseLicensePage;
                 window.RemoveCameraClicked -= HandleRemoveCameraClicked;
                 window.EditCameraRequested -= HandleCameraSettingsRequested;
