@@ -52,7 +52,7 @@ namespace CameraMonitor
             UpdateMenuState();
         }
 
-        private void InitializeWindow()
+        private void RefreshCameraView()
         {
             // Without configured cameras the window is not restored and no camera window gets
             // focus.

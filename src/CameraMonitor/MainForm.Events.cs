@@ -60,7 +60,7 @@ namespace CameraMonitor
 
         private void OnRefreshCameraViewClick(object sender, EventArgs e)
         {
-            InitializeWindow();
+            RefreshCameraView();
         }
 
         private void OnRemoveCameraClick(object sender, EventArgs e)
@@ -99,12 +99,12 @@ namespace CameraMonitor
 
         private void OnSubscriptionStatusClick(object sender, EventArgs e)
         {
-            ApplyFullScreenPreference();
+            ShowSubscriptionStatus();
         }
 
         private void OnSupportClick(object sender, EventArgs e)
         {
-            ShowRegistrationPromptIfNeeded();
+            ShowSupport();
         }
 
         private void OnTakePhotoClick(object sender, EventArgs e)
@@ -179,7 +179,7 @@ namespace CameraMonitor
 
         private void OnSchedulerClick(object sender, EventArgs e)
         {
-            RequestLock();
+            ShowScheduler();
         }
 
         private void OnSettingsClick(object sender, EventArgs e)
@@ -194,7 +194,7 @@ namespace CameraMonitor
 
         private void OnRecordingsAndPhotosClick(object sender, EventArgs e)
         {
-            SyncMediaMetadata();
+            ShowRecordingsAndPhotos();
         }
 
         private void OnSettingsToolClick(object sender, EventArgs e)
@@ -209,7 +209,7 @@ namespace CameraMonitor
 
         private void OnSchedulerToolClick(object sender, EventArgs e)
         {
-            RequestLock();
+            ShowScheduler();
         }
 
         private void OnInformationToolClick(object sender, EventArgs e)
@@ -234,22 +234,22 @@ namespace CameraMonitor
 
         private void OnSupportToolClick(object sender, EventArgs e)
         {
-            ShowRegistrationPromptIfNeeded();
+            ShowSupport();
         }
 
         private void OnSubscriptionStatusToolClick(object sender, EventArgs e)
         {
-            ApplyFullScreenPreference();
+            ShowSubscriptionStatus();
         }
 
         private void OnRecordingsAndPhotosToolClick(object sender, EventArgs e)
         {
-            SyncMediaMetadata();
+            ShowRecordingsAndPhotos();
         }
 
         private void OnRefreshCameraViewToolClick(object sender, EventArgs e)
         {
-            InitializeWindow();
+            RefreshCameraView();
         }
 
         private void OnGeneralSettingsClick(object sender, EventArgs e)
@@ -262,7 +262,7 @@ namespace CameraMonitor
             // layoutSelectedByUser is set before the layout is applied so that the layout code sees the
             // flag.
             layoutSelectedByUser = true;
-            ApplyAutoLayout();
+            ApplyNextLayout();
         }
 
         private void OnAdvancedSettingsClick(object sender, EventArgs e)

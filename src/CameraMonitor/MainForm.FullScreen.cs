@@ -35,7 +35,7 @@ namespace CameraMonitor
         /// Shows the license information dialog once the cameras are configured.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void ApplyFullScreenPreference()
+        private void ShowSubscriptionStatus()
         {
             // Without at least one configured camera the license dialog is never shown.
             if (!EnsureCamerasConfigured()) return;

@@ -242,7 +242,7 @@ namespace CameraMonitor
         #region Intitialize and update the velues in media files for Media Analyzer
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void SyncMediaMetadata()
+		private void ShowRecordingsAndPhotos()
         {
             if (!EnsureCamerasConfigured()) return;
 
@@ -531,7 +531,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void ApplyAutoLayout()
+		private void ApplyNextLayout()
         {
             ApplyPreviewLayout(GetNextLayout());
         }

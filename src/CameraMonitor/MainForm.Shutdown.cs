@@ -276,7 +276,7 @@ namespace CameraMonitor
         private bool EnsureCamerasConfigured()
         {
             // It returns false after offering to add a camera, so callers such as
-            // ShowRegistrationPromptIfNeeded show nothing further when no cameras exist.
+            // ShowSupport show nothing further when no cameras exist.
             if (CameraManager.Cameras.Any())
                 return true;
 
@@ -409,7 +409,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowRegistrationPromptIfNeeded()
+        private void ShowSupport()
         {
             // The support dialog is shown only when at least one camera exists.
             if (!EnsureCamerasConfigured()) return;

@@ -212,7 +212,7 @@ namespace CameraMonitor
         /// Shows the scheduler dialog when the cameras are configured.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RequestLock()
+        private void ShowScheduler()
         {
             // The scheduler dialog opens only after EnsureCamerasConfigured returns true.
             if (!EnsureCamerasConfigured())
