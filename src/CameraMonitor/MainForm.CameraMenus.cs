@@ -355,7 +355,7 @@ namespace CameraMonitor
             previewSplitter.MinSize = (int)(70 * ThumbnailStripControl.Utilities.GeneralUtilities.ScaleFactorY);
         }
 
-        private void OnPreviewPanelResized(object sender, EventArgs e)
+        private void OnFormResized(object sender, EventArgs e)
         {
             ResizePreviewSplitter();
         }
@@ -381,7 +381,7 @@ namespace CameraMonitor
             if (first != null) first.IsSelected = true;
         }
 
-        private void OnThumbnailStripResized(object sender, EventArgs e)
+        private void OnEventLogPanelResized(object sender, EventArgs e)
         {
             ResizePreviewSplitter();
         }

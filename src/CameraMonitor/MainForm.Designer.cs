@@ -736,7 +736,7 @@ namespace CameraMonitor
             this.bottomBar.ViewerMode = EventLogViewerMode.Normal;
             resources.ApplyResources(this.bottomBar, "aelRecentEvents");
             this.bottomBar.Name = "aelRecentEvents";
-            this.bottomBar.Resize += new EventHandler(this.OnThumbnailStripResized);
+            this.bottomBar.Resize += new EventHandler(this.OnEventLogPanelResized);
             resources.ApplyResources(this, "$this");
             base.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = SystemColors.Control;
@@ -751,11 +751,11 @@ namespace CameraMonitor
             base.MainMenuStrip = this.menuStrip;
             base.Name = "MainForm";
             base.FormClosing += new FormClosingEventHandler(this.MainForm_FormClosing);
-            base.Shown += new EventHandler(this.MainForm_Load);
-            base.LocationChanged += new EventHandler(this.MainForm_ResizeBegin);
-            base.SizeChanged += new EventHandler(this.MainForm_Resize);
+            base.Shown += new EventHandler(this.MainForm_Shown);
+            base.LocationChanged += new EventHandler(this.MainForm_LocationChanged);
+            base.SizeChanged += new EventHandler(this.MainForm_SizeChanged);
             base.KeyDown += new KeyEventHandler(this.OnPreviewKeyDown);
-            base.Resize += new EventHandler(this.OnPreviewPanelResized);
+            base.Resize += new EventHandler(this.OnFormResized);
             this.menuStrip.ResumeLayout(false);
             this.menuStrip.PerformLayout();
             this.toolStrip.ResumeLayout(false);

@@ -121,27 +121,27 @@ namespace CameraMonitor
         public void RunCommand(
             CommandLineParser.ParserResult result)
         {
-            // The result is kept for MainForm_Load, which runs the command-line backup and
+            // The result is kept for MainForm_Shown, which runs the command-line backup and
             // HandleCommandLine.
             commandLineResult = result;
 
             // The backup dialog opens here only once the form is visible. Before that,
-            // MainForm_Load shows it.
+            // MainForm_Shown shows it.
             if (!DialogHelper.GetIsShuttingDown()
                 && commandLineResult != null
                 && commandLineResult.Command == Command.Backup && this.Visible)
             {
-                ShowLockedDialog(commandLineResult.BackupFileName);
+                ShowBackupDialog(commandLineResult.BackupFileName);
             }
 
             if (commandLineResult != null
                 && commandLineResult.ApplicationLaunchMode == CommandLineParser.ApplicationLaunchMode.BackgroundMode)
             {
-                // MainForm_Load sets Opacity back to 1 if it is still exactly 0 when Load runs.
+                // MainForm_Shown sets Opacity back to 1 if it is still exactly 0 when it runs.
                 this.Opacity = 0;
             }
 
-            // startupFlag is set only at the end of MainForm_Load. Before that, Load itself loads
+            // startupFlag is set only at the end of MainForm_Shown. Before that, it loads
             // the settings into the UI.
             if (startupFlag)
             {
@@ -150,7 +150,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MainForm_Resize(object sender, EventArgs e)
+        private void MainForm_SizeChanged(object sender, EventArgs e)
         {
             if (this.WindowState != FormWindowState.Minimized)
             {
@@ -244,7 +244,7 @@ namespace CameraMonitor
                 }
             }
 
-            // autoUpdater is created in MainForm_Load.
+            // autoUpdater is created in MainForm_Shown.
             autoUpdater.Abort();
 
             // With skipExitChecks set, the close goes ahead without saving state or stopping services.
@@ -364,7 +364,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MainForm_Load(object sender, EventArgs e)
+        private void MainForm_Shown(object sender, EventArgs e)
         {
             this.Refresh();
 
@@ -623,7 +623,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MainForm_ResizeBegin(object sender, EventArgs e)
+        private void MainForm_LocationChanged(object sender, EventArgs e)
         {
             // Records the location before a drag, only in the normal state with isFullScreen false.
             if (this.WindowState != FormWindowState.Minimized

@@ -286,13 +286,13 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowLockedDialog(string view)
+        private void ShowBackupDialog(string backupFileName)
         {
             // When the app is locked, a failed authentication ends the call without opening the
-            // message center.
+            // backup dialog.
             if (LockPanel.IsAppLocked && !Authenticate()) return;
 
-            using (var frm = new MessageCenterForm(view))
+            using (var frm = new MessageCenterForm(backupFileName))
                 frm.ShowDialog(this);
 
             FocusSelectedCameraWindow();

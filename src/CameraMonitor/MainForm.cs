@@ -235,7 +235,7 @@ namespace CameraMonitor
         private IMetadataStore<MediaFile> metadataStore;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMainFormClosing(object sender, FormClosingEventArgs e)
+        private void OnAlarmFormClosing(object sender, FormClosingEventArgs e)
         {
             // Closes for other reasons, such as Windows shutting down or an application exit,
             // neither acknowledge the alarm nor stop any camera.
@@ -474,10 +474,10 @@ namespace CameraMonitor
             lock (syncLock)
             {
                 // Each alert gets a new dialog. Closed handles cleanup, and FormClosing records
-                // the acknowledgement in OnMainFormClosing.
+                // the acknowledgement in OnAlarmFormClosing.
                 alarmForm = new AlarmForm();
                 alarmForm.Closed += OnAlarmFormClosed;
-                alarmForm.FormClosing += OnMainFormClosing;
+                alarmForm.FormClosing += OnAlarmFormClosing;
 
                 ControlsTheme theme = ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.Theme;
                 alarmForm.CZYop0xKC7(currentNotification.Message, theme);
@@ -557,7 +557,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void StopAllAudioAlarms()
         {
-            // Runs on the background thread started in OnMainFormClosing, after the closed dialog
+            // Runs on the background thread started in OnAlarmFormClosing, after the closed dialog
             // may already have been cleared.
             if (currentNotification.GetType() != typeof(AudioAlarmStartedNotification))
                 return;
