@@ -781,7 +781,7 @@ namespace CameraMonitor
             camera.RecordingCompleted += OnRecordingCompleted;
             camera.RecordingStopped += OnRecordingStopped;
             camera.AudioAlarmStopped += OnAudioAlarmStopped;
-            camera.AudioAlarmCompleted += OnCameraListChanged;
+            camera.AudioAlarmCompleted += OnAudioAlarmCompleted;
             camera.AudioAlarmFailed += OnAudioAlarmFailed;
             ((Monitoring2.CameraMonitorBase)camera).AddWriteEventLogHandler(OnWriteEventLog);
         }

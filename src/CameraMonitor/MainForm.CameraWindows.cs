@@ -118,7 +118,7 @@ AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
             // The order matters. RemoveThumbnailFor looks the window up by its current index, and
             // ReleaseCameraWindow then moves the window to the end of the list, which shifts every
             // later index. Full screen is left only once no cameras remain.
-            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);ResubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!layoutSelectedByUser)FitLayoutToCameraCount();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
+            if (window == null)return;CloseDetachedForm(window);RemoveThumbnailFor(window);PostCameraEventToDispatcher(e);UnsubscribeCamera(e.Camera);EnableToolStripItems();ReleaseCameraWindow(window);EnableOneDisabledCamera();UpdateAddCameraLink();UpdateMenuItemStates();UpdateLayoutCapacity(layoutPanel.CurrentLayoutCapacity);if (!layoutSelectedByUser)FitLayoutToCameraCount();LogCameraEvent(e);FocusSelectedCameraWindow();if (CameraManager.Cameras.Any() == false && IsInFullScreenLayout())ExitFullScreen();}
         /// <summary>
         /// Must run while the window still sits at its original index, because the thumbnail strip
         /// is addressed by that index.

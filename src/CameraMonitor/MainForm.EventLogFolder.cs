@@ -56,7 +56,7 @@ namespace CameraMonitor
             // must stay paired. The language manager attachment is not undone there.
             bottomBar.EntriesUpdated += EnableLogMenuItems;
             bottomBar.ListReset += DisableLogMenuItems;
-            bottomBar.ModeChanged += OnPreviewRefresh;
+            bottomBar.ModeChanged += OnEventLogModeChanged;
             DialogHelper.AddCameraChangedHandler(OnCameraSelected);
             bottomBar.AttachLanguageManager(LanguageManager.Instance);
         }
@@ -66,11 +66,11 @@ namespace CameraMonitor
             // Detaches exactly the handlers attached in SubscribeEventsAndLanguage.
             bottomBar.EntriesUpdated -= EnableLogMenuItems;
             bottomBar.ListReset -= DisableLogMenuItems;
-            bottomBar.ModeChanged -= OnPreviewRefresh;
+            bottomBar.ModeChanged -= OnEventLogModeChanged;
             DialogHelper.RemoveCameraChangedHandler(OnCameraSelected);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPreviewRefresh(object sender, EventArgs e)
+        private void OnEventLogModeChanged(object sender, EventArgs e)
         {
             layoutPanel.DrawLastFrameOfAllCamerasWindows();
         }

@@ -193,7 +193,7 @@ namespace CameraMonitor
             for (int i = 0; i < thumbnailStrip.ThumbnailsCount; i++)
                 thumbnailStrip.GetControl(i).Camera = null;
 
-            foreach (ICamera camera in CameraManager.Cameras) ResubscribeCamera(camera);
+            foreach (ICamera camera in CameraManager.Cameras) UnsubscribeCamera(camera);
 
             SetActiveCamera(null);
 
@@ -258,7 +258,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ResubscribeCamera(ICamera camera)
+        private void UnsubscribeCamera(ICamera camera)
         {
             camera.PhotoTaken -= OnPhotoTaken;
             camera.MotionDetected -= OnMotionDetected;
@@ -267,9 +267,9 @@ namespace CameraMonitor
             camera.RecordingCompleted -= OnRecordingCompleted;
             camera.RecordingStopped -= OnRecordingStopped;
             camera.AudioAlarmStopped -= OnAudioAlarmStopped;
-            camera.AudioAlarmCompleted -= OnCameraListChanged;
+            camera.AudioAlarmCompleted -= OnAudioAlarmCompleted;
             camera.AudioAlarmFailed -= OnAudioAlarmFailed;
-            ((CameraMonitorBase) (object) camera).RemoveWriteEventLog(OnWriteEventLog);
+            ((CameraMonitorBase) camera).RemoveWriteEventLog(OnWriteEventLog);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -359,7 +359,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCameraListChanged(object sender, EventArgs e)
+        private void OnAudioAlarmCompleted(object sender, EventArgs e)
         {
             CloseAudioAlarmIfAllCamerasOk();
         }
