@@ -15,7 +15,7 @@ namespace CameraMonitor
     {
         #region Events
 
-        private void OnCameraRefreshTick(object sender, EventArgs e)
+        private void OnCameraPropertiesClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -53,17 +53,17 @@ namespace CameraMonitor
         }
 
 
-        private void OnHelpClick(object sender, EventArgs e)
+        private void OnAddCameraMenuClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
-        private void OnHideClick(object sender, EventArgs e)
+        private void OnRefreshCameraViewClick(object sender, EventArgs e)
         {
-            InitializeWindow();
+            RefreshCameraView();
         }
 
-        private void OnAddToDashboardClick(object sender, EventArgs e)
+        private void OnRemoveCameraClick(object sender, EventArgs e)
         {
             if (GetActiveCamera() == null)
             {
@@ -71,10 +71,10 @@ namespace CameraMonitor
             }
 
             var current = GetActiveCamera();
-            Helpers.DialogHelper.RemoveCameraWithConfirmation(this, ((CameraSettingsDecor)current.Settings).Id, ((CameraSettingsDecor)current.Settings).DisplayName);
+            Helpers.DialogHelper.RemoveCameraWithConfirmation(this, current.Settings.Id, current.Settings.DisplayName);
         }
 
-        private void OnBringCamerasToFrontClick(object sender, EventArgs e)
+        private void OnCameraSettingsClick(object sender, EventArgs e)
         {
             // Detached camera windows that are TopMost would cover the modal settings dialog. Only
             // the forms that were TopMost when captured get it back afterwards, because the list
@@ -87,7 +87,7 @@ namespace CameraMonitor
             SetFormsTopMost(forms);
         }
 
-        private void OnCameraViewClick(object sender, EventArgs e)
+        private void OnEditCameraClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.EditCameraSettings(this, GetSelectedCameraId(), Navigation.ActivationMode.GridLayout);
         }
@@ -97,14 +97,14 @@ namespace CameraMonitor
             SetCameraCycleEnabled(cycleCamerasMenuItem.Checked);
         }
 
-        private void OnStartRecordingClick(object sender, EventArgs e)
+        private void OnSubscriptionStatusClick(object sender, EventArgs e)
         {
-            ApplyFullScreenPreference();
+            ShowSubscriptionStatus();
         }
 
-        private void OnStopRecordingClick(object sender, EventArgs e)
+        private void OnSupportClick(object sender, EventArgs e)
         {
-            ShowRegistrationPromptIfNeeded();
+            ShowSupport();
         }
 
         private void OnTakePhotoClick(object sender, EventArgs e)
@@ -121,13 +121,13 @@ namespace CameraMonitor
 
             // A photo is taken only while capturing and when the camera's settings do not mark it
             // Disabled. Any other state does nothing.
-            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing && !((CameraSettingsDecor)GetActiveCamera().Settings).Disabled)
+            if (GetActiveCamera().CaptureStatus == Cameras.CaptureState.Capturing && !GetActiveCamera().Settings.Disabled)
             {
                 GetActiveCamera().TakePhoto();
             }
         }
 
-        private void OnRemoveCameraClick(object sender, EventArgs e)
+        private void OnToggleRecordingClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -144,7 +144,7 @@ namespace CameraMonitor
             UpdateMonitoringMenu();
         }
 
-        private void OnMoveCameraClick(object sender, EventArgs e)
+        private void OnToggleMonitoringClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -161,7 +161,7 @@ namespace CameraMonitor
             UpdateMonitoringMenu();
         }
 
-        private void OnResetCameraClick(object sender, EventArgs e)
+        private void OnToggleBroadcastingClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -177,9 +177,9 @@ namespace CameraMonitor
             UpdateBroadcastMenu();
         }
 
-        private void OnMinimizeClick(object sender, EventArgs e)
+        private void OnSchedulerClick(object sender, EventArgs e)
         {
-            RequestLock();
+            ShowScheduler();
         }
 
         private void OnSettingsClick(object sender, EventArgs e)
@@ -192,27 +192,27 @@ namespace CameraMonitor
             Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
-        private void OnLockClick(object sender, EventArgs e)
+        private void OnRecordingsAndPhotosClick(object sender, EventArgs e)
         {
-            SyncMediaMetadata();
+            ShowRecordingsAndPhotos();
         }
 
-        private void OnGeneralSettingsClick(object sender, EventArgs e)
+        private void OnSettingsToolClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.General, null, false);
         }
 
-        private void OnAboutClick(object sender, EventArgs e)
+        private void OnAddCameraToolClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.AddCameraWithLicenseCheck(this);
         }
 
-        private void OnTrayRestoreClick(object sender, EventArgs e)
+        private void OnSchedulerToolClick(object sender, EventArgs e)
         {
-            RequestLock();
+            ShowScheduler();
         }
 
-        private void OnCameraSetupClick(object sender, EventArgs e)
+        private void OnInformationToolClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -222,7 +222,7 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowInfoDialog(this);
         }
 
-        private void OnExportClick(object sender, EventArgs e)
+        private void OnAboutToolClick(object sender, EventArgs e)
         {
             if (!EnsureCamerasConfigured())
             {
@@ -232,37 +232,37 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowAboutBox(this);
         }
 
-        private void OnStopRecordingToolClick(object sender, EventArgs e)
+        private void OnSupportToolClick(object sender, EventArgs e)
         {
-            ShowRegistrationPromptIfNeeded();
+            ShowSupport();
         }
 
-        private void OnStartRecordingToolClick(object sender, EventArgs e)
+        private void OnSubscriptionStatusToolClick(object sender, EventArgs e)
         {
-            ApplyFullScreenPreference();
+            ShowSubscriptionStatus();
         }
 
-        private void OnLockToolClick(object sender, EventArgs e)
+        private void OnRecordingsAndPhotosToolClick(object sender, EventArgs e)
         {
-            SyncMediaMetadata();
+            ShowRecordingsAndPhotos();
         }
 
-        private void OnHideModeClick(object sender, EventArgs e)
+        private void OnRefreshCameraViewToolClick(object sender, EventArgs e)
         {
-            InitializeWindow();
+            RefreshCameraView();
         }
 
-        private void OnGeneralSettingsToolClick(object sender, EventArgs e)
+        private void OnGeneralSettingsClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.General, null, false);
         }
 
-        private void OnAutoLayoutClick(object sender, EventArgs e)
+        private void OnNextLayoutClick(object sender, EventArgs e)
         {
-            // hideRequested is set before the layout is applied so that the layout code sees the
+            // layoutSelectedByUser is set before the layout is applied so that the layout code sees the
             // flag.
-            hideRequested = true;
-            ApplyAutoLayout();
+            layoutSelectedByUser = true;
+            ApplyNextLayout();
         }
 
         private void OnAdvancedSettingsClick(object sender, EventArgs e)
@@ -270,17 +270,17 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.Advanced, null, false);
         }
 
-        private void OnDropDownOpening(object sender, EventArgs e)
+        private void OnHelpContentsToolClick(object sender, EventArgs e)
         {
             ToolStripMenuItemHelpContents_Click(this, e);
         }
 
-        private void OnEventLogViewClick(object sender, EventArgs e)
+        private void OnActivateLicenseToolClick(object sender, EventArgs e)
         {
             Helpers.DialogHelper.ActivateLicense(this);
         }
 
-        private void OnPurchaseClick(object sender, EventArgs e)
+        private void OnPurchaseToolClick(object sender, EventArgs e)
         {
             DSUtilities.ProductServices.Instance.OpenPurchaseWebPage();
         }
@@ -300,15 +300,15 @@ namespace CameraMonitor
             Helpers.DialogHelper.ShowApplicationSettings(this, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab.General, null, false);
         }
 
-        private void OnCloseAllWindowsClick(object sender, EventArgs e)
+        private void OnTrayOpenClick(object sender, EventArgs e)
         {
             HideTrayIcon();
             RestoreFromTray();
         }
 
-        private void OnSystemTrayDoubleClick(object sender, EventArgs e)
+        private void OnLayoutMenuItemClick(object sender, EventArgs e)
         {
-            hideRequested = true;
+            layoutSelectedByUser = true;
             ApplyPreviewLayout(SelectLayoutFromMenu(sender));
         }
 
@@ -369,10 +369,10 @@ namespace CameraMonitor
         }
 
         /// <summary>
-        /// Undoes OnDetachedFormsOpened in reverse: restores TopMost, resets the shutting-down flag
+        /// Undoes OnEnterThreadModal in reverse: restores TopMost, resets the shutting-down flag
         /// to false and re-enables interaction.
         /// </summary>
-        private void OnDetachedFormsClosed(object sender, EventArgs e)
+        private void OnLeaveThreadModal(object sender, EventArgs e)
         {
             SetFormsTopMost(detachedForms);
             Helpers.DialogHelper.SetIsShuttingDown(false);
@@ -394,11 +394,11 @@ namespace CameraMonitor
         }
 
         /// <summary>
-        /// Pairs with OnDetachedFormsClosed. The captured list is kept in detachedForms so the
+        /// Pairs with OnLeaveThreadModal. The captured list is kept in detachedForms so the
         /// close handler restores the same forms. If a second open comes before a close, the first
         /// capture is overwritten and those forms stay non-TopMost.
         /// </summary>
-        private void OnDetachedFormsOpened(object sender, EventArgs e)
+        private void OnEnterThreadModal(object sender, EventArgs e)
         {
             detachedForms = GetOpenDetachedForms();
             ClearTopMost(detachedForms);
@@ -476,17 +476,17 @@ namespace CameraMonitor
             // breaks its localization silently.
             var resources = new ComponentResourceManager(typeof(MainForm));
             // update menus
-            foreach (var t in Controls)
+            foreach (var control in Controls)
             {
-                if (t is MenuStrip)
+                if (control is MenuStrip)
                 {
                     // Only direct child strips of the form are visited. Strips nested inside other
                     // containers are not relocalized.
-                    LocalizeMenuStrip(t, resources);
+                    LocalizeMenuStrip(control, resources);
                 }
-                else if (t is ToolStrip)
+                else if (control is ToolStrip)
                 {
-                    LocalizeToolStrip(t, resources);
+                    LocalizeToolStrip(control, resources);
                 }
             }
 
@@ -501,9 +501,9 @@ namespace CameraMonitor
         private void LocalizeMenuStrip(object menuStrip, ComponentResourceManager resources)
         {
             var menu = (MenuStrip)menuStrip;
-            foreach (ToolStripItem m in menu.Items)
+            foreach (ToolStripItem item in menu.Items)
             {
-                LocalizeMenuItem(m, resources, currentCulture);                
+                LocalizeMenuItem(item, resources, currentCulture);                
             }
         }
 
@@ -511,20 +511,20 @@ namespace CameraMonitor
         {
             var buttons = ((ToolStrip)toolStrip).Items.Cast<ToolStripItem>();
 
-            foreach (var b in buttons.Where(item => !(item is ToolStripSeparator)))
+            foreach (var button in buttons.Where(item => !(item is ToolStripSeparator)))
             {
-                if (b is ToolStripSplitButton)
+                if (button is ToolStripSplitButton)
                 {
-                    var ssb = (ToolStripSplitButton)b;
-                    LocalizeSplitButtonItems(ssb, resources, currentCulture);
+                    var splitButton = (ToolStripSplitButton)button;
+                    LocalizeSplitButtonItems(splitButton, resources, currentCulture);
                     // The split button's drop-down items are localized first, then the button
                     // itself. Separators in the drop-down must also be ToolStripItems, which the
                     // cast assumes.
-                    resources.ApplyResources(b, b.Name, currentCulture);
+                    resources.ApplyResources(button, button.Name, currentCulture);
                 }
                 else
                 {
-                    resources.ApplyResources(b, b.Name, currentCulture);
+                    resources.ApplyResources(button, button.Name, currentCulture);
                 }
             }
         }
@@ -533,8 +533,8 @@ namespace CameraMonitor
         {
             // The Launch item is found by its fixed position 8 in the Tools drop-down. Adding or
             // removing items before it changes which item gets this text.
-            var n = toolsMenuItem.DropDownItems[8];
-            n.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;            
+            var launchItem = toolsMenuItem.DropDownItems[8];
+            launchItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;            
         }
 
         private void ApplyCameraSettings()
@@ -564,9 +564,9 @@ namespace CameraMonitor
         /// <param name="splitButton">The strip drop down button.</param>
         private static void LocalizeSplitButtonItems(ToolStripSplitButton splitButton, ComponentResourceManager resources, CultureInfo culture)
         {
-            foreach (var n in splitButton.DropDownItems)
+            foreach (ToolStripItem item in splitButton.DropDownItems)
             {
-                resources.ApplyResources((ToolStripItem)n, ((ToolStripItem)n).Name, culture);
+                resources.ApplyResources(item, item.Name, culture);
             }
         }
 
@@ -585,13 +585,13 @@ namespace CameraMonitor
             var stripMenuItem = (ToolStripMenuItem)item;
             // Only two levels below the top item are localized. Deeper submenus keep their old
             // text.
-            foreach (var n in stripMenuItem.DropDownItems.OfType<ToolStripMenuItem>())
+            foreach (var subItem in stripMenuItem.DropDownItems.OfType<ToolStripMenuItem>())
             {
-                foreach (var m in n.DropDownItems.OfType<ToolStripMenuItem>())
+                foreach (var subSubItem in subItem.DropDownItems.OfType<ToolStripMenuItem>())
                 {
-                    resources.ApplyResources(m, m.Name, culture);
+                    resources.ApplyResources(subSubItem, subSubItem.Name, culture);
                 }
-                resources.ApplyResources(n, n.Name, culture);
+                resources.ApplyResources(subItem, subItem.Name, culture);
             }
 
             resources.ApplyResources(item, item.Name, culture);

@@ -242,7 +242,7 @@ namespace CameraMonitor
         #region Intitialize and update the velues in media files for Media Analyzer
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void SyncMediaMetadata()
+		private void ShowRecordingsAndPhotos()
         {
             if (!EnsureCamerasConfigured()) return;
 
@@ -279,16 +279,16 @@ namespace CameraMonitor
 
             // The cast assumes camera.Settings is a CameraSettingsDecor. Any other type throws
             // InvalidCastException here.
-            var sticameraSettings = (CameraSettingsDecor)camera.Settings;
+            var cameraSettings = (CameraSettingsDecor)camera.Settings;
 
-            AddMediaFileRecord(sticameraSettings, mediaFilePath, mediaType, isTemporaryFile);
+            AddMediaFileRecord(cameraSettings, mediaFilePath, mediaType, isTemporaryFile);
 
             // Camera settings are persisted only the first time a file makes the camera visible in
             // the media analyzer, not on every capture.
-            if (sticameraSettings.ShowInMediaAnalyzer) return;
+            if (cameraSettings.ShowInMediaAnalyzer) return;
 
-            sticameraSettings.ShowInMediaAnalyzer = true;
-            cameraSettingsPersister.UpdateCameraSettings(sticameraSettings);
+            cameraSettings.ShowInMediaAnalyzer = true;
+            cameraSettingsPersister.UpdateCameraSettings(cameraSettings);
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace CameraMonitor
 		#endregion
         #region Media View
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void UpdatePreviewLayout2()
+		private void FitLayoutToCameraCount()
         {
             // Picks the smallest layout that fits the camera count. Zero cameras still get
             // OneByOne, and 25 or more get EightByFour.
@@ -531,7 +531,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void ApplyAutoLayout()
+		private void ApplyNextLayout()
         {
             ApplyPreviewLayout(GetNextLayout());
         }
@@ -588,8 +588,7 @@ namespace CameraMonitor
         {
             // Zero, negative and any value above 24 all map to EightByFour. Capacity 5 maps to
             // ThreeByTwo and 6 maps to TwoByThree.
-            int x = layoutCapacity;
-            switch (x)
+            switch (layoutCapacity)
             {
                 case 1:
                     return PreviewLayout.OneByOne;
@@ -641,8 +640,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
 		private static int RoundToLayoutCapacity(int camerasCount)
         {
-            int x = camerasCount;
-            switch (x)
+            switch (camerasCount)
             {
                 case 1:
                     return 1;

@@ -53,13 +53,13 @@ namespace CameraMonitor
         /// Balloon icon. It is created on the UI thread only when the first balloon notification
         /// arrives.
         /// </summary>
-        private NotifyIcon trayIcon2;
+        private NotifyIcon balloonIcon;
         private bool activateOnBalloonClose;
         private ICamera activeCamera;
-        private bool isExiting2;
+        private bool networkAvailable;
         private readonly List<CameraWindow.CameraWindow> cameraWindows;
         private int firstVisibleOffset;
-        private bool hideRequested;
+        private bool layoutSelectedByUser;
         private List<CameraWindow.DetachCameraForm> detachedForms;
         private readonly IWindowsAppearanceMonitor appearanceMonitor;
         private readonly List<DetachedWindowEntry> detachedWindows;
@@ -235,7 +235,7 @@ namespace CameraMonitor
         private IMetadataStore<MediaFile> metadataStore;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMainFormClosing(object sender, FormClosingEventArgs e)
+        private void OnAlarmFormClosing(object sender, FormClosingEventArgs e)
         {
             // Closes for other reasons, such as Windows shutting down or an application exit,
             // neither acknowledge the alarm nor stop any camera.
@@ -298,14 +298,14 @@ namespace CameraMonitor
             }
 
             // The balloon icon is hidden again after each balloon closes.
-            trayIcon2.Visible = false;
+            balloonIcon.Visible = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnBalloonTipClicked(object sender, EventArgs e)
         {
             NotificationManager.OnNotificationClosed();
-            trayIcon2.Visible = false;
+            balloonIcon.Visible = false;
 
             // A message without links is only reported closed, and no command runs.
             if (currentNotification.Message.Links == null)
@@ -353,13 +353,13 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCameraStateChanged2(object sender, EventArgs e)
+        private void OnAudioAlarmStopped(object sender, EventArgs e)
         {
             CloseAudioAlarmIfAllCamerasOk();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCameraListChanged(object sender, EventArgs e)
+        private void OnAudioAlarmCompleted(object sender, EventArgs e)
         {
             CloseAudioAlarmIfAllCamerasOk();
         }
@@ -400,18 +400,18 @@ namespace CameraMonitor
                     // Invoke needs a window handle, so the balloon icon is created on the UI
                     // thread only once the form has a handle and is not disposed. Until then no
                     // balloon is shown.
-                    if (trayIcon2 == null && IsHandleCreated && !IsDisposed)
-                        Invoke(new MethodInvoker(InitializeTrayIcon));
+                    if (balloonIcon == null && IsHandleCreated && !IsDisposed)
+                        Invoke(new MethodInvoker(InitializeBalloonIcon));
 
                     if (IsHandleCreated)
-                        Invoke(new MethodInvoker(ShowTrayIcon));
+                        Invoke(new MethodInvoker(ShowBalloonIcon));
 
-                    if (trayIcon2 != null)
+                    if (balloonIcon != null)
                     {
                         // Messages in this category must be LogEntry objects, or these casts
                         // throw. ToToolTipIcon accepts only Information, Warning and Error.
-                        trayIcon2.BalloonTipIcon = ToToolTipIcon(((LogEntry)notification.Message).EntryType);
-                        trayIcon2.BalloonTipText = ((LogEntry)notification.Message).Description;
+                        balloonIcon.BalloonTipIcon = ToToolTipIcon(((LogEntry)notification.Message).EntryType);
+                        balloonIcon.BalloonTipText = ((LogEntry)notification.Message).Description;
                     }
 
                     // In a multi-view preview, the window found by that class name is brought to
@@ -426,8 +426,8 @@ namespace CameraMonitor
 
                     // The timeout is DisplayInterval in milliseconds. For example, 8 seconds gives
                     // 8000.
-                    if (trayIcon2 != null)
-                        trayIcon2.ShowBalloonTip((int)notification.DisplayInterval.TotalMilliseconds);
+                    if (balloonIcon != null)
+                        balloonIcon.ShowBalloonTip((int)notification.DisplayInterval.TotalMilliseconds);
                 }
             }
         }
@@ -474,10 +474,10 @@ namespace CameraMonitor
             lock (syncLock)
             {
                 // Each alert gets a new dialog. Closed handles cleanup, and FormClosing records
-                // the acknowledgement in OnMainFormClosing.
+                // the acknowledgement in OnAlarmFormClosing.
                 alarmForm = new AlarmForm();
                 alarmForm.Closed += OnAlarmFormClosed;
-                alarmForm.FormClosing += OnMainFormClosing;
+                alarmForm.FormClosing += OnAlarmFormClosing;
 
                 ControlsTheme theme = ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.Theme;
                 alarmForm.ShowNotification(currentNotification.Message, theme);
@@ -557,7 +557,7 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void StopAllAudioAlarms()
         {
-            // Runs on the background thread started in OnMainFormClosing, after the closed dialog
+            // Runs on the background thread started in OnAlarmFormClosing, after the closed dialog
             // may already have been cleared.
             if (currentNotification.GetType() != typeof(AudioAlarmStartedNotification))
                 return;

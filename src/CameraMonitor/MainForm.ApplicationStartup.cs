@@ -780,8 +780,8 @@ namespace CameraMonitor
             camera.MotionDetected += OnMotionDetected;
             camera.RecordingCompleted += OnRecordingCompleted;
             camera.RecordingStopped += OnRecordingStopped;
-            camera.AudioAlarmStopped += OnCameraStateChanged2;
-            camera.AudioAlarmCompleted += OnCameraListChanged;
+            camera.AudioAlarmStopped += OnAudioAlarmStopped;
+            camera.AudioAlarmCompleted += OnAudioAlarmCompleted;
             camera.AudioAlarmFailed += OnAudioAlarmFailed;
             ((Monitoring2.CameraMonitorBase)camera).AddWriteEventLogHandler(OnWriteEventLog);
         }

@@ -32,7 +32,7 @@ namespace CameraMonitor
     internal sealed partial class MainForm : Form, IAuthenticator, ILockable
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SubscribeGlobalEvents()
+        private void UnsubscribeGlobalEvents()
         {
             // unregister Camera Manager events
             CameraManager.GetInstance().RemoveCameraAdded(OnCameraConnected);
@@ -69,13 +69,13 @@ namespace CameraMonitor
             // unsubscribe events
             foreach (var window in GetCameraWindows())
             {
-                window.AddCameraClicked -= OnAboutClick;
+                window.AddCameraClicked -= OnAddCameraToolClick;
                 window.PurchaseLicenseClicked -= OpenPurchaseLicensePage;
-                window.RemoveCameraClicked -= HandleCameraRenameRequested;
+                window.RemoveCameraClicked -= HandleRemoveCameraClicked;
                 window.EditCameraRequested -= HandleCameraSettingsRequested;
                 window.CameraPropertiesClicked -= HandleCameraPropertiesRequested;
-                window.VideoPropertiesClicked -= HandleSelectedCameraSettings;
-                window.AudioPropertiesClicked -= HandleSelectedCameraShortcut;
+                window.VideoPropertiesClicked -= HandleVideoPropertiesClicked;
+                window.AudioPropertiesClicked -= HandleAudioPropertiesClicked;
                 window.CameraWindowKeyDown -= OnCameraWindowKeyDown;
                 window.PtzControlMouseEnter -= OnCycleMouseEnter;
                 window.PtzControlMouseLeave -= OnCycleMouseLeave;
@@ -164,11 +164,11 @@ namespace CameraMonitor
             NotificationManager.HideCurrentNotificationRequested -= OnHideNotificationRequested;
             
             // Hide the tray icon.
-            if (trayIcon2 != null)
+            if (balloonIcon != null)
             {
-                trayIcon2.Visible = false;
-                trayIcon2.BalloonTipClosed -= OnBalloonTipClosed;
-                trayIcon2.BalloonTipClicked -= OnBalloonTipClicked;
+                balloonIcon.Visible = false;
+                balloonIcon.BalloonTipClosed -= OnBalloonTipClosed;
+                balloonIcon.BalloonTipClicked -= OnBalloonTipClicked;
             }
         }
 
@@ -193,7 +193,7 @@ namespace CameraMonitor
             for (int i = 0; i < thumbnailStrip.ThumbnailsCount; i++)
                 thumbnailStrip.GetControl(i).Camera = null;
 
-            foreach (ICamera camera in CameraManager.Cameras) ResubscribeCamera(camera);
+            foreach (ICamera camera in CameraManager.Cameras) UnsubscribeCamera(camera);
 
             SetActiveCamera(null);
 
@@ -258,7 +258,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ResubscribeCamera(ICamera camera)
+        private void UnsubscribeCamera(ICamera camera)
         {
             camera.PhotoTaken -= OnPhotoTaken;
             camera.MotionDetected -= OnMotionDetected;
@@ -266,17 +266,17 @@ namespace CameraMonitor
             // unsubscribe from the events for that camera
             camera.RecordingCompleted -= OnRecordingCompleted;
             camera.RecordingStopped -= OnRecordingStopped;
-            camera.AudioAlarmStopped -= OnCameraStateChanged2;
-            camera.AudioAlarmCompleted -= OnCameraListChanged;
+            camera.AudioAlarmStopped -= OnAudioAlarmStopped;
+            camera.AudioAlarmCompleted -= OnAudioAlarmCompleted;
             camera.AudioAlarmFailed -= OnAudioAlarmFailed;
-            ((CameraMonitorBase) (object) camera).RemoveWriteEventLog(OnWriteEventLog);
+            ((CameraMonitorBase) camera).RemoveWriteEventLog(OnWriteEventLog);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EnsureCamerasConfigured()
         {
             // It returns false after offering to add a camera, so callers such as
-            // ShowRegistrationPromptIfNeeded show nothing further when no cameras exist.
+            // ShowSupport show nothing further when no cameras exist.
             if (CameraManager.Cameras.Any())
                 return true;
 
@@ -286,13 +286,13 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowLockedDialog(string view)
+        private void ShowBackupDialog(string backupFileName)
         {
             // When the app is locked, a failed authentication ends the call without opening the
-            // message center.
+            // backup dialog.
             if (LockPanel.IsAppLocked && !Authenticate()) return;
 
-            using (var frm = new MessageCenterForm(view))
+            using (var frm = new MessageCenterForm(backupFileName))
                 frm.ShowDialog(this);
 
             FocusSelectedCameraWindow();
@@ -336,7 +336,7 @@ namespace CameraMonitor
                 layoutPanel.CurrentPageNumber;
 
             ApplicationHost.SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.PreviewLayoutSelectedByUser =
-                hideRequested;
+                layoutSelectedByUser;
 
             var selectedItem = FindSelectedWindow();
 
@@ -344,7 +344,7 @@ namespace CameraMonitor
             {
                 // The saved value is the camera's settings Index, not its window position. The
                 // value -1 marks that no camera window with a camera is selected.
-                int selectedCameraIndex = ((CameraSettingsDecor) selectedItem.Camera.Settings).Index;
+                int selectedCameraIndex = selectedItem.Camera.Settings.Index;
                 ApplicationHost.SettingsProvider.GetInstance().GetApplicationSettings().ApplicationState.SelectedCameraIndex = selectedCameraIndex;
             }
             else
@@ -409,7 +409,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowRegistrationPromptIfNeeded()
+        private void ShowSupport()
         {
             // The support dialog is shown only when at least one camera exists.
             if (!EnsureCamerasConfigured()) return;

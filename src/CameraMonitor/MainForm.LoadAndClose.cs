@@ -121,27 +121,27 @@ namespace CameraMonitor
         public void RunCommand(
             CommandLineParser.ParserResult result)
         {
-            // The result is kept for MainForm_Load, which runs the command-line backup and
+            // The result is kept for MainForm_Shown, which runs the command-line backup and
             // HandleCommandLine.
             commandLineResult = result;
 
             // The backup dialog opens here only once the form is visible. Before that,
-            // MainForm_Load shows it.
+            // MainForm_Shown shows it.
             if (!DialogHelper.GetIsShuttingDown()
                 && commandLineResult != null
                 && commandLineResult.Command == Command.Backup && this.Visible)
             {
-                ShowLockedDialog(commandLineResult.BackupFileName);
+                ShowBackupDialog(commandLineResult.BackupFileName);
             }
 
             if (commandLineResult != null
                 && commandLineResult.ApplicationLaunchMode == CommandLineParser.ApplicationLaunchMode.BackgroundMode)
             {
-                // MainForm_Load sets Opacity back to 1 if it is still exactly 0 when Load runs.
+                // MainForm_Shown sets Opacity back to 1 if it is still exactly 0 when it runs.
                 this.Opacity = 0;
             }
 
-            // startupFlag is set only at the end of MainForm_Load. Before that, Load itself loads
+            // startupFlag is set only at the end of MainForm_Shown. Before that, it loads
             // the settings into the UI.
             if (startupFlag)
             {
@@ -150,7 +150,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MainForm_Resize(object sender, EventArgs e)
+        private void MainForm_SizeChanged(object sender, EventArgs e)
         {
             if (this.WindowState != FormWindowState.Minimized)
             {
@@ -244,7 +244,7 @@ namespace CameraMonitor
                 }
             }
 
-            // autoUpdater is created in MainForm_Load.
+            // autoUpdater is created in MainForm_Shown.
             autoUpdater.Abort();
 
             // With skipExitChecks set, the close goes ahead without saving state or stopping services.
@@ -295,7 +295,7 @@ namespace CameraMonitor
                 -= new EventHandler(OnSystemColorChanged);
             FtpProfileManager.Instance.NewProfileAdded
                 -= new EventHandler<ProfileEventArgs>(OnProfileAdded);
-            SubscribeGlobalEvents();
+            UnsubscribeGlobalEvents();
             UnsubscribePreviewEvents();
 
             CameraWindow.CameraWindow.SelectedCameraWindowChanged
@@ -327,8 +327,8 @@ namespace CameraMonitor
             ((IBackgroundService)AutoFileDeletionServicesProxy.Instance).StopService();
             AutoFileDeletionServicesProxy.Instance.AutoFileDeletionCompleted
                 -= new EventHandler<AutoFileDeletionCompletedEventArgs>(OnAutoFileDeletionCompleted);
-            System.Windows.Forms.Application.EnterThreadModal -= new EventHandler(OnDetachedFormsOpened);
-            System.Windows.Forms.Application.LeaveThreadModal -= new EventHandler(OnDetachedFormsClosed);
+            System.Windows.Forms.Application.EnterThreadModal -= new EventHandler(OnEnterThreadModal);
+            System.Windows.Forms.Application.LeaveThreadModal -= new EventHandler(OnLeaveThreadModal);
             SystemEvents.TimeChanged -= new EventHandler(OnSystemTimeChanged);
 
             if (restoreTimer != null)
@@ -364,7 +364,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MainForm_Load(object sender, EventArgs e)
+        private void MainForm_Shown(object sender, EventArgs e)
         {
             this.Refresh();
 
@@ -508,7 +508,7 @@ namespace CameraMonitor
                 SetCameraCycleEnabled(true);
             }
 
-            UpdatePreviewLayout();
+            UpdateThumbnailStrip();
 
             eventLogEnabled = SettingsProvider.GetInstance().GetApplicationSettings().GeneralSettings.EventLogSettings.Enabled;
             ScheduleEventLogSave();
@@ -623,7 +623,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MainForm_ResizeBegin(object sender, EventArgs e)
+        private void MainForm_LocationChanged(object sender, EventArgs e)
         {
             // Records the location before a drag, only in the normal state with isFullScreen false.
             if (this.WindowState != FormWindowState.Minimized
@@ -695,25 +695,25 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemEnterLicense_Click(object e, EventArgs i)
+        private void ToolStripMenuItemEnterLicense_Click(object sender, EventArgs e)
         {
             DialogHelper.ShowLicenseEntryDialog(this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemPurchaseAdditionalLicense_Click(object e, EventArgs i)
+        private void ToolStripMenuItemPurchaseAdditionalLicense_Click(object sender, EventArgs e)
         {
             ProductServices.Instance.OpenPurchaseAdditonalLicenseWebPage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemPurchase_Click(object e, EventArgs i)
+        private void ToolStripMenuItemPurchase_Click(object sender, EventArgs e)
         {
             ProductServices.Instance.OpenPurchaseWebPage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ToolStripMenuItemPricingForNewPC_Click(object e, EventArgs i)
+        private void ToolStripMenuItemPricingForNewPC_Click(object sender, EventArgs e)
         {
             ProductServices.Instance.OpenPricingWebPageForNewPC();
         }
@@ -743,7 +743,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void backupToolStripMenuItem_Click(object e, EventArgs i)
+        private void backupToolStripMenuItem_Click(object sender, EventArgs e)
         {
             using (BackupForm backupForm = new BackupForm())
             {
@@ -764,7 +764,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void termsToolStripMenuItem_Click(object e, EventArgs i)
+        private void termsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             using (TermsForm termsForm = new TermsForm())
             {

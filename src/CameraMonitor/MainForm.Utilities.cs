@@ -36,10 +36,10 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddCameraWindow(ICamera camera, bool setActive)
         {
-            // The first window from FindFirstWindow is reused if there is one. Otherwise a new
+            // The first window from FindFirstEmptyWindow is reused if there is one. Otherwise a new
             // window is created and added both to cameraWindows and to the layout panel, so the
             // list and the panel keep holding the same windows.
-            var cameraWindow = FindFirstWindow();
+            var cameraWindow = FindFirstEmptyWindow();
 
             if (cameraWindow == null)
             {
@@ -212,7 +212,7 @@ namespace CameraMonitor
         /// Shows the scheduler dialog when the cameras are configured.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RequestLock()
+        private void ShowScheduler()
         {
             // The scheduler dialog opens only after EnsureCamerasConfigured returns true.
             if (!EnsureCamerasConfigured())
@@ -416,24 +416,24 @@ namespace CameraMonitor
         /// Initializes the notify icon.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void InitializeTrayIcon()
+        private void InitializeBalloonIcon()
         {
             // Passing components makes the form's container own the icon, so the icon is disposed
             // along with the form.
-            trayIcon2 = new NotifyIcon(components) {Icon = Icon, BalloonTipTitle = "Security Monitor Pro"};
+            balloonIcon = new NotifyIcon(components) {Icon = Icon, BalloonTipTitle = "Security Monitor Pro"};
 
-            trayIcon2.BalloonTipClosed += OnBalloonTipClosed;
-            trayIcon2.BalloonTipClicked += OnBalloonTipClicked;
+            balloonIcon.BalloonTipClosed += OnBalloonTipClosed;
+            balloonIcon.BalloonTipClicked += OnBalloonTipClicked;
         }
 
         /// <summary>
         /// Shows the notify icon.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowTrayIcon()
+        private void ShowBalloonIcon()
         {
-            // The icon must be created by InitializeTrayIcon before this is called.
-            trayIcon2.Visible = true;
+            // The icon must be created by InitializeBalloonIcon before this is called.
+            balloonIcon.Visible = true;
         }
 
         /// <summary>
@@ -648,7 +648,7 @@ namespace CameraMonitor
         /// Closes the media analyzer window.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void CloseMainWindow()
+        private static void CloseMediaAnalyzerWindow()
         {
             ((System.Windows.Window)DialogHelper.GetMediaAnalyzerWindow()).Close();
         }

@@ -454,8 +454,8 @@ namespace CameraMonitor
 
             // These fire whenever any modal dialog opens or closes on this thread, not only for
             // detached forms.
-            System.Windows.Forms.Application.EnterThreadModal += new EventHandler(OnDetachedFormsOpened);
-            System.Windows.Forms.Application.LeaveThreadModal += new EventHandler(OnDetachedFormsClosed);
+            System.Windows.Forms.Application.EnterThreadModal += new EventHandler(OnEnterThreadModal);
+            System.Windows.Forms.Application.LeaveThreadModal += new EventHandler(OnLeaveThreadModal);
 
             FtpProfileManager.Instance.NewProfileAdded += new EventHandler<ProfileEventArgs>(OnProfileAdded);
 
@@ -476,7 +476,7 @@ namespace CameraMonitor
             }
             SystemEvents.TimeChanged += new EventHandler(OnSystemTimeChanged);
 
-            this.hideRequested = SettingsProvider.GetInstance().GetSettings().ApplicationState.PreviewLayoutSelectedByUser;
+            this.layoutSelectedByUser = SettingsProvider.GetInstance().GetSettings().ApplicationState.PreviewLayoutSelectedByUser;
             #region Initialized after MainForm is loaded and displayed.
 
             // Unregistered copies skip InitializeServices and just show the thumbnail strip.

@@ -58,7 +58,7 @@ namespace CameraMonitor
 				// below step for step.
 				BeginInvoke((MethodInvoker) delegate
 				                            	{
-				                            		isExiting2 = isNetworkAvailable;
+				                            		networkAvailable = isNetworkAvailable;
 
 				                            		if (audioPlayer == null)
 				                            		{
@@ -80,10 +80,10 @@ namespace CameraMonitor
 				return;
 			}
 
-			// isExiting2 holds the latest network availability. NetworkCheckCallback hands it to
+			// networkAvailable holds the latest network availability. NetworkCheckCallback hands it to
 			// the network-unavailable notification, and OnPlayingStopped writes no log entry while
 			// it is true.
-			isExiting2 = isNetworkAvailable;
+			networkAvailable = isNetworkAvailable;
 
 			if (audioPlayer == null)
 			{
@@ -225,7 +225,7 @@ namespace CameraMonitor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool NetworkCheckCallback(Notification notification)
 		{
-			return isExiting2;
+			return networkAvailable;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -293,7 +293,7 @@ namespace CameraMonitor
 			}
 
 			// The stopped entry is logged only while the network is still unavailable.
-			if (!isExiting2)
+			if (!networkAvailable)
 			{
 				eventLog.AddEntry(
 					LogEntryFactory.TextAsLogEntry(String.Format(CultureInfo.CurrentUICulture, Strings.MainFormAudioPlayer_PlayingStoppedLogMsg), LogEntryType.Event));
@@ -352,13 +352,13 @@ namespace CameraMonitor
 			layoutPanel.FullScreenFormAllControlsMouseLeave += OnCycleMouseLeave;
 
 			ControlLayoutPanel.ControlDroppedOutside += OnControlDroppedOutside;
-			if (hideRequested)
+			if (layoutSelectedByUser)
 			{
 				ApplyPreviewLayout(SettingsProvider.Instance().GetSettings().ApplicationState.PreviewLayout);
 			}
 			else
 			{
-				UpdatePreviewLayout2();
+				FitLayoutToCameraCount();
 			}
 
 			// The windows must exist before SubscribeCameraWindowEvents, which walks the layout
@@ -373,7 +373,7 @@ namespace CameraMonitor
 				// The camera whose settings index equals the saved selected index is added as
 				// selected.
 				AddCameraWindow(camera,
-				                (((CameraSettingsDecor) camera.Settings).Index ==
+				                (camera.Settings.Index ==
 				                 SettingsProvider.Instance().GetSettings().ApplicationState.SelectedCameraIndex));
 				// The layout is reapplied after each camera is added.
 				ApplyPreviewLayout(layoutPanel.PreviewLayout);
@@ -410,13 +410,13 @@ namespace CameraMonitor
 		{
 			foreach (var cameraHandler in GetCameraWindows())
 			{
-				cameraHandler.AddCameraClicked += OnAboutClick;
+				cameraHandler.AddCameraClicked += OnAddCameraToolClick;
 				cameraHandler.PurchaseLicenseClicked += OpenPurchaseLicensePage;
-				cameraHandler.RemoveCameraClicked += HandleCameraRenameRequested;
+				cameraHandler.RemoveCameraClicked += HandleRemoveCameraClicked;
 				cameraHandler.EditCameraRequested += HandleCameraSettingsRequested;
 				cameraHandler.CameraPropertiesClicked += HandleCameraPropertiesRequested;
-				cameraHandler.VideoPropertiesClicked += HandleSelectedCameraSettings;
-				cameraHandler.AudioPropertiesClicked += HandleSelectedCameraShortcut;
+				cameraHandler.VideoPropertiesClicked += HandleVideoPropertiesClicked;
+				cameraHandler.AudioPropertiesClicked += HandleAudioPropertiesClicked;
 				cameraHandler.CameraWindowKeyDown += OnCameraWindowKeyDown;
 				cameraHandler.CameraActionInProgress += OnCameraActionInProgress;
 				cameraHandler.PtzControlMouseEnter += OnCycleMouseEnter;

@@ -35,7 +35,7 @@ namespace CameraMonitor
         /// Shows the license information dialog once the cameras are configured.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void ApplyFullScreenPreference()
+        private void ShowSubscriptionStatus()
         {
             // Without at least one configured camera the license dialog is never shown.
             if (!EnsureCamerasConfigured()) return;
@@ -587,7 +587,7 @@ namespace CameraMonitor
             {
                 if (value)
                 {
-                    UpdatePreviewLayout();
+                    UpdateThumbnailStrip();
                 }
                 else
                 {
@@ -727,7 +727,7 @@ namespace CameraMonitor
             if (DialogHelper.GetMediaAnalyzerWindow() != null)
             {
                 Dispatcher dispatcher = DialogHelper.GetMediaAnalyzerWindow().Dispatcher;
-                dispatcher.BeginInvoke(new Action(CloseMainWindow), new object[0]);
+                dispatcher.BeginInvoke(new Action(CloseMediaAnalyzerWindow), new object[0]);
             }
         }
 

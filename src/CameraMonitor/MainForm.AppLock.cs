@@ -255,7 +255,7 @@ namespace CameraMonitor
         {
             LockPanel.LockApplication();
 
-            // The cursor is kept in a field so that ResetCursor can destroy its handle on unlock.
+            // The cursor is kept in a field so that DestroyCustomCursor can destroy its handle on unlock.
             // Every locked form shares this one instance.
             arrowCursor = GetCustomCursor();
 
@@ -320,7 +320,7 @@ namespace CameraMonitor
                     activeWindow.Focus();
                 }
             }
-            ResetCursor();
+            DestroyCustomCursor();
             Cursor = Cursors.Default;
         }
 
@@ -334,7 +334,7 @@ namespace CameraMonitor
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ResetCursor()
+        private void DestroyCustomCursor()
         {
             if (arrowCursor == null)
             {
@@ -419,10 +419,10 @@ namespace CameraMonitor
                     notificationSignal = null;
                 }
 
-                if (trayIcon2 != null)
+                if (balloonIcon != null)
                 {
-                    trayIcon2.Dispose();
-                    trayIcon2 = null;
+                    balloonIcon.Dispose();
+                    balloonIcon = null;
                 }
                 if (GetMetadataStore() != null)
                 {
