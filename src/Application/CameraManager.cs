@@ -23,7 +23,7 @@ using Scheduler;
 using ScheduleEx;
 using SettingsContract;
 using Settings.DBPersisters;
-using FBuKaHxQhQs3vFEl26J;
+using CameraScheduling;
 
 namespace Application
 {

@@ -12,7 +12,7 @@ using Cameras;
 using Cameras.Settings;
 using CommandLineParser;
 using DSUtilities.Localization;
-using FBuKaHxQhQs3vFEl26J;
+using CameraScheduling;
 using Helpers;
 using PreviewLayoutManager;
 using ScheduleEx;

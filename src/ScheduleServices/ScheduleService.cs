@@ -5,7 +5,7 @@ namespace ScheduleServices
     using System.Globalization;
     using System.Linq;
     using AppEventLog;
-    using FBuKaHxQhQs3vFEl26J;
+    using CameraScheduling;
     using Licensing;
     using Scheduler;
     using ScheduleEx;

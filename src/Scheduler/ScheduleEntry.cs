@@ -1,7 +1,7 @@
 namespace Scheduler
 {
     using System.Collections.Generic;
-    using FBuKaHxQhQs3vFEl26J;
+    using CameraScheduling;
     using ScheduleEx;
 
     /// <summary>

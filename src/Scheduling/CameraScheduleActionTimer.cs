@@ -1,3 +1,3 @@
 // The main window names a schedule's runner CameraScheduleActionTimer (MainForm.8.cs); the
-// runner is FBuKaHxQhQs3vFEl26J.CameraScheduleManager, so the name is an alias for it.
-global using CameraScheduleActionTimer = FBuKaHxQhQs3vFEl26J.CameraScheduleManager;
+// runner is CameraScheduling.CameraScheduleManager, so the name is an alias for it.
+global using CameraScheduleActionTimer = CameraScheduling.CameraScheduleManager;

@@ -35,7 +35,7 @@ using tny1sTefvqtHSJggya0;
 using WMp2kW6rlNXQsoUEq4;
 using Timer = System.Timers.Timer;
 
-namespace FBuKaHxQhQs3vFEl26J
+namespace CameraScheduling
 {
     internal sealed class CameraScheduleManager : IDisposable
     {

@@ -1,4 +1,4 @@
-namespace FBuKaHxQhQs3vFEl26J
+namespace CameraScheduling
 {
     /// <summary>
     /// <see cref="SecurityMonitorPro.CheckConnectionCommand"/> as the schedule manager names it

@@ -1,4 +1,4 @@
-namespace FBuKaHxQhQs3vFEl26J
+namespace CameraScheduling
 {
     /// <summary>
     /// The entry factory as the schedule manager names it without a namespace (it imports both
