@@ -36,13 +36,13 @@ namespace CameraMonitoring
 				if (e.Reason == MonitoringStartReason.Started)
 				{
 					WriteEventLogEventArgs e2;
-					if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+					if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
+						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
 					}
 					else
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
+						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
 					}
 					base.RaiseWriteLogEntryEvent(e2);
 				}
@@ -55,13 +55,13 @@ namespace CameraMonitoring
 				// window as active.
 				this.isTimeWindowOpen = true;
 				this.RaisePaused();
-				if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+				if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 				}
 				else
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleAtRegularIntervalMonitoring + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleAtRegularIntervalMonitoring + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 				}
 				break;
 			// A start at application launch is recorded again for the following launch, so
@@ -69,18 +69,18 @@ namespace CameraMonitoring
 			case ActionStartType.ApplicationLaunch:
 			{
 				this.AddActionToStartNextTime(CameraAction.StartMonitoring);
-				if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+				if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
 					// The outer format takes the display name and the inner message; the inner
 					// message gets PreviouslyRunningAction as its first argument in place of the
 					// display name.
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
 					{
-						((ICameraProperties)base.Camera).Settings.DisplayName,
+						base.Camera.Settings.DisplayName,
 						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
 						{
 							SecurityMonitorPro.StringResource.Strings.PreviouslyRunningAction,
-							GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)
+							GetMonitoringActionsText(base.Camera.Settings)
 						})
 					}), LogEntryType.Information)));
 				}
@@ -88,11 +88,11 @@ namespace CameraMonitoring
 				{
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
 					{
-						((ICameraProperties)base.Camera).Settings.DisplayName,
+						base.Camera.Settings.DisplayName,
 						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
 						{
 							SecurityMonitorPro.StringResource.Strings.PreviouslyRunningAction,
-							GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)
+							GetMonitoringActionsText(base.Camera.Settings)
 						})
 					}), LogEntryType.Information)));
 				}
@@ -110,13 +110,13 @@ namespace CameraMonitoring
 				case CaptureStartReason.SettingsChanged:
 				case CaptureStartReason.ApplicationStart:
 				{
-					if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+					if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 					}
 					else
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 					}
 					break;
 				}
@@ -135,7 +135,7 @@ namespace CameraMonitoring
 			{
 				// This logs the restart after registration, then clears the start action so later
 				// starts are not treated as registration restarts.
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MonitoringActionWasStarted), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MonitoringActionWasStarted), LogEntryType.Information)));
 				ActionStartType aStartTypeOnLaunch = ActionStartType.None;
 				this.SetStartAction(aStartTypeOnLaunch);
 				break;
@@ -157,13 +157,13 @@ namespace CameraMonitoring
 			WriteEventLogEventArgs e;
 			// The restart text depends on the monitoring type; only the camera name is
 			// substituted.
-			if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+			if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 			{
-				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStartedWithNewChangesMessage, ((ICameraProperties)base.Camera).Settings.DisplayName), LogEntryType.Information));
+				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStartedWithNewChangesMessage, base.Camera.Settings.DisplayName), LogEntryType.Information));
 			}
 			else
 			{
-				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegualIntervalActionRestartedWithNewChangesMessage, ((ICameraProperties)base.Camera).Settings.DisplayName), LogEntryType.Information));
+				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegualIntervalActionRestartedWithNewChangesMessage, base.Camera.Settings.DisplayName), LogEntryType.Information));
 			}
 			base.RaiseWriteLogEntryEvent(e);
 		}
@@ -240,10 +240,10 @@ namespace CameraMonitoring
 			// on a new thread rather than inside this handler.
 			case ActionStopType.ApplicationRegistered:
 			{
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, Resources2.StringLookup.cDlO19JtLvx(4242)), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, Resources2.StringLookup.cDlO19JtLvx(4242)), LogEntryType.Information)));
 				ActionStartType aStartTypeOnLaunch = ActionStartType.ApplicationRegistered;
 				this.SetStartAction(aStartTypeOnLaunch);
-				Thread thread = new Thread(((ICameraMethods)base.Camera).StartMonitoring);
+				Thread thread = new Thread(base.Camera.StartMonitoring);
 				thread.Start();
 				break;
 			}
@@ -253,11 +253,11 @@ namespace CameraMonitoring
 				// text for motion detection and for interval monitoring.
 				if (e.Reason == MonitoringStopReason.CameraResolutionChanged && this.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped), LogEntryType.Information)));
 				}
 				if (e.Reason == MonitoringStopReason.CameraResolutionChanged && this.Settings.MonitoringSettings.MonitoringType != MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraVideoResolutionWasChanged_RegularIntervalActionsWereStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraVideoResolutionWasChanged_RegularIntervalActionsWereStopped), LogEntryType.Information)));
 				}
 				break;
 			}
@@ -274,13 +274,13 @@ namespace CameraMonitoring
 			// Motion detection uses its own stopped text; all other monitoring types share the
 			// interval text.
 			string text = this.IsMotionDetectionMode() ? SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStopped : SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStoppedManually;
-			return string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, text);
+			return string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, text);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private bool IsMotionDetectionMode()
 		{
-			return ((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection;
+			return base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -300,7 +300,7 @@ namespace CameraMonitoring
 				{
 					string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4304), new object[]
 					{
-						((ICameraProperties)base.Camera).Settings.DisplayName,
+						base.Camera.Settings.DisplayName,
 						SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed,
 						SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 						fileName
@@ -313,7 +313,7 @@ namespace CameraMonitoring
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 					return;
 				}
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 				return;
 			case ActionStopType.None:
 			{
@@ -325,7 +325,7 @@ namespace CameraMonitoring
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4304), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 							fileName
@@ -338,14 +338,14 @@ namespace CameraMonitoring
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				case RecordingStopReason.AudioCaptureSettingsChanged:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped,
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
@@ -359,7 +359,7 @@ namespace CameraMonitoring
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				case RecordingStopReason.AudioDeviceFailed:
 					// Audio failures are reported only for USB capture settings; other camera
@@ -373,14 +373,14 @@ namespace CameraMonitoring
 					if (string.IsNullOrEmpty(e.RecordingFileFullName))
 					{
 						this.RaiseAudioDeviceFailure();
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioDeviceFailed, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioDeviceFailed, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
 						return;
 					}
 					this.RaiseAudioDeviceFailure();
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCapturingStopped,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped,
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
@@ -404,13 +404,13 @@ namespace CameraMonitoring
 					}
 					if (string.IsNullOrEmpty(e.RecordingFileFullName))
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
 						return;
 					}
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning,
 							SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped,
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
@@ -429,7 +429,7 @@ namespace CameraMonitoring
 				default:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
+						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
 						LinkInfo item6 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
@@ -438,7 +438,7 @@ namespace CameraMonitoring
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2798), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2798), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				}
 			}
@@ -483,7 +483,7 @@ namespace CameraMonitoring
 				// When e is true the call comes from the user, who must confirm with Yes before
 				// the recording is interrupted. Any other answer, including closing the dialog,
 				// leaves the recording running and monitoring not started.
-				if (e && DialogHelper.ShowConfirmationDialog(SecurityMonitorPro.StringResource.Strings.RecordingInProgressForCameraMessage + Environment.NewLine + ((ICameraProperties)base.Camera).Settings.DisplayName + Environment.NewLine + Environment.NewLine + SecurityMonitorPro.StringResource.Strings.StopOtherActionAndStartMonitoringQuestion, SecurityMonitorPro.StringResource.Strings.ActionsRunningForCameraMsgTitle, MessageBoxIcon.Asterisk, ConfirmationDialogType.No).jI50kt2nT0() != DialogResult.Yes)
+				if (e && DialogHelper.ShowConfirmationDialog(SecurityMonitorPro.StringResource.Strings.RecordingInProgressForCameraMessage + Environment.NewLine + base.Camera.Settings.DisplayName + Environment.NewLine + Environment.NewLine + SecurityMonitorPro.StringResource.Strings.StopOtherActionAndStartMonitoringQuestion, SecurityMonitorPro.StringResource.Strings.ActionsRunningForCameraMsgTitle, MessageBoxIcon.Asterisk, ConfirmationDialogType.No).jI50kt2nT0() != DialogResult.Yes)
 				{
 					return;
 				}

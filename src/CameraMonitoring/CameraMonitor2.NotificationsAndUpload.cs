@@ -49,7 +49,7 @@ namespace CameraMonitoring
 
             if (!string.IsNullOrEmpty(eventLogMessage))
             {
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", ((ICameraProperties)Camera).Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", Camera.Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
             }
         }
 
@@ -68,7 +68,7 @@ namespace CameraMonitoring
 
             if (!string.IsNullOrEmpty(eventLogMessage))
             {
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", ((ICameraProperties)Camera).Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", Camera.Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
             }
         }
 

@@ -25,9 +25,9 @@ namespace CameraMonitoring
             // This branch does not check oCaptureSettings or its AudioDeviceSettings for null, so
             // callers must pass settings that carry audio device settings.
             if ((AudioCaptureStatus == CaptureState.Capturing) && !oCaptureSettings.AudioDeviceSettings.Mute)
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(String.Format(StringLookup.GetString(0x8CC), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingStartedwithNewAudioSettingsMessage), LogEntryType.Information)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(String.Format(StringLookup.GetString(0x8CC), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStartedwithNewAudioSettingsMessage), LogEntryType.Information)));
             else
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(String.Format(StringLookup.GetString(0x8CC), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudioWithNewSettings), LogEntryType.Information)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(String.Format(StringLookup.GetString(0x8CC), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudioWithNewSettings), LogEntryType.Information)));
         }
 
         /// <summary>
@@ -42,9 +42,9 @@ namespace CameraMonitoring
             // when settings exist. An empty device name means no audio was configured, so audio
             // state is ignored.
             if ((oCaptureSettings == null) || String.IsNullOrEmpty( oCaptureSettings.AudioDeviceSettings.Name ))
-                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x8AC ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.ActionVideoRecordingStarted ), LogEntryType.Information ) ) );
+                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.ActionVideoRecordingStarted ), LogEntryType.Information ) ) );
             else if ( AudioCaptureStatus == CaptureState.Capturing )
-                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0x8AC ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.CameraManager_ActionVideoRecordingsWithAudioStarted ), LogEntryType.Information ) ) );
+                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.CameraManager_ActionVideoRecordingsWithAudioStarted ), LogEntryType.Information ) ) );
             else
             {
                 // An audio device is configured but not capturing, so the warning runs before the
@@ -52,7 +52,7 @@ namespace CameraMonitoring
                 // GetActionVideoRecordingMessage call it.
                 WarnIfNoAudioDevices();
 
-                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0x8AC ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.CameraManager_ActionVideoRecordingWithoutAudioStarted ), LogEntryType.Information ) ) );
+                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.CameraManager_ActionVideoRecordingWithoutAudioStarted ), LogEntryType.Information ) ) );
             }
         }
 
@@ -68,7 +68,7 @@ namespace CameraMonitoring
             String sIntervalString = String.Format( StringResource.Strings.AtNInterval, Settings.MonitoringSettings.IntervalString );
             // The action text may call WarnIfNoAudioDevices as a side effect, so building this
             // message can raise that warning too.
-            String sLogMessage = String.Format( StringLookup.GetString( 0x8AC ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, sIntervalString, GetActionVideoRecordingMessage( oCaptureSettings ) );
+            String sLogMessage = String.Format( StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, sIntervalString, GetActionVideoRecordingMessage( oCaptureSettings ) );
             var oEventLog = CreateCameraLogEntry( sLogMessage, LogEntryType.Information );
             RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( oEventLog ) );
         }
@@ -122,10 +122,10 @@ namespace CameraMonitoring
                 // resume on its own next time.
                 case ActionStopType.Manual:
                     if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xAEE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually ), LogEntryType.Information ) ) );
+                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xAEE ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually ), LogEntryType.Information ) ) );
                     else
                     {
-                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually, StringResource.Strings.AndSavedAs, sFileName );
+                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually, StringResource.Strings.AndSavedAs, sFileName );
                         RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                     }
                     RemoveActionToStartNextTime( CameraAction.Detection );
@@ -133,7 +133,7 @@ namespace CameraMonitoring
                 // The trial-limit branch always adds a file link and never checks for an empty
                 // path, unlike the other stop types. It also clears the pending Detection restart.
                 case ActionStopType.UnregisteredVersionLimit:
-                    sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x117C ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName, StringResource.Strings.TrialVersionlimitationMessage );
+                    sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x117C ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName, StringResource.Strings.TrialVersionlimitationMessage );
                     RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                     RemoveActionToStartNextTime( CameraAction.Detection );
                     break;
@@ -141,19 +141,19 @@ namespace CameraMonitoring
                 // restart actions as they are.
                 case ActionStopType.PreviewFailure:
                     if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                     else
                     {
-                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
+                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
                         RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                     }
                     break;
                 case ActionStopType.CameraDisplayNameChanged:
                     if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11A4 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MediaFolderRenamed, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11A4 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderRenamed, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                     else
                     {
-                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11C6 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MediaFolderWasRenamed_VideoRecordingWasStoppedAndSavedAs, sFileName );
+                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11C6 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderWasRenamed_VideoRecordingWasStoppedAndSavedAs, sFileName );
                         RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                     }
                     break;
@@ -167,15 +167,15 @@ namespace CameraMonitoring
                         // This branch always links the file. The message names a one-hour
                         // recording, so it assumes the maximum length is one hour.
                         case RecordingStopReason.MaximumRecordingReached:
-                            sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.OneHourVideoRecordingWasSavedAs, sFileName );
+                            sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.OneHourVideoRecordingWasSavedAs, sFileName );
                             RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             break;
                         case RecordingStopReason.AudioSettingsChanged:
                             if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
+                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             }
                             // Audio and capture settings changes both set the stop type to
@@ -186,20 +186,20 @@ namespace CameraMonitoring
                             break;
                         case RecordingStopReason.CaptureSettingsChanged:
                             if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
+                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             }
                             SetStopType( ActionStopType.CaptureSettingsChanged );
                             break;
                         case RecordingStopReason.RecordingSettingsChanged:
                             if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11E6 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsChangesAndRecordingStoppedMessage, sFileName );
+                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11E6 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsChangesAndRecordingStoppedMessage, sFileName );
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             }
                             break;
@@ -210,10 +210,10 @@ namespace CameraMonitoring
                             break;
                         case RecordingStopReason.MediaFolderLocationChanged:
                             if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
+                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             }
                             break;
@@ -229,14 +229,14 @@ namespace CameraMonitoring
                                 // both paths, so listeners learn of the failure before the log
                                 // shows it.
                                 RaiseAudioDeviceFailure();
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_AudioDeviceFailed, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioDeviceFailed, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             }
                             else
                             {
                                 RaiseAudioDeviceFailure();
                                 // With a saved file, the message says audio capture stopped rather
                                 // than that the device failed.
-                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_AudioCapturingStopped, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
+                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCapturingStopped, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             }
                             break;
@@ -245,10 +245,10 @@ namespace CameraMonitoring
                                 return;
 
                             if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
+                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                             }
                             break;
@@ -260,7 +260,7 @@ namespace CameraMonitoring
                 // A stop caused by registering the application always links the file and does not
                 // check for an empty path.
                 case ActionStopType.ApplicationRegistered:
-                    sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
+                    sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
                     RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
                     break;
             }
@@ -280,7 +280,7 @@ namespace CameraMonitoring
         private WriteEventLogEventArgs CreateResolutionChangedEventArgs( RecordingStoppedEventArgs oEvent )
         {
             if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
-                return new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) );
+                return new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) );
 
             // The link helpers are only built after the empty-path return, so a stop with no file
             // creates none.
@@ -288,7 +288,7 @@ namespace CameraMonitoring
             RecordingFile oRecordingFile = new RecordingFile( oEvent.RecordingFileFullName );
             String sFileName = Path.GetFileName( oEvent.RecordingFileFullName );
 
-            String sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), ((Cameras.ICameraProperties)Camera).Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
+            String sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
             LinkInfo oMediaLink = CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile );
             return new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { oMediaLink } ) );
         }

@@ -93,7 +93,7 @@ namespace CameraMonitoring
 
             // The previous disabled state is read from the camera's current settings, before
             // base.ApplySettings replaces them at the end of this method.
-            var wasCameraDisabled = ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Disabled;
+            var wasCameraDisabled = ((CameraSettingsDecor)Camera.Settings).Disabled;
             var cameraDisabled = ((CameraSettingsDecor)e).Disabled;
 
             // if user is going to enable camera
@@ -214,7 +214,7 @@ namespace CameraMonitoring
         private void RaiseAudioDeviceFailure()
         {
             var errorMessage = string.Format(StringLookup.GetString(2252), 
-                ((ICameraProperties) Camera).Settings.DisplayName, StringResource.Strings.CameraManager_AudioDeviceFailedMessage);
+                Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioDeviceFailedMessage);
 
             this.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(errorMessage, AppEventLog.LogEntryType.Information,
                 new List<AppEventLog.LinkInfo>
@@ -271,29 +271,29 @@ namespace CameraMonitoring
                 // Monitoring is only stopped here, and its stop handler starts it again for the
                 // application-registered reason; recording is stopped and restarted here. The two
                 // are checked as alternatives, as in GetPendingActionsMessage.
-                if (((ICameraProperties)Camera).MonitoringStatus == MonitoringState.Watching)
+                if (Camera.MonitoringStatus == MonitoringState.Watching)
                 {
                     this.SetStopAction(ActionStopType.ApplicationRegistered);
-                    ((ICameraMethods)Camera).StopMonitoring();
+                    Camera.StopMonitoring();
                 }
-                else if (((ICameraProperties)Camera).RecordingStatus == RecordingState.Recording)
+                else if (Camera.RecordingStatus == RecordingState.Recording)
                 {
                     this.SetStopType(ActionStopType.ApplicationRegistered);
-                    ((ICameraMethods)Camera).StopRecording();
+                    Camera.StopRecording();
 
                     this.SetStartType(ActionStartType.ApplicationRegistered);
-                    ((ICameraMethods)Camera).StartRecording();
+                    Camera.StartRecording();
                 }
 
                 // Broadcasting is independent of monitoring and recording and is restarted on its
                 // own.
-                if (((ICameraProperties)Camera).BroadcastingStatus == BroadcastingState.Broadcasting)
+                if (Camera.BroadcastingStatus == BroadcastingState.Broadcasting)
                 {
                     this.StopAction = ActionStopType.ApplicationRegistered;
-                    ((ICameraMethods) Camera).StopBroadcasting(ReasonForStoppingBroadcasting.ApplicationClosing);
+                    Camera.StopBroadcasting(ReasonForStoppingBroadcasting.ApplicationClosing);
 
                     this.StartAction = ActionStartType.ApplicationRegistered;
-                    ((ICameraMethods)Camera).StartBroadcasting(ReasonForStartingBroadcasting.ApplicationOpening);
+                    Camera.StartBroadcasting(ReasonForStartingBroadcasting.ApplicationOpening);
                 }
 
                 this.isFeatureEnabled = LicenseService.Instance2().LicenseValid();
@@ -304,18 +304,18 @@ namespace CameraMonitoring
         private void StopCameraActivity()
         {
             // Monitoring takes precedence: if it is active, recording is not stopped separately.
-            if (((ICameraProperties)Camera).MonitoringStatus == MonitoringState.Watching)
+            if (Camera.MonitoringStatus == MonitoringState.Watching)
             {
-                ((ICameraMethods)Camera).StopMonitoring();
+                Camera.StopMonitoring();
             }
-            else if (((ICameraProperties)Camera).RecordingStatus == RecordingState.Recording)
+            else if (Camera.RecordingStatus == RecordingState.Recording)
             {
-                ((ICameraMethods)Camera).StopRecording();
+                Camera.StopRecording();
             }
 
-            if (((ICameraProperties)Camera).BroadcastingStatus == BroadcastingState.Broadcasting)
+            if (Camera.BroadcastingStatus == BroadcastingState.Broadcasting)
             {
-                ((ICameraMethods)Camera).StopBroadcasting(ReasonForStoppingBroadcasting.Error);
+                Camera.StopBroadcasting(ReasonForStoppingBroadcasting.Error);
             }
         }
 
@@ -343,19 +343,19 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private EventLogEntry CreateCameraLogEntry(string label, AppEventLog.LogEntryType entryType)
         {
-            return LogEntryFactory.CreateEntry(label, entryType, ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Id);
+            return LogEntryFactory.CreateEntry(label, entryType, ((CameraSettingsDecor)Camera.Settings).Id);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private CameraLogEntry CreateCameraLogEvent(string label, AppEventLog.LogEntryType entryType, IEnumerable<AppEventLog.LinkInfo> commandLinkList)
         {
-            return LogEntryFactory.CreateEntryWithLinks(label, entryType, commandLinkList, ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Id);
+            return LogEntryFactory.CreateEntryWithLinks(label, entryType, commandLinkList, ((CameraSettingsDecor)Camera.Settings).Id);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private CameraLogEntry CreateCameraLogEventWithData(string label, AppEventLog.LogEntryType entryType, IEnumerable<AppEventLog.LinkInfo> commandLinkList, object tahg)
         {
-            return LogEntryFactory.CreateEntryWithLinksAndData(label, entryType, commandLinkList, ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Id, tahg);
+            return LogEntryFactory.CreateEntryWithLinksAndData(label, entryType, commandLinkList, ((CameraSettingsDecor)Camera.Settings).Id, tahg);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -383,28 +383,28 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AddActionToStartNextTime(CameraAction action)
         {
-            ((CameraSettingsDecor)((ICameraProperties) Camera).Settings).ActionToStartNextTime |= action;
+            ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime |= action;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SetActionToStartNextTime(CameraAction action)
         {
-            ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).ActionToStartNextTime = action;
+            ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime = action;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private CameraAction GetActionToStartNextTime()
         {
-            return ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).ActionToStartNextTime;
+            return ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void RemoveActionToStartNextTime(CameraAction action)
         {
             // The flag is checked first because XOR would set a bit that is not already set.
-            if (((CameraSettingsDecor)((ICameraProperties)Camera).Settings).ActionToStartNextTime.HasFlag(action))
+            if (((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime.HasFlag(action))
             {
-                ((CameraSettingsDecor)((ICameraProperties) Camera).Settings).ActionToStartNextTime ^= action;
+                ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime ^= action;
             }
         }
 
@@ -426,8 +426,8 @@ namespace CameraMonitoring
                 case CameraAction.Monitoring:
                     // The media folder matters for monitoring only when monitoring writes video or
                     // photos; e-mail notification needs the temporary folder.
-                    if (((ICameraProperties)Camera).Settings.MonitoringSettings.EnableVideoRecording ||
-                        ((ICameraProperties)Camera).Settings.MonitoringSettings.EnableTakePhoto)
+                    if (Camera.Settings.MonitoringSettings.EnableVideoRecording ||
+                        Camera.Settings.MonitoringSettings.EnableTakePhoto)
                     {
                         if (!this.CanWriteMediaFolder(showErrorMsg, action))
                         {
@@ -435,7 +435,7 @@ namespace CameraMonitoring
                         }
                     }
 
-                    if (((ICameraProperties) Camera).Settings.MonitoringSettings.EnableEmailNotification &&
+                    if (Camera.Settings.MonitoringSettings.EnableEmailNotification &&
                         !CheckTempFolderAccess(showErrorMsg))
                     {
                         return false;
@@ -458,8 +458,8 @@ namespace CameraMonitoring
                 case CameraAction.Broadcasting:
                     return true;
                 case CameraAction.Monitoring:
-                    if (((ICameraProperties)Camera).Settings.MonitoringSettings.EnableVideoRecording ||
-                        ((ICameraProperties)Camera).Settings.MonitoringSettings.EnableTakePhoto)
+                    if (Camera.Settings.MonitoringSettings.EnableVideoRecording ||
+                        Camera.Settings.MonitoringSettings.EnableTakePhoto)
                     {
                         if (!this.CanWriteRecordingFolder(showErrorMsg))
                         {
@@ -467,7 +467,7 @@ namespace CameraMonitoring
                         }
                     }
 
-                    if (((ICameraProperties)Camera).Settings.MonitoringSettings.EnableEmailNotification &&
+                    if (Camera.Settings.MonitoringSettings.EnableEmailNotification &&
                         !CheckTempFolderFreeSpace(showErrorMsg))
                     {
                         return false;
@@ -575,7 +575,7 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool CanWriteMediaFolder(bool showErrorMsg, CameraAction action)
         {
-            string mediaFolderPath = ((ICameraProperties)Camera).Settings.RecordingFolder;
+            string mediaFolderPath = Camera.Settings.RecordingFolder;
             string msgBoxTitle = StringResource.Strings.Media_Folder_Access_Denied;
 
             // The network drive check comes first, so an unreachable network share gets the
@@ -675,7 +675,7 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool CanWriteRecordingFolder(bool showErrorMsg)
         {
-            var recordingFolder = ((ICameraProperties)Camera).Settings.RecordingFolder;
+            var recordingFolder = Camera.Settings.RecordingFolder;
             // This check uses only free space; the folder's reachability is covered by
             // CanWriteMediaFolder.
             if (GetFreeDiskSpace2(recordingFolder) < Constants.OneGb)
