@@ -397,10 +397,10 @@ namespace CameraMonitoring
                     // method. RaiseBroadcastingStartedEvent later reads CaptureSettingsChanged
                     // from it to choose the "started with new changes" text.
                     this.StopAction = ActionStopType.CaptureSettingsChanged;
-                    // The scheduled run is expired only when bit value 8 of
+                    // The scheduled run is expired only when the CameraSettingsUpdated bit of
                     // DisabledConfirmationDialogs is clear. If that bit is set,
                     // scheduledBroadcastActive stays true and no schedule-expired event is raised.
-                    if (this.StartAction == ActionStartType.Scheduled && ((int)SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.DisabledConfirmationDialogs & 8) != 8)
+                    if (this.StartAction == ActionStartType.Scheduled && ((int)SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.DisabledConfirmationDialogs & (int)ConfirmationDialogs.CameraSettingsUpdated) != (int)ConfirmationDialogs.CameraSettingsUpdated)
                     {
                         this.scheduledBroadcastActive = false;
                         this.RaiseScheduleActionExpired(ScheduleActionStopType.CameraSettingsUpdated);
