@@ -150,8 +150,7 @@ namespace Application
 
         public static ICamera FindCameraById(int cameraId)
         {
-            ICamera cameraToFind = Cameras.FirstOrDefault(camera => ((CameraSettingsDecor)camera.Settings).Id == cameraId);
-            return cameraToFind;
+            return Cameras.FirstOrDefault(camera => ((CameraSettingsDecor)camera.Settings).Id == cameraId);
         }
 
         void UpdateCameraStatusBasedOnLicenseType()
@@ -237,11 +236,9 @@ namespace Application
 
         static string GetNormalCharString(string name)
         {
-            string retStr = name;
             // The seed is null, so an empty or fully stripped name gives null rather than an empty
             // string; the caller tests with IsNullOrEmpty.
-            retStr = retStr.Where(c => !IsNonAnsiCharacter(c)).Aggregate((string)null, (current, c) => current + c);
-            return retStr;
+            return name.Where(c => !IsNonAnsiCharacter(c)).Aggregate((string)null, (current, c) => current + c);
         }
 
         static bool IsNonAnsiCharacter(char c)
@@ -454,10 +451,10 @@ namespace Application
 
         private static void RemoveCameraInScheduler(ICameraSettings cameraSetting)
         {
-            IEnumerable<IScheduleManager> schedulesContainingCamera = new List<IScheduleManager>();
+            List<IScheduleManager> schedulesContainingCamera = new List<IScheduleManager>();
             (from schedule in ScheduleService.GetInstance().GetSchedules() where schedule.GetSchedule().CameraIds.Contains(((CameraSettingsDecor)cameraSetting).Id) select schedule)
                 .ToList()
-                .ForEach(((List<IScheduleManager>)schedulesContainingCamera).Add);
+                .ForEach(schedulesContainingCamera.Add);
 
             foreach (IScheduleManager scheduleManager in schedulesContainingCamera)
             {
