@@ -446,18 +446,17 @@ namespace CameraMonitoring
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining | System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-		private void ResumeMonitoring(bool e)
+		private void ResumeMonitoring(bool showErrorMsg)
 		{
 			// Both checks must pass; if either refuses, nothing changes, not even the start type.
-			if (!this.CanStartActionInternal(e, CameraAction.StartMonitoring) || !this.CanStartAction(e, CameraAction.StartMonitoring))
+			if (!this.CanStartActionInternal(showErrorMsg, CameraAction.StartMonitoring) || !this.CanStartAction(showErrorMsg, CameraAction.StartMonitoring))
 			{
 				return;
 			}
 			// The start type is reset to None just before the base start. This runs under
 			// MethodImplOptions.Synchronized, so concurrent resumes on the same instance are
 			// serialized.
-			ActionStartType aStartTypeOnLaunch = ActionStartType.None;
-			this.SetStartType(aStartTypeOnLaunch);
+			this.SetStartType(ActionStartType.None);
 			base.StartMonitoring();
 		}
 
@@ -473,7 +472,7 @@ namespace CameraMonitoring
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void TryStartActions(bool e, ActionStartType i)
+		private void TryStartActions(bool e, ActionStartType startType)
 		{
 			// A recording already running or starting with monitoring stopped must be stopped
 			// before monitoring can begin, so this branch either asks the user or defers the
@@ -507,7 +506,7 @@ namespace CameraMonitoring
 				if (base.RecordingStatus == RecordingState.Started || (base.RecordingStatus == RecordingState.Starting && base.MonitoringStatus == MonitoringState.Stopped))
 				{
 					this.isBroadcastActive = true;
-					this.SetStartAction(i);
+					this.SetStartAction(startType);
 					base.StopRecording();
 					return;
 				}
@@ -515,14 +514,14 @@ namespace CameraMonitoring
 				// can start right away with the stored start type.
 				if (base.CaptureStatus == CaptureState.Started)
 				{
-					this.SetStartAction(i);
+					this.SetStartAction(startType);
 					this.ResumeMonitoring(e);
 					return;
 				}
 				// If neither recording nor capture is running, only the next-launch action list is
 				// updated. Scheduled starts are left out of the list, and capturing is removed
 				// from it so the two are not both restored.
-				if (i != ActionStartType.Scheduled)
+				if (startType != ActionStartType.Scheduled)
 				{
 					this.AddActionToStartNextTime(CameraAction.StartMonitoring);
 				}
@@ -539,7 +538,7 @@ namespace CameraMonitoring
 				}
 				// The start type must be set before ResumeMonitoring, because the started event
 				// reads it through GetStartAction to choose the log message.
-				this.SetStartAction(i);
+				this.SetStartAction(startType);
 				this.ResumeMonitoring(e);
 				return;
 			}
