@@ -71,11 +71,11 @@ namespace CameraMonitoring
             // Monitoring and recording are listed as alternatives, so at most one of them plus
             // broadcasting appears in this message; an empty message means nothing is running and
             // no prompt is shown.
-            var massage = GetPendingActionsMessage(Camera);
-            if (!string.IsNullOrEmpty(massage) && !criticalSettingsChange)
+            var message = GetPendingActionsMessage(Camera);
+            if (!string.IsNullOrEmpty(message) && !criticalSettingsChange)
             {
                 // If user doesn't want to stop the actions, then just return without saving settings
-                if (ConfirmRestartActions(massage) != DialogResult.Yes)
+                if (ConfirmRestartActions(message) != DialogResult.Yes)
                 {
                     return;
                 }
@@ -152,14 +152,14 @@ namespace CameraMonitoring
                 ? string.Format(StringResource.Strings.MonitoringActionChangedToMotionDetection, actionList)
                 : string.Format(StringResource.Strings.MonitoringActionChangedToRegularInterval, monitoringSettings.IntervalString, actionList);
 
-            var massage = string.Format(StringLookup.GetString(2252), e.DisplayName, monitoringMessage);
-            LogCameraEvent(massage);
+            var message = string.Format(StringLookup.GetString(2252), e.DisplayName, monitoringMessage);
+            LogCameraEvent(message);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void LogCameraEvent(string massage)
+        private void LogCameraEvent(string message)
         {
-            AppEventLog.Factory.Instance.GetEventLog().AddEntry(LogEntryFactory.CreateEntry(massage, AppEventLog.LogEntryType.Information, ((CameraSettingsDecor)this.Settings).Id));
+            AppEventLog.Factory.Instance.GetEventLog().AddEntry(LogEntryFactory.CreateEntry(message, AppEventLog.LogEntryType.Information, ((CameraSettingsDecor)this.Settings).Id));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

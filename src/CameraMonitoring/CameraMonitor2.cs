@@ -256,15 +256,15 @@ namespace CameraMonitoring
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogAudioAlarmNotStarted()
         {
-            var exception = string.Format(  StringLookup.cDlO19JtLvx(2352)
+            var message = string.Format(  StringLookup.cDlO19JtLvx(2352)
                                             , Camera.Settings.DisplayName
                                             , Strings.ActionAudioAlarmDidNotStart
                                             , Strings.PleaseEnableYour
                                             , Strings.AudioServices);
             // The link points at the audio services text inside the formatted message, so that
             // text must appear in the format output for the link to attach.
-            LinkInfo displayAudioServicesLinkInfo = CreateLinkInfo(exception, Strings.AudioServices, new AudioServicesLinkCommand(), null);
-            var eventLogEntry = CreateCameraLogEvent(exception, LogEntryType.Error, new List<LinkInfo> { displayAudioServicesLinkInfo });
+            LinkInfo displayAudioServicesLinkInfo = CreateLinkInfo(message, Strings.AudioServices, new AudioServicesLinkCommand(), null);
+            var eventLogEntry = CreateCameraLogEvent(message, LogEntryType.Error, new List<LinkInfo> { displayAudioServicesLinkInfo });
             this.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(eventLogEntry));
         }
 
@@ -277,7 +277,7 @@ namespace CameraMonitoring
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogSpeakersDisabled()
         {
-            var exception = string.Format(  StringLookup.cDlO19JtLvx(2458)
+            var message = string.Format(  StringLookup.cDlO19JtLvx(2458)
                                             , this.Camera.Settings.DisplayName
                                             , Strings.ActionAudioAlarmDidNotStart
                                             , Strings.AudioDriversNotInstalled
@@ -285,8 +285,8 @@ namespace CameraMonitoring
                                             , Strings.SpeakersDisabled);
             // The link is anchored on the speakers-disabled text, which is one of the format
             // arguments above.
-            LinkInfo displayAudioTroubleshoot = CreateLinkInfo(exception, Strings.SpeakersDisabled, new AudioPlaybackLinkCommand(), null);
-            var eventLogEntry = CreateCameraLogEvent(exception, LogEntryType.Error, new List<LinkInfo> { displayAudioTroubleshoot });
+            LinkInfo displayAudioTroubleshoot = CreateLinkInfo(message, Strings.SpeakersDisabled, new AudioPlaybackLinkCommand(), null);
+            var eventLogEntry = CreateCameraLogEvent(message, LogEntryType.Error, new List<LinkInfo> { displayAudioTroubleshoot });
             this.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(eventLogEntry));
         }
 
@@ -530,13 +530,13 @@ namespace CameraMonitoring
 
             // The message is formatted with the invariant culture, so the port number has no
             // culture-specific grouping.
-            var exception = string.Format(CultureInfo.InvariantCulture,
+            var message = string.Format(CultureInfo.InvariantCulture,
                                           StringLookup.cDlO19JtLvx(2766),
                                           this.Settings.DisplayName,
                                           Strings.BroadcastingPortConflictWasResolvedAutomatically,
                                           e.NewBroadcastingPort);
 
-            var eventLogEntryArgs = new WriteEventLogEventArgs(this.CreateLogEntry(exception));
+            var eventLogEntryArgs = new WriteEventLogEventArgs(this.CreateLogEntry(message));
             this.RaiseWriteLogEntryEvent(eventLogEntryArgs);
             // Port switches also queue a desktop notification, because the broadcasting URL has
             // changed on its own.
