@@ -410,7 +410,7 @@ namespace CameraMonitoring
             // Auto deletion is started above before this check. This way cleanup still runs on the
             // media folder even when free space is above the notification limit and no warning is
             // shown.
-            if (GetFreeDiskSpace2(e.FolderPath) > Cameras.ValidationInformation.LowDiscSpaceNotificationUpperLimit)
+            if (GetFreeDiskSpace(e.FolderPath) > Cameras.ValidationInformation.LowDiscSpaceNotificationUpperLimit)
             {
                 return;
             }

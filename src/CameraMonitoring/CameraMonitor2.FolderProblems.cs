@@ -299,7 +299,7 @@ namespace CameraMonitoring
         #endregion
 
         #region Trial Version Related
-        private static bool HasNoCameras(Notification notification)
+        private static bool IsNoAudioAlarmRunning(Notification notification)
         {
             // Checks whether no camera has an audio alarm running, not whether the camera list is
             // empty.

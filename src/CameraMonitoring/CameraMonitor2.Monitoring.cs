@@ -284,7 +284,7 @@ namespace CameraMonitoring
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void HandleRecordingStopped(RecordingStoppedEventArgs e)
+		private void HandleMonitoringRecordingStopped(RecordingStoppedEventArgs e)
 		{
 			App.Commands.FileAccessCheck.FileAccessCheckCommand fileAccessCheckCommand = new App.Commands.FileAccessCheck.FileAccessCheckCommand();
 			// The file name is taken from the full path; on a null path Path.GetFileName returns

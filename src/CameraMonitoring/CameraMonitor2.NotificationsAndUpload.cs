@@ -152,7 +152,7 @@ namespace CameraMonitoring
             var message = string.Format(StringLookup.GetString(4084), Strings.AudioAlarmStarted, Strings.MotionWasDetected, Environment.NewLine,
                 Strings.TurnOffAlarm.PadLeft((Strings.AudioAlarmStarted.Length + Strings.MotionWasDetected.Length) * 2));
 
-            var audioAlarmNotification = new AudioAlarmStartedNotification(HasNoCameras)
+            var audioAlarmNotification = new AudioAlarmStartedNotification(IsNoAudioAlarmRunning)
             {
                 Category = NotificationCategory.Error,
                 Message = LogEntryFactory.CreateLinkedEntry(message, LogEntryType.Message, new LinkInfo[]

@@ -27,7 +27,7 @@ namespace CameraMonitoring
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void StartMonitoring2() {
+        public void StartMonitoringWithoutConfirmation() {
             // A disabled camera is never started manually.
             if (((Cameras.Settings.Ex.CameraSettingsDecor)this.Settings).Disabled)
             {
@@ -273,7 +273,7 @@ namespace CameraMonitoring
                     case ActionStartType.ApplicationLaunch:
                     case ActionStartType.Manual:
                     case ActionStartType.ApplicationRegistered:
-                        this.HandleRecordingStopped2(e);
+                        this.HandleManualRecordingStopped(e);
                         break;
                     case ActionStartType.Scheduled:
                         this.OnRecordingStopped(e);
@@ -281,7 +281,7 @@ namespace CameraMonitoring
 
                     case ActionStartType.MotionDetection:
                     case ActionStartType.RegularInterval:
-                        this.HandleRecordingStopped(e);
+                        this.HandleMonitoringRecordingStopped(e);
                         break;
                     default:
                         break;

@@ -104,7 +104,7 @@ namespace CameraMonitoring
         /// gives an entry that links to the saved recording.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private void HandleRecordingStopped2( RecordingStoppedEventArgs oEvent )
+        private void HandleManualRecordingStopped( RecordingStoppedEventArgs oEvent )
         {
             String sLogMessage;
 

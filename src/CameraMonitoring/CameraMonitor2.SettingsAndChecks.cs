@@ -516,7 +516,7 @@ namespace CameraMonitoring
             var temporaryDirPath = SettingsProvider.GetInstance().ReadSettings().GeneralSettings.TemporaryWorkingFolder;
             // The limit is strict here, so exactly 1 GB passes; IsDiskSpaceLow uses <= and counts
             // exactly 1 GB as low.
-            if (GetFreeDiskSpace2(temporaryDirPath) < Constants.OneGb)
+            if (GetFreeDiskSpace(temporaryDirPath) < Constants.OneGb)
             {
                 if (showErrorMsg)
                 {
@@ -529,15 +529,15 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static ulong GetFreeDiskSpace2(string temporaryDirPath)
+        private static ulong GetFreeDiskSpace(string folderPath)
         {
-            return IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(temporaryDirPath);
+            return IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(folderPath);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool IsDiskSpaceLow(string mediaFolderPath)
         {
-            return (GetFreeDiskSpace2(mediaFolderPath) <= Constants.OneGb);
+            return (GetFreeDiskSpace(mediaFolderPath) <= Constants.OneGb);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -678,7 +678,7 @@ namespace CameraMonitoring
             var recordingFolder = Camera.Settings.RecordingFolder;
             // This check uses only free space; the folder's reachability is covered by
             // CanWriteMediaFolder.
-            if (GetFreeDiskSpace2(recordingFolder) < Constants.OneGb)
+            if (GetFreeDiskSpace(recordingFolder) < Constants.OneGb)
             {
                 if (showErrorMsg)
                 {
