@@ -56,7 +56,7 @@ namespace CameraMonitoring
                         // Recording cannot start while monitoring runs, so the start type is kept
                         // and monitoring is stopped. The flag and pending type must be set before
                         // StopMonitoring so they are in place when the stop is handled.
-                        scheduleStopPending = true;
+                        startRecordingAfterMonitoringStops = true;
                         pendingStartAction = startType;
                         StopMonitoring();
                     }

@@ -505,7 +505,7 @@ namespace CameraMonitoring
 				// type is what remains for the later steps.
 				if (base.RecordingStatus == RecordingState.Started || (base.RecordingStatus == RecordingState.Starting && base.MonitoringStatus == MonitoringState.Stopped))
 				{
-					this.isBroadcastActive = true;
+					this.startMonitoringAfterRecordingStops = true;
 					this.SetStartAction(startType);
 					base.StopRecording();
 					return;

@@ -290,11 +290,11 @@ namespace CameraMonitoring
 
             base.RaiseRecordingStoppedEvent(e);
 
-            // A stop during an active broadcast clears the flag and resumes monitoring if
+            // A stop that monitoring was waiting for clears the flag and resumes monitoring if
             // monitoring ended in the meantime.
-            if (this.isBroadcastActive)
+            if (this.startMonitoringAfterRecordingStops)
             {
-                this.isBroadcastActive = false;
+                this.startMonitoringAfterRecordingStops = false;
                 if (this.MonitoringStatus == Cameras.MonitoringState.Stopped)
                 {
                     this.ResumeMonitoring(false);

@@ -518,9 +518,9 @@ namespace CameraMonitoring
 
             // The flag is cleared before anything else, so the restart below runs at most once for
             // each time it was set, even if starting fails.
-            if (scheduleStopPending)
+            if (startRecordingAfterMonitoringStops)
             {
-                scheduleStopPending = false;
+                startRecordingAfterMonitoringStops = false;
                 // While recording has not stopped, the restart is handed to
                 // RestartAfterRecordingStops on its own thread, and only when both the internal
                 // check and the general check allow Monitoring. If either check refuses, nothing

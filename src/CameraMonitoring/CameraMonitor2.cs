@@ -105,7 +105,7 @@ namespace CameraMonitoring
 
 		private System.Timers.Timer scheduleTimer;
 
-		private bool scheduleStopPending;
+		private bool startRecordingAfterMonitoringStops;
 
 		private bool autoStartSuppressed;
 
@@ -115,7 +115,7 @@ namespace CameraMonitoring
 		/// This is volatile because timer callbacks on thread-pool threads may read it outside any
 		/// lock.
 		/// </summary>
-		private volatile bool isBroadcastActive;
+		private volatile bool startMonitoringAfterRecordingStops;
 
 		private ActionStartType pendingStartAction;
 
