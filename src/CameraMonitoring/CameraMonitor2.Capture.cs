@@ -206,9 +206,9 @@ namespace CameraMonitoring
                 captureRequested = false;
                 RaiseStopped();
             }
-            if (isMonitorStopSignaled && !isTimeWindowOpen)
+            if (scheduledMonitoringActive && !isTimeWindowOpen)
             {
-                isMonitorStopSignaled = false;
+                scheduledMonitoringActive = false;
                 RaiseResumed();
             }
             if (scheduledBroadcastActive && !broadcastPendingStart)
@@ -430,7 +430,7 @@ namespace CameraMonitoring
             {
                 StartActionWithConfirmation(false, ActionStartType.Scheduled);
             }
-            if (isMonitorStopSignaled)
+            if (scheduledMonitoringActive)
             {
                 TryStartActions(false, ActionStartType.Scheduled);
             }
@@ -455,7 +455,7 @@ namespace CameraMonitoring
 
                     // Monitoring is restored only when no pending restart flag is set and it is
                     // fully stopped, so it is never started twice.
-                    if ((!isMonitorStopSignaled) && (!captureRequested) && (MonitoringStatus == MonitoringState.Stopped))
+                    if ((!scheduledMonitoringActive) && (!captureRequested) && (MonitoringStatus == MonitoringState.Stopped))
                     {
                         SetStartAction(GetStopAction() == ActionStopType.PreviewFailure ? ActionStartType.PreviewFailure : ActionStartType.Manual);
 
@@ -487,7 +487,7 @@ namespace CameraMonitoring
                     // two branches never both start.
                     if (whatToDoAfterPreviewStarted.HasFlag(CameraAction.Recording))//if camera preview says camera needs to be recording
                     {
-                        if ((!isMonitorStopSignaled) && (!captureRequested) && (RecordingStatus == RecordingState.Stopped))
+                        if ((!scheduledMonitoringActive) && (!captureRequested) && (RecordingStatus == RecordingState.Stopped))
                         {
                             // Recording after a launch or a preview failure goes through the
                             // checked start; otherwise the base start is called with a start type

@@ -114,11 +114,11 @@ namespace CameraMonitoring
                 case Cameras.CaptureState.Disconnected:
                 case Cameras.CaptureState.Disconnecting:
                 case Cameras.CaptureState.Stopped:
-                    isMonitorStopSignaled = true;
+                    scheduledMonitoringActive = true;
                     StartCapture();
                     break;
                 case Cameras.CaptureState.Capturing:
-                    isMonitorStopSignaled = true;
+                    scheduledMonitoringActive = true;
                     if (MonitoringStatus == Cameras.MonitoringState.Monitoring)
                     {
                         SetStartAction(SecurityMonitorPro.ActionStartType.Scheduled);
@@ -130,7 +130,7 @@ namespace CameraMonitoring
                     }
                     break;
                 case Cameras.CaptureState.Starting:
-                    isMonitorStopSignaled = true;
+                    scheduledMonitoringActive = true;
                     break;
             }
         }
@@ -142,7 +142,7 @@ namespace CameraMonitoring
         /// </summary>
         public void StopScheduledMonitoring(SecurityMonitorPro.ScheduleActionStopType e)
         {
-            isMonitorStopSignaled = false;
+            scheduledMonitoringActive = false;
             lastScheduleStopType = e;
             SetStopAction(SecurityMonitorPro.ActionStopType.Scheduled);
             if (MonitoringStatus == Cameras.MonitoringState.Monitoring)

@@ -288,7 +288,7 @@ namespace CameraMonitoring
         }
 
         /// <summary>
-        /// Handles the end of monitoring. It clears isMonitorStopSignaled and cancels the scheduled
+        /// Handles the end of monitoring. It clears scheduledMonitoringActive and cancels the scheduled
         /// action for stop types that end it, and reports folder access and disk space problems.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -306,7 +306,7 @@ namespace CameraMonitoring
             switch (reason)
             {
                 case ActionStopType.Manual:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     // Monitoring stops are reported through the cancelled event, while recording
                     // stops use the stopped event.
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Manual);
@@ -316,16 +316,16 @@ namespace CameraMonitoring
 
                 // Unlike a manual stop, a scheduled end of monitoring writes no log entry here.
                 case ActionStopType.Scheduled:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Completed);
                     break;
 
                 case ActionStopType.UnregisteredVersionLimit:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.UnregisteredVersionLimit);
                     break;
 
-                // As with recording, a preview failure leaves isMonitorStopSignaled unchanged.
+                // As with recording, a preview failure leaves scheduledMonitoringActive unchanged.
                 case ActionStopType.PreviewFailure:
                     RaiseScheduleActionCancelled(ScheduleActionStopType.PreviewFailed);
                     break;
@@ -336,7 +336,7 @@ namespace CameraMonitoring
                     // action.
                     if ((e.Reason == MonitoringStopReason.CaptureSettingsChanged) && (((int)SettingsProvider.GetInstance().GetSettings().GeneralSettings.DisabledConfirmationDialogs & (int)ConfirmationDialogs.CameraSettingsUpdated) != (int)ConfirmationDialogs.CameraSettingsUpdated))
                     {
-                        isMonitorStopSignaled = false;
+                        scheduledMonitoringActive = false;
                         RaiseScheduleActionCancelled(ScheduleActionStopType.CameraSettingsUpdated);
                     }
                     break;
@@ -344,31 +344,31 @@ namespace CameraMonitoring
                 // Folder and disk problems cancel the action as Manual rather than with a reason
                 // of their own. The specific cause is reported by the handler called next.
                 case ActionStopType.NetworkLocationNotAccessable:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Manual);
                     NotifyMediaFolderUnavailable();
                     break;
 
                 case ActionStopType.AccessDeniedToMediaFolder:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Manual);
                     HandleMediaFolderAccessDenied(folderOpenAction, settingsTabArgs, changePermissionsCommand, changePermissionsArgs);
                     break;
 
                 case ActionStopType.AccessDeniedToTempWorkingFolder:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Manual);
                     HandleTempFolderAccessDenied(folderOpenAction, changePermissionsCommand);
                     break;
 
                 case ActionStopType.LowDiscSpaceForMediaFolder:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Manual);
                     HandleRecordingDiskFull(folderOpenAction, settingsTabArgs);
                     break;
 
                 case ActionStopType.LowDiscSpaceForTemporaryWorkingFolder:
-                    isMonitorStopSignaled = false;
+                    scheduledMonitoringActive = false;
                     RaiseScheduleActionCancelled(ScheduleActionStopType.Manual);
                     HandleTempFolderDiskFull(folderOpenAction);
                     break;

@@ -123,7 +123,7 @@ namespace CameraMonitoring
 
 		private bool captureRequested;
 
-		private bool isMonitorStopSignaled;
+		private bool scheduledMonitoringActive;
 
 		private bool broadcastPendingStart;
 
