@@ -109,7 +109,7 @@ namespace CameraMonitoring
 
             string newLocalIp = networkUtilities.GetFirstOrDefaultIPAddress();
             // A clone is changed and applied, so the live settings object is not edited in place.
-            ICameraSettings newSettings = (ICameraSettings)((ICloneable)Settings).Clone();
+            ICameraSettings newSettings = (ICameraSettings)Settings.Clone();
             newSettings.BroadcastingSettings.BroadcastingIpAddress = newLocalIp;
             Camera.ApplySettings(newSettings);
         }
