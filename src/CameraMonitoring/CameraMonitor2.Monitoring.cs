@@ -305,10 +305,10 @@ namespace CameraMonitoring
 						SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 						fileName
 					});
-					LinkInfo item = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+					LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 					List<LinkInfo> links = new List<LinkInfo>
 					{
-						item
+						link
 					};
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 					return;
@@ -330,10 +330,10 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 							fileName
 						});
-						LinkInfo item2 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item2
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
@@ -351,10 +351,10 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item3 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item3
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
@@ -386,10 +386,10 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item4 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item4
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
@@ -416,10 +416,10 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item5 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item5
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
@@ -430,10 +430,10 @@ namespace CameraMonitoring
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
-						LinkInfo item6 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item6
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
