@@ -235,8 +235,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         {
                             incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio);
                         }
-                        WriteEventLogEventArgs e2 = new WriteEventLogEventArgs(CreateCameraLogEntry(incompleteInitialization, LogEntryType.Information));
-                        RaiseWriteLogEntryEvent(e2);
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(incompleteInitialization, LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.MediaFolderSettingsChanged:
                         RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
