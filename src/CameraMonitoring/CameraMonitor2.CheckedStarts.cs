@@ -284,14 +284,14 @@ namespace CameraMonitoring
             {
                 LogAccessDenied(Strings.Monitoring, Strings.MediaFolderMessage, Settings.RecordingFolder, ApplicationSettingsTab.VideoAndPhoto, false);
 
-                string message1 = string.Format(CultureInfo.InvariantCulture, Strings.UnableToStartActions_AccessToMediaFolderDeniedMessage, Strings.UnableToStartActions,
+                string notificationText = string.Format(CultureInfo.InvariantCulture, Strings.UnableToStartActions_AccessToMediaFolderDeniedMessage, Strings.UnableToStartActions,
                     string.Format(CultureInfo.CurrentUICulture, Strings.AccessToMediaFolderDeniedMessage, Strings.MediaFolderMessage),
                     Environment.NewLine, Environment.NewLine,
                     Strings.PleaseChangeItsPermissionsMessage,
                     Strings.Or,
                     GetSelectFolderMessage(ApplicationSettingsTab.VideoAndPhoto));
 
-                NotificationManager.QueueNotification(CreateAccessDeniedNotification(Settings.RecordingFolder, ApplicationSettingsTab.VideoAndPhoto, message1));
+                NotificationManager.QueueNotification(CreateAccessDeniedNotification(Settings.RecordingFolder, ApplicationSettingsTab.VideoAndPhoto, notificationText));
             }
             else if (IsDiskSpaceLow(Settings.RecordingFolder))
             {
@@ -301,11 +301,11 @@ namespace CameraMonitoring
             {
                 LogAccessDenied(Strings.Monitoring, Strings.Temporary_working_folder, Settings.TemporaryWorkingFolder, ApplicationSettingsTab.Advanced, false);
 
-                string message1 = string.Format(CultureInfo.InvariantCulture, Strings.UnableToStartActions_AccessToMedia_FolderDeniedMessage, Strings.UnableToStartActions, Strings.Access_to, Strings.Temporary_working_folder, Strings.Is_deniedMesasage, Environment.NewLine, Environment.NewLine, Strings.PleaseChangeItsPermissionsMessage,
+                string notificationText = string.Format(CultureInfo.InvariantCulture, Strings.UnableToStartActions_AccessToMedia_FolderDeniedMessage, Strings.UnableToStartActions, Strings.Access_to, Strings.Temporary_working_folder, Strings.Is_deniedMesasage, Environment.NewLine, Environment.NewLine, Strings.PleaseChangeItsPermissionsMessage,
                     Strings.Or,
                     GetSelectFolderMessage(ApplicationSettingsTab.Advanced));
 
-                NotificationManager.QueueNotification(CreateAccessDeniedNotification(Settings.TemporaryWorkingFolder, ApplicationSettingsTab.Advanced, message1));
+                NotificationManager.QueueNotification(CreateAccessDeniedNotification(Settings.TemporaryWorkingFolder, ApplicationSettingsTab.Advanced, notificationText));
             }
             else if (IsDiskSpaceLow(Settings.TemporaryWorkingFolder))
             {

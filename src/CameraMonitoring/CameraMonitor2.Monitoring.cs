@@ -35,16 +35,16 @@ namespace CameraMonitoring
 				// still record monitoring for the next launch but write no entry.
 				if (e.Reason == MonitoringStartReason.Started)
 				{
-					WriteEventLogEventArgs e2;
+					WriteEventLogEventArgs logEntryArgs;
 					if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
+						logEntryArgs = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
 					}
 					else
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
+						logEntryArgs = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
 					}
-					base.RaiseWriteLogEntryEvent(e2);
+					base.RaiseWriteLogEntryEvent(logEntryArgs);
 				}
 				// Remembering StartMonitoring lets a manual start survive a restart of the
 				// application.

@@ -376,9 +376,9 @@ namespace CameraMonitoring
                         // StopMonitoring runs on a background thread so this event handler returns
                         // without waiting for the stop. Being a background thread, it does not
                         // keep the process alive on exit.
-                        var thread1 = new Thread(base.StopMonitoring);
-                        thread1.IsBackground = true;
-                        thread1.Start();
+                        var thread = new Thread(base.StopMonitoring);
+                        thread.IsBackground = true;
+                        thread.Start();
                     }
 
                     break;
@@ -386,9 +386,9 @@ namespace CameraMonitoring
                     if (MonitoringStatus == Cameras.MonitoringState.Monitoring)
                     {
                         SetStopAction(SecurityMonitorPro.ActionStopType.AccessDeniedToMediaFolder);
-                        var thread2 = new Thread(base.StopMonitoring);
-                        thread2.IsBackground = true;
-                        thread2.Start();
+                        var thread = new Thread(base.StopMonitoring);
+                        thread.IsBackground = true;
+                        thread.Start();
                     }
 
                     break;
@@ -399,9 +399,9 @@ namespace CameraMonitoring
                     if (MonitoringStatus == Cameras.MonitoringState.Monitoring)
                     {
                         SetStopAction(SecurityMonitorPro.ActionStopType.LowDiscSpaceForMediaFolder);
-                        var thread3 = new Thread(base.StopMonitoring);
-                        thread3.IsBackground = true;
-                        thread3.Start();
+                        var thread = new Thread(base.StopMonitoring);
+                        thread.IsBackground = true;
+                        thread.Start();
                     }
 
                     break;

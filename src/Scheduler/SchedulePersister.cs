@@ -37,15 +37,15 @@ namespace Scheduler
         /// <summary>Inserts a new schedule (giving it its Id) or replaces the stored one.</summary>
         public void Save(CameraSchedule schedule)
         {
-            var schedule2 = schedule as Schedule;
+            var taskSchedule = schedule as Schedule;
             var command = new SQLiteCommand(
                 "INSERT OR REPLACE INTO Schedules (Id, Name, TaskName, Enabled, ScheduleType, CameraActions, CameraIds, Triggers, LastRunStatus, " +
                 "LastRunTime, ProductShortName, ProductLongName) VALUES (@id, @name, @task, @enabled, @type, @actions, @cameras, @triggers, " +
                 "@status, @lastRun, @short, @long); SELECT last_insert_rowid();");
             command.Parameters.AddWithValue("@id", schedule.Id == 0 ? (object)DBNull.Value : schedule.Id);
             command.Parameters.AddWithValue("@name", schedule.Name);
-            command.Parameters.AddWithValue("@task", schedule2?.TaskName);
-            command.Parameters.AddWithValue("@enabled", schedule2 == null || schedule2.Enabled);
+            command.Parameters.AddWithValue("@task", taskSchedule?.TaskName);
+            command.Parameters.AddWithValue("@enabled", taskSchedule == null || taskSchedule.Enabled);
             command.Parameters.AddWithValue("@type", (int)schedule.ScheduleType);
             command.Parameters.AddWithValue("@actions", (int)schedule.CameraActions);
             command.Parameters.AddWithValue("@cameras", string.Join(",", schedule.CameraIds));
