@@ -60,7 +60,7 @@ namespace Application
 
                 if (MustMovePreviewTextLabelsToFront(cameraSettings))
                 {
-                    MovePreviewTextLablesToFront(cameraSettings);
+                    MovePreviewTextLabelsToFront(cameraSettings);
                 }
 
                 // An unlicensed install gets a timestamp label on every camera and all cameras are
@@ -135,7 +135,7 @@ namespace Application
             return ((frontTextLabel != null) && (frontTextLabel.Level == 0)) || ((frontImageLabel != null) && (frontImageLabel.Level == 0));
         }
 
-        private static void MovePreviewTextLablesToFront(ICameraSettings settings)
+        private static void MovePreviewTextLabelsToFront(ICameraSettings settings)
         {
             foreach (var imageLabel in settings.PreviewSettings.ImageLabels)
             {
@@ -291,7 +291,7 @@ namespace Application
 
             if (MustMovePreviewTextLabelsToFront(tmpSetting))
             {
-                MovePreviewTextLablesToFront(tmpSetting);
+                MovePreviewTextLabelsToFront(tmpSetting);
             }
 
             CameraSettingsDecor settingDecor = (CameraSettingsDecor)tmpSetting;

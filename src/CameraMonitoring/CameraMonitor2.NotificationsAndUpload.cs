@@ -72,15 +72,15 @@ namespace CameraMonitoring
             }
         }
 
-        private static AccessDeniedNotification CreateAccessDeniedNotification(string forderPath, ApplicationSettingsTab tab, string message)
+        private static AccessDeniedNotification CreateAccessDeniedNotification(string folderPath, ApplicationSettingsTab tab, string message)
         {
-            var changePermissionArgs = new ChangePermissionsArgs(forderPath);
+            var changePermissionArgs = new ChangePermissionsArgs(folderPath);
             var changePermissionCommand = new ChangePermissionsCommand();
             var folderOpenAction = new FolderOpenAction();
-            var settingsTabArgs = new SettingsTabCommandArgs(tab, true, forderPath);
+            var settingsTabArgs = new SettingsTabCommandArgs(tab, true, folderPath);
             var selectFolderMessage = GetSelectFolderMessage(tab);
 
-            var accessDeniedNotification = new AccessDeniedNotification(forderPath, IsFolderNotDenied)
+            var accessDeniedNotification = new AccessDeniedNotification(folderPath, IsFolderNotDenied)
             {
                 Category = NotificationCategory.Error,
                 Message = LogEntryFactory.CreateLinkedEntry(message, LogEntryType.Error, new LinkInfo[]
