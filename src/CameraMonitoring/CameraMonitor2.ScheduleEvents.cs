@@ -169,17 +169,17 @@ namespace CameraMonitoring
         /// </summary>
         public void AddStarted(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStartedLock)
+            lock (startedLock)
             {
-                audioAlarmStartedHandler += e;
+                startedHandler += e;
             }
         }
 
         public void RemoveStarted(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStartedLock)
+            lock (startedLock)
             {
-                audioAlarmStartedHandler -= e;
+                startedHandler -= e;
             }
         }
 
@@ -190,10 +190,10 @@ namespace CameraMonitoring
         /// </summary>
         private void RaiseStarted()
         {
-            lock (audioAlarmStartedLock)
+            lock (startedLock)
             {
-                if (audioAlarmStartedHandler != null)
-                    audioAlarmStartedHandler(this, new EventArgs());
+                if (startedHandler != null)
+                    startedHandler(this, new EventArgs());
             }
         }
 
@@ -203,26 +203,26 @@ namespace CameraMonitoring
 
         public void AddStopped(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStoppedLock)
+            lock (stoppedLock)
             {
-                audioAlarmStoppedHandler += e;
+                stoppedHandler += e;
             }
         }
 
         public void RemoveStopped(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStoppedLock)
+            lock (stoppedLock)
             {
-                audioAlarmStoppedHandler -= e;
+                stoppedHandler -= e;
             }
         }
 
         private void RaiseStopped()
         {
-            lock (audioAlarmStoppedLock)
+            lock (stoppedLock)
             {
-                if (audioAlarmStoppedHandler != null)
-                    audioAlarmStoppedHandler(this, new EventArgs());
+                if (stoppedHandler != null)
+                    stoppedHandler(this, new EventArgs());
             }
         }
 
@@ -232,17 +232,17 @@ namespace CameraMonitoring
 
         public void AddScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (audioAlarmFailedLock)
+            lock (scheduleActionStoppedLock)
             {
-                audioAlarmFailedHandler += e;
+                scheduleActionStoppedHandler += e;
             }
         }
 
         public void RemoveScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (audioAlarmFailedLock)
+            lock (scheduleActionStoppedLock)
             {
-                audioAlarmFailedHandler -= e;
+                scheduleActionStoppedHandler -= e;
             }
         }
 
@@ -251,10 +251,10 @@ namespace CameraMonitoring
         /// </summary>
         private void RaiseScheduleActionStopped(ScheduleActionStopType e)
         {
-            lock (audioAlarmFailedLock)
+            lock (scheduleActionStoppedLock)
             {
-                if (audioAlarmFailedHandler != null)
-                    audioAlarmFailedHandler(this, new BroadcastingEventArgs(e));
+                if (scheduleActionStoppedHandler != null)
+                    scheduleActionStoppedHandler(this, new BroadcastingEventArgs(e));
             }
         }
 
@@ -264,26 +264,26 @@ namespace CameraMonitoring
 
         public void AddPaused(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmCompletedLock)
+            lock (pausedLock)
             {
-                audioAlarmCompletedHandler += e;
+                pausedHandler += e;
             }
         }
 
         public void RemovePaused(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmCompletedLock)
+            lock (pausedLock)
             {
-                audioAlarmCompletedHandler -= e;
+                pausedHandler -= e;
             }
         }
 
         private void RaisePaused()
         {
-            lock (audioAlarmCompletedLock)
+            lock (pausedLock)
             {
-                if (audioAlarmCompletedHandler != null)
-                    audioAlarmCompletedHandler(this, new EventArgs());
+                if (pausedHandler != null)
+                    pausedHandler(this, new EventArgs());
             }
         }
 
@@ -293,26 +293,26 @@ namespace CameraMonitoring
 
         public void AddResumed(EventHandler<EventArgs> e)
         {
-            lock (broadcastingStartedLock)
+            lock (resumedLock)
             {
-                broadcastingStartedHandler += e;
+                resumedHandler += e;
             }
         }
 
         public void RemoveResumed(EventHandler<EventArgs> e)
         {
-            lock (broadcastingStartedLock)
+            lock (resumedLock)
             {
-                broadcastingStartedHandler -= e;
+                resumedHandler -= e;
             }
         }
 
         private void RaiseResumed()
         {
-            lock (broadcastingStartedLock)
+            lock (resumedLock)
             {
-                if (broadcastingStartedHandler != null)
-                    broadcastingStartedHandler(this, new EventArgs());
+                if (resumedHandler != null)
+                    resumedHandler(this, new EventArgs());
             }
         }
 
@@ -322,26 +322,26 @@ namespace CameraMonitoring
 
         public void AddScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingFailedLock)
+            lock (scheduleActionCancelledLock)
             {
-                broadcastingFailedHandler += e;
+                scheduleActionCancelledHandler += e;
             }
         }
 
         public void RemoveScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingFailedLock)
+            lock (scheduleActionCancelledLock)
             {
-                broadcastingFailedHandler -= e;
+                scheduleActionCancelledHandler -= e;
             }
         }
 
         private void RaiseScheduleActionCancelled(ScheduleActionStopType e)
         {
-            lock (broadcastingFailedLock)
+            lock (scheduleActionCancelledLock)
             {
-                if (broadcastingFailedHandler != null)
-                    broadcastingFailedHandler(this, new BroadcastingEventArgs(e));
+                if (scheduleActionCancelledHandler != null)
+                    scheduleActionCancelledHandler(this, new BroadcastingEventArgs(e));
             }
         }
 
@@ -351,26 +351,26 @@ namespace CameraMonitoring
 
         public void AddReset(EventHandler<EventArgs> e)
         {
-            lock (actionLock)
+            lock (resetLock)
             {
-                broadcastingStoppedHandler += e;
+                resetHandler += e;
             }
         }
 
         public void RemoveReset(EventHandler<EventArgs> e)
         {
-            lock (actionLock)
+            lock (resetLock)
             {
-                broadcastingStoppedHandler -= e;
+                resetHandler -= e;
             }
         }
 
         private void RaiseReset()
         {
-            lock (actionLock)
+            lock (resetLock)
             {
-                if (broadcastingStoppedHandler != null)
-                    broadcastingStoppedHandler(this, new EventArgs());
+                if (resetHandler != null)
+                    resetHandler(this, new EventArgs());
             }
         }
 
@@ -380,26 +380,26 @@ namespace CameraMonitoring
 
         public void AddScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingIpChangedLock)
+            lock (scheduleActionExpiredLock)
             {
-                broadcastingIpChangedHandler += e;
+                scheduleActionExpiredHandler += e;
             }
         }
 
         public void RemoveScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingIpChangedLock)
+            lock (scheduleActionExpiredLock)
             {
-                broadcastingIpChangedHandler -= e;
+                scheduleActionExpiredHandler -= e;
             }
         }
 
         private void RaiseScheduleActionExpired(ScheduleActionStopType e)
         {
-            lock (broadcastingIpChangedLock)
+            lock (scheduleActionExpiredLock)
             {
-                if (broadcastingIpChangedHandler != null)
-                    broadcastingIpChangedHandler(this, new BroadcastingEventArgs(e));
+                if (scheduleActionExpiredHandler != null)
+                    scheduleActionExpiredHandler(this, new BroadcastingEventArgs(e));
             }
         }
 
@@ -409,26 +409,26 @@ namespace CameraMonitoring
 
         public void AddRestarted(EventHandler<EventArgs> e)
         {
-            lock (broadcastingPortSwitchedLock)
+            lock (restartedLock)
             {
-                broadcastingPortSwitchedHandler += e;
+                restartedHandler += e;
             }
         }
 
         public void RemoveRestarted(EventHandler<EventArgs> e)
         {
-            lock (broadcastingPortSwitchedLock)
+            lock (restartedLock)
             {
-                broadcastingPortSwitchedHandler -= e;
+                restartedHandler -= e;
             }
         }
 
         private void RaiseRestarted()
         {
-            lock (broadcastingPortSwitchedLock)
+            lock (restartedLock)
             {
-                if (broadcastingPortSwitchedHandler != null)
-                    broadcastingPortSwitchedHandler(this, new EventArgs());
+                if (restartedHandler != null)
+                    restartedHandler(this, new EventArgs());
             }
         }
 

@@ -65,41 +65,41 @@ namespace CameraMonitoring
 
 		private int retryCount;
 
-		private EventHandler<EventArgs> audioAlarmStartedHandler;
+		private EventHandler<EventArgs> startedHandler;
 
-		private readonly object audioAlarmStartedLock = new object();
+		private readonly object startedLock = new object();
 
-		private EventHandler<EventArgs> audioAlarmStoppedHandler;
+		private EventHandler<EventArgs> stoppedHandler;
 
-		private readonly object audioAlarmStoppedLock = new object();
+		private readonly object stoppedLock = new object();
 
-		private EventHandler<BroadcastingEventArgs> audioAlarmFailedHandler;
+		private EventHandler<BroadcastingEventArgs> scheduleActionStoppedHandler;
 
-		private readonly object audioAlarmFailedLock = new object();
+		private readonly object scheduleActionStoppedLock = new object();
 
-		private EventHandler<EventArgs> audioAlarmCompletedHandler;
+		private EventHandler<EventArgs> pausedHandler;
 
-		private readonly object audioAlarmCompletedLock = new object();
+		private readonly object pausedLock = new object();
 
-		private EventHandler<EventArgs> broadcastingStartedHandler;
+		private EventHandler<EventArgs> resumedHandler;
 
-		private readonly object broadcastingStartedLock = new object();
+		private readonly object resumedLock = new object();
 
-		private EventHandler<BroadcastingEventArgs> broadcastingFailedHandler;
+		private EventHandler<BroadcastingEventArgs> scheduleActionCancelledHandler;
 
-		private readonly object broadcastingFailedLock = new object();
+		private readonly object scheduleActionCancelledLock = new object();
 
-		private EventHandler<EventArgs> broadcastingStoppedHandler;
+		private EventHandler<EventArgs> resetHandler;
 
-		private readonly object actionLock = new object();
+		private readonly object resetLock = new object();
 
-		private EventHandler<BroadcastingEventArgs> broadcastingIpChangedHandler;
+		private EventHandler<BroadcastingEventArgs> scheduleActionExpiredHandler;
 
-		private readonly object broadcastingIpChangedLock = new object();
+		private readonly object scheduleActionExpiredLock = new object();
 
-		private EventHandler<EventArgs> broadcastingPortSwitchedHandler;
+		private EventHandler<EventArgs> restartedHandler;
 
-		private readonly object broadcastingPortSwitchedLock = new object();
+		private readonly object restartedLock = new object();
 
 		private bool isScheduleActive;
 
