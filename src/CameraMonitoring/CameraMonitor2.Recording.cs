@@ -320,10 +320,10 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         private bool IsIpCamera() => Camera.Settings.CaptureSettings is IPCameraCaptureSettings;
 
         /// <summary>
-        /// Throws if e is null; callers must check IsIpCamera first.
+        /// Throws if captureSettings is null; callers must check IsIpCamera first.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool HasNoAudioDevice(UsbCameraCaptureSettings e) => string.IsNullOrEmpty(e.AudioDeviceSettings.Name);
+        private static bool HasNoAudioDevice(UsbCameraCaptureSettings captureSettings) => string.IsNullOrEmpty(captureSettings.AudioDeviceSettings.Name);
   
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void StartRecording()
@@ -500,6 +500,6 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static bool IsAudioServiceRunning(Notification e) => !CameraMonitor2.IsAudioServiceStopped();
+    private static bool IsAudioServiceRunning(Notification notification) => !CameraMonitor2.IsAudioServiceStopped();
 }
 }

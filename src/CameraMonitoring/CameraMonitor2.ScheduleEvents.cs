@@ -145,9 +145,9 @@ namespace CameraMonitoring
         /// <summary>
         /// Returns null for any type other than Alert or Periodic. Callers must check for null.
         /// </summary>
-        private string GetEmailTypeMessage(EmailType e)
+        private string GetEmailTypeMessage(EmailType emailType)
         {
-            switch (e)
+            switch (emailType)
             {
                 case EmailType.Alert:
                     return Strings.MotionWasDetected;
@@ -249,12 +249,12 @@ namespace CameraMonitoring
         /// <summary>
         /// The stop type passed in is wrapped in BroadcastingEventArgs for subscribers.
         /// </summary>
-        private void RaiseScheduleActionStopped(ScheduleActionStopType e)
+        private void RaiseScheduleActionStopped(ScheduleActionStopType stopType)
         {
             lock (scheduleActionStoppedLock)
             {
                 if (scheduleActionStoppedHandler != null)
-                    scheduleActionStoppedHandler(this, new BroadcastingEventArgs(e));
+                    scheduleActionStoppedHandler(this, new BroadcastingEventArgs(stopType));
             }
         }
 
@@ -336,12 +336,12 @@ namespace CameraMonitoring
             }
         }
 
-        private void RaiseScheduleActionCancelled(ScheduleActionStopType e)
+        private void RaiseScheduleActionCancelled(ScheduleActionStopType stopType)
         {
             lock (scheduleActionCancelledLock)
             {
                 if (scheduleActionCancelledHandler != null)
-                    scheduleActionCancelledHandler(this, new BroadcastingEventArgs(e));
+                    scheduleActionCancelledHandler(this, new BroadcastingEventArgs(stopType));
             }
         }
 
@@ -394,12 +394,12 @@ namespace CameraMonitoring
             }
         }
 
-        private void RaiseScheduleActionExpired(ScheduleActionStopType e)
+        private void RaiseScheduleActionExpired(ScheduleActionStopType stopType)
         {
             lock (scheduleActionExpiredLock)
             {
                 if (scheduleActionExpiredHandler != null)
-                    scheduleActionExpiredHandler(this, new BroadcastingEventArgs(e));
+                    scheduleActionExpiredHandler(this, new BroadcastingEventArgs(stopType));
             }
         }
 
@@ -445,9 +445,9 @@ namespace CameraMonitoring
             return lastStartAction;
         }
 
-        public void SetStartAction(ActionStartType e)
+        public void SetStartAction(ActionStartType action)
         {
-            lastStartAction = e;
+            lastStartAction = action;
         }
 
         public ActionStopType GetStopAction()
@@ -459,9 +459,9 @@ namespace CameraMonitoring
         /// This is set from the e-mail failure path before the background stop begins, so the stop
         /// handling can report the cause.
         /// </summary>
-        public void SetStopAction(ActionStopType e)
+        public void SetStopAction(ActionStopType action)
         {
-            lastStopAction = e;
+            lastStopAction = action;
         }
 
         #endregion

@@ -89,10 +89,10 @@ namespace CameraMonitoring
         /// The request flag and stop type are set before the recording stops, so handlers that run
         /// on the stop already see a scheduled stop.
         /// </summary>
-        public void StopScheduledCapture(SecurityMonitorPro.ScheduleActionStopType e)
+        public void StopScheduledCapture(SecurityMonitorPro.ScheduleActionStopType stopType)
         {
             captureRequested = false;
-            lastScheduleStopType = e;
+            lastScheduleStopType = stopType;
             SetStopType(SecurityMonitorPro.ActionStopType.Scheduled);
             if (RecordingStatus == Cameras.RecordingState.Recording)
             {
@@ -140,16 +140,16 @@ namespace CameraMonitoring
         /// running. A log entry is written only when monitoring was active, and the monitoring type
         /// decides between the motion and the regular-interval wording.
         /// </summary>
-        public void StopScheduledMonitoring(SecurityMonitorPro.ScheduleActionStopType e)
+        public void StopScheduledMonitoring(SecurityMonitorPro.ScheduleActionStopType stopType)
         {
             scheduledMonitoringActive = false;
-            lastScheduleStopType = e;
+            lastScheduleStopType = stopType;
             SetStopAction(SecurityMonitorPro.ActionStopType.Scheduled);
             if (MonitoringStatus == Cameras.MonitoringState.Monitoring)
             {
                 // Stop types other than Manual and Completed still stop monitoring, but no log
                 // entry is written for them.
-                switch (e)
+                switch (stopType)
                 {
                     case SecurityMonitorPro.ScheduleActionStopType.Manual:
                         RaiseWriteLogEntryEvent(
@@ -228,10 +228,10 @@ namespace CameraMonitoring
             }
         }
 
-        public void StopScheduledBroadcasting(SecurityMonitorPro.ScheduleActionStopType e)
+        public void StopScheduledBroadcasting(SecurityMonitorPro.ScheduleActionStopType stopType)
         {
             scheduledBroadcastActive = false;
-            lastScheduleStopType = e;
+            lastScheduleStopType = stopType;
             StopAction = SecurityMonitorPro.ActionStopType.Scheduled;
             // Only an active broadcast is stopped. A broadcast in the Starting state is left as it
             // is.
@@ -460,29 +460,29 @@ namespace CameraMonitoring
             autoFileDeletionServicesProxy.ForceDeleteFiles(false);
         }
 
-        private static bool IsCameraAudioAlarmRunning(Cameras.ICamera e)
+        private static bool IsCameraAudioAlarmRunning(Cameras.ICamera camera)
         {
-            return e.IsAudioAlarmRunning;
+            return camera.IsAudioAlarmRunning;
         }
 
-        private bool IsSelectedFtpProfile(FileUploader.IUploadProfile e)
+        private bool IsSelectedFtpProfile(FileUploader.IUploadProfile profile)
         {
-            return string.Compare(e.Guid, Settings.FtpUploadSettings.FtpProfileId, StringComparison.OrdinalIgnoreCase) == 0;
+            return string.Compare(profile.Guid, Settings.FtpUploadSettings.FtpProfileId, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
-        private static string GetProfileGuid(FileUploader.IUploadProfile e)
+        private static string GetProfileGuid(FileUploader.IUploadProfile profile)
         {
-            return e.Guid;
+            return profile.Guid;
         }
 
-        private bool MatchesSelectedFtpProfile(FileUploader.IUploadProfile e)
+        private bool MatchesSelectedFtpProfile(FileUploader.IUploadProfile profile)
         {
-            return string.Compare(e.Guid, Settings.FtpUploadSettings.FtpProfileId, StringComparison.OrdinalIgnoreCase) == 0;
+            return string.Compare(profile.Guid, Settings.FtpUploadSettings.FtpProfileId, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
-        private static string GetUploadProfileGuid(FileUploader.IUploadProfile e)
+        private static string GetUploadProfileGuid(FileUploader.IUploadProfile profile)
         {
-            return e.Guid;
+            return profile.Guid;
         }
 
         /// <summary>

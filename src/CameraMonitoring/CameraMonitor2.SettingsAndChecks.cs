@@ -196,18 +196,18 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static bool IsUsbCameraCapture(ICameraSettings e)
+        private static bool IsUsbCameraCapture(ICameraSettings settings)
         {
-            var captureSettings = e.CaptureSettings as IUsbCameraCaptureSettings;
+            var captureSettings = settings.CaptureSettings as IUsbCameraCaptureSettings;
             return captureSettings != null;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static IAudioDeviceSettings GetAudioDeviceSettings(ICameraSettings e)
+        private static IAudioDeviceSettings GetAudioDeviceSettings(ICameraSettings settings)
         {
             // This is a hard cast; callers must first confirm the capture settings are
             // UsbCameraCaptureSettings, otherwise it throws InvalidCastException.
-            return ((UsbCameraCaptureSettings)e.CaptureSettings).AudioDeviceSettings;
+            return ((UsbCameraCaptureSettings)settings.CaptureSettings).AudioDeviceSettings;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -320,10 +320,10 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static string GetMonitoringActionsText(ICameraSettings e)
+        private static string GetMonitoringActionsText(ICameraSettings settings)
         {
             // The trailing period is removed because this text is inserted into a larger sentence.
-            return e.MonitoringSettings.GetActions().TrimEnd('.');
+            return settings.MonitoringSettings.GetActions().TrimEnd('.');
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
