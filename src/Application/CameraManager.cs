@@ -23,7 +23,7 @@ using Scheduler;
 using ScheduleEx;
 using SettingsContract;
 using Settings.DBPersisters;
-using FBuKaHxQhQs3vFEl26J;
+using CameraScheduling;
 
 namespace Application
 {
@@ -60,7 +60,7 @@ namespace Application
 
                 if (MustMovePreviewTextLabelsToFront(cameraSettings))
                 {
-                    MovePreviewTextLablesToFront(cameraSettings);
+                    MovePreviewTextLabelsToFront(cameraSettings);
                 }
 
                 // An unlicensed install gets a timestamp label on every camera and all cameras are
@@ -135,7 +135,7 @@ namespace Application
             return ((frontTextLabel != null) && (frontTextLabel.Level == 0)) || ((frontImageLabel != null) && (frontImageLabel.Level == 0));
         }
 
-        private static void MovePreviewTextLablesToFront(ICameraSettings settings)
+        private static void MovePreviewTextLabelsToFront(ICameraSettings settings)
         {
             foreach (var imageLabel in settings.PreviewSettings.ImageLabels)
             {
@@ -150,8 +150,7 @@ namespace Application
 
         public static ICamera FindCameraById(int cameraId)
         {
-            ICamera cameraToFind = Cameras.FirstOrDefault(camera => ((CameraSettingsDecor)camera.Settings).Id == cameraId);
-            return cameraToFind;
+            return Cameras.FirstOrDefault(camera => ((CameraSettingsDecor)camera.Settings).Id == cameraId);
         }
 
         void UpdateCameraStatusBasedOnLicenseType()
@@ -237,11 +236,9 @@ namespace Application
 
         static string GetNormalCharString(string name)
         {
-            string retStr = name;
             // The seed is null, so an empty or fully stripped name gives null rather than an empty
             // string; the caller tests with IsNullOrEmpty.
-            retStr = retStr.Where(c => !IsNonAnsiCharacter(c)).Aggregate((string)null, (current, c) => current + c);
-            return retStr;
+            return name.Where(c => !IsNonAnsiCharacter(c)).Aggregate((string)null, (current, c) => current + c);
         }
 
         static bool IsNonAnsiCharacter(char c)
@@ -294,7 +291,7 @@ namespace Application
 
             if (MustMovePreviewTextLabelsToFront(tmpSetting))
             {
-                MovePreviewTextLablesToFront(tmpSetting);
+                MovePreviewTextLabelsToFront(tmpSetting);
             }
 
             CameraSettingsDecor settingDecor = (CameraSettingsDecor)tmpSetting;
@@ -454,10 +451,10 @@ namespace Application
 
         private static void RemoveCameraInScheduler(ICameraSettings cameraSetting)
         {
-            IEnumerable<IScheduleManager> schedulesContainingCamera = new List<IScheduleManager>();
+            List<IScheduleManager> schedulesContainingCamera = new List<IScheduleManager>();
             (from schedule in ScheduleService.GetInstance().GetSchedules() where schedule.GetSchedule().CameraIds.Contains(((CameraSettingsDecor)cameraSetting).Id) select schedule)
                 .ToList()
-                .ForEach(((List<IScheduleManager>)schedulesContainingCamera).Add);
+                .ForEach(schedulesContainingCamera.Add);
 
             foreach (IScheduleManager scheduleManager in schedulesContainingCamera)
             {

@@ -65,47 +65,47 @@ namespace CameraMonitoring
 
 		private int retryCount;
 
-		private EventHandler<EventArgs> audioAlarmStartedHandler;
+		private EventHandler<EventArgs> startedHandler;
 
-		private readonly object audioAlarmStartedLock = new object();
+		private readonly object startedLock = new object();
 
-		private EventHandler<EventArgs> audioAlarmStoppedHandler;
+		private EventHandler<EventArgs> stoppedHandler;
 
-		private readonly object audioAlarmStoppedLock = new object();
+		private readonly object stoppedLock = new object();
 
-		private EventHandler<BroadcastingEventArgs> audioAlarmFailedHandler;
+		private EventHandler<BroadcastingEventArgs> scheduleActionStoppedHandler;
 
-		private readonly object audioAlarmFailedLock = new object();
+		private readonly object scheduleActionStoppedLock = new object();
 
-		private EventHandler<EventArgs> audioAlarmCompletedHandler;
+		private EventHandler<EventArgs> pausedHandler;
 
-		private readonly object audioAlarmCompletedLock = new object();
+		private readonly object pausedLock = new object();
 
-		private EventHandler<EventArgs> broadcastingStartedHandler;
+		private EventHandler<EventArgs> resumedHandler;
 
-		private readonly object broadcastingStartedLock = new object();
+		private readonly object resumedLock = new object();
 
-		private EventHandler<BroadcastingEventArgs> broadcastingFailedHandler;
+		private EventHandler<BroadcastingEventArgs> scheduleActionCancelledHandler;
 
-		private readonly object broadcastingFailedLock = new object();
+		private readonly object scheduleActionCancelledLock = new object();
 
-		private EventHandler<EventArgs> broadcastingStoppedHandler;
+		private EventHandler<EventArgs> resetHandler;
 
-		private readonly object actionLock = new object();
+		private readonly object resetLock = new object();
 
-		private EventHandler<BroadcastingEventArgs> broadcastingIpChangedHandler;
+		private EventHandler<BroadcastingEventArgs> scheduleActionExpiredHandler;
 
-		private readonly object broadcastingIpChangedLock = new object();
+		private readonly object scheduleActionExpiredLock = new object();
 
-		private EventHandler<EventArgs> broadcastingPortSwitchedHandler;
+		private EventHandler<EventArgs> restartedHandler;
 
-		private readonly object broadcastingPortSwitchedLock = new object();
+		private readonly object restartedLock = new object();
 
 		private bool isScheduleActive;
 
 		private System.Timers.Timer scheduleTimer;
 
-		private bool scheduleStopPending;
+		private bool startRecordingAfterMonitoringStops;
 
 		private bool autoStartSuppressed;
 
@@ -115,7 +115,7 @@ namespace CameraMonitoring
 		/// This is volatile because timer callbacks on thread-pool threads may read it outside any
 		/// lock.
 		/// </summary>
-		private volatile bool isBroadcastActive;
+		private volatile bool startMonitoringAfterRecordingStops;
 
 		private ActionStartType pendingStartAction;
 
@@ -123,7 +123,7 @@ namespace CameraMonitoring
 
 		private bool captureRequested;
 
-		private bool isMonitorStopSignaled;
+		private bool scheduledMonitoringActive;
 
 		private bool broadcastPendingStart;
 
@@ -256,15 +256,15 @@ namespace CameraMonitoring
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogAudioAlarmNotStarted()
         {
-            var exception = string.Format(  StringLookup.cDlO19JtLvx(2352)
+            var message = string.Format(  StringLookup.cDlO19JtLvx(2352)
                                             , Camera.Settings.DisplayName
                                             , Strings.ActionAudioAlarmDidNotStart
                                             , Strings.PleaseEnableYour
                                             , Strings.AudioServices);
             // The link points at the audio services text inside the formatted message, so that
             // text must appear in the format output for the link to attach.
-            LinkInfo displayAudioServicesLinkInfo = CreateLinkInfo(exception, Strings.AudioServices, new AudioServicesLinkCommand(), null);
-            var eventLogEntry = CreateCameraLogEvent(exception, LogEntryType.Error, new List<LinkInfo> { displayAudioServicesLinkInfo });
+            LinkInfo displayAudioServicesLinkInfo = CreateLinkInfo(message, Strings.AudioServices, new AudioServicesLinkCommand(), null);
+            var eventLogEntry = CreateCameraLogEvent(message, LogEntryType.Error, new List<LinkInfo> { displayAudioServicesLinkInfo });
             this.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(eventLogEntry));
         }
 
@@ -277,7 +277,7 @@ namespace CameraMonitoring
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogSpeakersDisabled()
         {
-            var exception = string.Format(  StringLookup.cDlO19JtLvx(2458)
+            var message = string.Format(  StringLookup.cDlO19JtLvx(2458)
                                             , this.Camera.Settings.DisplayName
                                             , Strings.ActionAudioAlarmDidNotStart
                                             , Strings.AudioDriversNotInstalled
@@ -285,8 +285,8 @@ namespace CameraMonitoring
                                             , Strings.SpeakersDisabled);
             // The link is anchored on the speakers-disabled text, which is one of the format
             // arguments above.
-            LinkInfo displayAudioTroubleshoot = CreateLinkInfo(exception, Strings.SpeakersDisabled, new AudioPlaybackLinkCommand(), null);
-            var eventLogEntry = CreateCameraLogEvent(exception, LogEntryType.Error, new List<LinkInfo> { displayAudioTroubleshoot });
+            LinkInfo displayAudioTroubleshoot = CreateLinkInfo(message, Strings.SpeakersDisabled, new AudioPlaybackLinkCommand(), null);
+            var eventLogEntry = CreateCameraLogEvent(message, LogEntryType.Error, new List<LinkInfo> { displayAudioTroubleshoot });
             this.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(eventLogEntry));
         }
 
@@ -397,10 +397,10 @@ namespace CameraMonitoring
                     // method. RaiseBroadcastingStartedEvent later reads CaptureSettingsChanged
                     // from it to choose the "started with new changes" text.
                     this.StopAction = ActionStopType.CaptureSettingsChanged;
-                    // The scheduled run is expired only when bit value 8 of
+                    // The scheduled run is expired only when the CameraSettingsUpdated bit of
                     // DisabledConfirmationDialogs is clear. If that bit is set,
                     // scheduledBroadcastActive stays true and no schedule-expired event is raised.
-                    if (this.StartAction == ActionStartType.Scheduled && ((int)SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.DisabledConfirmationDialogs & 8) != 8)
+                    if (this.StartAction == ActionStartType.Scheduled && ((int)SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.DisabledConfirmationDialogs & (int)ConfirmationDialogs.CameraSettingsUpdated) != (int)ConfirmationDialogs.CameraSettingsUpdated)
                     {
                         this.scheduledBroadcastActive = false;
                         this.RaiseScheduleActionExpired(ScheduleActionStopType.CameraSettingsUpdated);
@@ -530,13 +530,13 @@ namespace CameraMonitoring
 
             // The message is formatted with the invariant culture, so the port number has no
             // culture-specific grouping.
-            var exception = string.Format(CultureInfo.InvariantCulture,
+            var message = string.Format(CultureInfo.InvariantCulture,
                                           StringLookup.cDlO19JtLvx(2766),
                                           this.Settings.DisplayName,
                                           Strings.BroadcastingPortConflictWasResolvedAutomatically,
                                           e.NewBroadcastingPort);
 
-            var eventLogEntryArgs = new WriteEventLogEventArgs(this.CreateLogEntry(exception));
+            var eventLogEntryArgs = new WriteEventLogEventArgs(this.CreateLogEntry(message));
             this.RaiseWriteLogEntryEvent(eventLogEntryArgs);
             // Port switches also queue a desktop notification, because the broadcasting URL has
             // changed on its own.

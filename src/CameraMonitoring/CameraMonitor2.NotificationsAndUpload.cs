@@ -49,7 +49,7 @@ namespace CameraMonitoring
 
             if (!string.IsNullOrEmpty(eventLogMessage))
             {
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", ((ICameraProperties)Camera).Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", Camera.Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
             }
         }
 
@@ -68,19 +68,19 @@ namespace CameraMonitoring
 
             if (!string.IsNullOrEmpty(eventLogMessage))
             {
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", ((ICameraProperties)Camera).Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Thread.CurrentThread.CurrentCulture, "{0}: {1}", Camera.Settings.DisplayName, eventLogMessage), LogEntryType.Message)));
             }
         }
 
-        private static AccessDeniedNotification CreateAccessDeniedNotification(string forderPath, ApplicationSettingsTab tab, string message)
+        private static AccessDeniedNotification CreateAccessDeniedNotification(string folderPath, ApplicationSettingsTab tab, string message)
         {
-            var changePermissionArgs = new ChangePermissionsArgs(forderPath);
+            var changePermissionArgs = new ChangePermissionsArgs(folderPath);
             var changePermissionCommand = new ChangePermissionsCommand();
             var folderOpenAction = new FolderOpenAction();
-            var settingsTabArgs = new SettingsTabCommandArgs(tab, true, forderPath);
+            var settingsTabArgs = new SettingsTabCommandArgs(tab, true, folderPath);
             var selectFolderMessage = GetSelectFolderMessage(tab);
 
-            var accessDeniedNotification = new AccessDeniedNotification(forderPath, IsFolderNotDenied)
+            var accessDeniedNotification = new AccessDeniedNotification(folderPath, IsFolderNotDenied)
             {
                 Category = NotificationCategory.Error,
                 Message = LogEntryFactory.CreateLinkedEntry(message, LogEntryType.Error, new LinkInfo[]
@@ -152,7 +152,7 @@ namespace CameraMonitoring
             var message = string.Format(StringLookup.GetString(4084), Strings.AudioAlarmStarted, Strings.MotionWasDetected, Environment.NewLine,
                 Strings.TurnOffAlarm.PadLeft((Strings.AudioAlarmStarted.Length + Strings.MotionWasDetected.Length) * 2));
 
-            var audioAlarmNotification = new AudioAlarmStartedNotification(HasNoCameras)
+            var audioAlarmNotification = new AudioAlarmStartedNotification(IsNoAudioAlarmRunning)
             {
                 Category = NotificationCategory.Error,
                 Message = LogEntryFactory.CreateLinkedEntry(message, LogEntryType.Message, new LinkInfo[]

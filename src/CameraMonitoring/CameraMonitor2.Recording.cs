@@ -235,8 +235,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         {
                             incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio);
                         }
-                        WriteEventLogEventArgs e2 = new WriteEventLogEventArgs(CreateCameraLogEntry(incompleteInitialization, LogEntryType.Information));
-                        RaiseWriteLogEntryEvent(e2);
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(incompleteInitialization, LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.MediaFolderSettingsChanged:
                         RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
@@ -321,10 +320,10 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         private bool IsIpCamera() => Camera.Settings.CaptureSettings is IPCameraCaptureSettings;
 
         /// <summary>
-        /// Throws if e is null; callers must check IsIpCamera first.
+        /// Throws if captureSettings is null; callers must check IsIpCamera first.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool HasNoAudioDevice(UsbCameraCaptureSettings e) => string.IsNullOrEmpty(e.AudioDeviceSettings.Name);
+        private static bool HasNoAudioDevice(UsbCameraCaptureSettings captureSettings) => string.IsNullOrEmpty(captureSettings.AudioDeviceSettings.Name);
   
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void StartRecording()
@@ -501,6 +500,6 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static bool IsAudioServiceRunning(Notification e) => !CameraMonitor2.IsAudioServiceStopped();
+    private static bool IsAudioServiceRunning(Notification notification) => !CameraMonitor2.IsAudioServiceStopped();
 }
 }

@@ -71,11 +71,11 @@ namespace CameraMonitoring
             // Monitoring and recording are listed as alternatives, so at most one of them plus
             // broadcasting appears in this message; an empty message means nothing is running and
             // no prompt is shown.
-            var massage = GetPendingActionsMessage(Camera);
-            if (!string.IsNullOrEmpty(massage) && !criticalSettingsChange)
+            var message = GetPendingActionsMessage(Camera);
+            if (!string.IsNullOrEmpty(message) && !criticalSettingsChange)
             {
                 // If user doesn't want to stop the actions, then just return without saving settings
-                if (ConfirmRestartActions(massage) != DialogResult.Yes)
+                if (ConfirmRestartActions(message) != DialogResult.Yes)
                 {
                     return;
                 }
@@ -93,7 +93,7 @@ namespace CameraMonitoring
 
             // The previous disabled state is read from the camera's current settings, before
             // base.ApplySettings replaces them at the end of this method.
-            var wasCameraDisabled = ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Disabled;
+            var wasCameraDisabled = ((CameraSettingsDecor)Camera.Settings).Disabled;
             var cameraDisabled = ((CameraSettingsDecor)e).Disabled;
 
             // if user is going to enable camera
@@ -152,14 +152,14 @@ namespace CameraMonitoring
                 ? string.Format(StringResource.Strings.MonitoringActionChangedToMotionDetection, actionList)
                 : string.Format(StringResource.Strings.MonitoringActionChangedToRegularInterval, monitoringSettings.IntervalString, actionList);
 
-            var massage = string.Format(StringLookup.GetString(2252), e.DisplayName, monitoringMessage);
-            LogCameraEvent(massage);
+            var message = string.Format(StringLookup.GetString(2252), e.DisplayName, monitoringMessage);
+            LogCameraEvent(message);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void LogCameraEvent(string massage)
+        private void LogCameraEvent(string message)
         {
-            AppEventLog.Factory.Instance.GetEventLog().AddEntry(LogEntryFactory.CreateEntry(massage, AppEventLog.LogEntryType.Information, ((CameraSettingsDecor)this.Settings).Id));
+            AppEventLog.Factory.Instance.GetEventLog().AddEntry(LogEntryFactory.CreateEntry(message, AppEventLog.LogEntryType.Information, ((CameraSettingsDecor)this.Settings).Id));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -196,25 +196,25 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static bool IsUsbCameraCapture(ICameraSettings e)
+        private static bool IsUsbCameraCapture(ICameraSettings settings)
         {
-            var captureSettings = e.CaptureSettings as IUsbCameraCaptureSettings;
+            var captureSettings = settings.CaptureSettings as IUsbCameraCaptureSettings;
             return captureSettings != null;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static IAudioDeviceSettings GetAudioDeviceSettings(ICameraSettings e)
+        private static IAudioDeviceSettings GetAudioDeviceSettings(ICameraSettings settings)
         {
             // This is a hard cast; callers must first confirm the capture settings are
             // UsbCameraCaptureSettings, otherwise it throws InvalidCastException.
-            return ((UsbCameraCaptureSettings)e.CaptureSettings).AudioDeviceSettings;
+            return ((UsbCameraCaptureSettings)settings.CaptureSettings).AudioDeviceSettings;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void RaiseAudioDeviceFailure()
         {
             var errorMessage = string.Format(StringLookup.GetString(2252), 
-                ((ICameraProperties) Camera).Settings.DisplayName, StringResource.Strings.CameraManager_AudioDeviceFailedMessage);
+                Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioDeviceFailedMessage);
 
             this.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(errorMessage, AppEventLog.LogEntryType.Information,
                 new List<AppEventLog.LinkInfo>
@@ -271,29 +271,29 @@ namespace CameraMonitoring
                 // Monitoring is only stopped here, and its stop handler starts it again for the
                 // application-registered reason; recording is stopped and restarted here. The two
                 // are checked as alternatives, as in GetPendingActionsMessage.
-                if (((ICameraProperties)Camera).MonitoringStatus == MonitoringState.Watching)
+                if (Camera.MonitoringStatus == MonitoringState.Watching)
                 {
                     this.SetStopAction(ActionStopType.ApplicationRegistered);
-                    ((ICameraMethods)Camera).StopMonitoring();
+                    Camera.StopMonitoring();
                 }
-                else if (((ICameraProperties)Camera).RecordingStatus == RecordingState.Recording)
+                else if (Camera.RecordingStatus == RecordingState.Recording)
                 {
                     this.SetStopType(ActionStopType.ApplicationRegistered);
-                    ((ICameraMethods)Camera).StopRecording();
+                    Camera.StopRecording();
 
                     this.SetStartType(ActionStartType.ApplicationRegistered);
-                    ((ICameraMethods)Camera).StartRecording();
+                    Camera.StartRecording();
                 }
 
                 // Broadcasting is independent of monitoring and recording and is restarted on its
                 // own.
-                if (((ICameraProperties)Camera).BroadcastingStatus == BroadcastingState.Broadcasting)
+                if (Camera.BroadcastingStatus == BroadcastingState.Broadcasting)
                 {
                     this.StopAction = ActionStopType.ApplicationRegistered;
-                    ((ICameraMethods) Camera).StopBroadcasting(ReasonForStoppingBroadcasting.ApplicationClosing);
+                    Camera.StopBroadcasting(ReasonForStoppingBroadcasting.ApplicationClosing);
 
                     this.StartAction = ActionStartType.ApplicationRegistered;
-                    ((ICameraMethods)Camera).StartBroadcasting(ReasonForStartingBroadcasting.ApplicationOpening);
+                    Camera.StartBroadcasting(ReasonForStartingBroadcasting.ApplicationOpening);
                 }
 
                 this.isFeatureEnabled = LicenseService.Instance2().LicenseValid();
@@ -304,26 +304,26 @@ namespace CameraMonitoring
         private void StopCameraActivity()
         {
             // Monitoring takes precedence: if it is active, recording is not stopped separately.
-            if (((ICameraProperties)Camera).MonitoringStatus == MonitoringState.Watching)
+            if (Camera.MonitoringStatus == MonitoringState.Watching)
             {
-                ((ICameraMethods)Camera).StopMonitoring();
+                Camera.StopMonitoring();
             }
-            else if (((ICameraProperties)Camera).RecordingStatus == RecordingState.Recording)
+            else if (Camera.RecordingStatus == RecordingState.Recording)
             {
-                ((ICameraMethods)Camera).StopRecording();
+                Camera.StopRecording();
             }
 
-            if (((ICameraProperties)Camera).BroadcastingStatus == BroadcastingState.Broadcasting)
+            if (Camera.BroadcastingStatus == BroadcastingState.Broadcasting)
             {
-                ((ICameraMethods)Camera).StopBroadcasting(ReasonForStoppingBroadcasting.Error);
+                Camera.StopBroadcasting(ReasonForStoppingBroadcasting.Error);
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static string GetMonitoringActionsText(ICameraSettings e)
+        private static string GetMonitoringActionsText(ICameraSettings settings)
         {
             // The trailing period is removed because this text is inserted into a larger sentence.
-            return e.MonitoringSettings.GetActions().TrimEnd('.');
+            return settings.MonitoringSettings.GetActions().TrimEnd('.');
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -343,19 +343,19 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private EventLogEntry CreateCameraLogEntry(string label, AppEventLog.LogEntryType entryType)
         {
-            return LogEntryFactory.CreateEntry(label, entryType, ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Id);
+            return LogEntryFactory.CreateEntry(label, entryType, ((CameraSettingsDecor)Camera.Settings).Id);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private CameraLogEntry CreateCameraLogEvent(string label, AppEventLog.LogEntryType entryType, IEnumerable<AppEventLog.LinkInfo> commandLinkList)
         {
-            return LogEntryFactory.CreateEntryWithLinks(label, entryType, commandLinkList, ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Id);
+            return LogEntryFactory.CreateEntryWithLinks(label, entryType, commandLinkList, ((CameraSettingsDecor)Camera.Settings).Id);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private CameraLogEntry CreateCameraLogEventWithData(string label, AppEventLog.LogEntryType entryType, IEnumerable<AppEventLog.LinkInfo> commandLinkList, object tahg)
         {
-            return LogEntryFactory.CreateEntryWithLinksAndData(label, entryType, commandLinkList, ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).Id, tahg);
+            return LogEntryFactory.CreateEntryWithLinksAndData(label, entryType, commandLinkList, ((CameraSettingsDecor)Camera.Settings).Id, tahg);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -383,28 +383,28 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AddActionToStartNextTime(CameraAction action)
         {
-            ((CameraSettingsDecor)((ICameraProperties) Camera).Settings).ActionToStartNextTime |= action;
+            ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime |= action;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SetActionToStartNextTime(CameraAction action)
         {
-            ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).ActionToStartNextTime = action;
+            ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime = action;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private CameraAction GetActionToStartNextTime()
         {
-            return ((CameraSettingsDecor)((ICameraProperties)Camera).Settings).ActionToStartNextTime;
+            return ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void RemoveActionToStartNextTime(CameraAction action)
         {
             // The flag is checked first because XOR would set a bit that is not already set.
-            if (((CameraSettingsDecor)((ICameraProperties)Camera).Settings).ActionToStartNextTime.HasFlag(action))
+            if (((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime.HasFlag(action))
             {
-                ((CameraSettingsDecor)((ICameraProperties) Camera).Settings).ActionToStartNextTime ^= action;
+                ((CameraSettingsDecor)Camera.Settings).ActionToStartNextTime ^= action;
             }
         }
 
@@ -426,8 +426,8 @@ namespace CameraMonitoring
                 case CameraAction.Monitoring:
                     // The media folder matters for monitoring only when monitoring writes video or
                     // photos; e-mail notification needs the temporary folder.
-                    if (((ICameraProperties)Camera).Settings.MonitoringSettings.EnableVideoRecording ||
-                        ((ICameraProperties)Camera).Settings.MonitoringSettings.EnableTakePhoto)
+                    if (Camera.Settings.MonitoringSettings.EnableVideoRecording ||
+                        Camera.Settings.MonitoringSettings.EnableTakePhoto)
                     {
                         if (!this.CanWriteMediaFolder(showErrorMsg, action))
                         {
@@ -435,7 +435,7 @@ namespace CameraMonitoring
                         }
                     }
 
-                    if (((ICameraProperties) Camera).Settings.MonitoringSettings.EnableEmailNotification &&
+                    if (Camera.Settings.MonitoringSettings.EnableEmailNotification &&
                         !CheckTempFolderAccess(showErrorMsg))
                     {
                         return false;
@@ -458,8 +458,8 @@ namespace CameraMonitoring
                 case CameraAction.Broadcasting:
                     return true;
                 case CameraAction.Monitoring:
-                    if (((ICameraProperties)Camera).Settings.MonitoringSettings.EnableVideoRecording ||
-                        ((ICameraProperties)Camera).Settings.MonitoringSettings.EnableTakePhoto)
+                    if (Camera.Settings.MonitoringSettings.EnableVideoRecording ||
+                        Camera.Settings.MonitoringSettings.EnableTakePhoto)
                     {
                         if (!this.CanWriteRecordingFolder(showErrorMsg))
                         {
@@ -467,7 +467,7 @@ namespace CameraMonitoring
                         }
                     }
 
-                    if (((ICameraProperties)Camera).Settings.MonitoringSettings.EnableEmailNotification &&
+                    if (Camera.Settings.MonitoringSettings.EnableEmailNotification &&
                         !CheckTempFolderFreeSpace(showErrorMsg))
                     {
                         return false;
@@ -516,7 +516,7 @@ namespace CameraMonitoring
             var temporaryDirPath = SettingsProvider.GetInstance().ReadSettings().GeneralSettings.TemporaryWorkingFolder;
             // The limit is strict here, so exactly 1 GB passes; IsDiskSpaceLow uses <= and counts
             // exactly 1 GB as low.
-            if (GetFreeDiskSpace2(temporaryDirPath) < Constants.OneGb)
+            if (GetFreeDiskSpace(temporaryDirPath) < Constants.OneGb)
             {
                 if (showErrorMsg)
                 {
@@ -529,15 +529,15 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static ulong GetFreeDiskSpace2(string temporaryDirPath)
+        private static ulong GetFreeDiskSpace(string folderPath)
         {
-            return IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(temporaryDirPath);
+            return IOFactory.Instance.CreateDirectoryValidator().GetFreeDiskSpace(folderPath);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool IsDiskSpaceLow(string mediaFolderPath)
         {
-            return (GetFreeDiskSpace2(mediaFolderPath) <= Constants.OneGb);
+            return (GetFreeDiskSpace(mediaFolderPath) <= Constants.OneGb);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -575,7 +575,7 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool CanWriteMediaFolder(bool showErrorMsg, CameraAction action)
         {
-            string mediaFolderPath = ((ICameraProperties)Camera).Settings.RecordingFolder;
+            string mediaFolderPath = Camera.Settings.RecordingFolder;
             string msgBoxTitle = StringResource.Strings.Media_Folder_Access_Denied;
 
             // The network drive check comes first, so an unreachable network share gets the
@@ -675,10 +675,10 @@ namespace CameraMonitoring
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool CanWriteRecordingFolder(bool showErrorMsg)
         {
-            var recordingFolder = ((ICameraProperties)Camera).Settings.RecordingFolder;
+            var recordingFolder = Camera.Settings.RecordingFolder;
             // This check uses only free space; the folder's reachability is covered by
             // CanWriteMediaFolder.
-            if (GetFreeDiskSpace2(recordingFolder) < Constants.OneGb)
+            if (GetFreeDiskSpace(recordingFolder) < Constants.OneGb)
             {
                 if (showErrorMsg)
                 {

@@ -27,7 +27,7 @@ namespace CameraMonitoring
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void StartMonitoring2() {
+        public void StartMonitoringWithoutConfirmation() {
             // A disabled camera is never started manually.
             if (((Cameras.Settings.Ex.CameraSettingsDecor)this.Settings).Disabled)
             {
@@ -273,7 +273,7 @@ namespace CameraMonitoring
                     case ActionStartType.ApplicationLaunch:
                     case ActionStartType.Manual:
                     case ActionStartType.ApplicationRegistered:
-                        this.HandleRecordingStopped2(e);
+                        this.HandleManualRecordingStopped(e);
                         break;
                     case ActionStartType.Scheduled:
                         this.OnRecordingStopped(e);
@@ -281,7 +281,7 @@ namespace CameraMonitoring
 
                     case ActionStartType.MotionDetection:
                     case ActionStartType.RegularInterval:
-                        this.HandleRecordingStopped(e);
+                        this.HandleMonitoringRecordingStopped(e);
                         break;
                     default:
                         break;
@@ -290,11 +290,11 @@ namespace CameraMonitoring
 
             base.RaiseRecordingStoppedEvent(e);
 
-            // A stop during an active broadcast clears the flag and resumes monitoring if
+            // A stop that monitoring was waiting for clears the flag and resumes monitoring if
             // monitoring ended in the meantime.
-            if (this.isBroadcastActive)
+            if (this.startMonitoringAfterRecordingStops)
             {
-                this.isBroadcastActive = false;
+                this.startMonitoringAfterRecordingStops = false;
                 if (this.MonitoringStatus == Cameras.MonitoringState.Stopped)
                 {
                     this.ResumeMonitoring(false);

@@ -35,16 +35,16 @@ namespace CameraMonitoring
 				// still record monitoring for the next launch but write no entry.
 				if (e.Reason == MonitoringStartReason.Started)
 				{
-					WriteEventLogEventArgs e2;
-					if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+					WriteEventLogEventArgs logEntryArgs;
+					if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
+						logEntryArgs = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
 					}
 					else
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
+						logEntryArgs = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information));
 					}
-					base.RaiseWriteLogEntryEvent(e2);
+					base.RaiseWriteLogEntryEvent(logEntryArgs);
 				}
 				// Remembering StartMonitoring lets a manual start survive a restart of the
 				// application.
@@ -55,13 +55,13 @@ namespace CameraMonitoring
 				// window as active.
 				this.isTimeWindowOpen = true;
 				this.RaisePaused();
-				if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+				if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 				}
 				else
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleAtRegularIntervalMonitoring + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleAtRegularIntervalMonitoring + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 				}
 				break;
 			// A start at application launch is recorded again for the following launch, so
@@ -69,18 +69,18 @@ namespace CameraMonitoring
 			case ActionStartType.ApplicationLaunch:
 			{
 				this.AddActionToStartNextTime(CameraAction.StartMonitoring);
-				if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+				if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
 					// The outer format takes the display name and the inner message; the inner
 					// message gets PreviouslyRunningAction as its first argument in place of the
 					// display name.
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
 					{
-						((ICameraProperties)base.Camera).Settings.DisplayName,
+						base.Camera.Settings.DisplayName,
 						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
 						{
 							SecurityMonitorPro.StringResource.Strings.PreviouslyRunningAction,
-							GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)
+							GetMonitoringActionsText(base.Camera.Settings)
 						})
 					}), LogEntryType.Information)));
 				}
@@ -88,11 +88,11 @@ namespace CameraMonitoring
 				{
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
 					{
-						((ICameraProperties)base.Camera).Settings.DisplayName,
+						base.Camera.Settings.DisplayName,
 						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
 						{
 							SecurityMonitorPro.StringResource.Strings.PreviouslyRunningAction,
-							GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)
+							GetMonitoringActionsText(base.Camera.Settings)
 						})
 					}), LogEntryType.Information)));
 				}
@@ -110,13 +110,13 @@ namespace CameraMonitoring
 				case CaptureStartReason.SettingsChanged:
 				case CaptureStartReason.ApplicationStart:
 				{
-					if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+					if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 					}
 					else
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, base.Camera.Settings.DisplayName, GetMonitoringActionsText(base.Camera.Settings)), LogEntryType.Information)));
 					}
 					break;
 				}
@@ -135,7 +135,7 @@ namespace CameraMonitoring
 			{
 				// This logs the restart after registration, then clears the start action so later
 				// starts are not treated as registration restarts.
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MonitoringActionWasStarted), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MonitoringActionWasStarted), LogEntryType.Information)));
 				ActionStartType aStartTypeOnLaunch = ActionStartType.None;
 				this.SetStartAction(aStartTypeOnLaunch);
 				break;
@@ -157,13 +157,13 @@ namespace CameraMonitoring
 			WriteEventLogEventArgs e;
 			// The restart text depends on the monitoring type; only the camera name is
 			// substituted.
-			if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
+			if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 			{
-				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStartedWithNewChangesMessage, ((ICameraProperties)base.Camera).Settings.DisplayName), LogEntryType.Information));
+				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStartedWithNewChangesMessage, base.Camera.Settings.DisplayName), LogEntryType.Information));
 			}
 			else
 			{
-				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegualIntervalActionRestartedWithNewChangesMessage, ((ICameraProperties)base.Camera).Settings.DisplayName), LogEntryType.Information));
+				e = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegualIntervalActionRestartedWithNewChangesMessage, base.Camera.Settings.DisplayName), LogEntryType.Information));
 			}
 			base.RaiseWriteLogEntryEvent(e);
 		}
@@ -240,10 +240,10 @@ namespace CameraMonitoring
 			// on a new thread rather than inside this handler.
 			case ActionStopType.ApplicationRegistered:
 			{
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, Resources2.StringLookup.cDlO19JtLvx(4242)), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, Resources2.StringLookup.cDlO19JtLvx(4242)), LogEntryType.Information)));
 				ActionStartType aStartTypeOnLaunch = ActionStartType.ApplicationRegistered;
 				this.SetStartAction(aStartTypeOnLaunch);
-				Thread thread = new Thread(((ICameraMethods)base.Camera).StartMonitoring);
+				Thread thread = new Thread(base.Camera.StartMonitoring);
 				thread.Start();
 				break;
 			}
@@ -253,11 +253,11 @@ namespace CameraMonitoring
 				// text for motion detection and for interval monitoring.
 				if (e.Reason == MonitoringStopReason.CameraResolutionChanged && this.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped), LogEntryType.Information)));
 				}
 				if (e.Reason == MonitoringStopReason.CameraResolutionChanged && this.Settings.MonitoringSettings.MonitoringType != MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraVideoResolutionWasChanged_RegularIntervalActionsWereStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraVideoResolutionWasChanged_RegularIntervalActionsWereStopped), LogEntryType.Information)));
 				}
 				break;
 			}
@@ -274,17 +274,17 @@ namespace CameraMonitoring
 			// Motion detection uses its own stopped text; all other monitoring types share the
 			// interval text.
 			string text = this.IsMotionDetectionMode() ? SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStopped : SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStoppedManually;
-			return string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, text);
+			return string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), base.Camera.Settings.DisplayName, text);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private bool IsMotionDetectionMode()
 		{
-			return ((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection;
+			return base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void HandleRecordingStopped(RecordingStoppedEventArgs e)
+		private void HandleMonitoringRecordingStopped(RecordingStoppedEventArgs e)
 		{
 			App.Commands.FileAccessCheck.FileAccessCheckCommand fileAccessCheckCommand = new App.Commands.FileAccessCheck.FileAccessCheckCommand();
 			// The file name is taken from the full path; on a null path Path.GetFileName returns
@@ -300,20 +300,20 @@ namespace CameraMonitoring
 				{
 					string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4304), new object[]
 					{
-						((ICameraProperties)base.Camera).Settings.DisplayName,
+						base.Camera.Settings.DisplayName,
 						SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed,
 						SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 						fileName
 					});
-					LinkInfo item = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+					LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 					List<LinkInfo> links = new List<LinkInfo>
 					{
-						item
+						link
 					};
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 					return;
 				}
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 				return;
 			case ActionStopType.None:
 			{
@@ -325,41 +325,41 @@ namespace CameraMonitoring
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4304), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 							fileName
 						});
-						LinkInfo item2 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item2
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				case RecordingStopReason.AudioCaptureSettingsChanged:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped,
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item3 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item3
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				case RecordingStopReason.AudioDeviceFailed:
 					// Audio failures are reported only for USB capture settings; other camera
@@ -373,23 +373,23 @@ namespace CameraMonitoring
 					if (string.IsNullOrEmpty(e.RecordingFileFullName))
 					{
 						this.RaiseAudioDeviceFailure();
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioDeviceFailed, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioDeviceFailed, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
 						return;
 					}
 					this.RaiseAudioDeviceFailure();
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCapturingStopped,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped,
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item4 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item4
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
@@ -404,22 +404,22 @@ namespace CameraMonitoring
 					}
 					if (string.IsNullOrEmpty(e.RecordingFileFullName))
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
 						return;
 					}
 					{
 						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
 						{
-							((ICameraProperties)base.Camera).Settings.DisplayName,
+							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning,
 							SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped,
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo item5 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item5
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
@@ -429,16 +429,16 @@ namespace CameraMonitoring
 				default:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
-						LinkInfo item6 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
+						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
-							item6
+							link
 						};
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2798), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2798), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				}
 			}
@@ -446,18 +446,17 @@ namespace CameraMonitoring
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining | System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-		private void ResumeMonitoring(bool e)
+		private void ResumeMonitoring(bool showErrorMsg)
 		{
 			// Both checks must pass; if either refuses, nothing changes, not even the start type.
-			if (!this.CanStartActionInternal(e, CameraAction.StartMonitoring) || !this.CanStartAction(e, CameraAction.StartMonitoring))
+			if (!this.CanStartActionInternal(showErrorMsg, CameraAction.StartMonitoring) || !this.CanStartAction(showErrorMsg, CameraAction.StartMonitoring))
 			{
 				return;
 			}
 			// The start type is reset to None just before the base start. This runs under
 			// MethodImplOptions.Synchronized, so concurrent resumes on the same instance are
 			// serialized.
-			ActionStartType aStartTypeOnLaunch = ActionStartType.None;
-			this.SetStartType(aStartTypeOnLaunch);
+			this.SetStartType(ActionStartType.None);
 			base.StartMonitoring();
 		}
 
@@ -473,7 +472,7 @@ namespace CameraMonitoring
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void TryStartActions(bool e, ActionStartType i)
+		private void TryStartActions(bool e, ActionStartType startType)
 		{
 			// A recording already running or starting with monitoring stopped must be stopped
 			// before monitoring can begin, so this branch either asks the user or defers the
@@ -483,7 +482,7 @@ namespace CameraMonitoring
 				// When e is true the call comes from the user, who must confirm with Yes before
 				// the recording is interrupted. Any other answer, including closing the dialog,
 				// leaves the recording running and monitoring not started.
-				if (e && DialogHelper.ShowConfirmationDialog(SecurityMonitorPro.StringResource.Strings.RecordingInProgressForCameraMessage + Environment.NewLine + ((ICameraProperties)base.Camera).Settings.DisplayName + Environment.NewLine + Environment.NewLine + SecurityMonitorPro.StringResource.Strings.StopOtherActionAndStartMonitoringQuestion, SecurityMonitorPro.StringResource.Strings.ActionsRunningForCameraMsgTitle, MessageBoxIcon.Asterisk, ConfirmationDialogType.No).GetDialogResult() != DialogResult.Yes)
+				if (e && DialogHelper.ShowConfirmationDialog(SecurityMonitorPro.StringResource.Strings.RecordingInProgressForCameraMessage + Environment.NewLine + base.Camera.Settings.DisplayName + Environment.NewLine + Environment.NewLine + SecurityMonitorPro.StringResource.Strings.StopOtherActionAndStartMonitoringQuestion, SecurityMonitorPro.StringResource.Strings.ActionsRunningForCameraMsgTitle, MessageBoxIcon.Asterisk, ConfirmationDialogType.No).GetDialogResult() != DialogResult.Yes)
 				{
 					return;
 				}
@@ -506,8 +505,8 @@ namespace CameraMonitoring
 				// type is what remains for the later steps.
 				if (base.RecordingStatus == RecordingState.Started || (base.RecordingStatus == RecordingState.Starting && base.MonitoringStatus == MonitoringState.Stopped))
 				{
-					this.isBroadcastActive = true;
-					this.SetStartAction(i);
+					this.startMonitoringAfterRecordingStops = true;
+					this.SetStartAction(startType);
 					base.StopRecording();
 					return;
 				}
@@ -515,14 +514,14 @@ namespace CameraMonitoring
 				// can start right away with the stored start type.
 				if (base.CaptureStatus == CaptureState.Started)
 				{
-					this.SetStartAction(i);
+					this.SetStartAction(startType);
 					this.ResumeMonitoring(e);
 					return;
 				}
 				// If neither recording nor capture is running, only the next-launch action list is
 				// updated. Scheduled starts are left out of the list, and capturing is removed
 				// from it so the two are not both restored.
-				if (i != ActionStartType.Scheduled)
+				if (startType != ActionStartType.Scheduled)
 				{
 					this.AddActionToStartNextTime(CameraAction.StartMonitoring);
 				}
@@ -539,7 +538,7 @@ namespace CameraMonitoring
 				}
 				// The start type must be set before ResumeMonitoring, because the started event
 				// reads it through GetStartAction to choose the log message.
-				this.SetStartAction(i);
+				this.SetStartAction(startType);
 				this.ResumeMonitoring(e);
 				return;
 			}

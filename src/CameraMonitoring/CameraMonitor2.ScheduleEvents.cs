@@ -145,9 +145,9 @@ namespace CameraMonitoring
         /// <summary>
         /// Returns null for any type other than Alert or Periodic. Callers must check for null.
         /// </summary>
-        private string GetEmailTypeMessage(EmailType e)
+        private string GetEmailTypeMessage(EmailType emailType)
         {
-            switch (e)
+            switch (emailType)
             {
                 case EmailType.Alert:
                     return Strings.MotionWasDetected;
@@ -169,17 +169,17 @@ namespace CameraMonitoring
         /// </summary>
         public void AddStarted(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStartedLock)
+            lock (startedLock)
             {
-                audioAlarmStartedHandler += e;
+                startedHandler += e;
             }
         }
 
         public void RemoveStarted(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStartedLock)
+            lock (startedLock)
             {
-                audioAlarmStartedHandler -= e;
+                startedHandler -= e;
             }
         }
 
@@ -190,10 +190,10 @@ namespace CameraMonitoring
         /// </summary>
         private void RaiseStarted()
         {
-            lock (audioAlarmStartedLock)
+            lock (startedLock)
             {
-                if (audioAlarmStartedHandler != null)
-                    audioAlarmStartedHandler(this, new EventArgs());
+                if (startedHandler != null)
+                    startedHandler(this, new EventArgs());
             }
         }
 
@@ -203,26 +203,26 @@ namespace CameraMonitoring
 
         public void AddStopped(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStoppedLock)
+            lock (stoppedLock)
             {
-                audioAlarmStoppedHandler += e;
+                stoppedHandler += e;
             }
         }
 
         public void RemoveStopped(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmStoppedLock)
+            lock (stoppedLock)
             {
-                audioAlarmStoppedHandler -= e;
+                stoppedHandler -= e;
             }
         }
 
         private void RaiseStopped()
         {
-            lock (audioAlarmStoppedLock)
+            lock (stoppedLock)
             {
-                if (audioAlarmStoppedHandler != null)
-                    audioAlarmStoppedHandler(this, new EventArgs());
+                if (stoppedHandler != null)
+                    stoppedHandler(this, new EventArgs());
             }
         }
 
@@ -232,29 +232,29 @@ namespace CameraMonitoring
 
         public void AddScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (audioAlarmFailedLock)
+            lock (scheduleActionStoppedLock)
             {
-                audioAlarmFailedHandler += e;
+                scheduleActionStoppedHandler += e;
             }
         }
 
         public void RemoveScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (audioAlarmFailedLock)
+            lock (scheduleActionStoppedLock)
             {
-                audioAlarmFailedHandler -= e;
+                scheduleActionStoppedHandler -= e;
             }
         }
 
         /// <summary>
         /// The stop type passed in is wrapped in BroadcastingEventArgs for subscribers.
         /// </summary>
-        private void RaiseScheduleActionStopped(ScheduleActionStopType e)
+        private void RaiseScheduleActionStopped(ScheduleActionStopType stopType)
         {
-            lock (audioAlarmFailedLock)
+            lock (scheduleActionStoppedLock)
             {
-                if (audioAlarmFailedHandler != null)
-                    audioAlarmFailedHandler(this, new BroadcastingEventArgs(e));
+                if (scheduleActionStoppedHandler != null)
+                    scheduleActionStoppedHandler(this, new BroadcastingEventArgs(stopType));
             }
         }
 
@@ -264,26 +264,26 @@ namespace CameraMonitoring
 
         public void AddPaused(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmCompletedLock)
+            lock (pausedLock)
             {
-                audioAlarmCompletedHandler += e;
+                pausedHandler += e;
             }
         }
 
         public void RemovePaused(EventHandler<EventArgs> e)
         {
-            lock (audioAlarmCompletedLock)
+            lock (pausedLock)
             {
-                audioAlarmCompletedHandler -= e;
+                pausedHandler -= e;
             }
         }
 
         private void RaisePaused()
         {
-            lock (audioAlarmCompletedLock)
+            lock (pausedLock)
             {
-                if (audioAlarmCompletedHandler != null)
-                    audioAlarmCompletedHandler(this, new EventArgs());
+                if (pausedHandler != null)
+                    pausedHandler(this, new EventArgs());
             }
         }
 
@@ -293,26 +293,26 @@ namespace CameraMonitoring
 
         public void AddResumed(EventHandler<EventArgs> e)
         {
-            lock (broadcastingStartedLock)
+            lock (resumedLock)
             {
-                broadcastingStartedHandler += e;
+                resumedHandler += e;
             }
         }
 
         public void RemoveResumed(EventHandler<EventArgs> e)
         {
-            lock (broadcastingStartedLock)
+            lock (resumedLock)
             {
-                broadcastingStartedHandler -= e;
+                resumedHandler -= e;
             }
         }
 
         private void RaiseResumed()
         {
-            lock (broadcastingStartedLock)
+            lock (resumedLock)
             {
-                if (broadcastingStartedHandler != null)
-                    broadcastingStartedHandler(this, new EventArgs());
+                if (resumedHandler != null)
+                    resumedHandler(this, new EventArgs());
             }
         }
 
@@ -322,26 +322,26 @@ namespace CameraMonitoring
 
         public void AddScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingFailedLock)
+            lock (scheduleActionCancelledLock)
             {
-                broadcastingFailedHandler += e;
+                scheduleActionCancelledHandler += e;
             }
         }
 
         public void RemoveScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingFailedLock)
+            lock (scheduleActionCancelledLock)
             {
-                broadcastingFailedHandler -= e;
+                scheduleActionCancelledHandler -= e;
             }
         }
 
-        private void RaiseScheduleActionCancelled(ScheduleActionStopType e)
+        private void RaiseScheduleActionCancelled(ScheduleActionStopType stopType)
         {
-            lock (broadcastingFailedLock)
+            lock (scheduleActionCancelledLock)
             {
-                if (broadcastingFailedHandler != null)
-                    broadcastingFailedHandler(this, new BroadcastingEventArgs(e));
+                if (scheduleActionCancelledHandler != null)
+                    scheduleActionCancelledHandler(this, new BroadcastingEventArgs(stopType));
             }
         }
 
@@ -351,26 +351,26 @@ namespace CameraMonitoring
 
         public void AddReset(EventHandler<EventArgs> e)
         {
-            lock (actionLock)
+            lock (resetLock)
             {
-                broadcastingStoppedHandler += e;
+                resetHandler += e;
             }
         }
 
         public void RemoveReset(EventHandler<EventArgs> e)
         {
-            lock (actionLock)
+            lock (resetLock)
             {
-                broadcastingStoppedHandler -= e;
+                resetHandler -= e;
             }
         }
 
         private void RaiseReset()
         {
-            lock (actionLock)
+            lock (resetLock)
             {
-                if (broadcastingStoppedHandler != null)
-                    broadcastingStoppedHandler(this, new EventArgs());
+                if (resetHandler != null)
+                    resetHandler(this, new EventArgs());
             }
         }
 
@@ -380,26 +380,26 @@ namespace CameraMonitoring
 
         public void AddScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingIpChangedLock)
+            lock (scheduleActionExpiredLock)
             {
-                broadcastingIpChangedHandler += e;
+                scheduleActionExpiredHandler += e;
             }
         }
 
         public void RemoveScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
         {
-            lock (broadcastingIpChangedLock)
+            lock (scheduleActionExpiredLock)
             {
-                broadcastingIpChangedHandler -= e;
+                scheduleActionExpiredHandler -= e;
             }
         }
 
-        private void RaiseScheduleActionExpired(ScheduleActionStopType e)
+        private void RaiseScheduleActionExpired(ScheduleActionStopType stopType)
         {
-            lock (broadcastingIpChangedLock)
+            lock (scheduleActionExpiredLock)
             {
-                if (broadcastingIpChangedHandler != null)
-                    broadcastingIpChangedHandler(this, new BroadcastingEventArgs(e));
+                if (scheduleActionExpiredHandler != null)
+                    scheduleActionExpiredHandler(this, new BroadcastingEventArgs(stopType));
             }
         }
 
@@ -409,26 +409,26 @@ namespace CameraMonitoring
 
         public void AddRestarted(EventHandler<EventArgs> e)
         {
-            lock (broadcastingPortSwitchedLock)
+            lock (restartedLock)
             {
-                broadcastingPortSwitchedHandler += e;
+                restartedHandler += e;
             }
         }
 
         public void RemoveRestarted(EventHandler<EventArgs> e)
         {
-            lock (broadcastingPortSwitchedLock)
+            lock (restartedLock)
             {
-                broadcastingPortSwitchedHandler -= e;
+                restartedHandler -= e;
             }
         }
 
         private void RaiseRestarted()
         {
-            lock (broadcastingPortSwitchedLock)
+            lock (restartedLock)
             {
-                if (broadcastingPortSwitchedHandler != null)
-                    broadcastingPortSwitchedHandler(this, new EventArgs());
+                if (restartedHandler != null)
+                    restartedHandler(this, new EventArgs());
             }
         }
 
@@ -445,9 +445,9 @@ namespace CameraMonitoring
             return lastStartAction;
         }
 
-        public void SetStartAction(ActionStartType e)
+        public void SetStartAction(ActionStartType action)
         {
-            lastStartAction = e;
+            lastStartAction = action;
         }
 
         public ActionStopType GetStopAction()
@@ -459,9 +459,9 @@ namespace CameraMonitoring
         /// This is set from the e-mail failure path before the background stop begins, so the stop
         /// handling can report the cause.
         /// </summary>
-        public void SetStopAction(ActionStopType e)
+        public void SetStopAction(ActionStopType action)
         {
-            lastStopAction = e;
+            lastStopAction = action;
         }
 
         #endregion
@@ -518,9 +518,9 @@ namespace CameraMonitoring
 
             // The flag is cleared before anything else, so the restart below runs at most once for
             // each time it was set, even if starting fails.
-            if (scheduleStopPending)
+            if (startRecordingAfterMonitoringStops)
             {
-                scheduleStopPending = false;
+                startRecordingAfterMonitoringStops = false;
                 // While recording has not stopped, the restart is handed to
                 // RestartAfterRecordingStops on its own thread, and only when both the internal
                 // check and the general check allow Monitoring. If either check refuses, nothing
