@@ -26,7 +26,6 @@ using DSUtilities.Localization;
 using Helpers;
 using inkhxUw0eHIk324FqBG;
 using Kv5OcEEFoqKE3Pd0EV;
-using kqmoSAx51IvV1qxTxbc;
 using SecurityMonitorPro.StringResource;
 using SMPCustomControls;
 using TDVlHbxJtolt3fWMZOV;

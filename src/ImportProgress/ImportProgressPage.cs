@@ -17,10 +17,9 @@ using Cameras.Settings.Ex;
 using DSUtilities.Localization;
 using DSUtilities.Templates.Wizard;
 using AppEventLog;
-using UyAdrG0U9IEDdrY7hYa;
+using ImportWizard;
 using WMp2kW6rlNXQsoUEq4;
 using vIIDIH1wWDZCU4BcZZN;
-using vl9TT20lCO6O4DyeOlm;
 using TDVlHbxJtolt3fWMZOV;
 using Application;
 using inkhxUw0eHIk324FqBG;
@@ -29,7 +28,7 @@ namespace ImportProgress
 {
 	internal sealed class ImportProgressPage : Page
 	{
-		private readonly HlpyR80JSfvA4KF5BZe pageData;
+		private readonly ImportPageData pageData;
 
 		private readonly IPageNavigator navigator;
 
@@ -71,7 +70,7 @@ namespace ImportProgress
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ImportProgressPage(IPageNavigator pageNavigator)
 		{
-			pageData = new dE0r3D0SKOVjswyKhO3();
+			pageData = new ImportProgressPageData();
 			navigator = pageNavigator;
 			InitializeComponent();
 		}

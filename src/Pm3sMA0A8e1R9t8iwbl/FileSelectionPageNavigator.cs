@@ -1,11 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using BrIThY0IN7rJhXbN5Rs;
 using DSUtilities.Templates.Wizard;
-using EmlA6d0gt3MeyODLrwI;
 using ImportProgress;
-using kr0hYI0sybR4M2xLKAu;
-using j5bTGG0b2YBXkREdtvN;
+using ImportWizard;
 
 namespace Pm3sMA0A8e1R9t8iwbl
 {
@@ -22,14 +19,14 @@ namespace Pm3sMA0A8e1R9t8iwbl
 		{
 			// The file name and path picked on this page are copied to the next page's data so
 			// that later steps use the same file.
-			LyHBCH0i5gOHGZdY1Hj pageData = (LyHBCH0i5gOHGZdY1Hj)base.Wizard.CurrentPage.GetPageData();
-			RURImV0n3aw9WxDjtms targetPageData = (RURImV0n3aw9WxDjtms)base.Wizard.GetPage(typeof(hPBgqq0RR5UsZX6uudu)).GetPageData();
+			FileSelectionPageData pageData = (FileSelectionPageData)base.Wizard.CurrentPage.GetPageData();
+			SelectedFilePageData targetPageData = (SelectedFilePageData)base.Wizard.GetPage(typeof(SelectedFilePage)).GetPageData();
 			targetPageData.ImportFileName = pageData.ImportFileName;
 			targetPageData.ImportFilePath = pageData.ImportFilePath;
 			// These pages are hidden so the wizard skips them after this step.
-			base.Wizard.GetPage(typeof(JuGYHu0MNIuC9y4I2MB)).HidePage();
+			base.Wizard.GetPage(typeof(SkippedPage)).HidePage();
 			base.Wizard.GetPage(typeof(ImportProgressPage)).HidePage();
-			return base.Wizard.GetPage(typeof(hPBgqq0RR5UsZX6uudu));
+			return base.Wizard.GetPage(typeof(SelectedFilePage));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

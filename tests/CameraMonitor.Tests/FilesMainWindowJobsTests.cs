@@ -226,7 +226,7 @@ namespace CameraMonitor.Tests
         private DSUtilities.Templates.Wizard.Wizard StartImport(bool cancel, params string[] names) => app.Ui(() =>
         {
             var page = (DSUtilities.Templates.Wizard.Page)MainWindowFixture.MainType.Assembly.GetType("ImportProgress.ImportProgressPage").GetConstructors()[0].Invoke(new object[] { null });
-            var data = (UyAdrG0U9IEDdrY7hYa.HlpyR80JSfvA4KF5BZe)page.GetPageData();
+            var data = (ImportWizard.ImportPageData)page.GetPageData();
             data.ImportFileName = "cams.db";
             data.FileLocation = SettingsProvider.GetInstance().GetSettings().ApplicationState.ImportExportFolderLocation;
             data.NumberOfCamerasToImport = names.Length;

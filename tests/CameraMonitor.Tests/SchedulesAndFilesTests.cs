@@ -150,14 +150,14 @@ namespace CameraMonitor.Tests
         {
             string file = Path.Combine(folder, "cams.db");
             File.WriteAllText(file, "x");
-            var selection = new kqmoSAx51IvV1qxTxbc.FileSelectionPage();
-            var skipped = new j5bTGG0b2YBXkREdtvN.JuGYHu0MNIuC9y4I2MB();
-            var next = new kr0hYI0sybR4M2xLKAu.hPBgqq0RR5UsZX6uudu();
-            var progress = (DSUtilities.Templates.Wizard.Page)typeof(kr0hYI0sybR4M2xLKAu.hPBgqq0RR5UsZX6uudu).Assembly
+            var selection = new ImportWizard.FileSelectionPage();
+            var skipped = new ImportWizard.SkippedPage();
+            var next = new ImportWizard.SelectedFilePage();
+            var progress = (DSUtilities.Templates.Wizard.Page)typeof(ImportWizard.SelectedFilePage).Assembly
                 .GetType("ImportProgress.ImportProgressPage").GetConstructors()[0].Invoke(new object[] { null });
             using (var wizard = new DSUtilities.Templates.Wizard.Wizard(selection, skipped, next, progress))
             {
-                var pathBox = (System.Windows.Forms.TextBox)typeof(kqmoSAx51IvV1qxTxbc.FileSelectionPage)
+                var pathBox = (System.Windows.Forms.TextBox)typeof(ImportWizard.FileSelectionPage)
                     .GetField("pathBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(selection);
                 pathBox.Text = Path.Combine(folder, "missing.db");
                 wizard.MoveNext();
@@ -166,7 +166,7 @@ namespace CameraMonitor.Tests
                 pathBox.Text = file;
                 wizard.MoveNext();
                 Assert.Same(next, wizard.CurrentPage);
-                var data = (EmlA6d0gt3MeyODLrwI.RURImV0n3aw9WxDjtms)next.GetPageData();
+                var data = (ImportWizard.SelectedFilePageData)next.GetPageData();
                 Assert.Equal((file, "cams.db"), (data.ImportFilePath, data.ImportFileName));
                 Assert.True(skipped.IsHidden && progress.IsHidden);
             }

@@ -175,7 +175,7 @@ namespace CameraMonitor.Tests
         public void AnImportThatFailsInTheBackgroundSaysWhyAndCanBeFinished()
         {
             var page = (DSUtilities.Templates.Wizard.Page)Program.GetType("ImportProgress.ImportProgressPage", true).GetConstructors()[0].Invoke(new object[] { null });
-            ((UyAdrG0U9IEDdrY7hYa.HlpyR80JSfvA4KF5BZe)page.GetPageData()).FileLocation = SettingsProvider.GetInstance().GetSettings().ApplicationState.ImportExportFolderLocation;
+            ((ImportWizard.ImportPageData)page.GetPageData()).FileLocation = SettingsProvider.GetInstance().GetSettings().ApplicationState.ImportExportFolderLocation;
             // The database cannot be opened, so storing the import folder fails in the background work.
             ApplicationDatabaseManager.DatabaseFilePath = folder;
             using (var wizard = new DSUtilities.Templates.Wizard.Wizard(page))

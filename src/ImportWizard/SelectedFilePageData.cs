@@ -1,11 +1,11 @@
-namespace BrIThY0IN7rJhXbN5Rs
+namespace ImportWizard
 {
     using DSUtilities.Templates.Wizard;
 
     /// <summary>
-    /// The file the import wizard's file-selection page picked.
+    /// The file the page after file selection works on, copied there by the file-selection step.
     /// </summary>
-    public class LyHBCH0i5gOHGZdY1Hj : IPageData
+    public class SelectedFilePageData : IPageData
     {
         public string ImportFileName { get; set; }
 

@@ -1,8 +1,7 @@
-namespace kqmoSAx51IvV1qxTxbc
+namespace ImportWizard
 {
     using System.IO;
     using System.Windows.Forms;
-    using BrIThY0IN7rJhXbN5Rs;
     using DSUtilities.Templates.Wizard;
     using Pm3sMA0A8e1R9t8iwbl;
 
@@ -11,7 +10,7 @@ namespace kqmoSAx51IvV1qxTxbc
     /// </summary>
     public class FileSelectionPage : Page
     {
-        private readonly LyHBCH0i5gOHGZdY1Hj pageData = new LyHBCH0i5gOHGZdY1Hj();
+        private readonly FileSelectionPageData pageData = new FileSelectionPageData();
 
         private readonly TextBox pathBox = new TextBox { Dock = DockStyle.Top };
 

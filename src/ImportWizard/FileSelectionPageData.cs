@@ -1,11 +1,11 @@
-namespace EmlA6d0gt3MeyODLrwI
+namespace ImportWizard
 {
     using DSUtilities.Templates.Wizard;
 
     /// <summary>
-    /// The file the page after file selection works on, copied there by the file-selection step.
+    /// The file the import wizard's file-selection page picked.
     /// </summary>
-    public class RURImV0n3aw9WxDjtms : IPageData
+    public class FileSelectionPageData : IPageData
     {
         public string ImportFileName { get; set; }
 

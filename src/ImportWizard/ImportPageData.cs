@@ -1,4 +1,4 @@
-namespace UyAdrG0U9IEDdrY7hYa
+namespace ImportWizard
 {
     using System.Collections.Generic;
     using Cameras.Settings;
@@ -8,7 +8,7 @@ namespace UyAdrG0U9IEDdrY7hYa
     /// What the import wizard's progress page imports: the file, its cameras, and whether the
     /// cameras already present are removed first.
     /// </summary>
-    public class HlpyR80JSfvA4KF5BZe : IPageData
+    public class ImportPageData : IPageData
     {
         public string FileLocation { get; set; }
 

@@ -1,19 +1,18 @@
-namespace kr0hYI0sybR4M2xLKAu
+namespace ImportWizard
 {
     using System.Windows.Forms;
     using DSUtilities.Templates.Wizard;
-    using EmlA6d0gt3MeyODLrwI;
 
     /// <summary>
     /// The import wizard's page after file selection: shows the file it will work on.
     /// </summary>
-    public class hPBgqq0RR5UsZX6uudu : Page
+    public class SelectedFilePage : Page
     {
-        private readonly RURImV0n3aw9WxDjtms pageData = new RURImV0n3aw9WxDjtms();
+        private readonly SelectedFilePageData pageData = new SelectedFilePageData();
 
         private readonly Label fileLabel = new Label { Dock = DockStyle.Top, AutoSize = true };
 
-        public hPBgqq0RR5UsZX6uudu()
+        public SelectedFilePage()
         {
             Controls.Add(fileLabel);
         }
