@@ -441,7 +441,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         string text = StringResource.Strings.Audio_Device_Disabled_LinkText;
         RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEvent(incompleteInitialization, LogEntryType.Error, new LinkInfo[]
         {
-            CreateLinkInfo(incompleteInitialization, text, new SMQbtdqP2o1ML1JPtp.AudioDeviceLinkCommand(), null)
+            CreateLinkInfo(incompleteInitialization, text, new LogLinks.AudioDeviceLinkCommand(), null)
         })));
     }
 
@@ -476,7 +476,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
             string text = StringResource.Strings.CameraManager_WindowsAudioServices;
             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEvent(incompleteInitialization, LogEntryType.Error, new LinkInfo[]
             {
-                CreateLinkInfo(incompleteInitialization, text, new QwDtTDekA8CtJ4fs1It.AudioServicesLinkCommand(), null)
+                CreateLinkInfo(incompleteInitialization, text, new LogLinks.AudioServicesLinkCommand(), null)
             })));
             
             return true;
@@ -495,7 +495,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
             Category = NotificationCategory.Warning,
             Message = TDVlHbxJtolt3fWMZOV.LogEntryFactory.n8t1hENsWX(e, LogEntryType.Error, new LinkInfo[]
             {
-                CreateLinkInfo(e, StringResource.Strings.EnableAudioServiceMessage, new QwDtTDekA8CtJ4fs1It.AudioServicesLinkCommand(), null)
+                CreateLinkInfo(e, StringResource.Strings.EnableAudioServiceMessage, new LogLinks.AudioServicesLinkCommand(), null)
             })
         };
     }

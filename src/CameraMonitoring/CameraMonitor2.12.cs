@@ -211,7 +211,7 @@ namespace CameraMonitoring
                         LogEntryType.Info, 
                         new LinkInfo[] { CreateLinkInfo(message, 
                             string.Format(CultureInfo.CurrentUICulture, Strings.ScheduleManager_UnregisterVersionLimitPurchaseMsg),
-                            new fZkfjbe0ZpMxreINXmr.LogLinkBuilder(), null) }
+                            new LogLinks.LogLinkBuilder(), null) }
                         )));
                     break;
                 // Unlike the cases above, this case leaves scheduledBroadcastActive unchanged.

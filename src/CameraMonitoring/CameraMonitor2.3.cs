@@ -140,7 +140,7 @@ namespace CameraMonitoring
             if (e.Reason == Cameras.AudioGrabber.PlaybackFailureReason.DeviceIsDisabledOrUnplugged)
             {
                 string fullMessage = string.Format(Strings.CameraManger_Listen_to_audio_has_stopped, Camera.Settings.DisplayName, Strings.ActionListenToAudioWasStopped, Strings.AudioPlaybackDeviceIsDisabledOrUnplugged);
-                var link = CreateLinkInfo(fullMessage, Strings.AudioPlaybackDeviceIsDisabledOrUnplugged, new mfRC9geJodUN5qFDnDa.AudioPlaybackLinkCommand(), null);
+                var link = CreateLinkInfo(fullMessage, Strings.AudioPlaybackDeviceIsDisabledOrUnplugged, new LogLinks.AudioPlaybackLinkCommand(), null);
                 var entry = CreateCameraLogEvent(fullMessage, LogEntryType.Error, new LinkInfo[] { link });
                 RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(entry));
 
@@ -183,7 +183,7 @@ namespace CameraMonitoring
         {
             string message = string.Format(Strings.CameraManger_Listen_to_audio_has_stopped, Camera.Settings.DisplayName, Strings.ActionListenToAudioWasStopped, Strings.PleaseEnableWindowsAudioServices);
             string title = Strings.CameraManager_WindowsAudioServices;
-            var link = CreateLinkInfo(message, title, new QwDtTDekA8CtJ4fs1It.AudioServicesLinkCommand(), null);
+            var link = CreateLinkInfo(message, title, new LogLinks.AudioServicesLinkCommand(), null);
             return CreateCameraLogEvent(message, LogEntryType.Error, new LinkInfo[] { link });
         }
 
@@ -191,7 +191,7 @@ namespace CameraMonitoring
         {
             string message = string.Format(Strings.ActionListenToAudio_FailedMessage, Camera.Settings.DisplayName, Strings.CameraManager_Audio_device_failed);
             string title = Strings.Audio_Device_Disabled_LinkText;
-            var link = CreateLinkInfo(message, title, new SMQbtdqP2o1ML1JPtp.AudioDeviceLinkCommand(), null);
+            var link = CreateLinkInfo(message, title, new LogLinks.AudioDeviceLinkCommand(), null);
             return CreateCameraLogEvent(message, LogEntryType.Error, new LinkInfo[] { link });
         }
 
@@ -253,7 +253,7 @@ namespace CameraMonitoring
         /// <param name="message">Log entry message.</param>
         private void LogFolderAccessError(string message)
         {
-            LinkInfo checkConnectionLink = CreateLinkInfo(message, Strings.PleaseCheckConnection, new O0YABlmfxTsSB1ERLn.CheckConnectionCommand(), null);
+            LinkInfo checkConnectionLink = CreateLinkInfo(message, Strings.PleaseCheckConnection, new LogLinks.CheckConnectionCommand(), null);
             var tabArgs = new Logging.SettingsTabCommandArgs(ApplicationSettingsTab.VideoAndPhoto, true, Settings.RecordingFolder);
             LinkInfo selectFolderLink = CreateLinkInfo(message, Strings.SelectDifferentFolderFromVideoAndPhotoSettings, new RecordingSupport.FolderOpenAction(), tabArgs);
 
@@ -362,7 +362,7 @@ namespace CameraMonitoring
                 LogEntryType.Error,
                 new List<AppEventLog.LinkInfo>()
                 {
-                   CreateLinkInfo(fullMessage, Strings.ProgramLocation, new xL7XSSeWpDTiA1plx2V.ProgramLocationLinkCommand(),
+                   CreateLinkInfo(fullMessage, Strings.ProgramLocation, new LogLinks.ProgramLocationLinkCommand(),
                        new App.Commands.CameraCommandArgsWithWindow.CameraCommandArgsWithWindow2(((CameraSettingsDecor)Camera.Settings).Id))
                 })));
         }
@@ -443,7 +443,7 @@ namespace CameraMonitoring
                 var links = NativeMethods.IsNetworkPath(e.FolderPath) ?
                     new LinkInfo[] { CreateLinkInfo(fullMessage, tabName, new RecordingSupport.FolderOpenAction(), 
                         new Logging.SettingsTabCommandArgs(tab, true, e.FolderPath)) }
-                    : new LinkInfo[] { CreateLinkInfo(fullMessage, Strings.DiskCleanUP, new RF8C73eDUR2v88jLPF7.DiskCleanupCommand(), new tny1sTefvqtHSJggya0.DiskCleanupArgs(physicalDriveRoot)), CreateLinkInfo(fullMessage, tabName, new RecordingSupport.FolderOpenAction(), new Logging.SettingsTabCommandArgs(tab, true, e.FolderPath)) };
+                    : new LinkInfo[] { CreateLinkInfo(fullMessage, Strings.DiskCleanUP, new LogLinks.DiskCleanupCommand(), new LogLinks.DiskCleanupArgs(physicalDriveRoot)), CreateLinkInfo(fullMessage, tabName, new RecordingSupport.FolderOpenAction(), new Logging.SettingsTabCommandArgs(tab, true, e.FolderPath)) };
                 RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(TDVlHbxJtolt3fWMZOV.LogEntryFactory.CreateHyperlinkedEntry(fullMessage, LogEntryType.Warning, links)));
                 // From here driveLabel holds the display form used in the pop-up notification.
                 // That is the label with the drive root in parentheses for local drives, and the
@@ -458,7 +458,7 @@ namespace CameraMonitoring
                 notification.DisplayInterval = TimeSpan.FromSeconds(20);
                 // The link uses offsets 0 and 0, unlike the links built by CreateLinkInfo, which
                 // are placed within the message text.
-                notification.Message = TDVlHbxJtolt3fWMZOV.LogEntryFactory.CreateHyperlinkedEntry(messageToDisplay, LogEntryType.Warning, new LinkInfo[] { new LinkInfo(0, 0, new FME218zm790jAF2Mti.DiskCleanupCommand(), new hwcROseeBrxoM5JL2VV.DiskSpaceCommandArgs(tab, physicalDriveRoot)) });
+                notification.Message = TDVlHbxJtolt3fWMZOV.LogEntryFactory.CreateHyperlinkedEntry(messageToDisplay, LogEntryType.Warning, new LinkInfo[] { new LinkInfo(0, 0, new NotificationLinks.DiskCleanupCommand(), new NotificationLinks.DiskSpaceCommandArgs(tab, physicalDriveRoot)) });
 
                 NotificationManager.QueueNotification(notification);
             }

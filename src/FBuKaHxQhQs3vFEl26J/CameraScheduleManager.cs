@@ -19,9 +19,9 @@ using DSUtilities.IO;
 using DSUtilities.Localization;
 using Helpers;
 using Media;
-using hwcROseeBrxoM5JL2VV;
+using LogLinks;
 using inkhxUw0eHIk324FqBG;
-using O0YABlmfxTsSB1ERLn;
+using NotificationLinks;
 using RecordingSupport;
 using Resources2;
 using Scheduler;
@@ -31,7 +31,6 @@ using SecurityMonitorPro;
 using ChangePermissionsCommand = Storage.ChangePermissionsCommand;
 using StringResource = SecurityMonitorPro.StringResource;
 using TDVlHbxJtolt3fWMZOV;
-using tny1sTefvqtHSJggya0;
 using WMp2kW6rlNXQsoUEq4;
 using Timer = System.Timers.Timer;
 
@@ -364,7 +363,7 @@ namespace FBuKaHxQhQs3vFEl26J
 
             var localLinks = new List<LinkInfo>
             {
-                LogEntryFactory.CreateLinkInfo(message, StringResource.Strings.DiskCleanUP, new RF8C73eDUR2v88jLPF7.DiskCleanupCommand(), new DiskCleanupArgs(root)),
+                LogEntryFactory.CreateLinkInfo(message, StringResource.Strings.DiskCleanUP, new LogLinks.DiskCleanupCommand(), new DiskCleanupArgs(root)),
                 LogEntryFactory.CreateLinkInfo(message, subMenu, new FolderOpenAction(), new SettingsTabCommandArgs(tab, true, root))
             };
             log.AddEntry(LogEntryFactory.CreateEventLogEntry(message, LogEntryType.Error, localLinks));
@@ -436,7 +435,7 @@ namespace FBuKaHxQhQs3vFEl26J
             var notification = new LowDiskSpaceNotification(OnLowDiskSpaceNotificationDetectFreeSpace, root);
             notification.Category = NotificationCategory.Warning;
             var showSettingsLink = CreateLinkInfo(string.Empty, string.Empty,
-                new FME218zm790jAF2Mti.DiskCleanupCommand(), new DiskSpaceCommandArgs(tab, root.ToUpper()));
+                new NotificationLinks.DiskCleanupCommand(), new DiskSpaceCommandArgs(tab, root.ToUpper()));
             notification.Message = LogEntryFactory.CreateEventLogEntry(text, LogEntryType.Error, new[] { showSettingsLink });
             return notification;
         }

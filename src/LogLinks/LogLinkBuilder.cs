@@ -1,4 +1,4 @@
-namespace fZkfjbe0ZpMxreINXmr
+namespace LogLinks
 {
     using AppEventLog;
     using Helpers;

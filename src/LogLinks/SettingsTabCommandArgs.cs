@@ -1,4 +1,4 @@
-namespace hwcROseeBrxoM5JL2VV
+namespace LogLinks
 {
     using SecurityMonitorPro.SettingsForm;
 

@@ -1,4 +1,4 @@
-namespace FME218zm790jAF2Mti
+namespace LogLinks
 {
     /// <summary>
     /// <see cref="Storage.DiskCleanupCommand"/> under the name the camera monitor and the

@@ -1,4 +1,4 @@
-namespace RF8C73eDUR2v88jLPF7
+namespace NotificationLinks
 {
     /// <summary>
     /// <see cref="Storage.DiskCleanupCommand"/> under the name the camera monitor and the

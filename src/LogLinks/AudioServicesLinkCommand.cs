@@ -1,4 +1,4 @@
-namespace QwDtTDekA8CtJ4fs1It
+namespace LogLinks
 {
     /// <summary>
     /// <see cref="SecurityMonitorPro.AudioServicesLinkCommand"/> under the name the camera monitor uses.

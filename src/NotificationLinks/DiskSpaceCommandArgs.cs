@@ -1,4 +1,4 @@
-namespace hwcROseeBrxoM5JL2VV
+namespace NotificationLinks
 {
     using SecurityMonitorPro.SettingsForm;
 

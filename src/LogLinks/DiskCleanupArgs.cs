@@ -1,4 +1,4 @@
-namespace tny1sTefvqtHSJggya0
+namespace LogLinks
 {
     /// <summary>
     /// <see cref="Storage.DiskCleanupArgs"/> (the drive to clean, e.g. "C:") under the name the

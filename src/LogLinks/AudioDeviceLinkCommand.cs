@@ -1,4 +1,4 @@
-namespace SMQbtdqP2o1ML1JPtp
+namespace LogLinks
 {
     /// <summary>
     /// <see cref="SecurityMonitorPro.AudioDeviceLinkCommand"/> under the name the camera monitor uses.

@@ -1,4 +1,4 @@
-namespace xL7XSSeWpDTiA1plx2V
+namespace LogLinks
 {
     using System;
     using System.Linq;

@@ -1,4 +1,4 @@
-namespace O0YABlmfxTsSB1ERLn
+namespace LogLinks
 {
     /// <summary>
     /// <see cref="SecurityMonitorPro.CheckConnectionCommand"/> under the name the camera monitor uses.

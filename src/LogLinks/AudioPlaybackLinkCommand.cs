@@ -1,4 +1,4 @@
-namespace mfRC9geJodUN5qFDnDa
+namespace LogLinks
 {
     /// <summary>
     /// <see cref="SecurityMonitorPro.AudioPlaybackLinkCommand"/> under the name the camera monitor uses.
