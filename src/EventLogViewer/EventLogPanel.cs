@@ -25,7 +25,6 @@ using DSUtilities.IO;
 using DSUtilities.Localization;
 using Helpers;
 using inkhxUw0eHIk324FqBG;
-using Kv5OcEEFoqKE3Pd0EV;
 using SecurityMonitorPro.StringResource;
 using SMPCustomControls;
 using TDVlHbxJtolt3fWMZOV;

@@ -1,4 +1,4 @@
-namespace Kv5OcEEFoqKE3Pd0EV
+namespace EventLogViewer
 {
     using System.Windows.Forms;
     using SecurityMonitorPro;
