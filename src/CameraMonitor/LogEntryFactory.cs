@@ -3,7 +3,7 @@ namespace CameraMonitor
     /// <summary>
     /// The entry factory as the CameraMonitor files name it without a namespace.
     /// </summary>
-    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    internal sealed class LogEntryFactory : LogEntries.LogEntryFactory
     {
     }
 }

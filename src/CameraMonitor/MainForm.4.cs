@@ -20,7 +20,7 @@ using Licensing;
 using Navigation;
 using Resources2;
 using CameraMonitoring;
-using TDVlHbxJtolt3fWMZOV;
+using LogEntries;
 namespace CameraMonitor {
     internal sealed partial class MainForm : Form , AuthenticationManager.IAuthenticator , AuthenticationManager.ILockable {
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -261,7 +261,7 @@ namespace CameraMonitoring
             links.Add(checkConnectionLink);
             links.Add(selectFolderLink);
 
-            HyperlinkedLogEntry entry = TDVlHbxJtolt3fWMZOV.LogEntryFactory.CreateHyperlinkedEntry(message, LogEntryType.Error, links);
+            HyperlinkedLogEntry entry = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(message, LogEntryType.Error, links);
             AppEventLog.Factory.Instance.GetEventLog().AddEntry(entry);
         }
 
@@ -444,7 +444,7 @@ namespace CameraMonitoring
                     new LinkInfo[] { CreateLinkInfo(fullMessage, tabName, new RecordingSupport.FolderOpenAction(), 
                         new Logging.SettingsTabCommandArgs(tab, true, e.FolderPath)) }
                     : new LinkInfo[] { CreateLinkInfo(fullMessage, Strings.DiskCleanUP, new LogLinks.DiskCleanupCommand(), new LogLinks.DiskCleanupArgs(physicalDriveRoot)), CreateLinkInfo(fullMessage, tabName, new RecordingSupport.FolderOpenAction(), new Logging.SettingsTabCommandArgs(tab, true, e.FolderPath)) };
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(TDVlHbxJtolt3fWMZOV.LogEntryFactory.CreateHyperlinkedEntry(fullMessage, LogEntryType.Warning, links)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(LogEntries.LogEntryFactory.CreateHyperlinkedEntry(fullMessage, LogEntryType.Warning, links)));
                 // From here driveLabel holds the display form used in the pop-up notification.
                 // That is the label with the drive root in parentheses for local drives, and the
                 // bare label for network paths.
@@ -458,7 +458,7 @@ namespace CameraMonitoring
                 notification.DisplayInterval = TimeSpan.FromSeconds(20);
                 // The link uses offsets 0 and 0, unlike the links built by CreateLinkInfo, which
                 // are placed within the message text.
-                notification.Message = TDVlHbxJtolt3fWMZOV.LogEntryFactory.CreateHyperlinkedEntry(messageToDisplay, LogEntryType.Warning, new LinkInfo[] { new LinkInfo(0, 0, new NotificationLinks.DiskCleanupCommand(), new NotificationLinks.DiskSpaceCommandArgs(tab, physicalDriveRoot)) });
+                notification.Message = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(messageToDisplay, LogEntryType.Warning, new LinkInfo[] { new LinkInfo(0, 0, new NotificationLinks.DiskCleanupCommand(), new NotificationLinks.DiskSpaceCommandArgs(tab, physicalDriveRoot)) });
 
                 NotificationManager.QueueNotification(notification);
             }

@@ -27,7 +27,7 @@ using Helpers;
 using inkhxUw0eHIk324FqBG;
 using SecurityMonitorPro.StringResource;
 using SMPCustomControls;
-using TDVlHbxJtolt3fWMZOV;
+using LogEntries;
 using Themes;
 using WMp2kW6rlNXQsoUEq4;
 

@@ -3,7 +3,7 @@ namespace EventLogging
     /// <summary>
     /// The entry factory under the name the EventLogging callers use.
     /// </summary>
-    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    internal sealed class LogEntryFactory : LogEntries.LogEntryFactory
     {
     }
 }

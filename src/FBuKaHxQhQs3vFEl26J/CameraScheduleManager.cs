@@ -30,7 +30,7 @@ using ScheduleServices;
 using SecurityMonitorPro;
 using ChangePermissionsCommand = Storage.ChangePermissionsCommand;
 using StringResource = SecurityMonitorPro.StringResource;
-using TDVlHbxJtolt3fWMZOV;
+using LogEntries;
 using WMp2kW6rlNXQsoUEq4;
 using Timer = System.Timers.Timer;
 

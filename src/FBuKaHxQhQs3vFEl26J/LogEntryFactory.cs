@@ -2,9 +2,9 @@ namespace FBuKaHxQhQs3vFEl26J
 {
     /// <summary>
     /// The entry factory as the schedule manager names it without a namespace (it imports both
-    /// CameraMonitoring and TDVlHbxJtolt3fWMZOV, which each hold one).
+    /// CameraMonitoring and LogEntries, which each hold one).
     /// </summary>
-    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    internal sealed class LogEntryFactory : LogEntries.LogEntryFactory
     {
     }
 }

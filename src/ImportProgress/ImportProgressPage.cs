@@ -20,7 +20,7 @@ using AppEventLog;
 using ImportWizard;
 using WMp2kW6rlNXQsoUEq4;
 using vIIDIH1wWDZCU4BcZZN;
-using TDVlHbxJtolt3fWMZOV;
+using LogEntries;
 using Application;
 using inkhxUw0eHIk324FqBG;
 

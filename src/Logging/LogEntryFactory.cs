@@ -3,7 +3,7 @@ namespace Logging
     /// <summary>
     /// The entry factory under the name the Logging callers use.
     /// </summary>
-    internal sealed class LogEntryFactory : TDVlHbxJtolt3fWMZOV.LogEntryFactory
+    internal sealed class LogEntryFactory : LogEntries.LogEntryFactory
     {
     }
 }

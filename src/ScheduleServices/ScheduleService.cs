@@ -11,7 +11,7 @@ namespace ScheduleServices
     using ScheduleEx;
     using SecurityMonitorPro;
     using Settings.DBPersisters;
-    using TDVlHbxJtolt3fWMZOV;
+    using LogEntries;
 
     /// <summary>
     /// Holds the schedules, each with its runner, and keeps them in the settings database.
@@ -195,6 +195,6 @@ namespace ScheduleServices
 
         private ScheduleEntry Find(CameraSchedule schedule) => GetSchedules().FirstOrDefault(entry => entry.GetSchedule().Id == schedule.Id);
 
-        private void WriteLog(string text, LogEntryType type) => writeEventLog?.Invoke(this, new WriteEventLogEventArgs(TDVlHbxJtolt3fWMZOV.LogEntryFactory.Create(text, type)));
+        private void WriteLog(string text, LogEntryType type) => writeEventLog?.Invoke(this, new WriteEventLogEventArgs(LogEntries.LogEntryFactory.Create(text, type)));
     }
 }

@@ -44,7 +44,7 @@ namespace CameraMonitor.Tests
 
         private static object CallFactory(string method, params object[] args)
         {
-            Type factory = typeof(LogEntry).Assembly.GetType("TDVlHbxJtolt3fWMZOV.LogEntryFactory", true);
+            Type factory = typeof(LogEntry).Assembly.GetType("LogEntries.LogEntryFactory", true);
             MethodInfo info = factory.GetMethods(BindingFlags.Public | BindingFlags.Static)
                 .Single(m => m.Name == method && m.GetParameters().Length == args.Length
                     && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(args.Select(a => a == null ? null : a.GetType()), new TypeFit()));

@@ -1,4 +1,4 @@
-namespace TDVlHbxJtolt3fWMZOV
+namespace LogEntries
 {
     using System;
     using System.Collections.Generic;
