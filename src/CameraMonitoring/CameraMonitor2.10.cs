@@ -493,7 +493,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         return new AudioServiceStoppedNotification(IsAudioServiceRunning)
         {
             Category = NotificationCategory.Warning,
-            Message = LogEntries.LogEntryFactory.n8t1hENsWX(e, LogEntryType.Error, new LinkInfo[]
+            Message = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(e, LogEntryType.Error, new LinkInfo[]
             {
                 CreateLinkInfo(e, StringResource.Strings.EnableAudioServiceMessage, new LogLinks.AudioServicesLinkCommand(), null)
             })

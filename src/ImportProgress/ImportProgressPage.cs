@@ -287,7 +287,7 @@ namespace ImportProgress
 			}
 			string removedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraRemoved, cameraDisplayName);
 			string addedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraAdded, cameraDisplayName, pageData.ImportFileName);
-			var value = LogEntryFactory.oWP14GkIMW(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
+			var value = LogEntryFactory.CreateEntry(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
 			AppEventLog.Factory.Instance.GetEventLog().AddEntry(value);
 		}
 

@@ -40,8 +40,6 @@ namespace LogEntries
 
         public static HyperlinkedLogEntry TextWithLinks(string text, LogEntryType type, LinkInfo[] links) => CreateHyperlinkedEntry(text, type, links);
 
-        public static HyperlinkedLogEntry n8t1hENsWX(string text, LogEntryType type, LinkInfo[] links) => CreateHyperlinkedEntry(text, type, links);
-
         public static HyperlinkedLogEntry CreateLinkedEntry(string text, LogEntryType type, LinkInfo[] links) => CreateHyperlinkedEntry(text, type, links);
 
         public static HyperlinkedLogEntry CreateEventLogEntry(string text, LogEntryType type, IEnumerable<LinkInfo> links) => CreateHyperlinkedEntry(text, type, links);
@@ -59,8 +57,6 @@ namespace LogEntries
         {
             return new EventLogEntry { Description = text, EntryType = type, CameraId = cameraId };
         }
-
-        public static EventLogEntry oWP14GkIMW(string text, LogEntryType type, int cameraId) => CreateEntry(text, type, cameraId);
 
         /// <summary>
         /// A camera's entry with links.

@@ -177,7 +177,7 @@ namespace CameraMonitor.Tests
         [Fact]
         public void CameraEntriesCarryTheCameraId()
         {
-            var plain = CallFactory("oWP14GkIMW", "removed", LogEntryType.EventLog, 7);
+            var plain = CallFactory("CreateEntry", "removed", LogEntryType.EventLog, 7);
             Assert.IsType<CameraLogs.EventLogEntry>(plain);
             Assert.IsAssignableFrom<vIIDIH1wWDZCU4BcZZN.EventLogEntry>(plain);
             Assert.Equal(7, ((ICameraLogEntry)plain).CameraId);
