@@ -613,7 +613,7 @@ namespace EventLogViewer
             }
 
             var cameraLogEntry = logEntry as CameraLogEntry;
-            var eventLogEntry = logEntry as vIIDIH1wWDZCU4BcZZN.EventLogEntry;
+            var eventLogEntry = logEntry as PlainCameraLogs.EventLogEntry;
 
             // Both entry types carry a camera id. -1 means none is available.
             if (cameraLogEntry != null)
@@ -1363,7 +1363,7 @@ namespace EventLogViewer
             }
 
             // The menu opens only for entry types that carry a camera id.
-            if ((logEntry is vIIDIH1wWDZCU4BcZZN.EventLogEntry) ||
+            if ((logEntry is PlainCameraLogs.EventLogEntry) ||
                 (logEntry is CameraLogEntry))
             {
                 m_ContextMenuCamera.Show(m_ListViewEntries, e.Location);

@@ -19,7 +19,7 @@ using DSUtilities.Templates.Wizard;
 using AppEventLog;
 using ImportWizard;
 using WMp2kW6rlNXQsoUEq4;
-using vIIDIH1wWDZCU4BcZZN;
+using PlainCameraLogs;
 using LogEntries;
 using Application;
 using inkhxUw0eHIk324FqBG;

@@ -179,7 +179,7 @@ namespace CameraMonitor.Tests
         {
             var plain = CallFactory("CreateEntry", "removed", LogEntryType.EventLog, 7);
             Assert.IsType<CameraLogs.EventLogEntry>(plain);
-            Assert.IsAssignableFrom<vIIDIH1wWDZCU4BcZZN.EventLogEntry>(plain);
+            Assert.IsAssignableFrom<PlainCameraLogs.EventLogEntry>(plain);
             Assert.Equal(7, ((ICameraLogEntry)plain).CameraId);
 
             var linked = (HyperlinkedLogEntry)CallFactory("CreateEntryWithLinksAndData", "stopped", LogEntryType.Info, new LinkInfo[0], 3, "reason");

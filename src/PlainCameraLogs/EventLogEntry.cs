@@ -1,4 +1,4 @@
-namespace vIIDIH1wWDZCU4BcZZN
+namespace PlainCameraLogs
 {
     using AppEventLog;
     using SecurityMonitorPro;
