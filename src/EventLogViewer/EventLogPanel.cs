@@ -29,7 +29,7 @@ using SecurityMonitorPro.StringResource;
 using SMPCustomControls;
 using LogEntries;
 using Themes;
-using WMp2kW6rlNXQsoUEq4;
+using HiddenStrings;
 
 namespace EventLogViewer
 {

@@ -31,7 +31,7 @@ using SecurityMonitorPro;
 using ChangePermissionsCommand = Storage.ChangePermissionsCommand;
 using StringResource = SecurityMonitorPro.StringResource;
 using LogEntries;
-using WMp2kW6rlNXQsoUEq4;
+using HiddenStrings;
 using Timer = System.Timers.Timer;
 
 namespace FBuKaHxQhQs3vFEl26J

@@ -18,7 +18,7 @@ using DSUtilities.Localization;
 using DSUtilities.Templates.Wizard;
 using AppEventLog;
 using ImportWizard;
-using WMp2kW6rlNXQsoUEq4;
+using HiddenStrings;
 using PlainCameraLogs;
 using LogEntries;
 using Application;

@@ -1,4 +1,4 @@
-namespace WMp2kW6rlNXQsoUEq4
+namespace HiddenStrings
 {
     /// <summary>
     /// The string table as the files importing this namespace reach it; every lookup is the
