@@ -24,7 +24,7 @@ using DSUtilities.Controls.DSListView;
 using DSUtilities.IO;
 using DSUtilities.Localization;
 using Helpers;
-using inkhxUw0eHIk324FqBG;
+using SettingsAccess;
 using SecurityMonitorPro.StringResource;
 using SMPCustomControls;
 using LogEntries;

@@ -20,7 +20,7 @@ using DSUtilities.Localization;
 using Helpers;
 using Media;
 using LogLinks;
-using inkhxUw0eHIk324FqBG;
+using SettingsAccess;
 using NotificationLinks;
 using RecordingSupport;
 using Resources2;

@@ -22,7 +22,7 @@ using HiddenStrings;
 using PlainCameraLogs;
 using LogEntries;
 using Application;
-using inkhxUw0eHIk324FqBG;
+using SettingsAccess;
 
 namespace ImportProgress
 {

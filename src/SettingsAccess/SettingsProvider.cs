@@ -1,4 +1,4 @@
-namespace inkhxUw0eHIk324FqBG
+namespace SettingsAccess
 {
     /// <summary>
     /// The settings provider as the files importing this namespace reach it: the program's one
