@@ -8,7 +8,7 @@ namespace ApplicationHost
     /// Holds the one application settings object of the program: read from the database on first
     /// use, saved back by Save, which also tells every listener that the settings changed.
     /// The accessor names used across the program (GetSettings, GetApplicationSettings, ReadSettings,
-    /// GetGeneralSettings and their obfuscated twins) all return that same object.
+    /// GetGeneralSettings) all return that same object.
     /// </summary>
     public class SettingsProvider
     {
@@ -27,8 +27,6 @@ namespace ApplicationHost
         public static SettingsProvider GetInstance() => instance;
 
         public static SettingsProvider Instance() => instance;
-
-        public static SettingsProvider qs8OhwP4Tq() => instance;
 
         /// <summary>The current settings; read from the database the first time.</summary>
         public IApplicationSettings GetSettings()
@@ -52,8 +50,6 @@ namespace ApplicationHost
         public IApplicationSettings ReadSettings() => GetSettings();
 
         public IApplicationSettings GetGeneralSettings() => GetSettings();
-
-        public IApplicationSettings HUdOzXmVlh() => GetSettings();
 
         /// <summary>Makes the given settings the current ones (an import) and saves them.</summary>
         public void SetApplicationSettings(IApplicationSettings newSettings)
@@ -80,8 +76,6 @@ namespace ApplicationHost
         public void SaveSettings(IApplicationSettings newSettings) => Save(newSettings);
 
         public void PersistApplicationSettings(IApplicationSettings newSettings) => Save(newSettings);
-
-        public void hicO4vhtTl(IApplicationSettings newSettings) => Save(newSettings);
 
         public void AddSettingsChangedHandler(EventHandler handler) => SettingsChanged += handler;
 

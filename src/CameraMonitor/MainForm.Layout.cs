@@ -50,11 +50,11 @@ namespace CameraMonitor
 
             // This reads the settings again because TryApplyHotkey has just written the chosen
             // combination into HiddenModeHotkey.
-            string hk = FormatHotkey(ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.HiddenModeHotkey);
+            string hk = FormatHotkey(ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.HiddenModeHotkey);
 
             hotkeyConfigured = true;
 
-            if (ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.EventLogSettings.Enabled)
+            if (ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogSettings.Enabled)
             {
                 var entry = new LogEntry
                 {
@@ -79,7 +79,7 @@ namespace CameraMonitor
                 // on to the next key.
                 if (!TryRegisterHotkey(Keys.Control | Keys.Alt | key)) continue;
 
-                var appSettings = ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh();
+                var appSettings = ApplicationHost.SettingsProvider.GetInstance().GetSettings();
 
                 // This keyboard key will be stored in application settings.
                 appSettings.GeneralSettings.HiddenModeHotkey = Keys.Control | Keys.Alt | key;

@@ -479,7 +479,7 @@ namespace CameraMonitor
                 alarmForm.Closed += OnAlarmFormClosed;
                 alarmForm.FormClosing += OnMainFormClosing;
 
-                ControlsTheme theme = ApplicationHost.SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.Theme;
+                ControlsTheme theme = ApplicationHost.SettingsProvider.GetInstance().GetSettings().GeneralSettings.Theme;
                 alarmForm.CZYop0xKC7(currentNotification.Message, theme);
             }
         }

@@ -400,7 +400,7 @@ namespace CameraMonitoring
                     // The scheduled run is expired only when bit value 8 of
                     // DisabledConfirmationDialogs is clear. If that bit is set,
                     // scheduledBroadcastActive stays true and no schedule-expired event is raised.
-                    if (this.StartAction == ActionStartType.Scheduled && ((int)SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.DisabledConfirmationDialogs & 8) != 8)
+                    if (this.StartAction == ActionStartType.Scheduled && ((int)SettingsProvider.GetInstance().GetSettings().GeneralSettings.DisabledConfirmationDialogs & 8) != 8)
                     {
                         this.scheduledBroadcastActive = false;
                         this.RaiseScheduleActionExpired(ScheduleActionStopType.CameraSettingsUpdated);

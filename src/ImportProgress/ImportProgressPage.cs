@@ -115,8 +115,8 @@ namespace ImportProgress
 				return;
 			}
 			// The chosen import folder is stored and saved before any camera is changed.
-			SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().ApplicationState.ImportExportFolderLocation = pageData.FileLocation;
-			SettingsProvider.qs8OhwP4Tq().hicO4vhtTl(SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh());
+			SettingsProvider.GetInstance().GetSettings().ApplicationState.ImportExportFolderLocation = pageData.FileLocation;
+			SettingsProvider.GetInstance().Save(SettingsProvider.GetInstance().GetSettings());
 			progressStep = pageData.NumberOfCamerasToImport;
 			if (pageData.RemovePrevious)
 			{
@@ -271,7 +271,7 @@ namespace ImportProgress
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AddEventLogEntry(object cameraDisplayName, int cameraId, bool removingCameras)
 		{
-			if (!SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.EventLogSettings.Enabled)
+			if (!SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogSettings.Enabled)
 			{
 				return;
 			}

@@ -10,10 +10,5 @@ namespace SettingsAccess
         {
             return ApplicationHost.SettingsProvider.GetInstance();
         }
-
-        public static ApplicationHost.SettingsProvider qs8OhwP4Tq()
-        {
-            return ApplicationHost.SettingsProvider.GetInstance();
-        }
     }
 }
