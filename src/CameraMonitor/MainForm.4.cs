@@ -154,7 +154,7 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         /// An entry is written only when event logging is enabled and the event's own check passes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void LogCameraEvent (CameraEventArgs e){var i = SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogSettings.Enabled;var o = ((CameraSettingsDecor)e.Camera.Settings).Id ;if (e.Lb7LOjgghg ()){if (i) LogCameraRemoved (e.Camera.Settings.DisplayName , o);}}
+        private static void LogCameraEvent (CameraEventArgs e){var i = SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogSettings.Enabled;var o = ((CameraSettingsDecor)e.Camera.Settings).Id ;if (e.GetRaiseEvent ()){if (i) LogCameraRemoved (e.Camera.Settings.DisplayName , o);}}
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnDeactivate (System.EventArgs e){base.OnDeactivate(e);layoutPanel.OnFocusShiftedToAnotherForm() ;}
         /// <summary>

@@ -188,7 +188,7 @@ namespace ImportProgress
 		{
 			// A removal event is logged only when this check is false. isRemovingCameras stays
 			// true here while the removal loop runs.
-			if (!e.Lb7LOjgghg())
+			if (!e.GetRaiseEvent())
 			{
 				AddEventLogEntry(((ICameraProperties)e.Camera).Settings.DisplayName, ((CameraSettingsDecor)((ICameraProperties)e.Camera).Settings).Id, isRemovingCameras);
 			}

@@ -21,6 +21,6 @@ namespace SecurityMonitorPro
         /// Reads <see cref="RaiseEvent"/>.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool Lb7LOjgghg() => RaiseEvent;
+        public bool GetRaiseEvent() => RaiseEvent;
     }
 }
