@@ -166,7 +166,7 @@ AddCameraWindow(i.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void RefreshCameraSettingsOnUi (ICameraSettings e){var closure = new ModifyCameraClosure() ;closure.cameraSettings = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new System.Action(closure.ModifyCamera2));}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void LogCameraRemoved (string e, int i){var o = string.Format(CultureInfo.CurrentUICulture , StringLookup.cDlO19JtLvx(2252) , e , StringResource.Strings.Camera_was_removed) ;var t = LogEntryFactory.CreateEntry(o , LogEntryType.Information , i) ;Factory.Instance.GetEventLog().AddEntry(t) ;}
+        private static void LogCameraRemoved (string e, int i){var o = string.Format(CultureInfo.CurrentUICulture , StringLookup.GetString(2252) , e , StringResource.Strings.Camera_was_removed) ;var t = LogEntryFactory.CreateEntry(o , LogEntryType.Information , i) ;Factory.Instance.GetEventLog().AddEntry(t) ;}
         /// <summary>
         /// At most one disabled camera is re-enabled per call, and only when the license allows
         /// more activated cameras than are enabled now. The settings are cloned and passed to

@@ -46,35 +46,35 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         LogManualStart(usbCameraCaptureSettings);
                         break;
                     case Cameras.RecordingStartReason.MediaFolderSettingsChanged:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingStartedInNewMediaFolder
                         }), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.VideoSettingsChangedAtRuntime:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingStartedWithNewlyAppliedChanges
                         }), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.CameraReconnected:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingWasContinuedInNewFile
                         }), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.ResolutionChanged:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingStartedWithNewlyAppliedChanges
                         }), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.AudioSettingsChanged:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.Video_recording_with_audio_was_started), LogEntryType.Information)));
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.Video_recording_with_audio_was_started), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.VideoFileSaveTimeInMinutesChanged:
                         LogRecordingStartedWithNewSettings(usbCameraCaptureSettings);
@@ -109,14 +109,14 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                 switch (e.Reason)
                 {
                     case Cameras.RecordingStartReason.MediaFolderSettingsChanged:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.ScheduleVideoRecordingStartedInNewMediaFolder
                         }), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.CameraReconnected:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingWasContinuedInNewFile
@@ -138,16 +138,16 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         // device name counts as video-only, so no audio warning is raised.
                         if (usbCameraCaptureSettings == null || string.IsNullOrEmpty(usbCameraCaptureSettings.AudioDeviceSettings.Name))
                         {
-                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.ScheduledVideoRecordingWasStarted), LogEntryType.Information)));
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.ScheduledVideoRecordingWasStarted), LogEntryType.Information)));
                         }
                         else if (AudioCaptureStatus != CaptureState.Started)
                         {
                             WarnIfNoAudioDevices();
-                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_ScheduledVideoRecordingWasStartedWithoutAudio), LogEntryType.Information)));
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_ScheduledVideoRecordingWasStartedWithoutAudio), LogEntryType.Information)));
                         }
                         else
                         {
-                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio), LogEntryType.Information)));
+                            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio), LogEntryType.Information)));
                         }
                         break;
                     case Cameras.RecordingStartReason.Manual:
@@ -155,7 +155,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         switch (GetStopType())
                         {
                             case ActionStopType.PreviewFailure:
-                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2822), new object[]
+                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2822), new object[]
                                 {
                                     Camera.Settings.DisplayName,
                                     StringResource.Strings.CameraWasConnected,
@@ -163,14 +163,14 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                                 }), LogEntryType.Information)));
                                 break;
                             case ActionStopType.CaptureSettingsChanged:
-                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                                 {
                                     Camera.Settings.DisplayName,
                                     StringResource.Strings.ScheduleVideoRecordingStartedWithNewChanges
                                 }), LogEntryType.Information)));
                                 break;
                             case ActionStopType.CameraDisplayNameChanged:
-                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                                 {
                                     Camera.Settings.DisplayName,
                                     StringResource.Strings.ScheduleVideoRecordingStartedInRenamedFolder
@@ -208,7 +208,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                 RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(logEntryAsHtmlText, LogEntryType.Information)));
                 break;
             case ActionStartType.ApplicationRegistered:
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                 {
                     Camera.Settings.DisplayName,
                     StringResource.Strings.VideoRecordingWasStarted
@@ -224,22 +224,22 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         // capture started, and the audio check runs only when it did not.
                         if (usbCameraCaptureSettings == null || string.IsNullOrEmpty(usbCameraCaptureSettings.AudioDeviceSettings.Name))
                         {
-                            incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStarted);
+                            incompleteInitialization = string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStarted);
                         }
                         else if (AudioCaptureStatus != CaptureState.Started)
                         {
                             WarnIfNoAudioDevices();
-                            incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio);
+                            incompleteInitialization = string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio);
                         }
                         else
                         {
-                            incompleteInitialization = string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio);
+                            incompleteInitialization = string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio);
                         }
                         WriteEventLogEventArgs e2 = new WriteEventLogEventArgs(CreateCameraLogEntry(incompleteInitialization, LogEntryType.Information));
                         RaiseWriteLogEntryEvent(e2);
                         break;
                     case Cameras.RecordingStartReason.MediaFolderSettingsChanged:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.RecordingStartAfterMediaFolderChange
@@ -247,14 +247,14 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         break;
                     case Cameras.RecordingStartReason.VideoSettingsChangedAtRuntime:
                     case Cameras.RecordingStartReason.ResolutionChanged:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingStartedWithNewlyAppliedChanges
                         }), LogEntryType.Information)));
                         break;
                     case Cameras.RecordingStartReason.CameraReconnected:
-                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                         {
                             Camera.Settings.DisplayName,
                             StringResource.Strings.VideoRecordingWasContinuedInNewFile
@@ -265,7 +265,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                         switch (GetStopType())
                         {
                             case ActionStopType.PreviewFailure:
-                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2822), new object[]
+                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2822), new object[]
                                 {
                                     Camera.Settings.DisplayName,
                                     StringResource.Strings.CameraWasConnected,
@@ -274,7 +274,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                                 break;
                             case ActionStopType.CaptureSettingsChanged:
                             case ActionStopType.ResolutionChangedFromCameraSide:
-                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                                 {
                                     Camera.Settings.DisplayName,
                                     StringResource.Strings.VideoRecordingStartedWithNewlyAppliedChanges
@@ -284,7 +284,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
                             // renamed-media-folder wording with CameraDisplayNameChanged.
                             case ActionStopType.None:
                             case ActionStopType.CameraDisplayNameChanged:
-                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+                                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
                                 {
                                     Camera.Settings.DisplayName,
                                     StringResource.Strings.VideoRecordingStartedInRenamedMediaFolder
@@ -315,7 +315,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         /// single message, as used for starts at application launch.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string BuildPreviouslyRunningMessage(string e) => string.Format(Resources2.StringLookup.cDlO19JtLvx(2220), Camera.Settings.DisplayName, StringResource.Strings.PreviouslyRunningAction, e);
+        private string BuildPreviouslyRunningMessage(string e) => string.Format(Resources2.StringLookup.GetString(2220), Camera.Settings.DisplayName, StringResource.Strings.PreviouslyRunningAction, e);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsIpCamera() => Camera.Settings.CaptureSettings is IPCameraCaptureSettings;
@@ -375,16 +375,16 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         // no audio warning is raised.
         if (e == null || string.IsNullOrEmpty(e.AudioDeviceSettings.Name))
         {
-            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStartedManually), LogEntryType.Information)));
+            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStartedManually), LogEntryType.Information)));
             return;
         }
         if (AudioCaptureStatus != CaptureState.Started)
         {
             WarnIfNoAudioDevices();
-            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio), LogEntryType.Information)));
+            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio), LogEntryType.Information)));
             return;
         }
-        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWithAudioWasStarted), LogEntryType.Information)));
+        RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWithAudioWasStarted), LogEntryType.Information)));
     }
  
     /// <summary>
@@ -396,18 +396,18 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
     {
         if (e == null || string.IsNullOrEmpty(e.AudioDeviceSettings.Name))
         {
-            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.ScheduledVideoRecordingWasStarted), LogEntryType.Information)));
+            RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.ScheduledVideoRecordingWasStarted), LogEntryType.Information)));
         }
         else
         {
             if (AudioCaptureStatus == CaptureState.Started)
             {
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio), LogEntryType.Information)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithAudio), LogEntryType.Information)));
             }
             else
             {
                 WarnIfNoAudioDevices();
-                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_ScheduledVideoRecordingWasStartedWithoutAudio), LogEntryType.Information)));
+                RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_ScheduledVideoRecordingWasStartedWithoutAudio), LogEntryType.Information)));
             }
         }
     }
@@ -437,7 +437,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         }
         // The invariant culture is used here, while most entries in RaiseRecordingStartedEvent
         // format with CurrentUICulture.
-        string incompleteInitialization = string.Format(CultureInfo.InvariantCulture, Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, StringResource.Strings.AudioCapturingDidNotStartPleaseEnableAudioDevice);
+        string incompleteInitialization = string.Format(CultureInfo.InvariantCulture, Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.AudioCapturingDidNotStartPleaseEnableAudioDevice);
         string text = StringResource.Strings.Audio_Device_Disabled_LinkText;
         RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEvent(incompleteInitialization, LogEntryType.Error, new LinkInfo[]
         {
@@ -459,7 +459,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         if (IsAudioServiceStopped())
         {
             string incompleteInitialization;
-            incompleteInitialization = string.Format(CultureInfo.InvariantCulture, Resources2.StringLookup.cDlO19JtLvx(4436), new object[]
+            incompleteInitialization = string.Format(CultureInfo.InvariantCulture, Resources2.StringLookup.GetString(4436), new object[]
             {
                 StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudio,
                 StringResource.Strings.CameraManager_WindowsAudioServicesAreNotRunning,
@@ -472,7 +472,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
 
             // The message text is reused as the first argument to CreateLinkInfo, which takes both
             // the full message and the link text.
-            incompleteInitialization = string.Format(CultureInfo.InvariantCulture, Resources2.StringLookup.cDlO19JtLvx(2822), Camera.Settings.DisplayName, StringResource.Strings.AudioCapturingDidNotStart, StringResource.Strings.PleaseEnableWindowsAudioServices);
+            incompleteInitialization = string.Format(CultureInfo.InvariantCulture, Resources2.StringLookup.GetString(2822), Camera.Settings.DisplayName, StringResource.Strings.AudioCapturingDidNotStart, StringResource.Strings.PleaseEnableWindowsAudioServices);
             string text = StringResource.Strings.CameraManager_WindowsAudioServices;
             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEvent(incompleteInitialization, LogEntryType.Error, new LinkInfo[]
             {

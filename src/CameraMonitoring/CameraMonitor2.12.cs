@@ -28,7 +28,7 @@ namespace CameraMonitoring
             {
                 // A single condition covers both paths: without confirmation the dialog is
                 // skipped, with it only a Yes answer goes on.
-                if (!confirm || Helpers.DialogHelper.ShowConfirmationDialog(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(4614), Strings.MonitoringIsRunningMessage, 
+                if (!confirm || Helpers.DialogHelper.ShowConfirmationDialog(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(4614), Strings.MonitoringIsRunningMessage, 
                     System.Environment.NewLine, Camera.Settings.DisplayName, Strings.StopOtherActionAndStartRecordingQuestion),
                     string.Format(CultureInfo.CurrentUICulture, Strings.ActionsRunningForCameraMsgTitle), MessageBoxIcon.Asterisk, ConfirmationDialogType.None).jI50kt2nT0() == DialogResult.Yes)
                 {
@@ -168,7 +168,7 @@ namespace CameraMonitoring
                     scheduledBroadcastActive = false;
                     RaiseScheduleActionExpired(ScheduleActionStopType.Manual);
                     RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
-                        CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStoppedManually),
+                        CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStoppedManually),
                         LogEntryType.Info
                         )));
                     break;
@@ -182,13 +182,13 @@ namespace CameraMonitoring
                     {
                         case ScheduleActionStopType.Manual:
                             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
-                                CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStoppedManually),
+                                CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStoppedManually),
                                 LogEntryType.Info
                                 )));
                             break;
                         default:
                             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
-                                CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingCompleted),
+                                CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingCompleted),
                                 LogEntryType.Info
                                 )));
                             break;
@@ -202,7 +202,7 @@ namespace CameraMonitoring
                     RaiseScheduleActionExpired(ScheduleActionStopType.UnregisteredVersionLimit);
 
                     message = string.Format(CultureInfo.CurrentUICulture, 
-                        Resources2.StringLookup.cDlO19JtLvx(4476),
+                        Resources2.StringLookup.GetString(4476),
                         Camera.Settings.DisplayName, 
                         Strings.VideoBroadcastingWasStoppedMessage, Strings.TrialVersionlimitationMessage, Strings.ScheduleManager_UnregisterVersionLimitPurchaseMsg);
 
@@ -217,7 +217,7 @@ namespace CameraMonitoring
                 // Unlike the cases above, this case leaves scheduledBroadcastActive unchanged.
                 case ActionStopType.PreviewFailure:
                     RaiseScheduleActionExpired(ScheduleActionStopType.PreviewFailed);
-                    RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252),
+                    RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252),
                         Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStopped_PreviewFailure),
                         LogEntryType.Info
                         )));                    
@@ -226,7 +226,7 @@ namespace CameraMonitoring
                 // the entry is logged.
                 case ActionStopType.ApplicationRegistered:
                     RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(
-                        CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStopped),
+                        CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, Strings.ScheduleBroadcastingStopped),
                         LogEntryType.Info)
                         ));
                     StartScheduledBroadcasting(); 

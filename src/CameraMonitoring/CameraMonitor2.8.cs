@@ -38,11 +38,11 @@ namespace CameraMonitoring
 					WriteEventLogEventArgs e2;
 					if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
+						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDectionMonitoringStartedManually + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
 					}
 					else
 					{
-						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
+						e2 = new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStartedManually + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information));
 					}
 					base.RaiseWriteLogEntryEvent(e2);
 				}
@@ -57,11 +57,11 @@ namespace CameraMonitoring
 				this.RaisePaused();
 				if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleMotionDectedMonitoringStarted + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
 				}
 				else
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleAtRegularIntervalMonitoring + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.ScheduleAtRegularIntervalMonitoring + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
 				}
 				break;
 			// A start at application launch is recorded again for the following launch, so
@@ -74,10 +74,10 @@ namespace CameraMonitoring
 					// The outer format takes the display name and the inner message; the inner
 					// message gets PreviouslyRunningAction as its first argument in place of the
 					// display name.
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
 					{
 						((ICameraProperties)base.Camera).Settings.DisplayName,
-						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
+						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
 						{
 							SecurityMonitorPro.StringResource.Strings.PreviouslyRunningAction,
 							GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)
@@ -86,10 +86,10 @@ namespace CameraMonitoring
 				}
 				else
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), new object[]
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), new object[]
 					{
 						((ICameraProperties)base.Camera).Settings.DisplayName,
-						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
+						string.Format(CultureInfo.CurrentUICulture, SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, new object[]
 						{
 							SecurityMonitorPro.StringResource.Strings.PreviouslyRunningAction,
 							GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)
@@ -112,11 +112,11 @@ namespace CameraMonitoring
 				{
 					if (((ICameraProperties)base.Camera).Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.MotionDetectedMonitoringWasStarted + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
 					}
 					else
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.cDlO19JtLvx(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(SecurityMonitorPro.StringResource.Strings.AtRefularIntervalMonitoringWasStarted + Resources2.StringLookup.GetString(4236) + SecurityMonitorPro.StringResource.Strings.ActionWillBePerformed, ((ICameraProperties)base.Camera).Settings.DisplayName, GetMonitoringActionsText(((ICameraProperties)base.Camera).Settings)), LogEntryType.Information)));
 					}
 					break;
 				}
@@ -135,7 +135,7 @@ namespace CameraMonitoring
 			{
 				// This logs the restart after registration, then clears the start action so later
 				// starts are not treated as registration restarts.
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MonitoringActionWasStarted), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MonitoringActionWasStarted), LogEntryType.Information)));
 				ActionStartType aStartTypeOnLaunch = ActionStartType.None;
 				this.SetStartAction(aStartTypeOnLaunch);
 				break;
@@ -240,7 +240,7 @@ namespace CameraMonitoring
 			// on a new thread rather than inside this handler.
 			case ActionStopType.ApplicationRegistered:
 			{
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, Resources2.StringLookup.cDlO19JtLvx(4242)), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, Resources2.StringLookup.GetString(4242)), LogEntryType.Information)));
 				ActionStartType aStartTypeOnLaunch = ActionStartType.ApplicationRegistered;
 				this.SetStartAction(aStartTypeOnLaunch);
 				Thread thread = new Thread(((ICameraMethods)base.Camera).StartMonitoring);
@@ -253,11 +253,11 @@ namespace CameraMonitoring
 				// text for motion detection and for interval monitoring.
 				if (e.Reason == MonitoringStopReason.CameraResolutionChanged && this.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraResoutionChanged_MotionDetectionMonitoringActionWereStopped), LogEntryType.Information)));
 				}
 				if (e.Reason == MonitoringStopReason.CameraResolutionChanged && this.Settings.MonitoringSettings.MonitoringType != MonitoringType.MotionDetection)
 				{
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraVideoResolutionWasChanged_RegularIntervalActionsWereStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(CultureInfo.CurrentUICulture, Resources2.StringLookup.GetString(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraVideoResolutionWasChanged_RegularIntervalActionsWereStopped), LogEntryType.Information)));
 				}
 				break;
 			}
@@ -274,7 +274,7 @@ namespace CameraMonitoring
 			// Motion detection uses its own stopped text; all other monitoring types share the
 			// interval text.
 			string text = this.IsMotionDetectionMode() ? SecurityMonitorPro.StringResource.Strings.MotionDetectionMonitoringStopped : SecurityMonitorPro.StringResource.Strings.AtRegularIntervalMonitoringStoppedManually;
-			return string.Format(Resources2.StringLookup.cDlO19JtLvx(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, text);
+			return string.Format(Resources2.StringLookup.GetString(2252), ((ICameraProperties)base.Camera).Settings.DisplayName, text);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -298,7 +298,7 @@ namespace CameraMonitoring
 				// says only that recording stopped.
 				if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 				{
-					string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4304), new object[]
+					string value = string.Format(Resources2.StringLookup.GetString(4304), new object[]
 					{
 						((ICameraProperties)base.Camera).Settings.DisplayName,
 						SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed,
@@ -313,7 +313,7 @@ namespace CameraMonitoring
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 					return;
 				}
-				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 				return;
 			case ActionStopType.None:
 			{
@@ -323,7 +323,7 @@ namespace CameraMonitoring
 				case RecordingStopReason.MediaFolderLocationChanged:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4304), new object[]
+						string value = string.Format(Resources2.StringLookup.GetString(4304), new object[]
 						{
 							((ICameraProperties)base.Camera).Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged,
@@ -338,12 +338,12 @@ namespace CameraMonitoring
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				case RecordingStopReason.AudioCaptureSettingsChanged:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
+						string value = string.Format(Resources2.StringLookup.GetString(4342), new object[]
 						{
 							((ICameraProperties)base.Camera).Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged,
@@ -359,7 +359,7 @@ namespace CameraMonitoring
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				case RecordingStopReason.AudioDeviceFailed:
 					// Audio failures are reported only for USB capture settings; other camera
@@ -373,12 +373,12 @@ namespace CameraMonitoring
 					if (string.IsNullOrEmpty(e.RecordingFileFullName))
 					{
 						this.RaiseAudioDeviceFailure();
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioDeviceFailed, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioDeviceFailed, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
 						return;
 					}
 					this.RaiseAudioDeviceFailure();
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
+						string value = string.Format(Resources2.StringLookup.GetString(4342), new object[]
 						{
 							((ICameraProperties)base.Camera).Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCapturingStopped,
@@ -404,11 +404,11 @@ namespace CameraMonitoring
 					}
 					if (string.IsNullOrEmpty(e.RecordingFileFullName))
 					{
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, SecurityMonitorPro.StringResource.Strings.VideoRecordingWasStopped), LogEntryType.Information)));
 						return;
 					}
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(4342), new object[]
+						string value = string.Format(Resources2.StringLookup.GetString(4342), new object[]
 						{
 							((ICameraProperties)base.Camera).Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning,
@@ -429,7 +429,7 @@ namespace CameraMonitoring
 				default:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.cDlO19JtLvx(2822), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
+						string value = string.Format(Resources2.StringLookup.GetString(2822), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
 						LinkInfo item6 = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
@@ -438,7 +438,7 @@ namespace CameraMonitoring
 						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
 						return;
 					}
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.cDlO19JtLvx(2798), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2798), ((ICameraProperties)base.Camera).Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
 					return;
 				}
 			}

@@ -169,7 +169,7 @@ namespace CameraMonitoring
 			base.RaiseAudioAlarmStartedEvent(e);
 
 			string eventLogEntry = string.Format(
-				StringLookup.cDlO19JtLvx(2220),
+				StringLookup.GetString(2220),
 				Camera.Settings.DisplayName,
 				Strings.MotionWasDetected,
 				Strings.ActionAudioAlarmStarted);
@@ -193,7 +193,7 @@ namespace CameraMonitoring
 			base.RaiseAudioAlarmStoppedEvent(e);
 
 			string eventLogEntry = string.Format(
-				StringLookup.cDlO19JtLvx(2252),
+				StringLookup.GetString(2252),
 				Camera.Settings.DisplayName,
 				Strings.ActionAudioAlarmStoppedManually);
 
@@ -215,7 +215,7 @@ namespace CameraMonitoring
 			base.RaiseAudioAlarmCompletedEvent(e);
 
 			string eventLogEntry = string.Format(
-				StringLookup.cDlO19JtLvx(2252),
+				StringLookup.GetString(2252),
 				Camera.Settings.DisplayName,
 				Strings.ActionAudioAlarmCompleted);
 
@@ -250,13 +250,13 @@ namespace CameraMonitoring
         {
             // This matches by substring of the exception message, so it depends on the wording of
             // the message. It also assumes e.Exception is not null.
-            return e.Exception.Message.Contains(StringLookup.cDlO19JtLvx(2274));
+            return e.Exception.Message.Contains(StringLookup.GetString(2274));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogAudioAlarmNotStarted()
         {
-            var exception = string.Format(  StringLookup.cDlO19JtLvx(2352)
+            var exception = string.Format(  StringLookup.GetString(2352)
                                             , Camera.Settings.DisplayName
                                             , Strings.ActionAudioAlarmDidNotStart
                                             , Strings.PleaseEnableYour
@@ -271,13 +271,13 @@ namespace CameraMonitoring
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsSpeakersDisabledError(AudioAlarmFailedEventArgs e)
         {
-            return e.Exception.Message.Contains(StringLookup.cDlO19JtLvx(2392));
+            return e.Exception.Message.Contains(StringLookup.GetString(2392));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogSpeakersDisabled()
         {
-            var exception = string.Format(  StringLookup.cDlO19JtLvx(2458)
+            var exception = string.Format(  StringLookup.GetString(2458)
                                             , this.Camera.Settings.DisplayName
                                             , Strings.ActionAudioAlarmDidNotStart
                                             , Strings.AudioDriversNotInstalled
@@ -343,7 +343,7 @@ namespace CameraMonitoring
 
             base.RaiseBroadcastingFailedEvent(e);
 
-            var eventLogEntry = CreateCameraLogEntry(string.Format(StringLookup.cDlO19JtLvx(2508), this.Camera.Settings.DisplayName), LogEntryType.Error);
+            var eventLogEntry = CreateCameraLogEntry(string.Format(StringLookup.GetString(2508), this.Camera.Settings.DisplayName), LogEntryType.Error);
             WriteEventLogEventArgs eventLogEntryArgs = new WriteEventLogEventArgs(eventLogEntry);
             RaiseWriteLogEntryEvent(eventLogEntryArgs);
 
@@ -408,7 +408,7 @@ namespace CameraMonitoring
                     RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Strings.CameraSettingsChangedAndBroadcastingStoppedMessage, this.Camera.Settings.DisplayName), LogEntryType.Info)));
                     break;
                 case ReasonForStoppingBroadcasting.CameraVideoResolutionChanged:
-                    var message = string.Format(StringLookup.cDlO19JtLvx(2564), Camera.Settings.DisplayName, Strings.CameraVideoResolutionWasChanged, Strings.VideoBroadcastingWasStoppedMessage);
+                    var message = string.Format(StringLookup.GetString(2564), Camera.Settings.DisplayName, Strings.CameraVideoResolutionWasChanged, Strings.VideoBroadcastingWasStoppedMessage);
                     RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(message, LogEntryType.Info)));
                     break;
                 case ReasonForStoppingBroadcasting.CaptureDeviceDisconnected:
@@ -444,13 +444,13 @@ namespace CameraMonitoring
             if (!IsFeatureEnabled())
                 StartWatchdogTimer();
 
-            var logEntryText = string.Format(StringLookup.cDlO19JtLvx(2592), Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL, e.BroadcastingUrl, Strings.OpenBroadcastingUrlInMediaPlayerMessage);
+            var logEntryText = string.Format(StringLookup.GetString(2592), Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL, e.BroadcastingUrl, Strings.OpenBroadcastingUrlInMediaPlayerMessage);
 
             switch (e.Reason)
             {
                 case ReasonForStartingBroadcasting.ApplyCameraSettings:
                 case ReasonForStartingBroadcasting.CaptureStarted:
-                    logEntryText = string.Format(StringLookup.cDlO19JtLvx(2592), Strings.BroadcastingWasStartedWithNewlyAppliedChanges, Strings.BroadcastingURL, e.BroadcastingUrl, Strings.OpenBroadcastingUrlInMediaPlayerMessage);
+                    logEntryText = string.Format(StringLookup.GetString(2592), Strings.BroadcastingWasStartedWithNewlyAppliedChanges, Strings.BroadcastingURL, e.BroadcastingUrl, Strings.OpenBroadcastingUrlInMediaPlayerMessage);
                     break;
                 case ReasonForStartingBroadcasting.CameraSettingsUpdatedAndCaptureStarted:
                     // The text depends on the start type only when the reason is
@@ -464,37 +464,37 @@ namespace CameraMonitoring
                             var stopType = this.StopAction;
                             if (stopType == ActionStopType.CaptureSettingsChanged)
                             {
-                                logEntryText = string.Format(StringLookup.cDlO19JtLvx(2628), Strings.BroadcastingStartedWithNewChangesMessage, Strings.BroadcastingURL, e.BroadcastingUrl);
+                                logEntryText = string.Format(StringLookup.GetString(2628), Strings.BroadcastingStartedWithNewChangesMessage, Strings.BroadcastingURL, e.BroadcastingUrl);
                             }
                             else
                             {
-                                logEntryText = string.Format(StringLookup.cDlO19JtLvx(2674), Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.cDlO19JtLvx(2702) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
+                                logEntryText = string.Format(StringLookup.GetString(2674), Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.GetString(2702) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
                             }
                             break;
                         case ActionStartType.Manual:
-                            logEntryText = string.Format(StringLookup.cDlO19JtLvx(2656), Strings.VideoBroadcastingWasStartedManually, string.Format(Strings.CameraManager_Open_Broadcasting_URL_in_Media_player, e.BroadcastingUrl));
+                            logEntryText = string.Format(StringLookup.GetString(2656), Strings.VideoBroadcastingWasStartedManually, string.Format(Strings.CameraManager_Open_Broadcasting_URL_in_Media_player, e.BroadcastingUrl));
                             break;
                         case ActionStartType.Scheduled:
                             // This sets the pending flag before RaiseReset, so anything RaiseReset
                             // reaches already sees a scheduled start as pending.
                             this.broadcastPendingStart = true;
                             this.RaiseReset();
-                            logEntryText = string.Format(StringLookup.cDlO19JtLvx(2674), Strings.ScheduledBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.cDlO19JtLvx(2694) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
+                            logEntryText = string.Format(StringLookup.GetString(2674), Strings.ScheduledBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.GetString(2694) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
                             break;
                         case ActionStartType.ApplicationLaunch:
-                            logEntryText = string.Format(StringLookup.cDlO19JtLvx(2708), Strings.PreviouslyRunningAction, Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.cDlO19JtLvx(2694) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
+                            logEntryText = string.Format(StringLookup.GetString(2708), Strings.PreviouslyRunningAction, Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.GetString(2694) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
                             break;
                         case ActionStartType.ApplicationRegistered:
-                            logEntryText = string.Format(StringLookup.cDlO19JtLvx(2628), Strings.BroadcastingStartedWithNewChangesMessage, Strings.BroadcastingURL, e.BroadcastingUrl);
+                            logEntryText = string.Format(StringLookup.GetString(2628), Strings.BroadcastingStartedWithNewChangesMessage, Strings.BroadcastingURL, e.BroadcastingUrl);
                             break;
                     }
                     break;
                 case ReasonForStartingBroadcasting.None:
-                    logEntryText = string.Format(StringLookup.cDlO19JtLvx(2674), Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.cDlO19JtLvx(2694) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
+                    logEntryText = string.Format(StringLookup.GetString(2674), Strings.VideoBroadcastingWasStarted, Strings.BroadcastingURL) + e.BroadcastingUrl + StringLookup.GetString(2694) + Strings.OpenBroadcastingUrlInMediaPlayerMessage;
                     break;
             }
 
-            var message = string.Format(StringLookup.cDlO19JtLvx(2252), Camera.Settings.DisplayName, logEntryText);
+            var message = string.Format(StringLookup.GetString(2252), Camera.Settings.DisplayName, logEntryText);
             var eventLogEntry = CreateCameraLogEvent(message, LogEntryType.Info, new List<LinkInfo> { CreateLinkInfo(message, e.BroadcastingUrl, new OpenCameraSettingsAction(), new OpenUrlAction(e.BroadcastingUrl)) });
             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(eventLogEntry));
 
@@ -515,7 +515,7 @@ namespace CameraMonitoring
 
             base.RaiseBroadcastingIPAddressChangedEvent(e);
 
-            var message = string.Format(StringLookup.cDlO19JtLvx(2738), Camera.Settings.DisplayName, Strings.BroadcastingIPAddressChanged, e.BroadcastingUrl);
+            var message = string.Format(StringLookup.GetString(2738), Camera.Settings.DisplayName, Strings.BroadcastingIPAddressChanged, e.BroadcastingUrl);
             var logEntry = CreateCameraLogEvent(message, LogEntryType.Info, new LinkInfo[] { CreateLinkInfo(message, e.BroadcastingUrl, new OpenCameraSettingsAction(), new OpenUrlAction(e.BroadcastingUrl)) });
 
             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(logEntry));
@@ -531,7 +531,7 @@ namespace CameraMonitoring
             // The message is formatted with the invariant culture, so the port number has no
             // culture-specific grouping.
             var exception = string.Format(CultureInfo.InvariantCulture,
-                                          StringLookup.cDlO19JtLvx(2766),
+                                          StringLookup.GetString(2766),
                                           this.Settings.DisplayName,
                                           Strings.BroadcastingPortConflictWasResolvedAutomatically,
                                           e.NewBroadcastingPort);

@@ -10,10 +10,5 @@ namespace HiddenStrings
         {
             return Resources2.StringLookup.GetString(id);
         }
-
-        public static string cDlO19JtLvx(int id)
-        {
-            return Resources2.StringLookup.GetString(id);
-        }
     }
 }

@@ -150,7 +150,7 @@ namespace ImportProgress
 		private void Worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
 		{
 			progressBar.Increment(e.ProgressPercentage);
-			percentLabel.Text = string.Format(StringLookup.cDlO19JtLvx(82826), progressBar.Value.ToString(CultureInfo.CurrentUICulture));
+			percentLabel.Text = string.Format(StringLookup.GetString(82826), progressBar.Value.ToString(CultureInfo.CurrentUICulture));
 			if (e.UserState == null)
 			{
 				return;
@@ -311,18 +311,18 @@ namespace ImportProgress
 			percentLabel.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
 			percentLabel.AutoSize = true;
 			percentLabel.Location = new System.Drawing.Point(498, 82);
-			percentLabel.Name = StringLookup.cDlO19JtLvx(83050);
+			percentLabel.Name = StringLookup.GetString(83050);
 			percentLabel.Size = new System.Drawing.Size(21, 13);
 			percentLabel.TabIndex = 7;
-			percentLabel.Text = StringLookup.cDlO19JtLvx(84384);
+			percentLabel.Text = StringLookup.GetString(84384);
 			progressBar.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			progressBar.Location = new System.Drawing.Point(38, 81);
-			progressBar.Name = StringLookup.cDlO19JtLvx(82956);
+			progressBar.Name = StringLookup.GetString(82956);
 			progressBar.Size = new System.Drawing.Size(457, 15);
 			progressBar.TabIndex = 6;
 			statusLabel.AutoSize = true;
 			statusLabel.Location = new System.Drawing.Point(35, 63);
-			statusLabel.Name = StringLookup.cDlO19JtLvx(84392);
+			statusLabel.Name = StringLookup.GetString(84392);
 			statusLabel.Size = new System.Drawing.Size(0, 13);
 			statusLabel.TabIndex = 5;
 			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
@@ -331,7 +331,7 @@ namespace ImportProgress
 			base.Controls.Add(percentLabel);
 			base.Controls.Add(progressBar);
 			base.Controls.Add(statusLabel);
-			base.Name = StringLookup.cDlO19JtLvx(84432);
+			base.Name = StringLookup.GetString(84432);
 			base.Size = new System.Drawing.Size(607, 313);
 			ResumeLayout(false);
 			PerformLayout();

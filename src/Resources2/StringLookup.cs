@@ -15,9 +15,6 @@ namespace Resources2
         public static string GetString(int id) => id.ToString(CultureInfo.InvariantCulture);
 
         /// <summary>Same lookup as <see cref="GetString"/>.</summary>
-        public static string cDlO19JtLvx(int id) => GetString(id);
-
-        /// <summary>Same lookup as <see cref="GetString"/>.</summary>
         public static string Get(int id) => GetString(id);
     }
 }

@@ -28,7 +28,7 @@ namespace DSPlayerBasedAudioPlayer
             using (var reader = new BinaryReader(File.OpenRead(path)))
             {
                 if (ReadTag(reader) != "RIFF" || reader.ReadInt32() < 0 || ReadTag(reader) != "WAVE")
-                    throw new InvalidDataException(StringLookup.cDlO19JtLvx(2274));
+                    throw new InvalidDataException(StringLookup.GetString(2274));
                 int byteRate = 0;
                 while (reader.BaseStream.Position + 8 <= reader.BaseStream.Length)
                 {
@@ -45,7 +45,7 @@ namespace DSPlayerBasedAudioPlayer
                     else
                         reader.BaseStream.Seek(size, SeekOrigin.Current);
                 }
-                throw new InvalidDataException(StringLookup.cDlO19JtLvx(2274));
+                throw new InvalidDataException(StringLookup.GetString(2274));
             }
         }
 

@@ -76,7 +76,7 @@ namespace CameraMonitor.Tests
             WithPurchaseReminderAnswered(true, () => monitor.StartMonitoring());
             Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Monitoring), "monitoring did not start");
             string actions = settings.MonitoringSettings.GetActions().TrimEnd('.');
-            Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.MotionDectionMonitoringStartedManually + StringLookup.cDlO19JtLvx(4236) + Strings.ActionWillBePerformed, "Door", actions));
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(Strings.MotionDectionMonitoringStartedManually + StringLookup.GetString(4236) + Strings.ActionWillBePerformed, "Door", actions));
             Assert.True(settings.ActionToStartNextTime.HasFlag(CameraAction.StartMonitoring));
             var limit = Field<System.Timers.Timer>("scheduleTimer");
             Assert.True(limit.Enabled);
@@ -84,7 +84,7 @@ namespace CameraMonitor.Tests
 
             monitor.StopMonitoring();
             Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Stopped));
-            Assert.Contains(Logged(), entry => entry.Description == string.Format(StringLookup.cDlO19JtLvx(2252), "Door", Strings.MotionDetectionMonitoringStopped));
+            Assert.Contains(Logged(), entry => entry.Description == string.Format(StringLookup.GetString(2252), "Door", Strings.MotionDetectionMonitoringStopped));
             Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.StartMonitoring));
             Assert.False(limit.Enabled);
         }
@@ -113,7 +113,7 @@ namespace CameraMonitor.Tests
             Assert.True(WaitFor(() => monitor.MonitoringStatus == MonitoringState.Stopped), "the limit did not stop monitoring");
             var written = Logged().Skip(before).ToList();
             Assert.Contains(written, entry => entry.EntryType == LogEntryType.Warning);
-            Assert.DoesNotContain(written, entry => entry.Description == string.Format(StringLookup.cDlO19JtLvx(2252), "Yard", Strings.MotionDetectionMonitoringStopped));
+            Assert.DoesNotContain(written, entry => entry.Description == string.Format(StringLookup.GetString(2252), "Yard", Strings.MotionDetectionMonitoringStopped));
             Assert.False(settings.ActionToStartNextTime.HasFlag(CameraAction.StartMonitoring));
         }
 
