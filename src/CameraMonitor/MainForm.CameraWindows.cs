@@ -20,7 +20,7 @@ using Licensing;
 using Navigation;
 using Resources2;
 using CameraMonitoring;
-using TDVlHbxJtolt3fWMZOV;
+using LogEntries;
 namespace CameraMonitor {
     internal sealed partial class MainForm : Form , AuthenticationManager.IAuthenticator , AuthenticationManager.ILockable {
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -154,7 +154,7 @@ AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         /// An entry is written only when event logging is enabled and the event's own check passes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void LogCameraEvent (CameraEventArgs e){var eventLogEnabled = SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.EventLogSettings.Enabled;var cameraId = e.Camera.Settings.Id ;if (e.Lb7LOjgghg ()){if (eventLogEnabled) LogCameraRemoved (e.Camera.Settings.DisplayName , cameraId);}}
+        private static void LogCameraEvent (CameraEventArgs e){var eventLogEnabled = SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogSettings.Enabled;var cameraId = e.Camera.Settings.Id ;if (e.GetRaiseEvent ()){if (eventLogEnabled) LogCameraRemoved (e.Camera.Settings.DisplayName , cameraId);}}
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnDeactivate (System.EventArgs e){base.OnDeactivate(e);layoutPanel.OnFocusShiftedToAnotherForm() ;}
         /// <summary>
@@ -166,7 +166,7 @@ AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void RefreshCameraSettingsOnUi (ICameraSettings cameraSettings){var closure = new ModifyCameraClosure() ;closure.cameraSettings = cameraSettings ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new System.Action(closure.ModifyCamera));}
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void LogCameraRemoved (string cameraName, int cameraId){var message = string.Format(CultureInfo.CurrentUICulture , StringLookup.cDlO19JtLvx(2252) , cameraName , StringResource.Strings.Camera_was_removed) ;var entry = LogEntryFactory.oWP14GkIMW(message , LogEntryType.Information , cameraId) ;Factory.Instance.GetEventLog().AddEntry(entry) ;}
+        private static void LogCameraRemoved (string cameraName, int cameraId){var message = string.Format(CultureInfo.CurrentUICulture , StringLookup.GetString(2252) , cameraName , StringResource.Strings.Camera_was_removed) ;var entry = LogEntryFactory.CreateEntry(message , LogEntryType.Information , cameraId) ;Factory.Instance.GetEventLog().AddEntry(entry) ;}
         /// <summary>
         /// At most one disabled camera is re-enabled per call, and only when the license allows
         /// more activated cameras than are enabled now. The settings are cloned and passed to

@@ -24,14 +24,12 @@ using DSUtilities.Controls.DSListView;
 using DSUtilities.IO;
 using DSUtilities.Localization;
 using Helpers;
-using inkhxUw0eHIk324FqBG;
-using Kv5OcEEFoqKE3Pd0EV;
-using kqmoSAx51IvV1qxTxbc;
+using SettingsAccess;
 using SecurityMonitorPro.StringResource;
 using SMPCustomControls;
-using TDVlHbxJtolt3fWMZOV;
+using LogEntries;
 using Themes;
-using WMp2kW6rlNXQsoUEq4;
+using HiddenStrings;
 
 namespace EventLogViewer
 {
@@ -615,7 +613,7 @@ namespace EventLogViewer
             }
 
             var cameraLogEntry = logEntry as CameraLogEntry;
-            var eventLogEntry = logEntry as vIIDIH1wWDZCU4BcZZN.EventLogEntry;
+            var eventLogEntry = logEntry as PlainCameraLogs.EventLogEntry;
 
             // Both entry types carry a camera id. -1 means none is available.
             if (cameraLogEntry != null)
@@ -1365,7 +1363,7 @@ namespace EventLogViewer
             }
 
             // The menu opens only for entry types that carry a camera id.
-            if ((logEntry is vIIDIH1wWDZCU4BcZZN.EventLogEntry) ||
+            if ((logEntry is PlainCameraLogs.EventLogEntry) ||
                 (logEntry is CameraLogEntry))
             {
                 m_ContextMenuCamera.Show(m_ListViewEntries, e.Location);

@@ -17,19 +17,18 @@ using Cameras.Settings.Ex;
 using DSUtilities.Localization;
 using DSUtilities.Templates.Wizard;
 using AppEventLog;
-using UyAdrG0U9IEDdrY7hYa;
-using WMp2kW6rlNXQsoUEq4;
-using vIIDIH1wWDZCU4BcZZN;
-using vl9TT20lCO6O4DyeOlm;
-using TDVlHbxJtolt3fWMZOV;
+using ImportWizard;
+using HiddenStrings;
+using PlainCameraLogs;
+using LogEntries;
 using Application;
-using inkhxUw0eHIk324FqBG;
+using SettingsAccess;
 
 namespace ImportProgress
 {
 	internal sealed class ImportProgressPage : Page
 	{
-		private readonly HlpyR80JSfvA4KF5BZe pageData;
+		private readonly ImportPageData pageData;
 
 		private readonly IPageNavigator navigator;
 
@@ -71,7 +70,7 @@ namespace ImportProgress
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ImportProgressPage(IPageNavigator pageNavigator)
 		{
-			pageData = new dE0r3D0SKOVjswyKhO3();
+			pageData = new ImportProgressPageData();
 			navigator = pageNavigator;
 			InitializeComponent();
 		}
@@ -114,8 +113,8 @@ namespace ImportProgress
 				return;
 			}
 			// The chosen import folder is stored and saved before any camera is changed.
-			SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().ApplicationState.ImportExportFolderLocation = pageData.FileLocation;
-			SettingsProvider.qs8OhwP4Tq().hicO4vhtTl(SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh());
+			SettingsProvider.GetInstance().GetSettings().ApplicationState.ImportExportFolderLocation = pageData.FileLocation;
+			SettingsProvider.GetInstance().Save(SettingsProvider.GetInstance().GetSettings());
 			progressStep = pageData.NumberOfCamerasToImport;
 			if (pageData.RemovePrevious)
 			{
@@ -149,7 +148,7 @@ namespace ImportProgress
 		private void Worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
 		{
 			progressBar.Increment(e.ProgressPercentage);
-			percentLabel.Text = string.Format(StringLookup.cDlO19JtLvx(82826), progressBar.Value.ToString(CultureInfo.CurrentUICulture));
+			percentLabel.Text = string.Format(StringLookup.GetString(82826), progressBar.Value.ToString(CultureInfo.CurrentUICulture));
 			if (e.UserState == null)
 			{
 				return;
@@ -187,7 +186,7 @@ namespace ImportProgress
 		{
 			// A removal event is logged only when this check is false. isRemovingCameras stays
 			// true here while the removal loop runs.
-			if (!e.Lb7LOjgghg())
+			if (!e.GetRaiseEvent())
 			{
 				AddEventLogEntry(e.Camera.Settings.DisplayName, ((CameraSettingsDecor)e.Camera.Settings).Id, isRemovingCameras);
 			}
@@ -270,7 +269,7 @@ namespace ImportProgress
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AddEventLogEntry(object cameraDisplayName, int cameraId, bool removingCameras)
 		{
-			if (!SettingsProvider.qs8OhwP4Tq().HUdOzXmVlh().GeneralSettings.EventLogSettings.Enabled)
+			if (!SettingsProvider.GetInstance().GetSettings().GeneralSettings.EventLogSettings.Enabled)
 			{
 				return;
 			}
@@ -286,7 +285,7 @@ namespace ImportProgress
 			}
 			string removedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraRemoved, cameraDisplayName);
 			string addedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraAdded, cameraDisplayName, pageData.ImportFileName);
-			var value = LogEntryFactory.oWP14GkIMW(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
+			var value = LogEntryFactory.CreateEntry(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
 			AppEventLog.Factory.Instance.GetEventLog().AddEntry(value);
 		}
 
@@ -310,18 +309,18 @@ namespace ImportProgress
 			percentLabel.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
 			percentLabel.AutoSize = true;
 			percentLabel.Location = new System.Drawing.Point(498, 82);
-			percentLabel.Name = StringLookup.cDlO19JtLvx(83050);
+			percentLabel.Name = StringLookup.GetString(83050);
 			percentLabel.Size = new System.Drawing.Size(21, 13);
 			percentLabel.TabIndex = 7;
-			percentLabel.Text = StringLookup.cDlO19JtLvx(84384);
+			percentLabel.Text = StringLookup.GetString(84384);
 			progressBar.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			progressBar.Location = new System.Drawing.Point(38, 81);
-			progressBar.Name = StringLookup.cDlO19JtLvx(82956);
+			progressBar.Name = StringLookup.GetString(82956);
 			progressBar.Size = new System.Drawing.Size(457, 15);
 			progressBar.TabIndex = 6;
 			statusLabel.AutoSize = true;
 			statusLabel.Location = new System.Drawing.Point(35, 63);
-			statusLabel.Name = StringLookup.cDlO19JtLvx(84392);
+			statusLabel.Name = StringLookup.GetString(84392);
 			statusLabel.Size = new System.Drawing.Size(0, 13);
 			statusLabel.TabIndex = 5;
 			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
@@ -330,7 +329,7 @@ namespace ImportProgress
 			base.Controls.Add(percentLabel);
 			base.Controls.Add(progressBar);
 			base.Controls.Add(statusLabel);
-			base.Name = StringLookup.cDlO19JtLvx(84432);
+			base.Name = StringLookup.GetString(84432);
 			base.Size = new System.Drawing.Size(607, 313);
 			ResumeLayout(false);
 			PerformLayout();

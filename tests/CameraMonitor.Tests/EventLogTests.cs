@@ -44,7 +44,7 @@ namespace CameraMonitor.Tests
 
         private static object CallFactory(string method, params object[] args)
         {
-            Type factory = typeof(LogEntry).Assembly.GetType("TDVlHbxJtolt3fWMZOV.LogEntryFactory", true);
+            Type factory = typeof(LogEntry).Assembly.GetType("LogEntries.LogEntryFactory", true);
             MethodInfo info = factory.GetMethods(BindingFlags.Public | BindingFlags.Static)
                 .Single(m => m.Name == method && m.GetParameters().Length == args.Length
                     && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(args.Select(a => a == null ? null : a.GetType()), new TypeFit()));
@@ -177,9 +177,9 @@ namespace CameraMonitor.Tests
         [Fact]
         public void CameraEntriesCarryTheCameraId()
         {
-            var plain = CallFactory("oWP14GkIMW", "removed", LogEntryType.EventLog, 7);
+            var plain = CallFactory("CreateEntry", "removed", LogEntryType.EventLog, 7);
             Assert.IsType<CameraLogs.EventLogEntry>(plain);
-            Assert.IsAssignableFrom<vIIDIH1wWDZCU4BcZZN.EventLogEntry>(plain);
+            Assert.IsAssignableFrom<PlainCameraLogs.EventLogEntry>(plain);
             Assert.Equal(7, ((ICameraLogEntry)plain).CameraId);
 
             var linked = (HyperlinkedLogEntry)CallFactory("CreateEntryWithLinksAndData", "stopped", LogEntryType.Info, new LinkInfo[0], 3, "reason");
