@@ -126,7 +126,7 @@ namespace CameraMonitor
             // updates above.
             if (GetActiveCamera().Settings.Disabled)
             {
-                startMonitoringMenuItem.Enabled = PreviewMenuItem.Enabled = SettingsMenuItem.Enabled = WindowMenuItem.Enabled = true;
+                toggleRecordingMenuItem.Enabled = toggleMonitoringMenuItem.Enabled = toggleBroadcastingMenuItem.Enabled = takePhotoMenuItem.Enabled = true;
             }
         }
 
@@ -145,14 +145,14 @@ namespace CameraMonitor
             var camera = GetActiveCamera();
             // The label shows the stop text only while recording is Started or Starting and
             // monitoring is Stopped. The same conditions decide the branch in ToggleRecording.
-            startMonitoringMenuItem.Text = (camera.RecordingStatus == RecordingState.Started ||
+            toggleRecordingMenuItem.Text = (camera.RecordingStatus == RecordingState.Started ||
                                 camera.RecordingStatus == RecordingState.Starting) &&
                                camera.MonitoringStatus == MonitoringState.Stopped
                 ? Strings.StopRecording
                 : Strings.StartRecording;
             // While recording is Preparing the item is disabled, unless the camera is marked
             // Disabled.
-            startMonitoringMenuItem.Enabled = camera.Settings.Disabled ||
+            toggleRecordingMenuItem.Enabled = camera.Settings.Disabled ||
                                   ((camera.CaptureStatus == CaptureState.Started &&
                                   !(camera.RecordingStatus == RecordingState.Preparing)));
         }
@@ -167,15 +167,15 @@ namespace CameraMonitor
             switch (camera.BroadcastingStatus)
             {
                 case BroadcastingState.Started:
-                    SettingsMenuItem.Text = Strings.StopBroadcasting;
+                    toggleBroadcastingMenuItem.Text = Strings.StopBroadcasting;
                     break;
                 case BroadcastingState.Failed:
                 case BroadcastingState.Stopped:
-                    SettingsMenuItem.Text = Strings.StartBroadcasting;
+                    toggleBroadcastingMenuItem.Text = Strings.StartBroadcasting;
                     break;
             }
 
-            SettingsMenuItem.Enabled = camera.Settings.Disabled || camera.CaptureStatus == CaptureState.Started;
+            toggleBroadcastingMenuItem.Enabled = camera.Settings.Disabled || camera.CaptureStatus == CaptureState.Started;
         }
 
         private void UpdateMonitoringMenu()
@@ -189,15 +189,15 @@ namespace CameraMonitor
             switch (camera.MonitoringStatus)
             {
                 case MonitoringState.Started:
-                    PreviewMenuItem.Text = Strings.StopMonitoring;
+                    toggleMonitoringMenuItem.Text = Strings.StopMonitoring;
                     break;
 
                 case MonitoringState.Stopped:
-                    PreviewMenuItem.Text = Strings.StartMonitoring;
+                    toggleMonitoringMenuItem.Text = Strings.StartMonitoring;
                     break;
             }
 
-            PreviewMenuItem.Enabled = camera.Settings.Disabled ||
+            toggleMonitoringMenuItem.Enabled = camera.Settings.Disabled ||
                                       camera.CaptureStatus == CaptureState.Started && !(camera.RecordingStatus == RecordingState.Preparing);
         }
 
@@ -206,7 +206,7 @@ namespace CameraMonitor
             if (GetActiveCamera() == null) return;
             var camera = GetActiveCamera();
 
-            WindowMenuItem.Enabled = camera.CaptureStatus == CaptureState.Started;
+            takePhotoMenuItem.Enabled = camera.CaptureStatus == CaptureState.Started;
         }
 
         private static void ToggleRecording(ICamera camera)

@@ -133,7 +133,7 @@ AddCameraWindow(e.Camera , true);UpdateMenuItemStates();SetPreviewLayout(layoutP
         private static void PostCameraEventToDispatcher (CameraEventArgs e){var poster = new CameraEventPoster() ;poster.cameraEventArgs = e ;if (DialogHelper.GetMediaAnalyzerWindow() != null)DialogHelper.GetMediaAnalyzerWindow().Dispatcher.BeginInvoke(new Action(poster.RemoveCamera));}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableToolStripItems (){
-            PreviewMenuItem.Enabled = startMonitoringMenuItem.Enabled = WindowMenuItem.Enabled = SettingsMenuItem.Enabled = true ;}
+            toggleMonitoringMenuItem.Enabled = toggleRecordingMenuItem.Enabled = takePhotoMenuItem.Enabled = toggleBroadcastingMenuItem.Enabled = true ;}
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReleaseCameraWindow (CameraWindow.CameraWindow window){window.AllowDrop = false ;bool wasSelected = window.IsSelected ;int index = cameraWindows.IndexOf(window) ;window.ContextMenuStripChanged -= new System.EventHandler(SyncThumbnailContextMenu) ;window.RemoveCamera();MoveWindowToEnd(window);if (wasSelected) SelectNearbyWindow(index) ;ShowSelectedWindowPage();EnableLastWindowPainting() ;}
         [MethodImpl(MethodImplOptions.NoInlining)]

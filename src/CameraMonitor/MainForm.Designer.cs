@@ -72,11 +72,11 @@ namespace CameraMonitor
             this.recordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cameraControlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-            this.startMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.PreviewMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.SettingsMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.toggleRecordingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.toggleMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.toggleBroadcastingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
-            this.WindowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.takePhotoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorSupport = new System.Windows.Forms.ToolStripSeparator();
@@ -356,31 +356,31 @@ namespace CameraMonitor
             this.cameraControlMenuItem.Click += new EventHandler(this.OnEditCameraClick);
             this.toolsMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.startMonitoringMenuItem,
-				this.PreviewMenuItem,
-				this.SettingsMenuItem,
+				this.toggleRecordingMenuItem,
+				this.toggleMonitoringMenuItem,
+				this.toggleBroadcastingMenuItem,
 				this.separatorNetwork,
-				this.WindowMenuItem
+				this.takePhotoMenuItem
 			});
             this.toolsMenuItem2.Name = "monitoringToolStripMenuItem";
             resources.ApplyResources(this.toolsMenuItem2, "monitoringToolStripMenuItem");
-            this.startMonitoringMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
-            this.startMonitoringMenuItem.Name = "startToolStripMenuItem";
-            resources.ApplyResources(this.startMonitoringMenuItem, "startToolStripMenuItem");
-            this.startMonitoringMenuItem.Click += new EventHandler(this.OnToggleRecordingClick);
-            this.PreviewMenuItem.Image = SecurityMonitorPro.Properties.Resources.CameraDisconnect;
-            this.PreviewMenuItem.Name = "stopToolStripMenuItem";
-            resources.ApplyResources(this.PreviewMenuItem, "stopToolStripMenuItem");
-            this.PreviewMenuItem.Click += new EventHandler(this.OnToggleMonitoringClick);
-            this.SettingsMenuItem.Image = SecurityMonitorPro.Properties.Resources.RestartCamera;
-            this.SettingsMenuItem.Name = "restartToolStripMenuItem";
-            resources.ApplyResources(this.SettingsMenuItem, "restartToolStripMenuItem");
-            this.SettingsMenuItem.Click += new EventHandler(this.OnToggleBroadcastingClick);
+            this.toggleRecordingMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
+            this.toggleRecordingMenuItem.Name = "startToolStripMenuItem";
+            resources.ApplyResources(this.toggleRecordingMenuItem, "startToolStripMenuItem");
+            this.toggleRecordingMenuItem.Click += new EventHandler(this.OnToggleRecordingClick);
+            this.toggleMonitoringMenuItem.Image = SecurityMonitorPro.Properties.Resources.CameraDisconnect;
+            this.toggleMonitoringMenuItem.Name = "stopToolStripMenuItem";
+            resources.ApplyResources(this.toggleMonitoringMenuItem, "stopToolStripMenuItem");
+            this.toggleMonitoringMenuItem.Click += new EventHandler(this.OnToggleMonitoringClick);
+            this.toggleBroadcastingMenuItem.Image = SecurityMonitorPro.Properties.Resources.RestartCamera;
+            this.toggleBroadcastingMenuItem.Name = "restartToolStripMenuItem";
+            resources.ApplyResources(this.toggleBroadcastingMenuItem, "restartToolStripMenuItem");
+            this.toggleBroadcastingMenuItem.Click += new EventHandler(this.OnToggleBroadcastingClick);
             this.separatorNetwork.Name = "toolStripMenuItem12";
             resources.ApplyResources(this.separatorNetwork, "toolStripMenuItem12");
-            this.WindowMenuItem.Name = "applicationLoggingToolStripMenuItem";
-            resources.ApplyResources(this.WindowMenuItem, "applicationLoggingToolStripMenuItem");
-            this.WindowMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
+            this.takePhotoMenuItem.Name = "applicationLoggingToolStripMenuItem";
+            resources.ApplyResources(this.takePhotoMenuItem, "applicationLoggingToolStripMenuItem");
+            this.takePhotoMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
             this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.supportMenuItem,

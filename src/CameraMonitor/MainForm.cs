@@ -147,11 +147,11 @@ namespace CameraMonitor
         internal ToolStripMenuItem lockMenuItem;
         internal ToolStripSeparator separatorLock;
         internal ToolStripMenuItem cameraMenuItem;
-        internal DSToolStripMenuItem startMonitoringMenuItem;
-        internal DSToolStripMenuItem PreviewMenuItem;
+        internal DSToolStripMenuItem toggleRecordingMenuItem;
+        internal DSToolStripMenuItem toggleMonitoringMenuItem;
         internal ToolStripSeparator separatorNetwork;
-        internal ToolStripMenuItem WindowMenuItem;
-        internal DSToolStripMenuItem SettingsMenuItem;
+        internal ToolStripMenuItem takePhotoMenuItem;
+        internal DSToolStripMenuItem toggleBroadcastingMenuItem;
         internal ToolStripMenuItem supportMenuItem;
         internal ToolStripSeparator separatorSupport;
         internal ToolStripMenuItem calculatorMenuItem;

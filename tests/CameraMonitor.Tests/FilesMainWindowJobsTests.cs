@@ -29,7 +29,7 @@ namespace CameraMonitor.Tests
             var store = (IMetadataStore<MediaFile>)app.Call("GetMetadataStore");
             long before = store.GetAll().Select(f => f.FileId).DefaultIfEmpty().Max();
             Assert.True(MainWindowFixture.Wait(() => app.Ui(() => ((Cameras.ICamera)app.Call("GetActiveCamera")).CaptureStatus == Cameras.CaptureState.Capturing)));
-            app.Ui(() => app.Get<ToolStripMenuItem>("WindowMenuItem").PerformClick());
+            app.Ui(() => app.Get<ToolStripMenuItem>("takePhotoMenuItem").PerformClick());
             Assert.True(MainWindowFixture.Wait(() => store.GetAll().Any(f => f.FileId > before)), "the photo was not recorded");
             MediaFile photo = store.GetAll().First(f => f.FileId > before);
 
