@@ -78,10 +78,10 @@ namespace CameraMonitor
             this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
             this.takePhotoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsAddCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorSupport = new System.Windows.Forms.ToolStripSeparator();
-            this.calculatorMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.findLocalIspMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.schedulerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.recordingsAndPhotosMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.versionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.settingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -383,28 +383,28 @@ namespace CameraMonitor
             this.takePhotoMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
             this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.supportMenuItem,
+				this.toolsAddCameraMenuItem,
 				this.separatorSupport,
-				this.calculatorMenuItem,
-				this.findLocalIspMenuItem,
+				this.schedulerMenuItem,
+				this.recordingsAndPhotosMenuItem,
 				this.contextSeparator,
 				this.versionMenuItem
 			});
             this.helpMenuItem.Name = "toolsToolStripMenuItem";
             resources.ApplyResources(this.helpMenuItem, "toolsToolStripMenuItem");
-            this.supportMenuItem.Name = "tilesViewerToolStripMenuItem";
-            resources.ApplyResources(this.supportMenuItem, "tilesViewerToolStripMenuItem");
-            this.supportMenuItem.Click += new EventHandler(this.OnAddCameraClick);
+            this.toolsAddCameraMenuItem.Name = "tilesViewerToolStripMenuItem";
+            resources.ApplyResources(this.toolsAddCameraMenuItem, "tilesViewerToolStripMenuItem");
+            this.toolsAddCameraMenuItem.Click += new EventHandler(this.OnAddCameraClick);
             this.separatorSupport.Name = "toolStripMenuItem7";
             resources.ApplyResources(this.separatorSupport, "toolStripMenuItem7");
-            this.calculatorMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_11;
-            this.calculatorMenuItem.Name = "calculatorToolStripMenuItem";
-            resources.ApplyResources(this.calculatorMenuItem, "calculatorToolStripMenuItem");
-            this.calculatorMenuItem.Click += new EventHandler(this.OnSchedulerClick);
-            this.findLocalIspMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_15;
-            this.findLocalIspMenuItem.Name = "findLocalISPToolStripMenuItem";
-            resources.ApplyResources(this.findLocalIspMenuItem, "findLocalISPToolStripMenuItem");
-            this.findLocalIspMenuItem.Click += new EventHandler(this.OnRecordingsAndPhotosClick);
+            this.schedulerMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_11;
+            this.schedulerMenuItem.Name = "calculatorToolStripMenuItem";
+            resources.ApplyResources(this.schedulerMenuItem, "calculatorToolStripMenuItem");
+            this.schedulerMenuItem.Click += new EventHandler(this.OnSchedulerClick);
+            this.recordingsAndPhotosMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_15;
+            this.recordingsAndPhotosMenuItem.Name = "findLocalISPToolStripMenuItem";
+            resources.ApplyResources(this.recordingsAndPhotosMenuItem, "findLocalISPToolStripMenuItem");
+            this.recordingsAndPhotosMenuItem.Click += new EventHandler(this.OnRecordingsAndPhotosClick);
             this.contextSeparator.Name = "toolStripMenuItem8";
             resources.ApplyResources(this.contextSeparator, "toolStripMenuItem8");
             this.versionMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_18;

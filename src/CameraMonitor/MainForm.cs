@@ -152,9 +152,9 @@ namespace CameraMonitor
         internal ToolStripSeparator separatorNetwork;
         internal ToolStripMenuItem takePhotoMenuItem;
         internal DSToolStripMenuItem toggleBroadcastingMenuItem;
-        internal ToolStripMenuItem supportMenuItem;
+        internal ToolStripMenuItem toolsAddCameraMenuItem;
         internal ToolStripSeparator separatorSupport;
-        internal ToolStripMenuItem calculatorMenuItem;
+        internal ToolStripMenuItem schedulerMenuItem;
         internal ToolStripMenuItem versionMenuItem;
         internal ToolStripMenuItem checkUpdatesMenuItem;
         internal ToolStripSeparator separatorUpdates;
@@ -199,7 +199,7 @@ namespace CameraMonitor
         private ToolStripMenuItem contextOpenItem;
         private ToolStripMenuItem contextCloseItem;
         private ToolStripMenuItem contextDetachItem;
-        private ToolStripMenuItem findLocalIspMenuItem;
+        private ToolStripMenuItem recordingsAndPhotosMenuItem;
         internal ToolStripSeparator contextSeparator;
         private ContextMenuStrip trayContextMenu;
         private ToolStripMenuItem contextRenameItem;

@@ -57,7 +57,7 @@ namespace CameraMonitor.Tests
             };
             try
             {
-                Assert.Contains("MediaFileMetadataForm", app.Dialog(() => app.Get<ToolStripMenuItem>("findLocalIspMenuItem").PerformClick()));
+                Assert.Contains("MediaFileMetadataForm", app.Dialog(() => app.Get<ToolStripMenuItem>("recordingsAndPhotosMenuItem").PerformClick()));
                 Assert.True(MainWindowFixture.Wait(() => finished));
             }
             finally
