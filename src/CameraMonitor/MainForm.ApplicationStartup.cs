@@ -742,7 +742,7 @@ namespace CameraMonitor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CheckViewMenuItem(ToolStripMenuItem menuItem)
         {
-            UncheckViewMenuItems(addCameraMenuItem.DropDownItems);
+            UncheckViewMenuItems(layoutMenuItem.DropDownItems);
             menuItem.Checked = true;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

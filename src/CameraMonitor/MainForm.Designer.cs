@@ -40,7 +40,7 @@ namespace CameraMonitor
             this.separatorDemo = new System.Windows.Forms.ToolStripSeparator();
             this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.viewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.layoutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout1MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout2MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout3MenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -59,8 +59,8 @@ namespace CameraMonitor
             this.Layout32MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cycleCamerasMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorBeforeGeneral = new System.Windows.Forms.ToolStripSeparator();
-            this.generalMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.themeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.subscriptionStatusMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
             this.languageMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
@@ -204,17 +204,17 @@ namespace CameraMonitor
             this.aboutMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
             this.viewMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.addCameraMenuItem,
+				this.layoutMenuItem,
 				this.cycleCamerasMenuItem,
 				this.separatorBeforeGeneral,
-				this.generalMenuItem,
-				this.themeMenuItem,
+				this.subscriptionStatusMenuItem,
+				this.supportMenuItem,
 				this.separatorMinimize,
 				this.languageMenuItem
 			});
             this.viewMenuItem.Name = "viewToolStripMenuItem";
             resources.ApplyResources(this.viewMenuItem, "viewToolStripMenuItem");
-            this.addCameraMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+            this.layoutMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.Layout1MenuItem,
 				this.Layout2MenuItem,
@@ -233,9 +233,9 @@ namespace CameraMonitor
 				this.Layout24MenuItem,
 				this.Layout32MenuItem
 			});
-            this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.monitor_16;
-            this.addCameraMenuItem.Name = "layoutToolStripMenuItem";
-            resources.ApplyResources(this.addCameraMenuItem, "layoutToolStripMenuItem");
+            this.layoutMenuItem.Image = SecurityMonitorPro.Properties.Resources.monitor_16;
+            this.layoutMenuItem.Name = "layoutToolStripMenuItem";
+            resources.ApplyResources(this.layoutMenuItem, "layoutToolStripMenuItem");
             this.Layout1MenuItem.Checked = true;
             this.Layout1MenuItem.CheckOnClick = true;
             this.Layout1MenuItem.CheckState = CheckState.Checked;
@@ -306,12 +306,12 @@ namespace CameraMonitor
             this.cycleCamerasMenuItem.Click += new EventHandler(this.OnCycleCamerasClick);
             this.separatorBeforeGeneral.Name = "toolStripMenuItem9";
             resources.ApplyResources(this.separatorBeforeGeneral, "toolStripMenuItem9");
-            resources.ApplyResources(this.generalMenuItem, "showNavigationToolStripMenuItem");
-            this.generalMenuItem.Name = "showNavigationToolStripMenuItem";
-            this.generalMenuItem.Click += new EventHandler(this.OnSubscriptionStatusClick);
-            this.themeMenuItem.Name = "showThumbnailToolStripMenuItem";
-            resources.ApplyResources(this.themeMenuItem, "showThumbnailToolStripMenuItem");
-            this.themeMenuItem.Click += new EventHandler(this.OnSupportClick);
+            resources.ApplyResources(this.subscriptionStatusMenuItem, "showNavigationToolStripMenuItem");
+            this.subscriptionStatusMenuItem.Name = "showNavigationToolStripMenuItem";
+            this.subscriptionStatusMenuItem.Click += new EventHandler(this.OnSubscriptionStatusClick);
+            this.supportMenuItem.Name = "showThumbnailToolStripMenuItem";
+            resources.ApplyResources(this.supportMenuItem, "showThumbnailToolStripMenuItem");
+            this.supportMenuItem.Click += new EventHandler(this.OnSupportClick);
             this.separatorMinimize.Name = "toolStripMenuItem1";
             resources.ApplyResources(this.separatorMinimize, "toolStripMenuItem1");
             this.languageMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_16;

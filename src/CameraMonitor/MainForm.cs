@@ -126,7 +126,7 @@ namespace CameraMonitor
         private ToolStripSeparator toolsSeparator;
         private ToolStripSeparator helpSeparator;
         private ToolStripSeparator exitSeparator;
-        internal ToolStripMenuItem addCameraMenuItem;
+        internal ToolStripMenuItem layoutMenuItem;
         internal ToolStripMenuItem Layout1MenuItem;
         internal ToolStripMenuItem Layout2MenuItem;
         internal ToolStripMenuItem Layout3MenuItem;
@@ -139,8 +139,8 @@ namespace CameraMonitor
         internal ToolStripMenuItem Layout84MenuItem;
         internal ToolStripMenuItem cycleCamerasMenuItem;
         internal ToolStripSeparator separatorBeforeGeneral;
-        internal ToolStripMenuItem generalMenuItem;
-        internal ToolStripMenuItem themeMenuItem;
+        internal ToolStripMenuItem subscriptionStatusMenuItem;
+        internal ToolStripMenuItem supportMenuItem;
         internal DSToolStripMenuItem languageMenuItem;
         internal ToolStripMenuItem userMenuItem;
         internal ToolStripMenuItem passwordMenuItem;
