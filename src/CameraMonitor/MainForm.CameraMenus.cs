@@ -118,7 +118,7 @@ namespace CameraMonitor
             UpdateBroadcastMenu();
             UpdateSnapshotMenu();
 
-            // This runs after the four per-item updates and sets cameraMenuItem, recordMenuItem
+            // This runs after the four per-item updates and sets cameraMenuItem, cameraSettingsMenuItem
             // and cameraControlMenuItem from the capture state alone.
             UpdateCaptureMenus(GetActiveCamera());
 
@@ -132,7 +132,7 @@ namespace CameraMonitor
 
         private void UpdateCaptureMenus(ICameraProperties camera)
         {
-            cameraMenuItem.Enabled = recordMenuItem.Enabled = cameraControlMenuItem.Enabled =
+            cameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = cameraControlMenuItem.Enabled =
                 camera.CaptureStatus == CaptureState.Started;
         }
 

@@ -64,12 +64,12 @@ namespace CameraMonitor
             this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
             this.languageMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-            this.userMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.passwordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.refreshCameraViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.removeCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorLock = new System.Windows.Forms.ToolStripSeparator();
             this.cameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.recordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cameraSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cameraControlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
             this.toggleRecordingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
@@ -320,37 +320,37 @@ namespace CameraMonitor
             this.languageMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
             this.cameraMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.userMenuItem,
-				this.passwordMenuItem,
-				this.lockMenuItem,
+				this.addCameraMenuItem,
+				this.refreshCameraViewMenuItem,
+				this.removeCameraMenuItem,
 				this.separatorLock,
 				this.cameraMenuItem,
-				this.recordMenuItem,
+				this.cameraSettingsMenuItem,
 				this.cameraControlMenuItem
 			});
             this.cameraMenuItem2.Name = "recordingsToolStripMenuItem";
             resources.ApplyResources(this.cameraMenuItem2, "recordingsToolStripMenuItem");
             this.cameraMenuItem2.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
-            this.userMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
-            this.userMenuItem.Name = "startStopRecordingToolStripMenuItem";
-            resources.ApplyResources(this.userMenuItem, "startStopRecordingToolStripMenuItem");
-            this.userMenuItem.Click += new EventHandler(this.OnAddCameraMenuClick);
-            this.passwordMenuItem.Name = "backToNormalModeToolStripMenuItem";
-            resources.ApplyResources(this.passwordMenuItem, "backToNormalModeToolStripMenuItem");
-            this.passwordMenuItem.Click += new EventHandler(this.OnRefreshCameraViewClick);
-            resources.ApplyResources(this.lockMenuItem, "resetCameraCaptureTimeoutsToolStripMenuItem");
-            this.lockMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_3;
-            this.lockMenuItem.Name = "resetCameraCaptureTimeoutsToolStripMenuItem";
-            this.lockMenuItem.ShortcutKeyDisplayString = "";
-            this.lockMenuItem.Click += new EventHandler(this.OnRemoveCameraClick);
+            this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
+            this.addCameraMenuItem.Name = "startStopRecordingToolStripMenuItem";
+            resources.ApplyResources(this.addCameraMenuItem, "startStopRecordingToolStripMenuItem");
+            this.addCameraMenuItem.Click += new EventHandler(this.OnAddCameraMenuClick);
+            this.refreshCameraViewMenuItem.Name = "backToNormalModeToolStripMenuItem";
+            resources.ApplyResources(this.refreshCameraViewMenuItem, "backToNormalModeToolStripMenuItem");
+            this.refreshCameraViewMenuItem.Click += new EventHandler(this.OnRefreshCameraViewClick);
+            resources.ApplyResources(this.removeCameraMenuItem, "resetCameraCaptureTimeoutsToolStripMenuItem");
+            this.removeCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_3;
+            this.removeCameraMenuItem.Name = "resetCameraCaptureTimeoutsToolStripMenuItem";
+            this.removeCameraMenuItem.ShortcutKeyDisplayString = "";
+            this.removeCameraMenuItem.Click += new EventHandler(this.OnRemoveCameraClick);
             this.separatorLock.Name = "toolStripMenuItem11";
             resources.ApplyResources(this.separatorLock, "toolStripMenuItem11");
             this.cameraMenuItem.Name = "twoToolStripMenuItem";
             resources.ApplyResources(this.cameraMenuItem, "twoToolStripMenuItem");
             this.cameraMenuItem.Click += new EventHandler(this.OnCameraPropertiesClick);
-            this.recordMenuItem.Name = "threeToolStripMenuItem";
-            resources.ApplyResources(this.recordMenuItem, "threeToolStripMenuItem");
-            this.recordMenuItem.Click += new EventHandler(this.OnCameraSettingsClick);
+            this.cameraSettingsMenuItem.Name = "threeToolStripMenuItem";
+            resources.ApplyResources(this.cameraSettingsMenuItem, "threeToolStripMenuItem");
+            this.cameraSettingsMenuItem.Click += new EventHandler(this.OnCameraSettingsClick);
             this.cameraControlMenuItem.Name = "eightToolStripMenuItem";
             resources.ApplyResources(this.cameraControlMenuItem, "eightToolStripMenuItem");
             this.cameraControlMenuItem.Click += new EventHandler(this.OnEditCameraClick);

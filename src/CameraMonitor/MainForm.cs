@@ -142,9 +142,9 @@ namespace CameraMonitor
         internal ToolStripMenuItem subscriptionStatusMenuItem;
         internal ToolStripMenuItem supportMenuItem;
         internal DSToolStripMenuItem languageMenuItem;
-        internal ToolStripMenuItem userMenuItem;
-        internal ToolStripMenuItem passwordMenuItem;
-        internal ToolStripMenuItem lockMenuItem;
+        internal ToolStripMenuItem addCameraMenuItem;
+        internal ToolStripMenuItem refreshCameraViewMenuItem;
+        internal ToolStripMenuItem removeCameraMenuItem;
         internal ToolStripSeparator separatorLock;
         internal ToolStripMenuItem cameraMenuItem;
         internal DSToolStripMenuItem toggleRecordingMenuItem;
@@ -190,7 +190,7 @@ namespace CameraMonitor
         private ToolStripMenuItem Layout140AltMenuItem;
         private CameraThumbnailStrip thumbnailStrip;
         private ControlLayoutPanel layoutPanel;
-        private ToolStripMenuItem recordMenuItem;
+        private ToolStripMenuItem cameraSettingsMenuItem;
         private ToolStripSeparator separatorMinimize;
         private DSSplitter previewSplitter;
         private DSSplitter splitter;
