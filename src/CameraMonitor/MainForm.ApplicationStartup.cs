@@ -534,12 +534,12 @@ namespace CameraMonitor
             ToolStripMenuItem launchMenuItem = DSUtilities.ProductServices.Instance.GetLaunchMenuItem();
             launchMenuItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;
 
-            toolsMenuItem.DropDownItems.Insert(
-                    toolsMenuItem.DropDownItems.IndexOf(aboutMenuItem),
+            fileMenuItem.DropDownItems.Insert(
+                    fileMenuItem.DropDownItems.IndexOf(exitMenuItem),
                     launchMenuItem);
 
-            toolsMenuItem.DropDownItems.Insert(
-                   toolsMenuItem.DropDownItems.IndexOf(aboutMenuItem),
+            fileMenuItem.DropDownItems.Insert(
+                   fileMenuItem.DropDownItems.IndexOf(exitMenuItem),
                    new ToolStripSeparator());
 
         }

@@ -29,16 +29,16 @@ namespace CameraMonitor
 			this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this.menuStrip = new System.Windows.Forms.MenuStrip();
-            this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.openLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.clearLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.singleViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exitSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.gridViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.fullscreenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorDemo = new System.Windows.Forms.ToolStripSeparator();
-            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.viewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.layoutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout1MenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -155,7 +155,7 @@ namespace CameraMonitor
             base.SuspendLayout();
             this.menuStrip.Items.AddRange(new ToolStripItem[]
 			{
-				this.toolsMenuItem,
+				this.fileMenuItem,
 				this.viewMenuItem,
 				this.cameraMenuItem2,
 				this.toolsMenuItem2,
@@ -164,20 +164,20 @@ namespace CameraMonitor
 			});
             resources.ApplyResources(this.menuStrip, "menuStrip");
             this.menuStrip.Name = "menuStrip";
-            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+            this.fileMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.openLogMenuItem,
 				this.clearLogMenuItem,
 				this.helpSeparator,
-				this.singleViewMenuItem,
+				this.lockMenuItem,
 				this.exitSeparator,
 				this.gridViewMenuItem,
 				this.fullscreenMenuItem,
 				this.separatorDemo,
-				this.aboutMenuItem
+				this.exitMenuItem
 			});
-            this.toolsMenuItem.Name = "fileToolStripMenuItem";
-            resources.ApplyResources(this.toolsMenuItem, "fileToolStripMenuItem");
+            this.fileMenuItem.Name = "fileToolStripMenuItem";
+            resources.ApplyResources(this.fileMenuItem, "fileToolStripMenuItem");
             resources.ApplyResources(this.openLogMenuItem, "signInToolStripMenuItem");
             this.openLogMenuItem.Name = "signInToolStripMenuItem";
             this.openLogMenuItem.Click += new EventHandler(this.exportEventLogToolStripMenuItem_Click);
@@ -186,9 +186,9 @@ namespace CameraMonitor
             this.clearLogMenuItem.Click += new EventHandler(this.clearEventLogToolStripMenuItem_Click);
             this.helpSeparator.Name = "toolStripMenuItem4";
             resources.ApplyResources(this.helpSeparator, "toolStripMenuItem4");
-            this.singleViewMenuItem.Name = "lockWorkStationToolStripMenuItem";
-            resources.ApplyResources(this.singleViewMenuItem, "lockWorkStationToolStripMenuItem");
-            this.singleViewMenuItem.Click += new EventHandler(this.ToggleLockedStateIfConfirmed);
+            this.lockMenuItem.Name = "lockWorkStationToolStripMenuItem";
+            resources.ApplyResources(this.lockMenuItem, "lockWorkStationToolStripMenuItem");
+            this.lockMenuItem.Click += new EventHandler(this.ToggleLockedStateIfConfirmed);
             this.exitSeparator.Name = "toolStripMenuItem5";
             resources.ApplyResources(this.exitSeparator, "toolStripMenuItem5");
             this.gridViewMenuItem.Name = "manageUsersToolStripMenuItem";
@@ -199,9 +199,9 @@ namespace CameraMonitor
             this.fullscreenMenuItem.Click += new EventHandler(this.ToolStripMenuItemEnterLicense_Click);
             this.separatorDemo.Name = "toolStripMenuItem6";
             resources.ApplyResources(this.separatorDemo, "toolStripMenuItem6");
-            this.aboutMenuItem.Name = "exitToolStripMenuItem";
-            resources.ApplyResources(this.aboutMenuItem, "exitToolStripMenuItem");
-            this.aboutMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
+            this.exitMenuItem.Name = "exitToolStripMenuItem";
+            resources.ApplyResources(this.exitMenuItem, "exitToolStripMenuItem");
+            this.exitMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
             this.viewMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.layoutMenuItem,

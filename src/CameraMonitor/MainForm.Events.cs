@@ -531,9 +531,9 @@ namespace CameraMonitor
 
         private void UpdateLaunchMenuText()
         {
-            // The Launch item is found by its fixed position 8 in the Tools drop-down. Adding or
+            // The Launch item is found by its fixed position 8 in the File drop-down. Adding or
             // removing items before it changes which item gets this text.
-            var launchItem = toolsMenuItem.DropDownItems[8];
+            var launchItem = fileMenuItem.DropDownItems[8];
             launchItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;            
         }
 

@@ -95,7 +95,7 @@ namespace CameraMonitor
         private IContainer components;
         private bool componentsDisposed;
         private MenuStrip menuStrip;
-        private ToolStripMenuItem toolsMenuItem;
+        private ToolStripMenuItem fileMenuItem;
         private ToolStripMenuItem viewMenuItem;
         private ToolStripMenuItem cameraMenuItem2;
         private ToolStripMenuItem toolsMenuItem2;
@@ -116,10 +116,10 @@ namespace CameraMonitor
         private ToolStripButton reportButton;
         private ToolStripMenuItem openLogMenuItem;
         private ToolStripMenuItem clearLogMenuItem;
-        private ToolStripMenuItem singleViewMenuItem;
+        private ToolStripMenuItem lockMenuItem;
         private ToolStripMenuItem gridViewMenuItem;
         private ToolStripMenuItem fullscreenMenuItem;
-        private ToolStripMenuItem aboutMenuItem;
+        private ToolStripMenuItem exitMenuItem;
         private ToolStripSeparator fileSeparator;
         private ToolStripSeparator viewSeparator;
         private ToolStripSeparator cameraSeparator;
