@@ -100,8 +100,8 @@ namespace CameraMonitor
             this.separatorHelpExtra = new System.Windows.Forms.ToolStripSeparator();
             this.demoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
-            this.liveButton = new System.Windows.Forms.ToolStripButton();
-            this.recordButton = new System.Windows.Forms.ToolStripButton();
+            this.addCameraButton = new System.Windows.Forms.ToolStripButton();
+            this.refreshCameraViewButton = new System.Windows.Forms.ToolStripButton();
             this.layoutSplitButton = new System.Windows.Forms.ToolStripSplitButton();
             this.Layout1AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout2AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -118,9 +118,9 @@ namespace CameraMonitor
             this.Layout200AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout24AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout32AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.snapshotButton = new System.Windows.Forms.ToolStripButton();
+            this.fullScreenButton = new System.Windows.Forms.ToolStripButton();
             this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.fullscreenButton = new System.Windows.Forms.ToolStripButton();
+            this.aboutButton = new System.Windows.Forms.ToolStripButton();
             this.playbackButton = new System.Windows.Forms.ToolStripButton();
             this.alarmButton = new System.Windows.Forms.ToolStripButton();
             this.viewSeparator = new System.Windows.Forms.ToolStripSeparator();
@@ -478,12 +478,12 @@ namespace CameraMonitor
             this.toolStrip.ImageScalingSize = new Size(32, 32);
             this.toolStrip.Items.AddRange(new ToolStripItem[]
 			{
-				this.liveButton,
-				this.recordButton,
+				this.addCameraButton,
+				this.refreshCameraViewButton,
 				this.layoutSplitButton,
-				this.snapshotButton,
+				this.fullScreenButton,
 				this.fileSeparator,
-				this.fullscreenButton,
+				this.aboutButton,
 				this.playbackButton,
 				this.alarmButton,
 				this.viewSeparator,
@@ -499,14 +499,14 @@ namespace CameraMonitor
 			});
             resources.ApplyResources(this.toolStrip, "tltToolStrip");
             this.toolStrip.Name = "tltToolStrip";
-            this.liveButton.Image = SecurityMonitorPro.Properties.Resources._0aab;
-            resources.ApplyResources(this.liveButton, "firstPageToolButton");
-            this.liveButton.Name = "firstPageToolButton";
-            this.liveButton.Click += new EventHandler(this.OnAddCameraToolClick);
-            this.recordButton.Image = SecurityMonitorPro.Properties.Resources._5a842c9fd64435089ef166ec1c9305612792b216;
-            resources.ApplyResources(this.recordButton, "prevPageToolButton");
-            this.recordButton.Name = "prevPageToolButton";
-            this.recordButton.Click += new EventHandler(this.OnRefreshCameraViewToolClick);
+            this.addCameraButton.Image = SecurityMonitorPro.Properties.Resources._0aab;
+            resources.ApplyResources(this.addCameraButton, "firstPageToolButton");
+            this.addCameraButton.Name = "firstPageToolButton";
+            this.addCameraButton.Click += new EventHandler(this.OnAddCameraToolClick);
+            this.refreshCameraViewButton.Image = SecurityMonitorPro.Properties.Resources._5a842c9fd64435089ef166ec1c9305612792b216;
+            resources.ApplyResources(this.refreshCameraViewButton, "prevPageToolButton");
+            this.refreshCameraViewButton.Name = "prevPageToolButton";
+            this.refreshCameraViewButton.Click += new EventHandler(this.OnRefreshCameraViewToolClick);
             this.layoutSplitButton.AccessibleRole = AccessibleRole.SplitButton;
             this.layoutSplitButton.DropDownItems.AddRange(new ToolStripItem[]
 			{
@@ -592,16 +592,16 @@ namespace CameraMonitor
             resources.ApplyResources(this.Layout32AltMenuItem, "toolThirtysix");
             this.Layout32AltMenuItem.Name = "toolThirtysix";
             this.Layout32AltMenuItem.Click += new EventHandler(this.OnLayoutMenuItemClick);
-            this.snapshotButton.Image = SecurityMonitorPro.Properties.Resources._5acc0c4322c4f4a17421fc8c322f966ebcd325e8;
-            resources.ApplyResources(this.snapshotButton, "nextPageToolButton");
-            this.snapshotButton.Name = "nextPageToolButton";
-            this.snapshotButton.Click += new EventHandler(this.OnFullScreenHotkeyPressed);
+            this.fullScreenButton.Image = SecurityMonitorPro.Properties.Resources._5acc0c4322c4f4a17421fc8c322f966ebcd325e8;
+            resources.ApplyResources(this.fullScreenButton, "nextPageToolButton");
+            this.fullScreenButton.Name = "nextPageToolButton";
+            this.fullScreenButton.Click += new EventHandler(this.OnFullScreenHotkeyPressed);
             this.fileSeparator.Name = "toolStripSeparator14";
             resources.ApplyResources(this.fileSeparator, "toolStripSeparator14");
-            this.fullscreenButton.Image = SecurityMonitorPro.Properties.Resources.start;
-            resources.ApplyResources(this.fullscreenButton, "startRecordingToolButton");
-            this.fullscreenButton.Name = "startRecordingToolButton";
-            this.fullscreenButton.Click += new EventHandler(this.OnAboutToolClick);
+            this.aboutButton.Image = SecurityMonitorPro.Properties.Resources.start;
+            resources.ApplyResources(this.aboutButton, "startRecordingToolButton");
+            this.aboutButton.Name = "startRecordingToolButton";
+            this.aboutButton.Click += new EventHandler(this.OnAboutToolClick);
             this.playbackButton.Image = SecurityMonitorPro.Properties.Resources.lock_2;
             resources.ApplyResources(this.playbackButton, "lockToolButton");
             this.playbackButton.Name = "lockToolButton";

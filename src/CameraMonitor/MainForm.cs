@@ -102,10 +102,10 @@ namespace CameraMonitor
         private ToolStripMenuItem helpMenuItem;
         private ToolStripMenuItem settingsMenuItem;
         private ToolStrip toolStrip;
-        private ToolStripButton liveButton;
-        private ToolStripButton recordButton;
-        private ToolStripButton snapshotButton;
-        private ToolStripButton fullscreenButton;
+        private ToolStripButton addCameraButton;
+        private ToolStripButton refreshCameraViewButton;
+        private ToolStripButton fullScreenButton;
+        private ToolStripButton aboutButton;
         private ToolStripButton playbackButton;
         private ToolStripButton alarmButton;
         private ToolStripButton zoomInButton;

@@ -59,7 +59,7 @@ namespace CameraMonitor.Tests
             Assert.False(PreviewLayoutManager.ControlLayoutPanel.EnableCameraCycle);
 
             var colour = app.Ui(() => Item<Control>("bottomBar").BackColor);
-            app.Ui(() => Item<ToolStripItem>("snapshotButton").PerformClick());
+            app.Ui(() => Item<ToolStripItem>("fullScreenButton").PerformClick());
             Assert.True((bool)app.Call("IsInFullScreenLayout"));
             Assert.False(app.Ui(() => Item<ToolStrip>("menuStrip").Visible));
             app.Call("OnPreviewKeyDown", app.Form, new KeyEventArgs(Keys.Escape));
