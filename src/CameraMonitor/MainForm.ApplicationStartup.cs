@@ -580,7 +580,7 @@ namespace CameraMonitor
 
             // All camera-dependent items are enabled together, and only when at least one camera
             // exists.
-            toggleRecordingMenuItem.Enabled = toggleMonitoringMenuItem.Enabled = removeCameraMenuItem.Enabled = cycleCamerasMenuItem.Enabled = cameraMenuItem.Enabled = Application.CameraManager.Cameras.Any();
+            toggleRecordingMenuItem.Enabled = toggleMonitoringMenuItem.Enabled = removeCameraMenuItem.Enabled = cycleCamerasMenuItem.Enabled = cameraPropertiesMenuItem.Enabled = Application.CameraManager.Cameras.Any();
         }
         #endregion
 

@@ -109,7 +109,7 @@ namespace CameraMonitor
             // whatever state they had.
             if (GetActiveCamera() == null)
             {
-                cameraMenuItem.Enabled = true;
+                cameraPropertiesMenuItem.Enabled = true;
                 return;
             }
 
@@ -118,8 +118,8 @@ namespace CameraMonitor
             UpdateBroadcastMenu();
             UpdateSnapshotMenu();
 
-            // This runs after the four per-item updates and sets cameraMenuItem, cameraSettingsMenuItem
-            // and cameraControlMenuItem from the capture state alone.
+            // This runs after the four per-item updates and sets cameraPropertiesMenuItem, cameraSettingsMenuItem
+            // and editCameraMenuItem from the capture state alone.
             UpdateCaptureMenus(GetActiveCamera());
 
             // For a camera marked Disabled, four items are forced back on after the capture-based
@@ -132,7 +132,7 @@ namespace CameraMonitor
 
         private void UpdateCaptureMenus(ICameraProperties camera)
         {
-            cameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = cameraControlMenuItem.Enabled =
+            cameraPropertiesMenuItem.Enabled = cameraSettingsMenuItem.Enabled = editCameraMenuItem.Enabled =
                 camera.CaptureStatus == CaptureState.Started;
         }
 

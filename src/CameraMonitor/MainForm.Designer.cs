@@ -68,9 +68,9 @@ namespace CameraMonitor
             this.refreshCameraViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.removeCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorLock = new System.Windows.Forms.ToolStripSeparator();
-            this.cameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cameraPropertiesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cameraSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.cameraControlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.editCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
             this.toggleRecordingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.toggleMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
@@ -324,9 +324,9 @@ namespace CameraMonitor
 				this.refreshCameraViewMenuItem,
 				this.removeCameraMenuItem,
 				this.separatorLock,
-				this.cameraMenuItem,
+				this.cameraPropertiesMenuItem,
 				this.cameraSettingsMenuItem,
-				this.cameraControlMenuItem
+				this.editCameraMenuItem
 			});
             this.cameraMenuItem2.Name = "recordingsToolStripMenuItem";
             resources.ApplyResources(this.cameraMenuItem2, "recordingsToolStripMenuItem");
@@ -345,15 +345,15 @@ namespace CameraMonitor
             this.removeCameraMenuItem.Click += new EventHandler(this.OnRemoveCameraClick);
             this.separatorLock.Name = "toolStripMenuItem11";
             resources.ApplyResources(this.separatorLock, "toolStripMenuItem11");
-            this.cameraMenuItem.Name = "twoToolStripMenuItem";
-            resources.ApplyResources(this.cameraMenuItem, "twoToolStripMenuItem");
-            this.cameraMenuItem.Click += new EventHandler(this.OnCameraPropertiesClick);
+            this.cameraPropertiesMenuItem.Name = "twoToolStripMenuItem";
+            resources.ApplyResources(this.cameraPropertiesMenuItem, "twoToolStripMenuItem");
+            this.cameraPropertiesMenuItem.Click += new EventHandler(this.OnCameraPropertiesClick);
             this.cameraSettingsMenuItem.Name = "threeToolStripMenuItem";
             resources.ApplyResources(this.cameraSettingsMenuItem, "threeToolStripMenuItem");
             this.cameraSettingsMenuItem.Click += new EventHandler(this.OnCameraSettingsClick);
-            this.cameraControlMenuItem.Name = "eightToolStripMenuItem";
-            resources.ApplyResources(this.cameraControlMenuItem, "eightToolStripMenuItem");
-            this.cameraControlMenuItem.Click += new EventHandler(this.OnEditCameraClick);
+            this.editCameraMenuItem.Name = "eightToolStripMenuItem";
+            resources.ApplyResources(this.editCameraMenuItem, "eightToolStripMenuItem");
+            this.editCameraMenuItem.Click += new EventHandler(this.OnEditCameraClick);
             this.toolsMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.toggleRecordingMenuItem,

@@ -29,21 +29,21 @@ namespace CameraMonitor
         {
             if (activeCamera == null)
             {
-                cameraMenuItem.Enabled = cameraControlMenuItem.Enabled = cameraSettingsMenuItem.Enabled = false;
+                cameraPropertiesMenuItem.Enabled = editCameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = false;
                 return;
             }
 
             if (IsIpCameraSelected())
             {
-                cameraMenuItem.Enabled = true;
-                cameraControlMenuItem.Enabled = cameraSettingsMenuItem.Enabled = false;
+                cameraPropertiesMenuItem.Enabled = true;
+                editCameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = false;
                 return;
             }
 
             // Non-IP cameras get camera, control and record menus only while capturing. IP cameras
             // keep only the camera menu. With no active camera, all three are disabled.
             bool enable = activeCamera.CaptureStatus == Cameras.CaptureState.Capturing;
-            cameraMenuItem.Enabled = cameraControlMenuItem.Enabled = cameraSettingsMenuItem.Enabled = enable;
+            cameraPropertiesMenuItem.Enabled = editCameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = enable;
         }
 
         private bool IsIpCameraSelected()

@@ -146,7 +146,7 @@ namespace CameraMonitor
         internal ToolStripMenuItem refreshCameraViewMenuItem;
         internal ToolStripMenuItem removeCameraMenuItem;
         internal ToolStripSeparator separatorLock;
-        internal ToolStripMenuItem cameraMenuItem;
+        internal ToolStripMenuItem cameraPropertiesMenuItem;
         internal DSToolStripMenuItem toggleRecordingMenuItem;
         internal DSToolStripMenuItem toggleMonitoringMenuItem;
         internal ToolStripSeparator separatorNetwork;
@@ -206,7 +206,7 @@ namespace CameraMonitor
         private ToolStripMenuItem contextRemoveItem;
         private ToolStripMenuItem contextPropertiesItem;
         private ToolStripSeparator contextSeparator2;
-        private ToolStripMenuItem cameraControlMenuItem;
+        private ToolStripMenuItem editCameraMenuItem;
         private ToolStripMenuItem Layout9AltMenuItem;
         private ToolStripMenuItem Layout9MenuItem;
         private ToolStripMenuItem Layout61MenuItem;
