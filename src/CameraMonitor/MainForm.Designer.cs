@@ -85,7 +85,7 @@ namespace CameraMonitor
             this.contextSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.versionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.settingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.checkUpdatesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpContentsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorUpdates = new System.Windows.Forms.ToolStripSeparator();
             this.contextDetachItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextOpenItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -93,12 +93,12 @@ namespace CameraMonitor
             this.contextCloseItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextZoomItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorFeedback = new System.Windows.Forms.ToolStripSeparator();
-            this.homepageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.forumMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.tutorialMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.videoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.supportForumMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contactSupportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.newsletterMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.checkForUpdatesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorHelpExtra = new System.Windows.Forms.ToolStripSeparator();
-            this.demoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.addCameraButton = new System.Windows.Forms.ToolStripButton();
             this.refreshCameraViewButton = new System.Windows.Forms.ToolStripButton();
@@ -413,7 +413,7 @@ namespace CameraMonitor
             this.versionMenuItem.Click += new EventHandler(this.OnSettingsClick);
             this.settingsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.checkUpdatesMenuItem,
+				this.helpContentsMenuItem,
 				this.separatorUpdates,
 				this.contextDetachItem,
 				this.contextOpenItem,
@@ -421,19 +421,19 @@ namespace CameraMonitor
 				this.contextCloseItem,
 				this.contextZoomItem,
 				this.separatorFeedback,
-				this.homepageMenuItem,
-				this.forumMenuItem,
-				this.tutorialMenuItem,
-				this.videoMenuItem,
+				this.supportForumMenuItem,
+				this.contactSupportMenuItem,
+				this.newsletterMenuItem,
+				this.checkForUpdatesMenuItem,
 				this.separatorHelpExtra,
-				this.demoMenuItem
+				this.aboutMenuItem
 			});
             this.settingsMenuItem.Name = "helpToolStripMenuItem";
             resources.ApplyResources(this.settingsMenuItem, "helpToolStripMenuItem");
-            this.checkUpdatesMenuItem.Image = SecurityMonitorPro.Properties.Resources.contents;
-            this.checkUpdatesMenuItem.Name = "contentsToolStripMenuItem";
-            resources.ApplyResources(this.checkUpdatesMenuItem, "contentsToolStripMenuItem");
-            this.checkUpdatesMenuItem.Click += new EventHandler(this.ToolStripMenuItemHelpContents_Click);
+            this.helpContentsMenuItem.Image = SecurityMonitorPro.Properties.Resources.contents;
+            this.helpContentsMenuItem.Name = "contentsToolStripMenuItem";
+            resources.ApplyResources(this.helpContentsMenuItem, "contentsToolStripMenuItem");
+            this.helpContentsMenuItem.Click += new EventHandler(this.ToolStripMenuItemHelpContents_Click);
             this.separatorUpdates.Name = "toolStripMenuItem3";
             resources.ApplyResources(this.separatorUpdates, "toolStripMenuItem3");
             this.contextDetachItem.Image = SecurityMonitorPro.Properties.Resources.Website;
@@ -456,23 +456,23 @@ namespace CameraMonitor
             this.contextZoomItem.Click += new EventHandler(this.ToolStripMenuItemPricingForNewPC_Click);
             this.separatorFeedback.Name = "toolStripMenuItem14";
             resources.ApplyResources(this.separatorFeedback, "toolStripMenuItem14");
-            this.homepageMenuItem.Name = "checkLicenseKeyToolStripMenuItem";
-            resources.ApplyResources(this.homepageMenuItem, "checkLicenseKeyToolStripMenuItem");
-            this.homepageMenuItem.Click += new EventHandler(this.ToolStripMenuItemOpenSupportForum_Click);
-            this.forumMenuItem.Name = "checkForUpdatesToolStripMenuItem";
-            resources.ApplyResources(this.forumMenuItem, "checkForUpdatesToolStripMenuItem");
-            this.forumMenuItem.Click += new EventHandler(this.ToolStripMenuItemContactTechnicalSupport_Click);
-            this.tutorialMenuItem.Name = "viewLatestVersionChangesToolStripMenuItem";
-            resources.ApplyResources(this.tutorialMenuItem, "viewLatestVersionChangesToolStripMenuItem");
-            this.tutorialMenuItem.Click += new EventHandler(this.ToolStripMenuItemSubscribeForNewsLetter_Click);
-            this.videoMenuItem.Name = "aboutToolStripMenuItem";
-            resources.ApplyResources(this.videoMenuItem, "aboutToolStripMenuItem");
-            this.videoMenuItem.Click += new EventHandler(this.ToolStripMenuItemCheckForUpdates_Click);
+            this.supportForumMenuItem.Name = "checkLicenseKeyToolStripMenuItem";
+            resources.ApplyResources(this.supportForumMenuItem, "checkLicenseKeyToolStripMenuItem");
+            this.supportForumMenuItem.Click += new EventHandler(this.ToolStripMenuItemOpenSupportForum_Click);
+            this.contactSupportMenuItem.Name = "checkForUpdatesToolStripMenuItem";
+            resources.ApplyResources(this.contactSupportMenuItem, "checkForUpdatesToolStripMenuItem");
+            this.contactSupportMenuItem.Click += new EventHandler(this.ToolStripMenuItemContactTechnicalSupport_Click);
+            this.newsletterMenuItem.Name = "viewLatestVersionChangesToolStripMenuItem";
+            resources.ApplyResources(this.newsletterMenuItem, "viewLatestVersionChangesToolStripMenuItem");
+            this.newsletterMenuItem.Click += new EventHandler(this.ToolStripMenuItemSubscribeForNewsLetter_Click);
+            this.checkForUpdatesMenuItem.Name = "aboutToolStripMenuItem";
+            resources.ApplyResources(this.checkForUpdatesMenuItem, "aboutToolStripMenuItem");
+            this.checkForUpdatesMenuItem.Click += new EventHandler(this.ToolStripMenuItemCheckForUpdates_Click);
             this.separatorHelpExtra.Name = "toolStripMenuItem15";
             resources.ApplyResources(this.separatorHelpExtra, "toolStripMenuItem15");
-            this.demoMenuItem.Name = "dropDispListToolStripMenuItem";
-            resources.ApplyResources(this.demoMenuItem, "dropDispListToolStripMenuItem");
-            this.demoMenuItem.Click += new EventHandler(this.ToolStripMenuItemAbout_Click);
+            this.aboutMenuItem.Name = "dropDispListToolStripMenuItem";
+            resources.ApplyResources(this.aboutMenuItem, "dropDispListToolStripMenuItem");
+            this.aboutMenuItem.Click += new EventHandler(this.ToolStripMenuItemAbout_Click);
             this.toolStrip.CanOverflow = false;
             this.toolStrip.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStrip.ImageScalingSize = new Size(32, 32);

@@ -194,8 +194,8 @@ namespace CameraMonitor.Tests
                 // The trial's Help menu: purchase, support forum (its address is a hidden string), support, newsletter, help.
                 var pages = new Dictionary<string, string>
                 {
-                    { "contextDetachItem", "/purchase?" }, { "homepageMenuItem", " 57114 " }, { "forumMenuItem", "/support?" },
-                    { "tutorialMenuItem", "/newsletter?" }, { "checkUpdatesMenuItem", "/help?" }
+                    { "contextDetachItem", "/purchase?" }, { "supportForumMenuItem", " 57114 " }, { "contactSupportMenuItem", "/support?" },
+                    { "newsletterMenuItem", "/newsletter?" }, { "helpContentsMenuItem", "/help?" }
                 };
                 foreach (var page in pages)
                 {

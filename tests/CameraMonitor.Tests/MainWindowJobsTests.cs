@@ -158,8 +158,8 @@ namespace CameraMonitor.Tests
         public void HelpMenuShowsAboutAndUpdateAnswerAndTitleShowsTrial()
         {
             Assert.Contains(SecurityMonitorPro.StringResource.Strings.UNREGISTERED, app.Ui(() => app.Form.Text));
-            Assert.Contains("About", app.Dialog(() => Item<ToolStripMenuItem>("demoMenuItem").PerformClick()));
-            Assert.NotNull(app.Dialog(() => Item<ToolStripMenuItem>("videoMenuItem").PerformClick()));
+            Assert.Contains("About", app.Dialog(() => Item<ToolStripMenuItem>("aboutMenuItem").PerformClick()));
+            Assert.NotNull(app.Dialog(() => Item<ToolStripMenuItem>("checkForUpdatesMenuItem").PerformClick()));
             Assert.NotNull(app.Dialog(() => Item<ToolStripMenuItem>("fullscreenMenuItem").PerformClick()));
             Assert.False(Licensing.LicenseService.Instance2().IsRegistered());
         }
