@@ -35,7 +35,7 @@ namespace CameraMonitor
             this.helpSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exitSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.gridViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.backupMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.fullscreenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorDemo = new System.Windows.Forms.ToolStripSeparator();
             this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -62,7 +62,7 @@ namespace CameraMonitor
             this.subscriptionStatusMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
-            this.languageMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.toggleFullScreenMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
             this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.refreshCameraViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -83,7 +83,7 @@ namespace CameraMonitor
             this.schedulerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.recordingsAndPhotosMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.versionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.settingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpContentsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorUpdates = new System.Windows.Forms.ToolStripSeparator();
@@ -171,7 +171,7 @@ namespace CameraMonitor
 				this.helpSeparator,
 				this.lockMenuItem,
 				this.exitSeparator,
-				this.gridViewMenuItem,
+				this.backupMenuItem,
 				this.fullscreenMenuItem,
 				this.separatorDemo,
 				this.exitMenuItem
@@ -191,9 +191,9 @@ namespace CameraMonitor
             this.lockMenuItem.Click += new EventHandler(this.ToggleLockedStateIfConfirmed);
             this.exitSeparator.Name = "toolStripMenuItem5";
             resources.ApplyResources(this.exitSeparator, "toolStripMenuItem5");
-            this.gridViewMenuItem.Name = "manageUsersToolStripMenuItem";
-            resources.ApplyResources(this.gridViewMenuItem, "manageUsersToolStripMenuItem");
-            this.gridViewMenuItem.Click += new EventHandler(this.backupToolStripMenuItem_Click);
+            this.backupMenuItem.Name = "manageUsersToolStripMenuItem";
+            resources.ApplyResources(this.backupMenuItem, "manageUsersToolStripMenuItem");
+            this.backupMenuItem.Click += new EventHandler(this.backupToolStripMenuItem_Click);
             this.fullscreenMenuItem.Name = "importExportSettingsToolStripMenuItem";
             resources.ApplyResources(this.fullscreenMenuItem, "importExportSettingsToolStripMenuItem");
             this.fullscreenMenuItem.Click += new EventHandler(this.ToolStripMenuItemEnterLicense_Click);
@@ -210,7 +210,7 @@ namespace CameraMonitor
 				this.subscriptionStatusMenuItem,
 				this.supportMenuItem,
 				this.separatorMinimize,
-				this.languageMenuItem
+				this.toggleFullScreenMenuItem
 			});
             this.viewMenuItem.Name = "viewToolStripMenuItem";
             resources.ApplyResources(this.viewMenuItem, "viewToolStripMenuItem");
@@ -314,10 +314,10 @@ namespace CameraMonitor
             this.supportMenuItem.Click += new EventHandler(this.OnSupportClick);
             this.separatorMinimize.Name = "toolStripMenuItem1";
             resources.ApplyResources(this.separatorMinimize, "toolStripMenuItem1");
-            this.languageMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_16;
-            this.languageMenuItem.Name = "toolStripMenuItem10";
-            resources.ApplyResources(this.languageMenuItem, "toolStripMenuItem10");
-            this.languageMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
+            this.toggleFullScreenMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_16;
+            this.toggleFullScreenMenuItem.Name = "toolStripMenuItem10";
+            resources.ApplyResources(this.toggleFullScreenMenuItem, "toolStripMenuItem10");
+            this.toggleFullScreenMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
             this.cameraMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.addCameraMenuItem,
@@ -388,7 +388,7 @@ namespace CameraMonitor
 				this.schedulerMenuItem,
 				this.recordingsAndPhotosMenuItem,
 				this.contextSeparator,
-				this.versionMenuItem
+				this.toolsSettingsMenuItem
 			});
             this.helpMenuItem.Name = "toolsToolStripMenuItem";
             resources.ApplyResources(this.helpMenuItem, "toolsToolStripMenuItem");
@@ -407,10 +407,10 @@ namespace CameraMonitor
             this.recordingsAndPhotosMenuItem.Click += new EventHandler(this.OnRecordingsAndPhotosClick);
             this.contextSeparator.Name = "toolStripMenuItem8";
             resources.ApplyResources(this.contextSeparator, "toolStripMenuItem8");
-            this.versionMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_18;
-            this.versionMenuItem.Name = "sendDiagnosticsToolStripMenuItem";
-            resources.ApplyResources(this.versionMenuItem, "sendDiagnosticsToolStripMenuItem");
-            this.versionMenuItem.Click += new EventHandler(this.OnSettingsClick);
+            this.toolsSettingsMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_18;
+            this.toolsSettingsMenuItem.Name = "sendDiagnosticsToolStripMenuItem";
+            resources.ApplyResources(this.toolsSettingsMenuItem, "sendDiagnosticsToolStripMenuItem");
+            this.toolsSettingsMenuItem.Click += new EventHandler(this.OnSettingsClick);
             this.settingsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.helpContentsMenuItem,

@@ -117,7 +117,7 @@ namespace CameraMonitor
         private ToolStripMenuItem openLogMenuItem;
         private ToolStripMenuItem clearLogMenuItem;
         private ToolStripMenuItem lockMenuItem;
-        private ToolStripMenuItem gridViewMenuItem;
+        private ToolStripMenuItem backupMenuItem;
         private ToolStripMenuItem fullscreenMenuItem;
         private ToolStripMenuItem exitMenuItem;
         private ToolStripSeparator fileSeparator;
@@ -141,7 +141,7 @@ namespace CameraMonitor
         internal ToolStripSeparator separatorBeforeGeneral;
         internal ToolStripMenuItem subscriptionStatusMenuItem;
         internal ToolStripMenuItem supportMenuItem;
-        internal DSToolStripMenuItem languageMenuItem;
+        internal DSToolStripMenuItem toggleFullScreenMenuItem;
         internal ToolStripMenuItem addCameraMenuItem;
         internal ToolStripMenuItem refreshCameraViewMenuItem;
         internal ToolStripMenuItem removeCameraMenuItem;
@@ -155,7 +155,7 @@ namespace CameraMonitor
         internal ToolStripMenuItem toolsAddCameraMenuItem;
         internal ToolStripSeparator separatorSupport;
         internal ToolStripMenuItem schedulerMenuItem;
-        internal ToolStripMenuItem versionMenuItem;
+        internal ToolStripMenuItem toolsSettingsMenuItem;
         internal ToolStripMenuItem helpContentsMenuItem;
         internal ToolStripSeparator separatorUpdates;
         internal ToolStripMenuItem feedbackMenuItem;
