@@ -121,8 +121,8 @@ namespace CameraMonitor
             this.fullScreenButton = new System.Windows.Forms.ToolStripButton();
             this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.aboutButton = new System.Windows.Forms.ToolStripButton();
-            this.playbackButton = new System.Windows.Forms.ToolStripButton();
-            this.alarmButton = new System.Windows.Forms.ToolStripButton();
+            this.informationButton = new System.Windows.Forms.ToolStripButton();
+            this.supportButton = new System.Windows.Forms.ToolStripButton();
             this.viewSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.zoomInButton = new System.Windows.Forms.ToolStripButton();
             this.zoomOutButton = new System.Windows.Forms.ToolStripButton();
@@ -484,8 +484,8 @@ namespace CameraMonitor
 				this.fullScreenButton,
 				this.fileSeparator,
 				this.aboutButton,
-				this.playbackButton,
-				this.alarmButton,
+				this.informationButton,
+				this.supportButton,
 				this.viewSeparator,
 				this.zoomInButton,
 				this.zoomOutButton,
@@ -602,14 +602,14 @@ namespace CameraMonitor
             resources.ApplyResources(this.aboutButton, "startRecordingToolButton");
             this.aboutButton.Name = "startRecordingToolButton";
             this.aboutButton.Click += new EventHandler(this.OnAboutToolClick);
-            this.playbackButton.Image = SecurityMonitorPro.Properties.Resources.lock_2;
-            resources.ApplyResources(this.playbackButton, "lockToolButton");
-            this.playbackButton.Name = "lockToolButton";
-            this.playbackButton.Click += new EventHandler(this.OnInformationToolClick);
-            this.alarmButton.Image = SecurityMonitorPro.Properties.Resources.CalculatorIcon;
-            resources.ApplyResources(this.alarmButton, "calculatorToolButton");
-            this.alarmButton.Name = "calculatorToolButton";
-            this.alarmButton.Click += new EventHandler(this.OnSupportToolClick);
+            this.informationButton.Image = SecurityMonitorPro.Properties.Resources.lock_2;
+            resources.ApplyResources(this.informationButton, "lockToolButton");
+            this.informationButton.Name = "lockToolButton";
+            this.informationButton.Click += new EventHandler(this.OnInformationToolClick);
+            this.supportButton.Image = SecurityMonitorPro.Properties.Resources.CalculatorIcon;
+            resources.ApplyResources(this.supportButton, "calculatorToolButton");
+            this.supportButton.Name = "calculatorToolButton";
+            this.supportButton.Click += new EventHandler(this.OnSupportToolClick);
             this.viewSeparator.Name = "toolStripSeparator15";
             resources.ApplyResources(this.viewSeparator, "toolStripSeparator15");
             this.zoomInButton.Image = SecurityMonitorPro.Properties.Resources.find;

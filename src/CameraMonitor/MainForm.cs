@@ -106,8 +106,8 @@ namespace CameraMonitor
         private ToolStripButton refreshCameraViewButton;
         private ToolStripButton fullScreenButton;
         private ToolStripButton aboutButton;
-        private ToolStripButton playbackButton;
-        private ToolStripButton alarmButton;
+        private ToolStripButton informationButton;
+        private ToolStripButton supportButton;
         private ToolStripButton zoomInButton;
         private ToolStripButton zoomOutButton;
         private ToolStripButton layoutButton;
