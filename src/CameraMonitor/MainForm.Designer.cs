@@ -595,7 +595,7 @@ namespace CameraMonitor
             this.fullScreenButton.Image = SecurityMonitorPro.Properties.Resources._5acc0c4322c4f4a17421fc8c322f966ebcd325e8;
             resources.ApplyResources(this.fullScreenButton, "nextPageToolButton");
             this.fullScreenButton.Name = "nextPageToolButton";
-            this.fullScreenButton.Click += new EventHandler(this.OnFullScreenHotkeyPressed);
+            this.fullScreenButton.Click += new EventHandler(this.OnFullScreenToolClick);
             this.fileSeparator.Name = "toolStripSeparator14";
             resources.ApplyResources(this.fileSeparator, "toolStripSeparator14");
             this.aboutButton.Image = SecurityMonitorPro.Properties.Resources.start;

@@ -291,7 +291,7 @@ namespace CameraMonitor
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void OnFullScreenHotkeyPressed(object sender, EventArgs e)
+        private void OnFullScreenToolClick(object sender, EventArgs e)
         {
             ToggleFullScreen();
         }
