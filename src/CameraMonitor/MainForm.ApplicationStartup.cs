@@ -534,12 +534,12 @@ namespace CameraMonitor
             ToolStripMenuItem launchMenuItem = DSUtilities.ProductServices.Instance.GetLaunchMenuItem();
             launchMenuItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;
 
-            toolsMenuItem.DropDownItems.Insert(
-                    toolsMenuItem.DropDownItems.IndexOf(aboutMenuItem),
+            fileMenuItem.DropDownItems.Insert(
+                    fileMenuItem.DropDownItems.IndexOf(exitMenuItem),
                     launchMenuItem);
 
-            toolsMenuItem.DropDownItems.Insert(
-                   toolsMenuItem.DropDownItems.IndexOf(aboutMenuItem),
+            fileMenuItem.DropDownItems.Insert(
+                   fileMenuItem.DropDownItems.IndexOf(exitMenuItem),
                    new ToolStripSeparator());
 
         }
@@ -580,7 +580,7 @@ namespace CameraMonitor
 
             // All camera-dependent items are enabled together, and only when at least one camera
             // exists.
-            startMonitoringMenuItem.Enabled = PreviewMenuItem.Enabled = lockMenuItem.Enabled = cycleCamerasMenuItem.Enabled = cameraMenuItem.Enabled = Application.CameraManager.Cameras.Any();
+            toggleRecordingMenuItem.Enabled = toggleMonitoringMenuItem.Enabled = removeCameraMenuItem.Enabled = cycleCamerasMenuItem.Enabled = cameraPropertiesMenuItem.Enabled = Application.CameraManager.Cameras.Any();
         }
         #endregion
 
@@ -742,7 +742,7 @@ namespace CameraMonitor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CheckViewMenuItem(ToolStripMenuItem menuItem)
         {
-            UncheckViewMenuItems(addCameraMenuItem.DropDownItems);
+            UncheckViewMenuItems(layoutMenuItem.DropDownItems);
             menuItem.Checked = true;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

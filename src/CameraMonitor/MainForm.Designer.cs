@@ -29,18 +29,18 @@ namespace CameraMonitor
 			this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this.menuStrip = new System.Windows.Forms.MenuStrip();
-            this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.openLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.clearLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.singleViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exitSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.gridViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.backupMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.fullscreenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorDemo = new System.Windows.Forms.ToolStripSeparator();
-            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.viewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.layoutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout1MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout2MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout3MenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -59,33 +59,33 @@ namespace CameraMonitor
             this.Layout32MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cycleCamerasMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorBeforeGeneral = new System.Windows.Forms.ToolStripSeparator();
-            this.generalMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.themeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
-            this.languageMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-            this.userMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.passwordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.separatorLock = new System.Windows.Forms.ToolStripSeparator();
-            this.cameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.recordMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.cameraControlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-            this.startMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.PreviewMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.SettingsMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
-            this.WindowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.subscriptionStatusMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
+            this.toggleFullScreenMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.refreshCameraViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.removeCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.separatorLock = new System.Windows.Forms.ToolStripSeparator();
+            this.cameraPropertiesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cameraSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.editCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.toggleRecordingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.toggleMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.toggleBroadcastingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
+            this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
+            this.takePhotoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsAddCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorSupport = new System.Windows.Forms.ToolStripSeparator();
-            this.calculatorMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.findLocalIspMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.schedulerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.recordingsAndPhotosMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.versionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.settingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.checkUpdatesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpContentsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorUpdates = new System.Windows.Forms.ToolStripSeparator();
             this.contextDetachItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextOpenItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -93,15 +93,15 @@ namespace CameraMonitor
             this.contextCloseItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextZoomItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorFeedback = new System.Windows.Forms.ToolStripSeparator();
-            this.homepageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.forumMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.tutorialMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.videoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.supportForumMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contactSupportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.newsletterMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.checkForUpdatesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorHelpExtra = new System.Windows.Forms.ToolStripSeparator();
-            this.demoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
-            this.liveButton = new System.Windows.Forms.ToolStripButton();
-            this.recordButton = new System.Windows.Forms.ToolStripButton();
+            this.addCameraButton = new System.Windows.Forms.ToolStripButton();
+            this.refreshCameraViewButton = new System.Windows.Forms.ToolStripButton();
             this.layoutSplitButton = new System.Windows.Forms.ToolStripSplitButton();
             this.Layout1AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout2AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -118,11 +118,11 @@ namespace CameraMonitor
             this.Layout200AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout24AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.Layout32AltMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.snapshotButton = new System.Windows.Forms.ToolStripButton();
+            this.fullScreenButton = new System.Windows.Forms.ToolStripButton();
             this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.fullscreenButton = new System.Windows.Forms.ToolStripButton();
-            this.playbackButton = new System.Windows.Forms.ToolStripButton();
-            this.alarmButton = new System.Windows.Forms.ToolStripButton();
+            this.aboutButton = new System.Windows.Forms.ToolStripButton();
+            this.informationButton = new System.Windows.Forms.ToolStripButton();
+            this.supportButton = new System.Windows.Forms.ToolStripButton();
             this.viewSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.zoomInButton = new System.Windows.Forms.ToolStripButton();
             this.zoomOutButton = new System.Windows.Forms.ToolStripButton();
@@ -155,7 +155,7 @@ namespace CameraMonitor
             base.SuspendLayout();
             this.menuStrip.Items.AddRange(new ToolStripItem[]
 			{
-				this.toolsMenuItem,
+				this.fileMenuItem,
 				this.viewMenuItem,
 				this.cameraMenuItem2,
 				this.toolsMenuItem2,
@@ -164,20 +164,20 @@ namespace CameraMonitor
 			});
             resources.ApplyResources(this.menuStrip, "menuStrip");
             this.menuStrip.Name = "menuStrip";
-            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+            this.fileMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.openLogMenuItem,
 				this.clearLogMenuItem,
 				this.helpSeparator,
-				this.singleViewMenuItem,
+				this.lockMenuItem,
 				this.exitSeparator,
-				this.gridViewMenuItem,
+				this.backupMenuItem,
 				this.fullscreenMenuItem,
 				this.separatorDemo,
-				this.aboutMenuItem
+				this.exitMenuItem
 			});
-            this.toolsMenuItem.Name = "fileToolStripMenuItem";
-            resources.ApplyResources(this.toolsMenuItem, "fileToolStripMenuItem");
+            this.fileMenuItem.Name = "fileToolStripMenuItem";
+            resources.ApplyResources(this.fileMenuItem, "fileToolStripMenuItem");
             resources.ApplyResources(this.openLogMenuItem, "signInToolStripMenuItem");
             this.openLogMenuItem.Name = "signInToolStripMenuItem";
             this.openLogMenuItem.Click += new EventHandler(this.exportEventLogToolStripMenuItem_Click);
@@ -186,35 +186,35 @@ namespace CameraMonitor
             this.clearLogMenuItem.Click += new EventHandler(this.clearEventLogToolStripMenuItem_Click);
             this.helpSeparator.Name = "toolStripMenuItem4";
             resources.ApplyResources(this.helpSeparator, "toolStripMenuItem4");
-            this.singleViewMenuItem.Name = "lockWorkStationToolStripMenuItem";
-            resources.ApplyResources(this.singleViewMenuItem, "lockWorkStationToolStripMenuItem");
-            this.singleViewMenuItem.Click += new EventHandler(this.ToggleLockedStateIfConfirmed);
+            this.lockMenuItem.Name = "lockWorkStationToolStripMenuItem";
+            resources.ApplyResources(this.lockMenuItem, "lockWorkStationToolStripMenuItem");
+            this.lockMenuItem.Click += new EventHandler(this.ToggleLockedStateIfConfirmed);
             this.exitSeparator.Name = "toolStripMenuItem5";
             resources.ApplyResources(this.exitSeparator, "toolStripMenuItem5");
-            this.gridViewMenuItem.Name = "manageUsersToolStripMenuItem";
-            resources.ApplyResources(this.gridViewMenuItem, "manageUsersToolStripMenuItem");
-            this.gridViewMenuItem.Click += new EventHandler(this.backupToolStripMenuItem_Click);
+            this.backupMenuItem.Name = "manageUsersToolStripMenuItem";
+            resources.ApplyResources(this.backupMenuItem, "manageUsersToolStripMenuItem");
+            this.backupMenuItem.Click += new EventHandler(this.backupToolStripMenuItem_Click);
             this.fullscreenMenuItem.Name = "importExportSettingsToolStripMenuItem";
             resources.ApplyResources(this.fullscreenMenuItem, "importExportSettingsToolStripMenuItem");
             this.fullscreenMenuItem.Click += new EventHandler(this.ToolStripMenuItemEnterLicense_Click);
             this.separatorDemo.Name = "toolStripMenuItem6";
             resources.ApplyResources(this.separatorDemo, "toolStripMenuItem6");
-            this.aboutMenuItem.Name = "exitToolStripMenuItem";
-            resources.ApplyResources(this.aboutMenuItem, "exitToolStripMenuItem");
-            this.aboutMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
+            this.exitMenuItem.Name = "exitToolStripMenuItem";
+            resources.ApplyResources(this.exitMenuItem, "exitToolStripMenuItem");
+            this.exitMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
             this.viewMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.addCameraMenuItem,
+				this.layoutMenuItem,
 				this.cycleCamerasMenuItem,
 				this.separatorBeforeGeneral,
-				this.generalMenuItem,
-				this.themeMenuItem,
+				this.subscriptionStatusMenuItem,
+				this.supportMenuItem,
 				this.separatorMinimize,
-				this.languageMenuItem
+				this.toggleFullScreenMenuItem
 			});
             this.viewMenuItem.Name = "viewToolStripMenuItem";
             resources.ApplyResources(this.viewMenuItem, "viewToolStripMenuItem");
-            this.addCameraMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+            this.layoutMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.Layout1MenuItem,
 				this.Layout2MenuItem,
@@ -233,9 +233,9 @@ namespace CameraMonitor
 				this.Layout24MenuItem,
 				this.Layout32MenuItem
 			});
-            this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.monitor_16;
-            this.addCameraMenuItem.Name = "layoutToolStripMenuItem";
-            resources.ApplyResources(this.addCameraMenuItem, "layoutToolStripMenuItem");
+            this.layoutMenuItem.Image = SecurityMonitorPro.Properties.Resources.monitor_16;
+            this.layoutMenuItem.Name = "layoutToolStripMenuItem";
+            resources.ApplyResources(this.layoutMenuItem, "layoutToolStripMenuItem");
             this.Layout1MenuItem.Checked = true;
             this.Layout1MenuItem.CheckOnClick = true;
             this.Layout1MenuItem.CheckState = CheckState.Checked;
@@ -306,114 +306,114 @@ namespace CameraMonitor
             this.cycleCamerasMenuItem.Click += new EventHandler(this.OnCycleCamerasClick);
             this.separatorBeforeGeneral.Name = "toolStripMenuItem9";
             resources.ApplyResources(this.separatorBeforeGeneral, "toolStripMenuItem9");
-            resources.ApplyResources(this.generalMenuItem, "showNavigationToolStripMenuItem");
-            this.generalMenuItem.Name = "showNavigationToolStripMenuItem";
-            this.generalMenuItem.Click += new EventHandler(this.OnSubscriptionStatusClick);
-            this.themeMenuItem.Name = "showThumbnailToolStripMenuItem";
-            resources.ApplyResources(this.themeMenuItem, "showThumbnailToolStripMenuItem");
-            this.themeMenuItem.Click += new EventHandler(this.OnSupportClick);
+            resources.ApplyResources(this.subscriptionStatusMenuItem, "showNavigationToolStripMenuItem");
+            this.subscriptionStatusMenuItem.Name = "showNavigationToolStripMenuItem";
+            this.subscriptionStatusMenuItem.Click += new EventHandler(this.OnSubscriptionStatusClick);
+            this.supportMenuItem.Name = "showThumbnailToolStripMenuItem";
+            resources.ApplyResources(this.supportMenuItem, "showThumbnailToolStripMenuItem");
+            this.supportMenuItem.Click += new EventHandler(this.OnSupportClick);
             this.separatorMinimize.Name = "toolStripMenuItem1";
             resources.ApplyResources(this.separatorMinimize, "toolStripMenuItem1");
-            this.languageMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_16;
-            this.languageMenuItem.Name = "toolStripMenuItem10";
-            resources.ApplyResources(this.languageMenuItem, "toolStripMenuItem10");
-            this.languageMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
+            this.toggleFullScreenMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_16;
+            this.toggleFullScreenMenuItem.Name = "toolStripMenuItem10";
+            resources.ApplyResources(this.toggleFullScreenMenuItem, "toolStripMenuItem10");
+            this.toggleFullScreenMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
             this.cameraMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.userMenuItem,
-				this.passwordMenuItem,
-				this.lockMenuItem,
+				this.addCameraMenuItem,
+				this.refreshCameraViewMenuItem,
+				this.removeCameraMenuItem,
 				this.separatorLock,
-				this.cameraMenuItem,
-				this.recordMenuItem,
-				this.cameraControlMenuItem
+				this.cameraPropertiesMenuItem,
+				this.cameraSettingsMenuItem,
+				this.editCameraMenuItem
 			});
             this.cameraMenuItem2.Name = "recordingsToolStripMenuItem";
             resources.ApplyResources(this.cameraMenuItem2, "recordingsToolStripMenuItem");
             this.cameraMenuItem2.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
-            this.userMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
-            this.userMenuItem.Name = "startStopRecordingToolStripMenuItem";
-            resources.ApplyResources(this.userMenuItem, "startStopRecordingToolStripMenuItem");
-            this.userMenuItem.Click += new EventHandler(this.OnAddCameraMenuClick);
-            this.passwordMenuItem.Name = "backToNormalModeToolStripMenuItem";
-            resources.ApplyResources(this.passwordMenuItem, "backToNormalModeToolStripMenuItem");
-            this.passwordMenuItem.Click += new EventHandler(this.OnRefreshCameraViewClick);
-            resources.ApplyResources(this.lockMenuItem, "resetCameraCaptureTimeoutsToolStripMenuItem");
-            this.lockMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_3;
-            this.lockMenuItem.Name = "resetCameraCaptureTimeoutsToolStripMenuItem";
-            this.lockMenuItem.ShortcutKeyDisplayString = "";
-            this.lockMenuItem.Click += new EventHandler(this.OnRemoveCameraClick);
+            this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
+            this.addCameraMenuItem.Name = "startStopRecordingToolStripMenuItem";
+            resources.ApplyResources(this.addCameraMenuItem, "startStopRecordingToolStripMenuItem");
+            this.addCameraMenuItem.Click += new EventHandler(this.OnAddCameraMenuClick);
+            this.refreshCameraViewMenuItem.Name = "backToNormalModeToolStripMenuItem";
+            resources.ApplyResources(this.refreshCameraViewMenuItem, "backToNormalModeToolStripMenuItem");
+            this.refreshCameraViewMenuItem.Click += new EventHandler(this.OnRefreshCameraViewClick);
+            resources.ApplyResources(this.removeCameraMenuItem, "resetCameraCaptureTimeoutsToolStripMenuItem");
+            this.removeCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_3;
+            this.removeCameraMenuItem.Name = "resetCameraCaptureTimeoutsToolStripMenuItem";
+            this.removeCameraMenuItem.ShortcutKeyDisplayString = "";
+            this.removeCameraMenuItem.Click += new EventHandler(this.OnRemoveCameraClick);
             this.separatorLock.Name = "toolStripMenuItem11";
             resources.ApplyResources(this.separatorLock, "toolStripMenuItem11");
-            this.cameraMenuItem.Name = "twoToolStripMenuItem";
-            resources.ApplyResources(this.cameraMenuItem, "twoToolStripMenuItem");
-            this.cameraMenuItem.Click += new EventHandler(this.OnCameraPropertiesClick);
-            this.recordMenuItem.Name = "threeToolStripMenuItem";
-            resources.ApplyResources(this.recordMenuItem, "threeToolStripMenuItem");
-            this.recordMenuItem.Click += new EventHandler(this.OnCameraSettingsClick);
-            this.cameraControlMenuItem.Name = "eightToolStripMenuItem";
-            resources.ApplyResources(this.cameraControlMenuItem, "eightToolStripMenuItem");
-            this.cameraControlMenuItem.Click += new EventHandler(this.OnEditCameraClick);
+            this.cameraPropertiesMenuItem.Name = "twoToolStripMenuItem";
+            resources.ApplyResources(this.cameraPropertiesMenuItem, "twoToolStripMenuItem");
+            this.cameraPropertiesMenuItem.Click += new EventHandler(this.OnCameraPropertiesClick);
+            this.cameraSettingsMenuItem.Name = "threeToolStripMenuItem";
+            resources.ApplyResources(this.cameraSettingsMenuItem, "threeToolStripMenuItem");
+            this.cameraSettingsMenuItem.Click += new EventHandler(this.OnCameraSettingsClick);
+            this.editCameraMenuItem.Name = "eightToolStripMenuItem";
+            resources.ApplyResources(this.editCameraMenuItem, "eightToolStripMenuItem");
+            this.editCameraMenuItem.Click += new EventHandler(this.OnEditCameraClick);
             this.toolsMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.startMonitoringMenuItem,
-				this.PreviewMenuItem,
-				this.SettingsMenuItem,
+				this.toggleRecordingMenuItem,
+				this.toggleMonitoringMenuItem,
+				this.toggleBroadcastingMenuItem,
 				this.separatorNetwork,
-				this.WindowMenuItem
+				this.takePhotoMenuItem
 			});
             this.toolsMenuItem2.Name = "monitoringToolStripMenuItem";
             resources.ApplyResources(this.toolsMenuItem2, "monitoringToolStripMenuItem");
-            this.startMonitoringMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
-            this.startMonitoringMenuItem.Name = "startToolStripMenuItem";
-            resources.ApplyResources(this.startMonitoringMenuItem, "startToolStripMenuItem");
-            this.startMonitoringMenuItem.Click += new EventHandler(this.OnToggleRecordingClick);
-            this.PreviewMenuItem.Image = SecurityMonitorPro.Properties.Resources.CameraDisconnect;
-            this.PreviewMenuItem.Name = "stopToolStripMenuItem";
-            resources.ApplyResources(this.PreviewMenuItem, "stopToolStripMenuItem");
-            this.PreviewMenuItem.Click += new EventHandler(this.OnToggleMonitoringClick);
-            this.SettingsMenuItem.Image = SecurityMonitorPro.Properties.Resources.RestartCamera;
-            this.SettingsMenuItem.Name = "restartToolStripMenuItem";
-            resources.ApplyResources(this.SettingsMenuItem, "restartToolStripMenuItem");
-            this.SettingsMenuItem.Click += new EventHandler(this.OnToggleBroadcastingClick);
+            this.toggleRecordingMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
+            this.toggleRecordingMenuItem.Name = "startToolStripMenuItem";
+            resources.ApplyResources(this.toggleRecordingMenuItem, "startToolStripMenuItem");
+            this.toggleRecordingMenuItem.Click += new EventHandler(this.OnToggleRecordingClick);
+            this.toggleMonitoringMenuItem.Image = SecurityMonitorPro.Properties.Resources.CameraDisconnect;
+            this.toggleMonitoringMenuItem.Name = "stopToolStripMenuItem";
+            resources.ApplyResources(this.toggleMonitoringMenuItem, "stopToolStripMenuItem");
+            this.toggleMonitoringMenuItem.Click += new EventHandler(this.OnToggleMonitoringClick);
+            this.toggleBroadcastingMenuItem.Image = SecurityMonitorPro.Properties.Resources.RestartCamera;
+            this.toggleBroadcastingMenuItem.Name = "restartToolStripMenuItem";
+            resources.ApplyResources(this.toggleBroadcastingMenuItem, "restartToolStripMenuItem");
+            this.toggleBroadcastingMenuItem.Click += new EventHandler(this.OnToggleBroadcastingClick);
             this.separatorNetwork.Name = "toolStripMenuItem12";
             resources.ApplyResources(this.separatorNetwork, "toolStripMenuItem12");
-            this.WindowMenuItem.Name = "applicationLoggingToolStripMenuItem";
-            resources.ApplyResources(this.WindowMenuItem, "applicationLoggingToolStripMenuItem");
-            this.WindowMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
+            this.takePhotoMenuItem.Name = "applicationLoggingToolStripMenuItem";
+            resources.ApplyResources(this.takePhotoMenuItem, "applicationLoggingToolStripMenuItem");
+            this.takePhotoMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
             this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.supportMenuItem,
+				this.toolsAddCameraMenuItem,
 				this.separatorSupport,
-				this.calculatorMenuItem,
-				this.findLocalIspMenuItem,
+				this.schedulerMenuItem,
+				this.recordingsAndPhotosMenuItem,
 				this.contextSeparator,
-				this.versionMenuItem
+				this.toolsSettingsMenuItem
 			});
             this.helpMenuItem.Name = "toolsToolStripMenuItem";
             resources.ApplyResources(this.helpMenuItem, "toolsToolStripMenuItem");
-            this.supportMenuItem.Name = "tilesViewerToolStripMenuItem";
-            resources.ApplyResources(this.supportMenuItem, "tilesViewerToolStripMenuItem");
-            this.supportMenuItem.Click += new EventHandler(this.OnAddCameraClick);
+            this.toolsAddCameraMenuItem.Name = "tilesViewerToolStripMenuItem";
+            resources.ApplyResources(this.toolsAddCameraMenuItem, "tilesViewerToolStripMenuItem");
+            this.toolsAddCameraMenuItem.Click += new EventHandler(this.OnAddCameraClick);
             this.separatorSupport.Name = "toolStripMenuItem7";
             resources.ApplyResources(this.separatorSupport, "toolStripMenuItem7");
-            this.calculatorMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_11;
-            this.calculatorMenuItem.Name = "calculatorToolStripMenuItem";
-            resources.ApplyResources(this.calculatorMenuItem, "calculatorToolStripMenuItem");
-            this.calculatorMenuItem.Click += new EventHandler(this.OnSchedulerClick);
-            this.findLocalIspMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_15;
-            this.findLocalIspMenuItem.Name = "findLocalISPToolStripMenuItem";
-            resources.ApplyResources(this.findLocalIspMenuItem, "findLocalISPToolStripMenuItem");
-            this.findLocalIspMenuItem.Click += new EventHandler(this.OnRecordingsAndPhotosClick);
+            this.schedulerMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_11;
+            this.schedulerMenuItem.Name = "calculatorToolStripMenuItem";
+            resources.ApplyResources(this.schedulerMenuItem, "calculatorToolStripMenuItem");
+            this.schedulerMenuItem.Click += new EventHandler(this.OnSchedulerClick);
+            this.recordingsAndPhotosMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_15;
+            this.recordingsAndPhotosMenuItem.Name = "findLocalISPToolStripMenuItem";
+            resources.ApplyResources(this.recordingsAndPhotosMenuItem, "findLocalISPToolStripMenuItem");
+            this.recordingsAndPhotosMenuItem.Click += new EventHandler(this.OnRecordingsAndPhotosClick);
             this.contextSeparator.Name = "toolStripMenuItem8";
             resources.ApplyResources(this.contextSeparator, "toolStripMenuItem8");
-            this.versionMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_18;
-            this.versionMenuItem.Name = "sendDiagnosticsToolStripMenuItem";
-            resources.ApplyResources(this.versionMenuItem, "sendDiagnosticsToolStripMenuItem");
-            this.versionMenuItem.Click += new EventHandler(this.OnSettingsClick);
+            this.toolsSettingsMenuItem.Image = SecurityMonitorPro.Properties.Resources.image_18;
+            this.toolsSettingsMenuItem.Name = "sendDiagnosticsToolStripMenuItem";
+            resources.ApplyResources(this.toolsSettingsMenuItem, "sendDiagnosticsToolStripMenuItem");
+            this.toolsSettingsMenuItem.Click += new EventHandler(this.OnSettingsClick);
             this.settingsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.checkUpdatesMenuItem,
+				this.helpContentsMenuItem,
 				this.separatorUpdates,
 				this.contextDetachItem,
 				this.contextOpenItem,
@@ -421,19 +421,19 @@ namespace CameraMonitor
 				this.contextCloseItem,
 				this.contextZoomItem,
 				this.separatorFeedback,
-				this.homepageMenuItem,
-				this.forumMenuItem,
-				this.tutorialMenuItem,
-				this.videoMenuItem,
+				this.supportForumMenuItem,
+				this.contactSupportMenuItem,
+				this.newsletterMenuItem,
+				this.checkForUpdatesMenuItem,
 				this.separatorHelpExtra,
-				this.demoMenuItem
+				this.aboutMenuItem
 			});
             this.settingsMenuItem.Name = "helpToolStripMenuItem";
             resources.ApplyResources(this.settingsMenuItem, "helpToolStripMenuItem");
-            this.checkUpdatesMenuItem.Image = SecurityMonitorPro.Properties.Resources.contents;
-            this.checkUpdatesMenuItem.Name = "contentsToolStripMenuItem";
-            resources.ApplyResources(this.checkUpdatesMenuItem, "contentsToolStripMenuItem");
-            this.checkUpdatesMenuItem.Click += new EventHandler(this.ToolStripMenuItemHelpContents_Click);
+            this.helpContentsMenuItem.Image = SecurityMonitorPro.Properties.Resources.contents;
+            this.helpContentsMenuItem.Name = "contentsToolStripMenuItem";
+            resources.ApplyResources(this.helpContentsMenuItem, "contentsToolStripMenuItem");
+            this.helpContentsMenuItem.Click += new EventHandler(this.ToolStripMenuItemHelpContents_Click);
             this.separatorUpdates.Name = "toolStripMenuItem3";
             resources.ApplyResources(this.separatorUpdates, "toolStripMenuItem3");
             this.contextDetachItem.Image = SecurityMonitorPro.Properties.Resources.Website;
@@ -456,36 +456,36 @@ namespace CameraMonitor
             this.contextZoomItem.Click += new EventHandler(this.ToolStripMenuItemPricingForNewPC_Click);
             this.separatorFeedback.Name = "toolStripMenuItem14";
             resources.ApplyResources(this.separatorFeedback, "toolStripMenuItem14");
-            this.homepageMenuItem.Name = "checkLicenseKeyToolStripMenuItem";
-            resources.ApplyResources(this.homepageMenuItem, "checkLicenseKeyToolStripMenuItem");
-            this.homepageMenuItem.Click += new EventHandler(this.ToolStripMenuItemOpenSupportForum_Click);
-            this.forumMenuItem.Name = "checkForUpdatesToolStripMenuItem";
-            resources.ApplyResources(this.forumMenuItem, "checkForUpdatesToolStripMenuItem");
-            this.forumMenuItem.Click += new EventHandler(this.ToolStripMenuItemContactTechnicalSupport_Click);
-            this.tutorialMenuItem.Name = "viewLatestVersionChangesToolStripMenuItem";
-            resources.ApplyResources(this.tutorialMenuItem, "viewLatestVersionChangesToolStripMenuItem");
-            this.tutorialMenuItem.Click += new EventHandler(this.ToolStripMenuItemSubscribeForNewsLetter_Click);
-            this.videoMenuItem.Name = "aboutToolStripMenuItem";
-            resources.ApplyResources(this.videoMenuItem, "aboutToolStripMenuItem");
-            this.videoMenuItem.Click += new EventHandler(this.ToolStripMenuItemCheckForUpdates_Click);
+            this.supportForumMenuItem.Name = "checkLicenseKeyToolStripMenuItem";
+            resources.ApplyResources(this.supportForumMenuItem, "checkLicenseKeyToolStripMenuItem");
+            this.supportForumMenuItem.Click += new EventHandler(this.ToolStripMenuItemOpenSupportForum_Click);
+            this.contactSupportMenuItem.Name = "checkForUpdatesToolStripMenuItem";
+            resources.ApplyResources(this.contactSupportMenuItem, "checkForUpdatesToolStripMenuItem");
+            this.contactSupportMenuItem.Click += new EventHandler(this.ToolStripMenuItemContactTechnicalSupport_Click);
+            this.newsletterMenuItem.Name = "viewLatestVersionChangesToolStripMenuItem";
+            resources.ApplyResources(this.newsletterMenuItem, "viewLatestVersionChangesToolStripMenuItem");
+            this.newsletterMenuItem.Click += new EventHandler(this.ToolStripMenuItemSubscribeForNewsLetter_Click);
+            this.checkForUpdatesMenuItem.Name = "aboutToolStripMenuItem";
+            resources.ApplyResources(this.checkForUpdatesMenuItem, "aboutToolStripMenuItem");
+            this.checkForUpdatesMenuItem.Click += new EventHandler(this.ToolStripMenuItemCheckForUpdates_Click);
             this.separatorHelpExtra.Name = "toolStripMenuItem15";
             resources.ApplyResources(this.separatorHelpExtra, "toolStripMenuItem15");
-            this.demoMenuItem.Name = "dropDispListToolStripMenuItem";
-            resources.ApplyResources(this.demoMenuItem, "dropDispListToolStripMenuItem");
-            this.demoMenuItem.Click += new EventHandler(this.ToolStripMenuItemAbout_Click);
+            this.aboutMenuItem.Name = "dropDispListToolStripMenuItem";
+            resources.ApplyResources(this.aboutMenuItem, "dropDispListToolStripMenuItem");
+            this.aboutMenuItem.Click += new EventHandler(this.ToolStripMenuItemAbout_Click);
             this.toolStrip.CanOverflow = false;
             this.toolStrip.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStrip.ImageScalingSize = new Size(32, 32);
             this.toolStrip.Items.AddRange(new ToolStripItem[]
 			{
-				this.liveButton,
-				this.recordButton,
+				this.addCameraButton,
+				this.refreshCameraViewButton,
 				this.layoutSplitButton,
-				this.snapshotButton,
+				this.fullScreenButton,
 				this.fileSeparator,
-				this.fullscreenButton,
-				this.playbackButton,
-				this.alarmButton,
+				this.aboutButton,
+				this.informationButton,
+				this.supportButton,
 				this.viewSeparator,
 				this.zoomInButton,
 				this.zoomOutButton,
@@ -499,14 +499,14 @@ namespace CameraMonitor
 			});
             resources.ApplyResources(this.toolStrip, "tltToolStrip");
             this.toolStrip.Name = "tltToolStrip";
-            this.liveButton.Image = SecurityMonitorPro.Properties.Resources._0aab;
-            resources.ApplyResources(this.liveButton, "firstPageToolButton");
-            this.liveButton.Name = "firstPageToolButton";
-            this.liveButton.Click += new EventHandler(this.OnAddCameraToolClick);
-            this.recordButton.Image = SecurityMonitorPro.Properties.Resources._5a842c9fd64435089ef166ec1c9305612792b216;
-            resources.ApplyResources(this.recordButton, "prevPageToolButton");
-            this.recordButton.Name = "prevPageToolButton";
-            this.recordButton.Click += new EventHandler(this.OnRefreshCameraViewToolClick);
+            this.addCameraButton.Image = SecurityMonitorPro.Properties.Resources._0aab;
+            resources.ApplyResources(this.addCameraButton, "firstPageToolButton");
+            this.addCameraButton.Name = "firstPageToolButton";
+            this.addCameraButton.Click += new EventHandler(this.OnAddCameraToolClick);
+            this.refreshCameraViewButton.Image = SecurityMonitorPro.Properties.Resources._5a842c9fd64435089ef166ec1c9305612792b216;
+            resources.ApplyResources(this.refreshCameraViewButton, "prevPageToolButton");
+            this.refreshCameraViewButton.Name = "prevPageToolButton";
+            this.refreshCameraViewButton.Click += new EventHandler(this.OnRefreshCameraViewToolClick);
             this.layoutSplitButton.AccessibleRole = AccessibleRole.SplitButton;
             this.layoutSplitButton.DropDownItems.AddRange(new ToolStripItem[]
 			{
@@ -592,24 +592,24 @@ namespace CameraMonitor
             resources.ApplyResources(this.Layout32AltMenuItem, "toolThirtysix");
             this.Layout32AltMenuItem.Name = "toolThirtysix";
             this.Layout32AltMenuItem.Click += new EventHandler(this.OnLayoutMenuItemClick);
-            this.snapshotButton.Image = SecurityMonitorPro.Properties.Resources._5acc0c4322c4f4a17421fc8c322f966ebcd325e8;
-            resources.ApplyResources(this.snapshotButton, "nextPageToolButton");
-            this.snapshotButton.Name = "nextPageToolButton";
-            this.snapshotButton.Click += new EventHandler(this.OnFullScreenHotkeyPressed);
+            this.fullScreenButton.Image = SecurityMonitorPro.Properties.Resources._5acc0c4322c4f4a17421fc8c322f966ebcd325e8;
+            resources.ApplyResources(this.fullScreenButton, "nextPageToolButton");
+            this.fullScreenButton.Name = "nextPageToolButton";
+            this.fullScreenButton.Click += new EventHandler(this.OnFullScreenToolClick);
             this.fileSeparator.Name = "toolStripSeparator14";
             resources.ApplyResources(this.fileSeparator, "toolStripSeparator14");
-            this.fullscreenButton.Image = SecurityMonitorPro.Properties.Resources.start;
-            resources.ApplyResources(this.fullscreenButton, "startRecordingToolButton");
-            this.fullscreenButton.Name = "startRecordingToolButton";
-            this.fullscreenButton.Click += new EventHandler(this.OnAboutToolClick);
-            this.playbackButton.Image = SecurityMonitorPro.Properties.Resources.lock_2;
-            resources.ApplyResources(this.playbackButton, "lockToolButton");
-            this.playbackButton.Name = "lockToolButton";
-            this.playbackButton.Click += new EventHandler(this.OnInformationToolClick);
-            this.alarmButton.Image = SecurityMonitorPro.Properties.Resources.CalculatorIcon;
-            resources.ApplyResources(this.alarmButton, "calculatorToolButton");
-            this.alarmButton.Name = "calculatorToolButton";
-            this.alarmButton.Click += new EventHandler(this.OnSupportToolClick);
+            this.aboutButton.Image = SecurityMonitorPro.Properties.Resources.start;
+            resources.ApplyResources(this.aboutButton, "startRecordingToolButton");
+            this.aboutButton.Name = "startRecordingToolButton";
+            this.aboutButton.Click += new EventHandler(this.OnAboutToolClick);
+            this.informationButton.Image = SecurityMonitorPro.Properties.Resources.lock_2;
+            resources.ApplyResources(this.informationButton, "lockToolButton");
+            this.informationButton.Name = "lockToolButton";
+            this.informationButton.Click += new EventHandler(this.OnInformationToolClick);
+            this.supportButton.Image = SecurityMonitorPro.Properties.Resources.CalculatorIcon;
+            resources.ApplyResources(this.supportButton, "calculatorToolButton");
+            this.supportButton.Name = "calculatorToolButton";
+            this.supportButton.Click += new EventHandler(this.OnSupportToolClick);
             this.viewSeparator.Name = "toolStripSeparator15";
             resources.ApplyResources(this.viewSeparator, "toolStripSeparator15");
             this.zoomInButton.Image = SecurityMonitorPro.Properties.Resources.find;

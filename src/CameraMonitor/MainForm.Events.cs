@@ -29,21 +29,21 @@ namespace CameraMonitor
         {
             if (activeCamera == null)
             {
-                cameraMenuItem.Enabled = cameraControlMenuItem.Enabled = recordMenuItem.Enabled = false;
+                cameraPropertiesMenuItem.Enabled = editCameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = false;
                 return;
             }
 
             if (IsIpCameraSelected())
             {
-                cameraMenuItem.Enabled = true;
-                cameraControlMenuItem.Enabled = recordMenuItem.Enabled = false;
+                cameraPropertiesMenuItem.Enabled = true;
+                editCameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = false;
                 return;
             }
 
             // Non-IP cameras get camera, control and record menus only while capturing. IP cameras
             // keep only the camera menu. With no active camera, all three are disabled.
             bool enable = activeCamera.CaptureStatus == Cameras.CaptureState.Capturing;
-            cameraMenuItem.Enabled = cameraControlMenuItem.Enabled = recordMenuItem.Enabled = enable;
+            cameraPropertiesMenuItem.Enabled = editCameraMenuItem.Enabled = cameraSettingsMenuItem.Enabled = enable;
         }
 
         private bool IsIpCameraSelected()
@@ -531,9 +531,9 @@ namespace CameraMonitor
 
         private void UpdateLaunchMenuText()
         {
-            // The Launch item is found by its fixed position 8 in the Tools drop-down. Adding or
+            // The Launch item is found by its fixed position 8 in the File drop-down. Adding or
             // removing items before it changes which item gets this text.
-            var launchItem = toolsMenuItem.DropDownItems[8];
+            var launchItem = fileMenuItem.DropDownItems[8];
             launchItem.Text = SecurityMonitorPro.StringResource.Strings.LaunchToolStripItemName;            
         }
 

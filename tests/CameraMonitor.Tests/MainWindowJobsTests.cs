@@ -59,7 +59,7 @@ namespace CameraMonitor.Tests
             Assert.False(PreviewLayoutManager.ControlLayoutPanel.EnableCameraCycle);
 
             var colour = app.Ui(() => Item<Control>("bottomBar").BackColor);
-            app.Ui(() => Item<ToolStripItem>("snapshotButton").PerformClick());
+            app.Ui(() => Item<ToolStripItem>("fullScreenButton").PerformClick());
             Assert.True((bool)app.Call("IsInFullScreenLayout"));
             Assert.False(app.Ui(() => Item<ToolStrip>("menuStrip").Visible));
             app.Call("OnPreviewKeyDown", app.Form, new KeyEventArgs(Keys.Escape));
@@ -158,8 +158,8 @@ namespace CameraMonitor.Tests
         public void HelpMenuShowsAboutAndUpdateAnswerAndTitleShowsTrial()
         {
             Assert.Contains(SecurityMonitorPro.StringResource.Strings.UNREGISTERED, app.Ui(() => app.Form.Text));
-            Assert.Contains("About", app.Dialog(() => Item<ToolStripMenuItem>("demoMenuItem").PerformClick()));
-            Assert.NotNull(app.Dialog(() => Item<ToolStripMenuItem>("videoMenuItem").PerformClick()));
+            Assert.Contains("About", app.Dialog(() => Item<ToolStripMenuItem>("aboutMenuItem").PerformClick()));
+            Assert.NotNull(app.Dialog(() => Item<ToolStripMenuItem>("checkForUpdatesMenuItem").PerformClick()));
             Assert.NotNull(app.Dialog(() => Item<ToolStripMenuItem>("fullscreenMenuItem").PerformClick()));
             Assert.False(Licensing.LicenseService.Instance2().IsRegistered());
         }
