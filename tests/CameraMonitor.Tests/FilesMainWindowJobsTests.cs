@@ -222,7 +222,7 @@ namespace CameraMonitor.Tests
             });
         }
 
-        /// <summary>Shows the first commit's import progress page in a wizard with these cameras to import.</summary>
+        /// <summary>Shows the program's import progress page in a wizard with these cameras to import.</summary>
         private DSUtilities.Templates.Wizard.Wizard StartImport(bool cancel, params string[] names) => app.Ui(() =>
         {
             var page = (DSUtilities.Templates.Wizard.Page)MainWindowFixture.MainType.Assembly.GetType("ImportProgress.ImportProgressPage").GetConstructors()[0].Invoke(new object[] { null });

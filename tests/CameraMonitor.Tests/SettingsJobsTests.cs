@@ -23,7 +23,7 @@ using Xunit;
 namespace CameraMonitor.Tests
 {
     /// <summary>
-    /// The settings, schedule, copy and Media Analyzer jobs, through the first commit's code as the
+    /// The settings, schedule, copy and Media Analyzer jobs, through the program's own code as the
     /// program joins it.
     /// </summary>
     public sealed class SettingsJobsTests : IDisposable
