@@ -167,19 +167,19 @@ namespace CameraMonitoring
         /// Each event below keeps its own lock object, so subscribing to one event never waits on
         /// another.
         /// </summary>
-        public void AddStarted(EventHandler<EventArgs> e)
+        public void AddStarted(EventHandler<EventArgs> handler)
         {
             lock (startedLock)
             {
-                startedHandler += e;
+                startedHandler += handler;
             }
         }
 
-        public void RemoveStarted(EventHandler<EventArgs> e)
+        public void RemoveStarted(EventHandler<EventArgs> handler)
         {
             lock (startedLock)
             {
-                startedHandler -= e;
+                startedHandler -= handler;
             }
         }
 
@@ -201,19 +201,19 @@ namespace CameraMonitoring
 
         #region Stopped
 
-        public void AddStopped(EventHandler<EventArgs> e)
+        public void AddStopped(EventHandler<EventArgs> handler)
         {
             lock (stoppedLock)
             {
-                stoppedHandler += e;
+                stoppedHandler += handler;
             }
         }
 
-        public void RemoveStopped(EventHandler<EventArgs> e)
+        public void RemoveStopped(EventHandler<EventArgs> handler)
         {
             lock (stoppedLock)
             {
-                stoppedHandler -= e;
+                stoppedHandler -= handler;
             }
         }
 
@@ -230,19 +230,19 @@ namespace CameraMonitoring
 
         #region ScheduleActionStopped
 
-        public void AddScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
+        public void AddScheduleActionStopped(EventHandler<BroadcastingEventArgs> handler)
         {
             lock (scheduleActionStoppedLock)
             {
-                scheduleActionStoppedHandler += e;
+                scheduleActionStoppedHandler += handler;
             }
         }
 
-        public void RemoveScheduleActionStopped(EventHandler<BroadcastingEventArgs> e)
+        public void RemoveScheduleActionStopped(EventHandler<BroadcastingEventArgs> handler)
         {
             lock (scheduleActionStoppedLock)
             {
-                scheduleActionStoppedHandler -= e;
+                scheduleActionStoppedHandler -= handler;
             }
         }
 
@@ -262,19 +262,19 @@ namespace CameraMonitoring
 
         #region Paused
 
-        public void AddPaused(EventHandler<EventArgs> e)
+        public void AddPaused(EventHandler<EventArgs> handler)
         {
             lock (pausedLock)
             {
-                pausedHandler += e;
+                pausedHandler += handler;
             }
         }
 
-        public void RemovePaused(EventHandler<EventArgs> e)
+        public void RemovePaused(EventHandler<EventArgs> handler)
         {
             lock (pausedLock)
             {
-                pausedHandler -= e;
+                pausedHandler -= handler;
             }
         }
 
@@ -291,19 +291,19 @@ namespace CameraMonitoring
 
         #region Resumed
 
-        public void AddResumed(EventHandler<EventArgs> e)
+        public void AddResumed(EventHandler<EventArgs> handler)
         {
             lock (resumedLock)
             {
-                resumedHandler += e;
+                resumedHandler += handler;
             }
         }
 
-        public void RemoveResumed(EventHandler<EventArgs> e)
+        public void RemoveResumed(EventHandler<EventArgs> handler)
         {
             lock (resumedLock)
             {
-                resumedHandler -= e;
+                resumedHandler -= handler;
             }
         }
 
@@ -320,19 +320,19 @@ namespace CameraMonitoring
 
         #region ScheduleActionCancelled
 
-        public void AddScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
+        public void AddScheduleActionCancelled(EventHandler<BroadcastingEventArgs> handler)
         {
             lock (scheduleActionCancelledLock)
             {
-                scheduleActionCancelledHandler += e;
+                scheduleActionCancelledHandler += handler;
             }
         }
 
-        public void RemoveScheduleActionCancelled(EventHandler<BroadcastingEventArgs> e)
+        public void RemoveScheduleActionCancelled(EventHandler<BroadcastingEventArgs> handler)
         {
             lock (scheduleActionCancelledLock)
             {
-                scheduleActionCancelledHandler -= e;
+                scheduleActionCancelledHandler -= handler;
             }
         }
 
@@ -349,19 +349,19 @@ namespace CameraMonitoring
 
         #region Reset
 
-        public void AddReset(EventHandler<EventArgs> e)
+        public void AddReset(EventHandler<EventArgs> handler)
         {
             lock (resetLock)
             {
-                resetHandler += e;
+                resetHandler += handler;
             }
         }
 
-        public void RemoveReset(EventHandler<EventArgs> e)
+        public void RemoveReset(EventHandler<EventArgs> handler)
         {
             lock (resetLock)
             {
-                resetHandler -= e;
+                resetHandler -= handler;
             }
         }
 
@@ -378,19 +378,19 @@ namespace CameraMonitoring
 
         #region ScheduleActionExpired
 
-        public void AddScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
+        public void AddScheduleActionExpired(EventHandler<BroadcastingEventArgs> handler)
         {
             lock (scheduleActionExpiredLock)
             {
-                scheduleActionExpiredHandler += e;
+                scheduleActionExpiredHandler += handler;
             }
         }
 
-        public void RemoveScheduleActionExpired(EventHandler<BroadcastingEventArgs> e)
+        public void RemoveScheduleActionExpired(EventHandler<BroadcastingEventArgs> handler)
         {
             lock (scheduleActionExpiredLock)
             {
-                scheduleActionExpiredHandler -= e;
+                scheduleActionExpiredHandler -= handler;
             }
         }
 
@@ -407,19 +407,19 @@ namespace CameraMonitoring
 
         #region Restarted
 
-        public void AddRestarted(EventHandler<EventArgs> e)
+        public void AddRestarted(EventHandler<EventArgs> handler)
         {
             lock (restartedLock)
             {
-                restartedHandler += e;
+                restartedHandler += handler;
             }
         }
 
-        public void RemoveRestarted(EventHandler<EventArgs> e)
+        public void RemoveRestarted(EventHandler<EventArgs> handler)
         {
             lock (restartedLock)
             {
-                restartedHandler -= e;
+                restartedHandler -= handler;
             }
         }
 
