@@ -31,9 +31,9 @@ namespace CameraMonitoring
     internal sealed partial class CameraMonitor2 : CameraMonitorBase
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public override void ApplySettings(ICameraSettings e)
+        public override void ApplySettings(ICameraSettings newSettings)
         {
-            if (e == null)
+            if (newSettings == null)
             {
                 throw new ArgumentNullException(StringLookup.GetString(3370));
             }
@@ -41,21 +41,21 @@ namespace CameraMonitoring
             // The flag is true only when capture settings are critically equal and the audio
             // device check also reports equal; despite its name, true means nothing critical
             // changed, and it suppresses the restart prompt below.
-            var criticalSettingsChange = Settings.CaptureSettings.CriticalSettingsEquals(e.CaptureSettings) && IsAudioDeviceChanged(e);
+            var criticalSettingsChange = Settings.CaptureSettings.CriticalSettingsEquals(newSettings.CaptureSettings) && IsAudioDeviceChanged(newSettings);
 
             // A display name change also moves the recording folder: the new folder keeps the old
             // parent and takes the new name, e.g. "D:\Media\Door" renamed to "Gate" becomes
             // "D:\Media\Gate". It is written into the incoming settings before they are applied.
-            if (string.CompareOrdinal(Settings.DisplayName, e.DisplayName) != 0)
+            if (string.CompareOrdinal(Settings.DisplayName, newSettings.DisplayName) != 0)
             {
-                AppEventLog.Factory.Instance.GetEventLog().AddEntry(CreateCameraLogEntry(string.Format(StringLookup.GetString(3396), Settings.DisplayName, StringResource.Strings.CameraDisplayNameUpdated, e.DisplayName), AppEventLog.LogEntryType.Information));
+                AppEventLog.Factory.Instance.GetEventLog().AddEntry(CreateCameraLogEntry(string.Format(StringLookup.GetString(3396), Settings.DisplayName, StringResource.Strings.CameraDisplayNameUpdated, newSettings.DisplayName), AppEventLog.LogEntryType.Information));
 
                 var cameraRecFolderPath = Path.GetDirectoryName(Settings.RecordingFolder);
                 // GetDirectoryName returns null for a root path or null input; in that case the
                 // recording folder is left as supplied.
                 if (cameraRecFolderPath != null)
                 {
-                    e.RecordingFolder = Path.Combine(cameraRecFolderPath, e.DisplayName);
+                    newSettings.RecordingFolder = Path.Combine(cameraRecFolderPath, newSettings.DisplayName);
                 }
 
                 SetStopType(ActionStopType.CameraDisplayNameChanged);
@@ -85,28 +85,28 @@ namespace CameraMonitoring
             // critical settings differ.
             if (MonitoringStatus == MonitoringState.Watching)
             {
-                if (!Settings.MonitoringSettings.CriticalSettingsEquals(e.MonitoringSettings))
+                if (!Settings.MonitoringSettings.CriticalSettingsEquals(newSettings.MonitoringSettings))
                 {
-                    LogMonitoringActionChange(e);
+                    LogMonitoringActionChange(newSettings);
                 }
             }
 
             // The previous disabled state is read from the camera's current settings, before
             // base.ApplySettings replaces them at the end of this method.
             var wasCameraDisabled = ((CameraSettingsDecor)Camera.Settings).Disabled;
-            var cameraDisabled = ((CameraSettingsDecor)e).Disabled;
+            var cameraDisabled = newSettings.Disabled;
 
             // if user is going to enable camera
             if (wasCameraDisabled && !cameraDisabled)
             {
-                this.StartCaptureIfAllowed(e);
+                this.StartCaptureIfAllowed(newSettings);
             }
             // if user is going to disable camera
             else if (!wasCameraDisabled && cameraDisabled)
             {
                 // The incoming settings are disabled, so capture is not started and a running
                 // camera's activity is stopped.
-                this.StartCaptureIfAllowed(e);
+                this.StartCaptureIfAllowed(newSettings);
             }
             else
             {
@@ -114,7 +114,7 @@ namespace CameraMonitoring
                 // against the new settings.
                 if (this.isFeatureEnabled && !LicenseService.Instance2().LicenseValid())
                 {
-                    this.StartCaptureIfAllowed(e);
+                    this.StartCaptureIfAllowed(newSettings);
                 }
             }
 
@@ -124,10 +124,10 @@ namespace CameraMonitoring
 
             // The profile id comparison ignores case. A new profile only records the id and clears
             // the reset flag; an unchanged profile aborts any transfer in progress instead.
-            if (string.Compare(e.FtpUploadSettings.FtpProfileId, this.ftpProfileId, StringComparison.OrdinalIgnoreCase) != 0)
+            if (string.Compare(newSettings.FtpUploadSettings.FtpProfileId, this.ftpProfileId, StringComparison.OrdinalIgnoreCase) != 0)
             {
                 this.ftpUploadReset = false;
-                this.ftpProfileId = e.FtpUploadSettings.FtpProfileId;
+                this.ftpProfileId = newSettings.FtpUploadSettings.FtpProfileId;
             }
             else
             {
@@ -140,7 +140,7 @@ namespace CameraMonitoring
 
             // The base call comes last so every check above can compare the stored settings with
             // the incoming ones.
-            base.ApplySettings(e);
+            base.ApplySettings(newSettings);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
