@@ -298,19 +298,19 @@ namespace CameraMonitoring
 				// says only that recording stopped.
 				if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 				{
-					string value = string.Format(Resources2.StringLookup.GetString(4304), new object[]
+					string message = string.Format(Resources2.StringLookup.GetString(4304), new object[]
 					{
 						base.Camera.Settings.DisplayName,
 						SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed,
 						SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 						fileName
 					});
-					LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+					LinkInfo link = CreateLinkInfo(message, fileName, fileAccessCheckCommand, recordingFile);
 					List<LinkInfo> links = new List<LinkInfo>
 					{
 						link
 					};
-					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
+					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(message, LogEntryType.Information, links)));
 					return;
 				}
 				base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderRenamed, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
@@ -323,19 +323,19 @@ namespace CameraMonitoring
 				case RecordingStopReason.MediaFolderLocationChanged:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.GetString(4304), new object[]
+						string message = string.Format(Resources2.StringLookup.GetString(4304), new object[]
 						{
 							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged,
 							SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage,
 							fileName
 						});
-						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(message, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							link
 						};
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(message, LogEntryType.Information, links)));
 						return;
 					}
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.MediaFolderLocationChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
@@ -343,7 +343,7 @@ namespace CameraMonitoring
 				case RecordingStopReason.AudioCaptureSettingsChanged:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.GetString(4342), new object[]
+						string message = string.Format(Resources2.StringLookup.GetString(4342), new object[]
 						{
 							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged,
@@ -351,12 +351,12 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(message, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							link
 						};
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(message, LogEntryType.Information, links)));
 						return;
 					}
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2766), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
@@ -378,7 +378,7 @@ namespace CameraMonitoring
 					}
 					this.RaiseAudioDeviceFailure();
 					{
-						string value = string.Format(Resources2.StringLookup.GetString(4342), new object[]
+						string message = string.Format(Resources2.StringLookup.GetString(4342), new object[]
 						{
 							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_AudioCapturingStopped,
@@ -386,12 +386,12 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(message, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							link
 						};
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(message, LogEntryType.Information, links)));
 						return;
 					}
 				case RecordingStopReason.WindowsAudioServicesNotRunning:
@@ -408,7 +408,7 @@ namespace CameraMonitoring
 						return;
 					}
 					{
-						string value = string.Format(Resources2.StringLookup.GetString(4342), new object[]
+						string message = string.Format(Resources2.StringLookup.GetString(4342), new object[]
 						{
 							base.Camera.Settings.DisplayName,
 							SecurityMonitorPro.StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning,
@@ -416,12 +416,12 @@ namespace CameraMonitoring
 							SecurityMonitorPro.StringResource.Strings.AndSavedAs,
 							fileName
 						});
-						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						LinkInfo link = CreateLinkInfo(message, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							link
 						};
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(message, LogEntryType.Information, links)));
 						return;
 					}
 				// For any other stop reason, the generic saved-as text is used when a file exists,
@@ -429,13 +429,13 @@ namespace CameraMonitoring
 				default:
 					if (!string.IsNullOrWhiteSpace(e.RecordingFileFullName))
 					{
-						string value = string.Format(Resources2.StringLookup.GetString(2822), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
-						LinkInfo link = CreateLinkInfo(value, fileName, fileAccessCheckCommand, recordingFile);
+						string message = string.Format(Resources2.StringLookup.GetString(2822), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingStoppedAndSavedAsMessage, fileName);
+						LinkInfo link = CreateLinkInfo(message, fileName, fileAccessCheckCommand, recordingFile);
 						List<LinkInfo> links = new List<LinkInfo>
 						{
 							link
 						};
-						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(value, LogEntryType.Information, links)));
+						base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEvent(message, LogEntryType.Information, links)));
 						return;
 					}
 					base.RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(this.CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2798), base.Camera.Settings.DisplayName, SecurityMonitorPro.StringResource.Strings.ActionVideoRecordingWasStopped), LogEntryType.Information)));
