@@ -20,11 +20,11 @@ namespace CameraMonitoring
         #region Private Methods...
 
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private void LogRecordingStartedWithNewSettings( IUsbCameraCaptureSettings oCaptureSettings )
+        private void LogRecordingStartedWithNewSettings( IUsbCameraCaptureSettings captureSettings )
         {
-            // This branch does not check oCaptureSettings or its AudioDeviceSettings for null, so
+            // This branch does not check captureSettings or its AudioDeviceSettings for null, so
             // callers must pass settings that carry audio device settings.
-            if ((AudioCaptureStatus == CaptureState.Capturing) && !oCaptureSettings.AudioDeviceSettings.Mute)
+            if ((AudioCaptureStatus == CaptureState.Capturing) && !captureSettings.AudioDeviceSettings.Mute)
                 RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(String.Format(StringLookup.GetString(0x8CC), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStartedwithNewAudioSettingsMessage), LogEntryType.Information)));
             else
                 RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(String.Format(StringLookup.GetString(0x8CC), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_VideoRecordingWasStartedWithoutAudioWithNewSettings), LogEntryType.Information)));
@@ -36,12 +36,12 @@ namespace CameraMonitoring
         /// audio" message, otherwise the "without audio" message.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private void LogMotionRecordingStarted( Cameras.Settings.UsbCameraCaptureSettings oCaptureSettings )
+        private void LogMotionRecordingStarted( Cameras.Settings.UsbCameraCaptureSettings captureSettings )
         {
             // The null check comes first and short-circuits, so AudioDeviceSettings is only read
             // when settings exist. An empty device name means no audio was configured, so audio
             // state is ignored.
-            if ((oCaptureSettings == null) || String.IsNullOrEmpty( oCaptureSettings.AudioDeviceSettings.Name ))
+            if ((captureSettings == null) || String.IsNullOrEmpty( captureSettings.AudioDeviceSettings.Name ))
                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.ActionVideoRecordingStarted ), LogEntryType.Information ) ) );
             else if ( AudioCaptureStatus == CaptureState.Capturing )
                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, StringResource.Strings.MotionWasDetected, StringResource.Strings.CameraManager_ActionVideoRecordingsWithAudioStarted ), LogEntryType.Information ) ) );
@@ -61,16 +61,16 @@ namespace CameraMonitoring
         /// interval text in place of the motion text.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private void LogIntervalRecordingStarted( Cameras.Settings.UsbCameraCaptureSettings oCaptureSettings )
+        private void LogIntervalRecordingStarted( Cameras.Settings.UsbCameraCaptureSettings captureSettings )
         {
             // The interval text is formatted from current monitoring settings, so the entry shows
             // the interval in force when it is logged.
-            String sIntervalString = String.Format( StringResource.Strings.AtNInterval, Settings.MonitoringSettings.IntervalString );
+            String intervalText = String.Format( StringResource.Strings.AtNInterval, Settings.MonitoringSettings.IntervalString );
             // The action text may call WarnIfNoAudioDevices as a side effect, so building this
             // message can raise that warning too.
-            String sLogMessage = String.Format( StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, sIntervalString, GetActionVideoRecordingMessage( oCaptureSettings ) );
-            var oEventLog = CreateCameraLogEntry( sLogMessage, LogEntryType.Information );
-            RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( oEventLog ) );
+            String message = String.Format( StringLookup.GetString( 0x8AC ), Camera.Settings.DisplayName, intervalText, GetActionVideoRecordingMessage( captureSettings ) );
+            var logEntry = CreateCameraLogEntry( message, LogEntryType.Information );
+            RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( logEntry ) );
         }
 
         /// <summary>
@@ -79,9 +79,9 @@ namespace CameraMonitoring
         /// state gives "without audio" plus a warning.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private String GetActionVideoRecordingMessage( Cameras.Settings.UsbCameraCaptureSettings oCaptureSettings )
+        private String GetActionVideoRecordingMessage( Cameras.Settings.UsbCameraCaptureSettings captureSettings )
         {
-            if ((oCaptureSettings == null) || String.IsNullOrEmpty(oCaptureSettings.AudioDeviceSettings.Name))
+            if ((captureSettings == null) || String.IsNullOrEmpty(captureSettings.AudioDeviceSettings.Name))
                 return StringResource.Strings.ActionVideoRecordingStarted;
 
             // Every state except Capturing falls to default, so a new CaptureState value is
@@ -104,79 +104,79 @@ namespace CameraMonitoring
         /// gives an entry that links to the saved recording.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private void HandleManualRecordingStopped( RecordingStoppedEventArgs oEvent )
+        private void HandleManualRecordingStopped( RecordingStoppedEventArgs e )
         {
-            String sLogMessage;
+            String message;
 
             // These link helpers are built once, before the switch, and shared by every branch
             // that adds a link. They are built even when no link is made.
-            FileAccessCheckCommand oFileAccessCommand = new FileAccessCheckCommand();
-            RecordingFile oRecordingFile = new RecordingFile( oEvent.RecordingFileFullName );
+            FileAccessCheckCommand fileAccessCheckCommand = new FileAccessCheckCommand();
+            RecordingFile recordingFile = new RecordingFile( e.RecordingFileFullName );
             // Path.GetFileName returns null for a null path and an empty string for an empty one,
             // so this line is safe before the empty checks below. The log shows only the file
             // name, and the link object keeps the full path.
-            String sFileName = Path.GetFileName( oEvent.RecordingFileFullName );
+            String fileName = Path.GetFileName( e.RecordingFileFullName );
             switch ( GetStopType() )
             {
                 // A manual stop clears the pending Detection restart, so motion detection does not
                 // resume on its own next time.
                 case ActionStopType.Manual:
-                    if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                    if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                         RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xAEE ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually ), LogEntryType.Information ) ) );
                     else
                     {
-                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually, StringResource.Strings.AndSavedAs, sFileName );
-                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                        message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedManually, StringResource.Strings.AndSavedAs, fileName );
+                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                     }
                     RemoveActionToStartNextTime( CameraAction.Detection );
                     break;
                 // The trial-limit branch always adds a file link and never checks for an empty
                 // path, unlike the other stop types. It also clears the pending Detection restart.
                 case ActionStopType.UnregisteredVersionLimit:
-                    sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x117C ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName, StringResource.Strings.TrialVersionlimitationMessage );
-                    RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                    message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x117C ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, fileName, StringResource.Strings.TrialVersionlimitationMessage );
+                    RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                     RemoveActionToStartNextTime( CameraAction.Detection );
                     break;
                 // Preview-failure and display-name-change stops log the entry but leave pending
                 // restart actions as they are.
                 case ActionStopType.PreviewFailure:
-                    if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                    if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                         RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                     else
                     {
-                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
-                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                        message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraPreviewFailedLogMessage, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, fileName );
+                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                     }
                     break;
                 case ActionStopType.CameraDisplayNameChanged:
-                    if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                    if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                         RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11A4 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderRenamed, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                     else
                     {
-                        sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11C6 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderWasRenamed_VideoRecordingWasStoppedAndSavedAs, sFileName );
-                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                        message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11C6 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderWasRenamed_VideoRecordingWasStoppedAndSavedAs, fileName );
+                        RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                     }
                     break;
                 // None means no monitor-side stop type is set, so the recorder's own reason
-                // decides the message. oUsbSettings is null for non-USB capture settings, and only
+                // decides the message. usbSettings is null for non-USB capture settings, and only
                 // the audio cases below use it.
                 case ActionStopType.None:
-                    IUsbCameraCaptureSettings oUsbSettings = Settings.CaptureSettings as IUsbCameraCaptureSettings;
-                    switch ( oEvent.Reason )
+                    IUsbCameraCaptureSettings usbSettings = Settings.CaptureSettings as IUsbCameraCaptureSettings;
+                    switch ( e.Reason )
                     {
                         // This branch always links the file. The message names a one-hour
                         // recording, so it assumes the maximum length is one hour.
                         case RecordingStopReason.MaximumRecordingReached:
-                            sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.OneHourVideoRecordingWasSavedAs, sFileName );
-                            RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                            message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.OneHourVideoRecordingWasSavedAs, fileName );
+                            RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             break;
                         case RecordingStopReason.AudioSettingsChanged:
-                            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                                message = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCaptureSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, fileName );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             }
                             // Audio and capture settings changes both set the stop type to
                             // CaptureSettingsChanged after logging, so later handling treats an
@@ -185,45 +185,45 @@ namespace CameraMonitoring
                             SetStopType( ActionStopType.CaptureSettingsChanged );
                             break;
                         case RecordingStopReason.CaptureSettingsChanged:
-                            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                                message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraSettingsWereChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, fileName );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             }
                             SetStopType( ActionStopType.CaptureSettingsChanged );
                             break;
                         case RecordingStopReason.RecordingSettingsChanged:
-                            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsWereChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11E6 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsChangesAndRecordingStoppedMessage, sFileName );
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                                message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x11E6 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingSettingsChangesAndRecordingStoppedMessage, fileName );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             }
                             break;
                         // A resolution change uses a separate helper that builds its own link
                         // objects, so the shared ones built above go unused here.
                         case RecordingStopReason.VideoResolutionChanged:
-                            LogResolutionChanged( oEvent );
+                            LogResolutionChanged( e );
                             break;
                         case RecordingStopReason.MediaFolderLocationChanged:
-                            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                                message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.MediaFolderLocationChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, fileName );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             }
                             break;
                         // Audio failures are only reported for USB capture settings. For anything
                         // else the method returns early and writes no log entry at all.
                         case RecordingStopReason.AudioDeviceFailed:
-                            if ( oUsbSettings == null )
+                            if ( usbSettings == null )
                                 return;
 
-                            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                             {
                                 // The failure notice is raised before the entry is written, on
                                 // both paths, so listeners learn of the failure before the log
@@ -236,20 +236,20 @@ namespace CameraMonitoring
                                 RaiseAudioDeviceFailure();
                                 // With a saved file, the message says audio capture stopped rather
                                 // than that the device failed.
-                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCapturingStopped, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                                message = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_AudioCapturingStopped, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, fileName );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             }
                             break;
                         case RecordingStopReason.AudioServicesNotRunning:
-                            if ( oUsbSettings == null )
+                            if ( usbSettings == null )
                                 return;
 
-                            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+                            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                                 RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) ) );
                             else
                             {
-                                sLogMessage = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
-                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                                message = String.Format( StringLookup.GetString( 0x10F6 ), Camera.Settings.DisplayName, StringResource.Strings.CameraManager_WindowsAudioServicesNotRunning, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, fileName );
+                                RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                             }
                             break;
                         // Any other stop reason under None writes no entry.
@@ -260,16 +260,16 @@ namespace CameraMonitoring
                 // A stop caused by registering the application always links the file and does not
                 // check for an empty path.
                 case ActionStopType.ApplicationRegistered:
-                    sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, sFileName );
-                    RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile ) } ) ) );
+                    message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStopped, StringResource.Strings.AndSavedAs, fileName );
+                    RaiseWriteLogEntryEvent( new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile ) } ) ) );
                     break;
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private void LogResolutionChanged( RecordingStoppedEventArgs oEvent )
+        private void LogResolutionChanged( RecordingStoppedEventArgs e )
         {
-            RaiseWriteLogEntryEvent( CreateResolutionChangedEventArgs( oEvent ) );
+            RaiseWriteLogEntryEvent( CreateResolutionChangedEventArgs( e ) );
         }
 
         /// <summary>
@@ -277,20 +277,20 @@ namespace CameraMonitoring
         /// file was saved, otherwise an entry that links to the saved file.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
-        private WriteEventLogEventArgs CreateResolutionChangedEventArgs( RecordingStoppedEventArgs oEvent )
+        private WriteEventLogEventArgs CreateResolutionChangedEventArgs( RecordingStoppedEventArgs e )
         {
-            if ( String.IsNullOrEmpty( oEvent.RecordingFileFullName ) )
+            if ( String.IsNullOrEmpty( e.RecordingFileFullName ) )
                 return new WriteEventLogEventArgs( CreateCameraLogEntry( String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0xACE ), Camera.Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingWasStopped ), LogEntryType.Information ) );
 
             // The link helpers are only built after the empty-path return, so a stop with no file
             // creates none.
-            FileAccessCheckCommand oFileAccessCommand = new FileAccessCheckCommand();
-            RecordingFile oRecordingFile = new RecordingFile( oEvent.RecordingFileFullName );
-            String sFileName = Path.GetFileName( oEvent.RecordingFileFullName );
+            FileAccessCheckCommand fileAccessCheckCommand = new FileAccessCheckCommand();
+            RecordingFile recordingFile = new RecordingFile( e.RecordingFileFullName );
+            String fileName = Path.GetFileName( e.RecordingFileFullName );
 
-            String sLogMessage = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, sFileName );
-            LinkInfo oMediaLink = CreateLinkInfo( sLogMessage, sFileName, oFileAccessCommand, oRecordingFile );
-            return new WriteEventLogEventArgs( CreateCameraLogEvent( sLogMessage, LogEntryType.Information, new List<LinkInfo>() { oMediaLink } ) );
+            String message = String.Format( CultureInfo.CurrentUICulture, StringLookup.GetString( 0x10D0 ), Camera.Settings.DisplayName, StringResource.Strings.CameraVideoResolutionWasChanged, StringResource.Strings.VideoRecordingStoppedAndSavedAsMessage, fileName );
+            LinkInfo mediaLink = CreateLinkInfo( message, fileName, fileAccessCheckCommand, recordingFile );
+            return new WriteEventLogEventArgs( CreateCameraLogEvent( message, LogEntryType.Information, new List<LinkInfo>() { mediaLink } ) );
         }
 
         /// <summary>
