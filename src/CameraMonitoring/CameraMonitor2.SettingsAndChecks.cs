@@ -144,15 +144,15 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void LogMonitoringActionChange(ICameraSettings e)
+        private void LogMonitoringActionChange(ICameraSettings newSettings)
         {
-            var actionList = GetMonitoringActionsText(e);
-            var monitoringSettings = e.MonitoringSettings;
+            var actionList = GetMonitoringActionsText(newSettings);
+            var monitoringSettings = newSettings.MonitoringSettings;
             var monitoringMessage = monitoringSettings.MonitoringType == MonitoringType.MotionDetection
                 ? string.Format(StringResource.Strings.MonitoringActionChangedToMotionDetection, actionList)
                 : string.Format(StringResource.Strings.MonitoringActionChangedToRegularInterval, monitoringSettings.IntervalString, actionList);
 
-            var message = string.Format(StringLookup.GetString(2252), e.DisplayName, monitoringMessage);
+            var message = string.Format(StringLookup.GetString(2252), newSettings.DisplayName, monitoringMessage);
             LogCameraEvent(message);
         }
 
@@ -180,11 +180,11 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool IsAudioDeviceChanged(ICameraSettings e)
+        private bool IsAudioDeviceChanged(ICameraSettings newSettings)
         {
             // Non-USB capture has no audio device to compare, so it reports true, meaning "no
             // change" for the critical check in ApplySettings.
-            if (!IsUsbCameraCapture(e))
+            if (!IsUsbCameraCapture(newSettings))
             {
                 return true;
             }
@@ -192,7 +192,7 @@ namespace CameraMonitoring
             // Both settings are cast to UsbCameraCaptureSettings; the guard above only proves the
             // incoming ones are USB, so the current settings must also be USB capture here.
             var thisSettings = GetAudioDeviceSettings(this.Settings);
-            return GetAudioDeviceSettings(e).CriticalSettingsEquals(thisSettings);
+            return GetAudioDeviceSettings(newSettings).CriticalSettingsEquals(thisSettings);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -359,20 +359,20 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static string GetPendingActionsMessage(ICameraProperties e)
+        private static string GetPendingActionsMessage(ICameraProperties camera)
         {
             var myString = string.Empty;
 
-            if (e.MonitoringStatus == MonitoringState.Watching)
+            if (camera.MonitoringStatus == MonitoringState.Watching)
             {
                 myString += string.Format(StringLookup.GetString(3432), StringResource.Strings.FormManager_MonitoringAction, Environment.NewLine);
             }
-            else if (e.RecordingStatus == RecordingState.Recording)
+            else if (camera.RecordingStatus == RecordingState.Recording)
             {
                 myString += string.Format(StringLookup.GetString(3432), StringResource.Strings.FormManager_RecordingAction, Environment.NewLine);
             }
 
-            if (e.BroadcastingStatus == BroadcastingState.Broadcasting)
+            if (camera.BroadcastingStatus == BroadcastingState.Broadcasting)
             {
                 myString += string.Format(StringLookup.GetString(3432), StringResource.Strings.FormManager_BroadcastingAction, Environment.NewLine);
             }
