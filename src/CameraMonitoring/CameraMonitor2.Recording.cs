@@ -314,7 +314,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         /// single message, as used for starts at application launch.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string BuildPreviouslyRunningMessage(string e) => string.Format(Resources2.StringLookup.GetString(2220), Camera.Settings.DisplayName, StringResource.Strings.PreviouslyRunningAction, e);
+        private string BuildPreviouslyRunningMessage(string actionText) => string.Format(Resources2.StringLookup.GetString(2220), Camera.Settings.DisplayName, StringResource.Strings.PreviouslyRunningAction, actionText);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsIpCamera() => Camera.Settings.CaptureSettings is IPCameraCaptureSettings;
@@ -368,11 +368,11 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
     /// capture not started (with a warning), or recording with audio.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void LogManualStart(UsbCameraCaptureSettings e)
+    private void LogManualStart(UsbCameraCaptureSettings captureSettings)
     {
         // A null settings object or an empty device name is treated as having no audio device, so
         // no audio warning is raised.
-        if (e == null || string.IsNullOrEmpty(e.AudioDeviceSettings.Name))
+        if (captureSettings == null || string.IsNullOrEmpty(captureSettings.AudioDeviceSettings.Name))
         {
             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.VideoRecordingWasStartedManually), LogEntryType.Information)));
             return;
@@ -391,9 +391,9 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
     /// no-audio cases.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void LogScheduledStart(UsbCameraCaptureSettings e)
+    private void LogScheduledStart(UsbCameraCaptureSettings captureSettings)
     {
-        if (e == null || string.IsNullOrEmpty(e.AudioDeviceSettings.Name))
+        if (captureSettings == null || string.IsNullOrEmpty(captureSettings.AudioDeviceSettings.Name))
         {
             RaiseWriteLogEntryEvent(new WriteEventLogEventArgs(CreateCameraLogEntry(string.Format(Resources2.StringLookup.GetString(2252), Camera.Settings.DisplayName, StringResource.Strings.ScheduledVideoRecordingWasStarted), LogEntryType.Information)));
         }
@@ -484,7 +484,7 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private AudioServiceStoppedNotification CreateAudioServiceStoppedNotification(string e)
+    private AudioServiceStoppedNotification CreateAudioServiceStoppedNotification(string message)
     {
         // IsAudioServiceRunning is passed as a callback taking the notification. It checks the
         // service state again each time it is called, so the notification can tell when the
@@ -492,9 +492,9 @@ internal sealed partial class CameraMonitor2 : Monitoring2.CameraMonitorBase
         return new AudioServiceStoppedNotification(IsAudioServiceRunning)
         {
             Category = NotificationCategory.Warning,
-            Message = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(e, LogEntryType.Error, new LinkInfo[]
+            Message = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(message, LogEntryType.Error, new LinkInfo[]
             {
-                CreateLinkInfo(e, StringResource.Strings.EnableAudioServiceMessage, new LogLinks.AudioServicesLinkCommand(), null)
+                CreateLinkInfo(message, StringResource.Strings.EnableAudioServiceMessage, new LogLinks.AudioServicesLinkCommand(), null)
             })
         };
     }
