@@ -206,7 +206,7 @@ namespace CameraMonitoring
                 captureRequested = false;
                 RaiseStopped();
             }
-            if (scheduledMonitoringActive && !isTimeWindowOpen)
+            if (scheduledMonitoringActive && !scheduledMonitoringStarted)
             {
                 scheduledMonitoringActive = false;
                 RaiseResumed();

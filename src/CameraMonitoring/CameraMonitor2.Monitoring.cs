@@ -51,9 +51,9 @@ namespace CameraMonitoring
 				this.AddActionToStartNextTime(CameraAction.StartMonitoring);
 				break;
 			case ActionStartType.Scheduled:
-				// The time window is marked open before any other work so scheduled logic sees the
-				// window as active.
-				this.isTimeWindowOpen = true;
+				// Scheduled monitoring is marked started before any other work so scheduled logic
+				// sees it as running.
+				this.scheduledMonitoringStarted = true;
 				this.RaisePaused();
 				if (base.Camera.Settings.MonitoringSettings.MonitoringType == MonitoringType.MotionDetection)
 				{

@@ -102,7 +102,7 @@ namespace CameraMonitoring
 
         /// <summary>
         /// Mirrors StartScheduledCapture for monitoring. If monitoring is already running, only the
-        /// start type is relabelled as scheduled and the time-window flag is set, so monitoring is
+        /// start type is relabelled as scheduled and scheduledMonitoringStarted is set, so monitoring is
         /// not started a second time.
         /// </summary>
         public void StartScheduledMonitoring()
@@ -122,7 +122,7 @@ namespace CameraMonitoring
                     if (MonitoringStatus == Cameras.MonitoringState.Monitoring)
                     {
                         SetStartAction(SecurityMonitorPro.ActionStartType.Scheduled);
-                        isTimeWindowOpen = true;
+                        scheduledMonitoringStarted = true;
                     }
                     else
                     {

@@ -129,7 +129,7 @@ namespace CameraMonitoring
 
 		private bool captureRestartPending;
 
-		private bool isTimeWindowOpen;
+		private bool scheduledMonitoringStarted;
 
 		private ScheduleActionStopType lastScheduleStopType;
 
