@@ -347,9 +347,9 @@ namespace CameraMonitoring
                         SecurityMonitorPro.StringResource.Strings.ActionTakePhotoStarted, strDetails);
                     break;
                 case Cameras.ReasonOfStartingTakePhotoAction.TakingPhotoAndRecordingInterval:
-                    string value = string.Format(SecurityMonitorPro.StringResource.Strings.AtNInterval,
+                    string intervalText = string.Format(SecurityMonitorPro.StringResource.Strings.AtNInterval,
                         Settings.MonitoringSettings.IntervalString);
-                    strReason = string.Format(StringLookup.GetString(4822), value,
+                    strReason = string.Format(StringLookup.GetString(4822), intervalText,
                         SecurityMonitorPro.StringResource.Strings.ActionTakePhotoStarted, strDetails);
                     break;
             }

@@ -353,9 +353,9 @@ namespace CameraMonitoring
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private CameraLogEntry CreateCameraLogEventWithData(string label, AppEventLog.LogEntryType entryType, IEnumerable<AppEventLog.LinkInfo> commandLinkList, object tahg)
+        private CameraLogEntry CreateCameraLogEventWithData(string label, AppEventLog.LogEntryType entryType, IEnumerable<AppEventLog.LinkInfo> commandLinkList, object data)
         {
-            return LogEntryFactory.CreateEntryWithLinksAndData(label, entryType, commandLinkList, ((CameraSettingsDecor)Camera.Settings).Id, tahg);
+            return LogEntryFactory.CreateEntryWithLinksAndData(label, entryType, commandLinkList, Camera.Settings.Id, data);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
