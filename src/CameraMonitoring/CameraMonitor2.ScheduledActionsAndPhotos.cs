@@ -334,29 +334,29 @@ namespace CameraMonitoring
             // The remembered first photo is cleared so the next automatic photo becomes the link
             // target for this run.
             broadcastUrl = string.Empty;
-            string strReason = string.Empty;
-            string strDetails = string.Format(SecurityMonitorPro.StringResource.Strings.ActionTakePhotoDetails,
+            string reasonText = string.Empty;
+            string detailsText = string.Format(SecurityMonitorPro.StringResource.Strings.ActionTakePhotoDetails,
                 e.TakePhotoInterval.TotalSeconds, e.TakePhotoDuration.TotalSeconds);
-            // For any other start reason, strReason stays empty and the log entry carries only the
+            // For any other start reason, reasonText stays empty and the log entry carries only the
             // camera name.
             switch (e.ReasonOfStartingTakePhoto)
             {
                 case Cameras.ReasonOfStartingTakePhotoAction.MotionDetected:
-                    strReason = string.Format(StringLookup.GetString(2822),
+                    reasonText = string.Format(StringLookup.GetString(2822),
                         SecurityMonitorPro.StringResource.Strings.MotionWasDetected,
-                        SecurityMonitorPro.StringResource.Strings.ActionTakePhotoStarted, strDetails);
+                        SecurityMonitorPro.StringResource.Strings.ActionTakePhotoStarted, detailsText);
                     break;
                 case Cameras.ReasonOfStartingTakePhotoAction.TakingPhotoAndRecordingInterval:
                     string intervalText = string.Format(SecurityMonitorPro.StringResource.Strings.AtNInterval,
                         Settings.MonitoringSettings.IntervalString);
-                    strReason = string.Format(StringLookup.GetString(4822), intervalText,
-                        SecurityMonitorPro.StringResource.Strings.ActionTakePhotoStarted, strDetails);
+                    reasonText = string.Format(StringLookup.GetString(4822), intervalText,
+                        SecurityMonitorPro.StringResource.Strings.ActionTakePhotoStarted, detailsText);
                     break;
             }
 
             var eventLogItem = CreateCameraLogEntry(
                 string.Format(StringLookup.GetString(2252),
-                    Camera.Settings.DisplayName, strReason), AppEventLog.LogEntryType.Information);
+                    Camera.Settings.DisplayName, reasonText), AppEventLog.LogEntryType.Information);
             RaiseWriteLogEntryEvent(new SecurityMonitorPro.WriteEventLogEventArgs(eventLogItem));
         }
 
