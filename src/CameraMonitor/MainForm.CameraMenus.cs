@@ -327,7 +327,7 @@ namespace CameraMonitor
         {
             // The stored value is the layout panel height plus the bottom bar height, plus the
             // strip height only while the strip is visible.
-            Helpers.DialogHelper.SetPendingOperationCount(
+            Helpers.DialogHelper.SetMainAreaHeight(
                 layoutPanel.Height + bottomBar.Height +
                 (thumbnailStrip.Visible ? thumbnailStrip.Height : 0));
             // This is the smallest MinExtra allowed while the strip is visible: 200 ×
@@ -348,7 +348,7 @@ namespace CameraMonitor
             else
                 previewSplitter.MinExtra =
                     (int)
-                    (Helpers.DialogHelper.GetPendingOperationCount() - (Helpers.DialogHelper.GetPendingOperationCount() * .45F) -
+                    (Helpers.DialogHelper.GetMainAreaHeight() - (Helpers.DialogHelper.GetMainAreaHeight() * .45F) -
                      thumbnailStrip.Height);
 
             // At a factor of 1.5 this is 105.

@@ -284,17 +284,17 @@ namespace CameraMonitor
             // The thumbnail strip adds to the total only while it is visible.
             var cameraWindowRequiredHeight = layoutPanel.Height + bottomBar.Height +
                                                         (thumbnailStrip.Visible ? thumbnailStrip.Height : 0);
-            DialogHelper.SetPendingOperationCount(cameraWindowRequiredHeight);
+            DialogHelper.SetMainAreaHeight(cameraWindowRequiredHeight);
 
             // The bottom bar is capped at 45% of the total. For example, a total of 1000 allows at
             // most 450.
-            if (bottomBar.Height >= DialogHelper.GetPendingOperationCount() * 0.45F)
-                bottomBar.Height = (int)(DialogHelper.GetPendingOperationCount() * 0.45F);
+            if (bottomBar.Height >= DialogHelper.GetMainAreaHeight() * 0.45F)
+                bottomBar.Height = (int)(DialogHelper.GetMainAreaHeight() * 0.45F);
 
 
             // The remainder subtracts the strip height even when the strip is hidden. For example,
             // a total of 1000 with a strip of 100 gives 1000 - 450 - 100 = 450.
-            double ramingHeight = DialogHelper.GetPendingOperationCount() - DialogHelper.GetPendingOperationCount() * 0.45F -
+            double ramingHeight = DialogHelper.GetMainAreaHeight() - DialogHelper.GetMainAreaHeight() * 0.45F -
                                thumbnailStrip.Height;
 
             if (!thumbnailStrip.Visible)
@@ -307,11 +307,11 @@ namespace CameraMonitor
                 // The bar is reset to 45% and then shrunk by the shortfall of the layout panel.
                 // For example, a total of 1000, a required 200 and a panel of 150 give a bar of
                 // 450 - 50 = 400.
-                bottomBar.Height = (int) (DialogHelper.GetPendingOperationCount()*0.45F);
+                bottomBar.Height = (int) (DialogHelper.GetMainAreaHeight()*0.45F);
                 if (layoutPanel.Height < requiredSpace)
                 {
                     bottomBar.Height -= (int) requiredSpace - layoutPanel.Height;
-                    ramingHeight = DialogHelper.GetPendingOperationCount() - bottomBar.Height - thumbnailStrip.Height;
+                    ramingHeight = DialogHelper.GetMainAreaHeight() - bottomBar.Height - thumbnailStrip.Height;
                 }
             }
             // MinExtra never drops below the required space, even when the computed remainder is
@@ -323,9 +323,9 @@ namespace CameraMonitor
         {
             var cameraWindowRequiredHeight = layoutPanel.Height + bottomBar.Height +
                                                         (thumbnailStrip.Visible ? thumbnailStrip.Height : 0);
-            DialogHelper.SetPendingOperationCount(cameraWindowRequiredHeight);
+            DialogHelper.SetMainAreaHeight(cameraWindowRequiredHeight);
             // The value is 22% of the combined height. For example, 1000 gives 220.
-            DialogHelper.SetActiveWindowCount((int) (DialogHelper.GetPendingOperationCount()*0.22));
+            DialogHelper.SetDefaultEventLogHeight((int) (DialogHelper.GetMainAreaHeight()*0.22));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCameraSelected(object sender, CameraSelectedEventArgs e)

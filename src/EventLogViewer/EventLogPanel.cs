@@ -434,7 +434,7 @@ namespace EventLogViewer
             // A remembered height no taller than the header is replaced before expanding.
             if (m_LastExpandedHeight <= m_HeaderPanel.Height)
             {
-                m_LastExpandedHeight = DialogHelper.GetActiveWindowCount();
+                m_LastExpandedHeight = DialogHelper.GetDefaultEventLogHeight();
             }
 
             ViewerMode = EventLogViewerMode.Xp_Style;
@@ -1167,7 +1167,7 @@ namespace EventLogViewer
                     if (m_EventLog.Entries.Count() == 1)
                     {
                         AddEntry(e.LogEntry);
-                        Height = DialogHelper.GetActiveWindowCount();
+                        Height = DialogHelper.GetDefaultEventLogHeight();
                     }
                     else
                     {

@@ -109,9 +109,9 @@ namespace Helpers
 
         private static MediaAnalyzerWpf.MediaAnalyzerWindow mediaAnalyzerWindow;
 
-        private static int activeWindowCount;
+        private static int defaultEventLogHeight;
 
-        private static int pendingOperationCount;
+        private static int mainAreaHeight;
 
         private static bool isShuttingDown;
 
@@ -752,24 +752,24 @@ namespace Helpers
             mediaAnalyzerWindow = value;
         }
 
-        public static int GetActiveWindowCount()
+        public static int GetDefaultEventLogHeight()
         {
-            return activeWindowCount;
+            return defaultEventLogHeight;
         }
 
-        public static void SetActiveWindowCount(int value)
+        public static void SetDefaultEventLogHeight(int value)
         {
-            activeWindowCount = value;
+            defaultEventLogHeight = value;
         }
 
-        public static int GetPendingOperationCount()
+        public static int GetMainAreaHeight()
         {
-            return pendingOperationCount;
+            return mainAreaHeight;
         }
 
-        public static void SetPendingOperationCount(int value)
+        public static void SetMainAreaHeight(int value)
         {
-            pendingOperationCount = value;
+            mainAreaHeight = value;
         }
 
         public static bool GetIsShuttingDown()

@@ -103,7 +103,7 @@ namespace CameraMonitor.Tests
                 // The bar dragged up to four fifths of the grid and bar together.
                 app.Ui(() => bar.Height = (app.Get<Control>("layoutPanel").Height + bar.Height) * 4 / 5);
                 app.Call("MainForm_SizeChanged", app.Form, EventArgs.Empty);
-                int total = (int)MainWindowFixture.MainType.Assembly.GetType("Helpers.DialogHelper").GetMethod("GetPendingOperationCount", Any).Invoke(null, null);
+                int total = (int)MainWindowFixture.MainType.Assembly.GetType("Helpers.DialogHelper").GetMethod("GetMainAreaHeight", Any).Invoke(null, null);
                 Assert.True(app.Ui(() => bar.Height) <= total * 0.45F, app.Ui(() => bar.Height) + " of " + total);
                 int floor = (int)(200 * ThumbnailStripControl.Utilities.GeneralUtilities.ScaleFactorY);
                 Assert.True(app.Ui(() => splitter.MinExtra) >= floor && app.Get<Control>("layoutPanel").Height >= floor);
