@@ -16,10 +16,10 @@ namespace AudioAlarmCommands
 	sealed class BrowseAudioLocationCommand : ICommand
 	{
 		/// <summary>
-		/// While shutting down, the command stays available only if an audio settings form is
+		/// While a modal dialog is shown, the command stays available only if an audio settings form is
 		/// already open.
 		/// </summary>
-		public bool CanExecute( CommandArgs e ) => !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(AudioAlarmSettingsForm)) != null;
+		public bool CanExecute( CommandArgs e ) => !DialogHelper.GetIsModalDialogShown() || DialogHelper.FindOpenFormOfType(typeof(AudioAlarmSettingsForm)) != null;
 
 		public void Execute(CommandArgs e)
 		{

@@ -369,13 +369,13 @@ namespace CameraMonitor
         }
 
         /// <summary>
-        /// Undoes OnEnterThreadModal in reverse: restores TopMost, resets the shutting-down flag
+        /// Undoes OnEnterThreadModal in reverse: restores TopMost, resets the modal dialog flag
         /// to false and re-enables interaction.
         /// </summary>
         private void OnLeaveThreadModal(object sender, EventArgs e)
         {
             SetFormsTopMost(detachedForms);
-            Helpers.DialogHelper.SetIsShuttingDown(false);
+            Helpers.DialogHelper.SetIsModalDialogShown(false);
             SetCameraCycling(true);
         }
 
@@ -402,7 +402,7 @@ namespace CameraMonitor
         {
             detachedForms = GetOpenDetachedForms();
             ClearTopMost(detachedForms);
-            Helpers.DialogHelper.SetIsShuttingDown(true);
+            Helpers.DialogHelper.SetIsModalDialogShown(true);
             SetCameraCycling(false);
         }
 

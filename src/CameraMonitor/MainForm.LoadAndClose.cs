@@ -127,7 +127,7 @@ namespace CameraMonitor
 
             // The backup dialog opens here only once the form is visible. Before that,
             // MainForm_Shown shows it.
-            if (!DialogHelper.GetIsShuttingDown()
+            if (!DialogHelper.GetIsModalDialogShown()
                 && commandLineResult != null
                 && commandLineResult.Command == Command.Backup && this.Visible)
             {

@@ -11,11 +11,11 @@ namespace FtpUploadCommands
     internal sealed class FtpUploadCommand : ICommand
     {
         /// <summary>
-        /// During shutdown the command is enabled only while an FTP test form is open.
+        /// While a modal dialog is shown, the command is enabled only if an FTP test form is open.
         /// </summary>
         public bool CanExecute(CommandArgs e)
         {
-            return !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(FtpTestForm)) != null;
+            return !DialogHelper.GetIsModalDialogShown() || DialogHelper.FindOpenFormOfType(typeof(FtpTestForm)) != null;
         }
 
         /// <summary>

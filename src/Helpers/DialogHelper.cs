@@ -113,7 +113,7 @@ namespace Helpers
 
         private static int mainAreaHeight;
 
-        private static bool isShuttingDown;
+        private static bool isModalDialogShown;
 
         #endregion
 
@@ -772,14 +772,14 @@ namespace Helpers
             mainAreaHeight = value;
         }
 
-        public static bool GetIsShuttingDown()
+        public static bool GetIsModalDialogShown()
         {
-            return isShuttingDown;
+            return isModalDialogShown;
         }
 
-        public static void SetIsShuttingDown(bool value)
+        public static void SetIsModalDialogShown(bool value)
         {
-            isShuttingDown = value;
+            isModalDialogShown = value;
         }
 
         public static void ShowMyComputerIpAddress(IWin32Window parent)

@@ -8,7 +8,7 @@ namespace LogLinks
     /// </summary>
     internal sealed class LogLinkBuilder : ICommand
     {
-        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsShuttingDown();
+        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsModalDialogShown();
 
         public void Execute(CommandArgs e)
         {

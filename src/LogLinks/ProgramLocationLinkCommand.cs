@@ -16,7 +16,7 @@ namespace LogLinks
     /// </summary>
     internal sealed class ProgramLocationLinkCommand : ICommand
     {
-        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(LaunchProgramSettingsForm)) != null;
+        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsModalDialogShown() || DialogHelper.FindOpenFormOfType(typeof(LaunchProgramSettingsForm)) != null;
 
         public void Execute(CommandArgs e)
         {

@@ -8,7 +8,7 @@ namespace Navigation
     /// </summary>
     internal sealed class SettingsLinkTarget : ICommand
     {
-        public bool CanExecute(CommandArgs e) => e is CameraLinkTarget && !DialogHelper.GetIsShuttingDown();
+        public bool CanExecute(CommandArgs e) => e is CameraLinkTarget && !DialogHelper.GetIsModalDialogShown();
 
         public void Execute(CommandArgs e)
         {

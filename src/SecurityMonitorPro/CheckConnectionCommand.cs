@@ -12,7 +12,7 @@ namespace SecurityMonitorPro
     /// </summary>
     internal class CheckConnectionCommand : ICommand
     {
-        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsShuttingDown();
+        public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsModalDialogShown();
 
         public void Execute(CommandArgs e)
         {

@@ -16,7 +16,7 @@ namespace App.Commands.EmailAlert
 	/// </summary>
 	sealed class EmailAlertCommand : ICommand
 	{
-		public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(EmailSettingsForm)) != null;
+		public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsModalDialogShown() || DialogHelper.FindOpenFormOfType(typeof(EmailSettingsForm)) != null;
 
 		public void Execute(CommandArgs e)
 		{

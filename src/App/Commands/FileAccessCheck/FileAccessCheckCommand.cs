@@ -11,7 +11,7 @@ namespace App.Commands.FileAccessCheck
 
 	sealed class FileAccessCheckCommand : AppEventLog.ICommand
 	{
-		public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsShuttingDown() || DialogHelper.FindOpenFormOfType(typeof(FileManagerForm)) != null;
+		public bool CanExecute(CommandArgs e) => !DialogHelper.GetIsModalDialogShown() || DialogHelper.FindOpenFormOfType(typeof(FileManagerForm)) != null;
 
 		public void Execute(CommandArgs e)
 		{
