@@ -1075,7 +1075,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowConnectionCheckDialog(string message, string messageVoice, string shortcutFileName, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
+        public static void ShowConnectionCheckDialog(string folderPath, string message, string title, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
         {
             RestoreMainFormIfMinimized();
 
@@ -1084,7 +1084,7 @@ namespace Helpers
                 return;
             }
 
-            using (connectionCheckDialog = new ConnectionCheckDialog(messageVoice, shortcutFileName, message, tabToSelect, MessageBoxIcon.Hand))
+            using (connectionCheckDialog = new ConnectionCheckDialog(message, title, folderPath, tabToSelect, MessageBoxIcon.Hand))
             {
                 connectionCheckDialog.ShowDialog(MainForm);
             }
@@ -1315,11 +1315,9 @@ namespace Helpers
             }
         }
 
-        public static void ShowNetworkFolderError(string parameterName, string checkFolderPath, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
+        public static void ShowNetworkFolderError(string message, string checkFolderPath, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
         {
-            string message = Strings.NetworkFolderNotAccessible;
-
-            using (var messageBox = new CheckConnectionChangeFolderCancelMsgBox(parameterName, message, MessageBoxIcon.Hand))
+            using (var messageBox = new CheckConnectionChangeFolderCancelMsgBox(message, Strings.NetworkFolderNotAccessible, MessageBoxIcon.Hand))
             {
                 HandleNetworkFolderErrorResult(messageBox.ShowDialog(), checkFolderPath, tabToSelect);
             }
