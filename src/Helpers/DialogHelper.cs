@@ -979,16 +979,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
+            using (var form = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(MainForm);
+                form.ShowDialog(MainForm);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -996,16 +996,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
+            using (var form = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(owner);
+                form.ShowDialog(owner);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -1013,16 +1013,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(db, fileName))
+            using (var form = new MediaFileMetadataForm(db, fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(MainForm);
+                form.ShowDialog(MainForm);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -1030,16 +1030,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(db, fileName))
+            using (var form = new MediaFileMetadataForm(db, fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(owner);
+                form.ShowDialog(owner);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
