@@ -379,18 +379,18 @@ namespace Helpers
             return false;
         }
 
-        private static string GetRunningActionsMessage(ICameraProperties ip)
+        private static string GetRunningActionsMessage(ICameraProperties camera)
         {
             var msg = string.Empty;
 
-            if (ip.MonitoringStatus == MonitoringState.Started)
+            if (camera.MonitoringStatus == MonitoringState.Started)
             {
                 msg += string.Format(CultureInfo.InvariantCulture,
                     StringLookup.GetString(3432),
                     Strings.FormManager_MonitoringAction,
                     Environment.NewLine);
             }
-            else if (ip.RecordingStatus == RecordingState.RecordingManually)
+            else if (camera.RecordingStatus == RecordingState.RecordingManually)
             {
                 msg += string.Format(CultureInfo.InvariantCulture,
                     StringLookup.GetString(3432),
@@ -398,7 +398,7 @@ namespace Helpers
                     Environment.NewLine);
             }
 
-            if (ip.BroadcastingStatus == BroadcastingState.Started)
+            if (camera.BroadcastingStatus == BroadcastingState.Started)
             {
                 msg += string.Format(CultureInfo.InvariantCulture,
                     StringLookup.GetString(3432),
@@ -611,9 +611,9 @@ namespace Helpers
             }
         }
 
-        public static IDateTimeLabelSettings EditDateTimeLabelSettings(IWin32Window parent, IDateTimeLabelSettings textLabelSettings)
+        public static IDateTimeLabelSettings EditDateTimeLabelSettings(IWin32Window parent, IDateTimeLabelSettings dateTimeLabelSettings)
         {
-            using (var form = new DateTimeLabelSettingsForm(textLabelSettings))
+            using (var form = new DateTimeLabelSettingsForm(dateTimeLabelSettings))
             {
                 form.ShowDialog(parent);
 
@@ -695,10 +695,10 @@ namespace Helpers
 
         #region Dialog Methods
 
-        internal static void ShowApplicationSettings(IWin32Window parent, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab applicationSettings,
+        internal static void ShowApplicationSettings(IWin32Window parent, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect,
             string folderPathToValidate = null, bool isToValidatePage = false)
         {
-            using (var form = new ApplicationSettingsForm(applicationSettings, folderPathToValidate, isToValidatePage))
+            using (var form = new ApplicationSettingsForm(tabToSelect, folderPathToValidate, isToValidatePage))
             {
                 if (form.ShowDialog(parent) == DialogResult.OK)
                 {
