@@ -188,7 +188,7 @@ namespace ImportProgress
 			// true here while the removal loop runs.
 			if (!e.GetRaiseEvent())
 			{
-				AddEventLogEntry(e.Camera.Settings.DisplayName, ((CameraSettingsDecor)e.Camera.Settings).Id, isRemovingCameras);
+				AddEventLogEntry(e.Camera.Settings.DisplayName, e.Camera.Settings.Id, isRemovingCameras);
 			}
 		}
 
@@ -197,7 +197,7 @@ namespace ImportProgress
 		{
 			isRemovingCameras = true;
 			List<ICamera> cameras = CameraManager.Cameras.ToList();
-			List<int> cameraIds = cameras.Select(c => ((CameraSettingsDecor)c.Settings).Id).ToList();
+			List<int> cameraIds = cameras.Select(camera => camera.Settings.Id).ToList();
 			// Cameras are removed in reverse of their listed order. Both lists are reversed
 			// together so that each index still pairs a name with its id.
 			cameraIds.Reverse();
@@ -246,7 +246,7 @@ namespace ImportProgress
 					// active.
 					if (!isRemovingCameras)
 					{
-						AddEventLogEntry(item.DisplayName, ((CameraSettingsDecor)item).Id, isRemovingCameras);
+						AddEventLogEntry(item.DisplayName, item.Id, isRemovingCameras);
 					}
 				}
 			}
@@ -285,8 +285,7 @@ namespace ImportProgress
 			}
 			string removedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraRemoved, cameraDisplayName);
 			string addedMessage = string.Format(CultureInfo.CurrentUICulture, Strings.ImportWizard_EventLogEntry_CameraAdded, cameraDisplayName, pageData.ImportFileName);
-			var value = LogEntryFactory.CreateEntry(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId);
-			AppEventLog.Factory.Instance.GetEventLog().AddEntry(value);
+			AppEventLog.Factory.Instance.GetEventLog().AddEntry(LogEntryFactory.CreateEntry(removingCameras ? removedMessage : addedMessage, LogEntryType.EventLog, cameraId));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
