@@ -301,10 +301,7 @@ namespace CameraActionDialogs
             newItem.SubItems.Add(this.cameraListView.Items[cameraIndex].Text);
             newItem.Tag = ((Cameras.Settings.Ex.CameraSettingsDecor)this.cameraListView.SelectedItems[0].Tag).Id;
             this.selectedActionsListView.Items.Add(newItem);
-            // cameraIndex is reused to hold the new count, so count - 1 is the index of the item
-            // just appended.
-            cameraIndex = this.selectedActionsListView.Items.Count;
-            this.MarkActionAdded(cameraIndex - 1, actionIndex);
+            this.MarkActionAdded(this.selectedActionsListView.Items.Count - 1, actionIndex);
             // The search starts at the current item, or wraps to 0 when the last item is selected.
             // For example, with 7 items and index 6 selected, the search starts from 0.
             actionIndex = FindNextAvailableIndex(this.availableActionsListView.SelectedItems[0].Index < this.availableActionsListView.Items.Count - 1 ? this.availableActionsListView.SelectedItems[0].Index : 0);
@@ -832,7 +829,7 @@ namespace CameraActionDialogs
             {
                 // Cameras are compared by the Id on their settings, so two cameras with the same
                 // display name are still told apart.
-                return !(((Cameras.Settings.Ex.CameraSettingsDecor)this.settings).Id == ((Cameras.Settings.Ex.CameraSettingsDecor)pair.camera.Settings).Id);
+                return !(this.settings.Id == pair.camera.Settings.Id);
             }
         }
 
