@@ -1278,10 +1278,10 @@ namespace Helpers
             MainForm.Activate();
         }
 
-        public static Form FindOpenFormOfType(Type formToCheck)
+        public static Form FindOpenFormOfType(Type formType)
         {
             return System.Windows.Forms.Application.OpenForms.Cast<Form>()
-                .FirstOrDefault(form => form.GetType() == formToCheck);
+                .FirstOrDefault(form => form.GetType() == formType);
         }
 
         public static void ShowMessageBoxWithOk(Form parentWindow, string caption, string message, MessageBoxIcon messageBoxIcon)
