@@ -109,11 +109,11 @@ namespace Helpers
 
         private static MediaAnalyzerWpf.MediaAnalyzerWindow mediaAnalyzerWindow;
 
-        private static int activeWindowCount;
+        private static int defaultEventLogHeight;
 
-        private static int pendingOperationCount;
+        private static int mainAreaHeight;
 
-        private static bool isShuttingDown;
+        private static bool isModalDialogShown;
 
         #endregion
 
@@ -379,18 +379,18 @@ namespace Helpers
             return false;
         }
 
-        private static string GetRunningActionsMessage(ICameraProperties ip)
+        private static string GetRunningActionsMessage(ICameraProperties camera)
         {
             var msg = string.Empty;
 
-            if (ip.MonitoringStatus == MonitoringState.Started)
+            if (camera.MonitoringStatus == MonitoringState.Started)
             {
                 msg += string.Format(CultureInfo.InvariantCulture,
                     StringLookup.GetString(3432),
                     Strings.FormManager_MonitoringAction,
                     Environment.NewLine);
             }
-            else if (ip.RecordingStatus == RecordingState.RecordingManually)
+            else if (camera.RecordingStatus == RecordingState.RecordingManually)
             {
                 msg += string.Format(CultureInfo.InvariantCulture,
                     StringLookup.GetString(3432),
@@ -398,7 +398,7 @@ namespace Helpers
                     Environment.NewLine);
             }
 
-            if (ip.BroadcastingStatus == BroadcastingState.Started)
+            if (camera.BroadcastingStatus == BroadcastingState.Started)
             {
                 msg += string.Format(CultureInfo.InvariantCulture,
                     StringLookup.GetString(3432),
@@ -611,9 +611,9 @@ namespace Helpers
             }
         }
 
-        public static IDateTimeLabelSettings EditDateTimeLabelSettings(IWin32Window parent, IDateTimeLabelSettings textLabelSettings)
+        public static IDateTimeLabelSettings EditDateTimeLabelSettings(IWin32Window parent, IDateTimeLabelSettings dateTimeLabelSettings)
         {
-            using (var form = new DateTimeLabelSettingsForm(textLabelSettings))
+            using (var form = new DateTimeLabelSettingsForm(dateTimeLabelSettings))
             {
                 form.ShowDialog(parent);
 
@@ -695,10 +695,10 @@ namespace Helpers
 
         #region Dialog Methods
 
-        internal static void ShowApplicationSettings(IWin32Window parent, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab applicationSettings,
+        internal static void ShowApplicationSettings(IWin32Window parent, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect,
             string folderPathToValidate = null, bool isToValidatePage = false)
         {
-            using (var form = new ApplicationSettingsForm(applicationSettings, folderPathToValidate, isToValidatePage))
+            using (var form = new ApplicationSettingsForm(tabToSelect, folderPathToValidate, isToValidatePage))
             {
                 if (form.ShowDialog(parent) == DialogResult.OK)
                 {
@@ -752,34 +752,34 @@ namespace Helpers
             mediaAnalyzerWindow = value;
         }
 
-        public static int GetActiveWindowCount()
+        public static int GetDefaultEventLogHeight()
         {
-            return activeWindowCount;
+            return defaultEventLogHeight;
         }
 
-        public static void SetActiveWindowCount(int value)
+        public static void SetDefaultEventLogHeight(int value)
         {
-            activeWindowCount = value;
+            defaultEventLogHeight = value;
         }
 
-        public static int GetPendingOperationCount()
+        public static int GetMainAreaHeight()
         {
-            return pendingOperationCount;
+            return mainAreaHeight;
         }
 
-        public static void SetPendingOperationCount(int value)
+        public static void SetMainAreaHeight(int value)
         {
-            pendingOperationCount = value;
+            mainAreaHeight = value;
         }
 
-        public static bool GetIsShuttingDown()
+        public static bool GetIsModalDialogShown()
         {
-            return isShuttingDown;
+            return isModalDialogShown;
         }
 
-        public static void SetIsShuttingDown(bool value)
+        public static void SetIsModalDialogShown(bool value)
         {
-            isShuttingDown = value;
+            isModalDialogShown = value;
         }
 
         public static void ShowMyComputerIpAddress(IWin32Window parent)
@@ -979,16 +979,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
+            using (var form = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(MainForm);
+                form.ShowDialog(MainForm);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -996,16 +996,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
+            using (var form = new MediaFileMetadataForm(MainForm.GetMetadataStore(), fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(owner);
+                form.ShowDialog(owner);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -1013,16 +1013,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(db, fileName))
+            using (var form = new MediaFileMetadataForm(db, fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(MainForm);
+                form.ShowDialog(MainForm);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -1030,16 +1030,16 @@ namespace Helpers
         {
             RestoreMainFormIfMinimized();
 
-            using (var mediaAnalyzer = new MediaFileMetadataForm(db, fileName))
+            using (var form = new MediaFileMetadataForm(db, fileName))
             {
-                mediaAnalyzer.AddMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.AddMediaFileMovedHandler(OnMediaFileMoved);
+                form.AddMediaFilesDeletedHandler(OnMediaFilesDeleted);
 
-                mediaAnalyzer.ShowDialog(owner);
+                form.ShowDialog(owner);
 
                 // detach the events
-                mediaAnalyzer.RemoveMediaFileMovedHandler(OnMediaFileMoved);
-                mediaAnalyzer.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
+                form.RemoveMediaFileMovedHandler(OnMediaFileMoved);
+                form.RemoveMediaFilesDeletedHandler(OnMediaFilesDeleted);
             }
         }
 
@@ -1075,7 +1075,7 @@ namespace Helpers
             }
         }
 
-        public static void ShowConnectionCheckDialog(string message, string messageVoice, string shortcutFileName, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
+        public static void ShowConnectionCheckDialog(string folderPath, string message, string title, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
         {
             RestoreMainFormIfMinimized();
 
@@ -1084,7 +1084,7 @@ namespace Helpers
                 return;
             }
 
-            using (connectionCheckDialog = new ConnectionCheckDialog(messageVoice, shortcutFileName, message, tabToSelect, MessageBoxIcon.Hand))
+            using (connectionCheckDialog = new ConnectionCheckDialog(message, title, folderPath, tabToSelect, MessageBoxIcon.Hand))
             {
                 connectionCheckDialog.ShowDialog(MainForm);
             }
@@ -1278,10 +1278,10 @@ namespace Helpers
             MainForm.Activate();
         }
 
-        public static Form FindOpenFormOfType(Type formToCheck)
+        public static Form FindOpenFormOfType(Type formType)
         {
             return System.Windows.Forms.Application.OpenForms.Cast<Form>()
-                .FirstOrDefault(form => form.GetType() == formToCheck);
+                .FirstOrDefault(form => form.GetType() == formType);
         }
 
         public static void ShowMessageBoxWithOk(Form parentWindow, string caption, string message, MessageBoxIcon messageBoxIcon)
@@ -1315,11 +1315,9 @@ namespace Helpers
             }
         }
 
-        public static void ShowNetworkFolderError(string parameterName, string checkFolderPath, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
+        public static void ShowNetworkFolderError(string message, string checkFolderPath, SecurityMonitorPro.SettingsForm.ApplicationSettingsTab tabToSelect)
         {
-            string message = Strings.NetworkFolderNotAccessible;
-
-            using (var messageBox = new CheckConnectionChangeFolderCancelMsgBox(parameterName, message, MessageBoxIcon.Hand))
+            using (var messageBox = new CheckConnectionChangeFolderCancelMsgBox(message, Strings.NetworkFolderNotAccessible, MessageBoxIcon.Hand))
             {
                 HandleNetworkFolderErrorResult(messageBox.ShowDialog(), checkFolderPath, tabToSelect);
             }
