@@ -201,9 +201,9 @@ namespace CameraMonitoring
 
             // Each pending-restart flag is cleared before its event is raised, so the event fires
             // only once per failure.
-            if (captureRequested && !captureRestartPending)
+            if (scheduledCaptureActive && !captureRestartPending)
             {
-                captureRequested = false;
+                scheduledCaptureActive = false;
                 RaiseStopped();
             }
             if (scheduledMonitoringActive && !scheduledMonitoringStarted)
@@ -426,7 +426,7 @@ namespace CameraMonitoring
             CameraAction whatToDoAfterPreviewStarted = GetActionToStartNextTime();
             AddActionToStartNextTime(CameraAction.Preview);
 
-            if (captureRequested)
+            if (scheduledCaptureActive)
             {
                 StartActionWithConfirmation(false, ActionStartType.Scheduled);
             }
@@ -455,7 +455,7 @@ namespace CameraMonitoring
 
                     // Monitoring is restored only when no pending restart flag is set and it is
                     // fully stopped, so it is never started twice.
-                    if ((!scheduledMonitoringActive) && (!captureRequested) && (MonitoringStatus == MonitoringState.Stopped))
+                    if ((!scheduledMonitoringActive) && (!scheduledCaptureActive) && (MonitoringStatus == MonitoringState.Stopped))
                     {
                         SetStartAction(GetStopAction() == ActionStopType.PreviewFailure ? ActionStartType.PreviewFailure : ActionStartType.Manual);
 
@@ -487,7 +487,7 @@ namespace CameraMonitoring
                     // two branches never both start.
                     if (whatToDoAfterPreviewStarted.HasFlag(CameraAction.Recording))//if camera preview says camera needs to be recording
                     {
-                        if ((!scheduledMonitoringActive) && (!captureRequested) && (RecordingStatus == RecordingState.Stopped))
+                        if ((!scheduledMonitoringActive) && (!scheduledCaptureActive) && (RecordingStatus == RecordingState.Stopped))
                         {
                             // Recording after a launch or a preview failure goes through the
                             // checked start; otherwise the base start is called with a start type

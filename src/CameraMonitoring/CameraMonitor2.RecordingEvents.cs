@@ -108,7 +108,7 @@ namespace CameraMonitoring
             // handler runs, so listeners see the stop ahead of the failure.
             if ((this.GetStartType() == ActionStartType.Scheduled) && (!this.captureRestartPending))
             {
-                this.captureRequested = false;
+                this.scheduledCaptureActive = false;
                 this.RaiseStopped();
             }
 
@@ -132,7 +132,7 @@ namespace CameraMonitoring
 
                         if (this.GetStartType() == ActionStartType.Scheduled)
                         {
-                            this.captureRequested = false;
+                            this.scheduledCaptureActive = false;
                             this.RaiseScheduleActionStopped(ScheduleActionStopType.Completed);
                         }
                     }
@@ -154,7 +154,7 @@ namespace CameraMonitoring
                     {
                         if (this.GetStartType() == ActionStartType.Scheduled)
                         {
-                            this.captureRequested = false;
+                            this.scheduledCaptureActive = false;
                             this.RaiseScheduleActionStopped(ScheduleActionStopType.Completed);
                         }
 
@@ -178,7 +178,7 @@ namespace CameraMonitoring
                     {
                         if (this.GetStartType() == ActionStartType.Scheduled)
                         {
-                            this.captureRequested = false;
+                            this.scheduledCaptureActive = false;
                             this.RaiseScheduleActionStopped(ScheduleActionStopType.Completed);
                         }
 

@@ -51,11 +51,11 @@ namespace CameraMonitoring
                 case Cameras.CaptureState.Disconnected:
                 case Cameras.CaptureState.Disconnecting:
                 case Cameras.CaptureState.Stopped:
-                    captureRequested = true;
+                    scheduledCaptureActive = true;
                     StartCapture();
                     break;
                 case Cameras.CaptureState.Capturing:
-                    captureRequested = true;
+                    scheduledCaptureActive = true;
                     if (MonitoringStatus == Cameras.MonitoringState.Stopped)
                     {
                         // While a recording or alarm recording is running, the scheduled start
@@ -80,7 +80,7 @@ namespace CameraMonitoring
                 // Capture is still coming up, so only the request is recorded here and nothing
                 // else is started.
                 case Cameras.CaptureState.Starting:
-                    captureRequested = true;
+                    scheduledCaptureActive = true;
                     break;
             }
         }
@@ -91,7 +91,7 @@ namespace CameraMonitoring
         /// </summary>
         public void StopScheduledCapture(SecurityMonitorPro.ScheduleActionStopType stopType)
         {
-            captureRequested = false;
+            scheduledCaptureActive = false;
             lastScheduleStopType = stopType;
             SetStopType(SecurityMonitorPro.ActionStopType.Scheduled);
             if (RecordingStatus == Cameras.RecordingState.Recording)

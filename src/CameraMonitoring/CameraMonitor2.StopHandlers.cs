@@ -24,7 +24,7 @@ namespace CameraMonitoring
     {
         /// <summary>
         /// Handles the end of a recording: writes one log entry for why it stopped and, for stop
-        /// kinds that end a scheduled action, clears captureRequested and reports the action as
+        /// kinds that end a scheduled action, clears scheduledCaptureActive and reports the action as
         /// stopped. When a file was saved, the entry carries a link to it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -51,7 +51,7 @@ namespace CameraMonitoring
                 case ActionStopType.Manual:
                     // Clearing the request before raising the event means handlers of the stop
                     // event already see capture as not requested.
-                    captureRequested = false;
+                    scheduledCaptureActive = false;
                     RaiseScheduleActionStopped(ScheduleActionStopType.Manual);
                     // The file-name check picks between a plain log entry and one that carries a
                     // link to the saved file.
@@ -71,7 +71,7 @@ namespace CameraMonitoring
                     break;
 
                 case ActionStopType.UnregisteredVersionLimit:
-                    captureRequested = false;
+                    scheduledCaptureActive = false;
                     RaiseScheduleActionStopped(ScheduleActionStopType.UnregisteredVersionLimit);
                     if (string.IsNullOrEmpty(fileName))
                     {
@@ -89,7 +89,7 @@ namespace CameraMonitoring
                 // changes the wording of the log, so a schedule that was stopped by hand is still
                 // logged as stopped manually.
                 case ActionStopType.Scheduled:
-                    captureRequested = false;
+                    scheduledCaptureActive = false;
                     RaiseScheduleActionStopped(ScheduleActionStopType.Completed);
                     if (string.IsNullOrEmpty(fileName))
                     {
@@ -110,7 +110,7 @@ namespace CameraMonitoring
                     }
                     break;
 
-                // A preview failure reports the action as stopped but leaves captureRequested as
+                // A preview failure reports the action as stopped but leaves scheduledCaptureActive as
                 // it is. This differs from Manual, Scheduled and the trial limit.
                 case ActionStopType.PreviewFailure:
                     RaiseScheduleActionStopped(ScheduleActionStopType.PreviewFailed);
@@ -147,16 +147,16 @@ namespace CameraMonitoring
                             }
                             var settings = SettingsProvider.GetInstance().GetSettings().GeneralSettings;
                             // The action is ended only when the user has not disabled the
-                            // camera-settings-updated confirmation. Otherwise captureRequested
+                            // camera-settings-updated confirmation. Otherwise scheduledCaptureActive
                             // stays set so capture can carry on.
                             if (((int)settings.DisabledConfirmationDialogs & (int)ConfirmationDialogs.CameraSettingsUpdated) != (int)ConfirmationDialogs.CameraSettingsUpdated)
                             {
-                                captureRequested = false;
+                                scheduledCaptureActive = false;
                                 RaiseScheduleActionStopped(ScheduleActionStopType.CameraSettingsUpdated);
                             }
                             break;
 
-                        // This stop type neither clears captureRequested nor ends the scheduled
+                        // This stop type neither clears scheduledCaptureActive nor ends the scheduled
                         // action, so recording can continue after the file is saved.
                         case RecordingStopReason.RecordingDurationLimitReached:
                             if (string.IsNullOrEmpty(fileName))
@@ -252,7 +252,7 @@ namespace CameraMonitoring
                 break;
 
                 // A display-name change only logs the stop; the scheduled action and
-                // captureRequested are left as they are.
+                // scheduledCaptureActive are left as they are.
                 case ActionStopType.CameraDisplayNameChanged:
                     if (string.IsNullOrEmpty(e.RecordingFileFullName))
                     {

@@ -121,7 +121,7 @@ namespace CameraMonitoring
 
 		private bool scheduledBroadcastActive;
 
-		private bool captureRequested;
+		private bool scheduledCaptureActive;
 
 		private bool scheduledMonitoringActive;
 
