@@ -39,7 +39,7 @@ namespace CameraScheduling
     internal sealed class CameraScheduleManager : IDisposable
     {
         private readonly List<KeyValuePair<CameraMonitor2, CameraActions>> _activeCameraAndCameraActionList;
-        private readonly List<KeyValuePair<CameraMonitor2, CameraActions>> _inactiveCameraAndCameraActionList;
+        private readonly List<KeyValuePair<CameraMonitor2, CameraActions>> _scheduledCameraAndCameraActionList;
         private readonly List<ICamera> _cameras;
 
         private bool _areBroadcastingErrorsPresent;
@@ -85,7 +85,7 @@ namespace CameraScheduling
             ResetCameraScheduleTimer();
             //we use clear and not dispose because dispose will make it not possible to start schedule again
             _activeCameraAndCameraActionList.Clear();
-            _inactiveCameraAndCameraActionList.Clear();
+            _scheduledCameraAndCameraActionList.Clear();
         }
 
         private bool IsEnabled()
@@ -101,7 +101,7 @@ namespace CameraScheduling
         internal CameraScheduleManager(CameraSchedule cameraSchedule)
         {
             _activeCameraAndCameraActionList = new List<KeyValuePair<CameraMonitor2, CameraActions>>();
-            _inactiveCameraAndCameraActionList = new List<KeyValuePair<CameraMonitor2, CameraActions>>();
+            _scheduledCameraAndCameraActionList = new List<KeyValuePair<CameraMonitor2, CameraActions>>();
             _cameras = new List<ICamera>();
             _locker = new object();
             _statusChangedLocker = new object();
@@ -232,7 +232,7 @@ namespace CameraScheduling
 
             // Any queued action leaves the schedule running until the timer or the stop events end
             // it; only when nothing could be queued does the run end here.
-            if (_inactiveCameraAndCameraActionList.Count != 0) return;
+            if (_scheduledCameraAndCameraActionList.Count != 0) return;
 
             if (!_networkIsAvailable)
             {
@@ -480,9 +480,9 @@ namespace CameraScheduling
         private void SubscribeForStartCaptureAndSettingsUpdateEvents()
         {
             AddCameraAndCameraActions();
-            if (_inactiveCameraAndCameraActionList.Count <= 0) return;
+            if (_scheduledCameraAndCameraActionList.Count <= 0) return;
 
-            foreach (var cameraAndCameraAction in _inactiveCameraAndCameraActionList)
+            foreach (var cameraAndCameraAction in _scheduledCameraAndCameraActionList)
             {
                 var cameraMonitor = cameraAndCameraAction.Key;
                 switch (cameraAndCameraAction.Value)
@@ -586,11 +586,11 @@ namespace CameraScheduling
                 if (currentCamera == null) continue;
 
                 // Each action is added to both lists. The active list shrinks as actions stop; the
-                // inactive list keeps every entry so handlers can be removed later.
+                // scheduled list keeps every entry so handlers can be removed later.
                 if (GetSchedule().CameraActions.HasFlag(CameraActions.Broadcast))
                 {
                     _activeCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Broadcast));
-                    _inactiveCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Broadcast));
+                    _scheduledCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Broadcast));
                 }
                 if (GetSchedule().CameraActions.HasFlag(CameraActions.Capture))
                 {
@@ -602,7 +602,7 @@ namespace CameraScheduling
                         continue;
                     }
                     _activeCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Capture));
-                    _inactiveCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Capture));
+                    _scheduledCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Capture));
                 }
                 if (GetSchedule().CameraActions.HasFlag(CameraActions.Monitor))
                 {
@@ -611,7 +611,7 @@ namespace CameraScheduling
                     if (GetSchedule().ScheduleType != CameraScheduleType.OneTime || !DoesStartEventExistForSameSchedule(currentCamera))
                     {
                         _activeCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Monitor));
-                        _inactiveCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Monitor));
+                        _scheduledCameraAndCameraActionList.Add(new KeyValuePair<CameraMonitor2, CameraActions>(currentCamera, CameraActions.Monitor));
                     }
                 }
             }
@@ -644,7 +644,7 @@ namespace CameraScheduling
 
         private void SetActiveAndInActiveCameraActionAndCameraAndCameraList()
         {
-            _inactiveCameraAndCameraActionList.Clear();
+            _scheduledCameraAndCameraActionList.Clear();
             _activeCameraAndCameraActionList.Clear();
             _cameras.Clear();
             _triggerCompletedCount = _triggerLimitReachedCount = _updatedCount = _changedCameraRef = 0;
@@ -688,10 +688,10 @@ namespace CameraScheduling
         {
             lock (_locker)
             {
-                // Removes only the first match. Entries come from the inactive list but are
+                // Removes only the first match. Entries come from the scheduled list but are
                 // removed from the active list, which works only because both lists hold the same
                 // KeyValuePair values.
-                foreach (var cameraAndCameraAction in _inactiveCameraAndCameraActionList
+                foreach (var cameraAndCameraAction in _scheduledCameraAndCameraActionList
                     .Where(cameraAndCameraAction => ((CameraSettingsDecor)cameraAndCameraAction.Key.Settings).Id == ((CameraSettingsDecor)currentCamera.Settings).Id && cameraAndCameraAction.Value == cameraActions)
                     .Where(cameraAndCameraAction => _activeCameraAndCameraActionList.Count > 0))
                 {
@@ -827,7 +827,7 @@ namespace CameraScheduling
 
         private void UnsubscribeFromStartCaptureAndSettingsUpdateAndBecomingAwareOfNetworkAvailabilityEvents()
         {
-            foreach (KeyValuePair<CameraMonitor2, CameraActions> keyValuePair in _inactiveCameraAndCameraActionList)
+            foreach (KeyValuePair<CameraMonitor2, CameraActions> keyValuePair in _scheduledCameraAndCameraActionList)
             {
                 UnsubscribeForStartCaptureAndSettingsUpdateEvents(keyValuePair.Key);
             }
@@ -909,7 +909,7 @@ namespace CameraScheduling
             // Late network recovery only restarts broadcasts while this run is still in progress
             // and has queued actions.
             if (GetSchedule().LastRunStatus != CameraScheduleLastRunStatus.InProgress) return;
-            if (_inactiveCameraAndCameraActionList.Count <= 0) return;
+            if (_scheduledCameraAndCameraActionList.Count <= 0) return;
 
             DateTime scheduleEndTime = ScheduleService.GetInstance().GetLastRunTime(GetSchedule()) + GetSchedule().Triggers.ToList()[0].Duration;
             // Broadcasts are not started when 300000 ms (five minutes) or less remain of the
@@ -917,7 +917,7 @@ namespace CameraScheduling
             // 10:00, recovery after 10:55 does nothing.
             if ((scheduleEndTime - DateTime.Now).TotalMilliseconds <= 300000d) return;
 
-            foreach (var cameraAndCameraAction in _inactiveCameraAndCameraActionList)
+            foreach (var cameraAndCameraAction in _scheduledCameraAndCameraActionList)
             {
                 var cameraMonitor = cameraAndCameraAction.Key;
                 if (cameraAndCameraAction.Value == CameraActions.Broadcast)
@@ -948,15 +948,15 @@ namespace CameraScheduling
                 _cameras.Remove(e.Camera);
             }
 
-            if (_inactiveCameraAndCameraActionList.Count > 0)
+            if (_scheduledCameraAndCameraActionList.Count > 0)
             {
                 // Indices are removed highest first so earlier indices stay valid during RemoveAt.
-                foreach (int index in GetIndexOfAllCameraAndCameraActionList(_inactiveCameraAndCameraActionList, cameraId)
+                foreach (int index in GetIndexOfAllCameraAndCameraActionList(_scheduledCameraAndCameraActionList, cameraId)
                     .OrderByDescending(index => index)
-                    .Where(index => index > -1 && _inactiveCameraAndCameraActionList.Count > index))
+                    .Where(index => index > -1 && _scheduledCameraAndCameraActionList.Count > index))
                 {
-                    UnsubscribeForStartCaptureAndSettingsUpdateEvents(_inactiveCameraAndCameraActionList[index].Key);
-                    _inactiveCameraAndCameraActionList.RemoveAt(index);
+                    UnsubscribeForStartCaptureAndSettingsUpdateEvents(_scheduledCameraAndCameraActionList[index].Key);
+                    _scheduledCameraAndCameraActionList.RemoveAt(index);
                 }
             }
 
