@@ -124,9 +124,9 @@ namespace CameraMonitor
             this.informationButton = new System.Windows.Forms.ToolStripButton();
             this.supportButton = new System.Windows.Forms.ToolStripButton();
             this.viewSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.zoomInButton = new System.Windows.Forms.ToolStripButton();
-            this.zoomOutButton = new System.Windows.Forms.ToolStripButton();
-            this.layoutButton = new System.Windows.Forms.ToolStripButton();
+            this.schedulerButton = new System.Windows.Forms.ToolStripButton();
+            this.subscriptionStatusButton = new System.Windows.Forms.ToolStripButton();
+            this.recordingsAndPhotosButton = new System.Windows.Forms.ToolStripButton();
             this.cameraSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.toolbarSplitButton = new System.Windows.Forms.ToolStripSplitButton();
             this.toolbarPlayItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -135,7 +135,7 @@ namespace CameraMonitor
             this.contextLogItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolbarRecordItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.mapButton = new System.Windows.Forms.ToolStripButton();
+            this.helpContentsButton = new System.Windows.Forms.ToolStripButton();
             this.reportButton = new System.Windows.Forms.ToolStripButton();
             this.muteButton = new System.Windows.Forms.ToolStripButton();
             this.iconList = new System.Windows.Forms.ImageList(this.components);
@@ -487,13 +487,13 @@ namespace CameraMonitor
 				this.informationButton,
 				this.supportButton,
 				this.viewSeparator,
-				this.zoomInButton,
-				this.zoomOutButton,
-				this.layoutButton,
+				this.schedulerButton,
+				this.subscriptionStatusButton,
+				this.recordingsAndPhotosButton,
 				this.cameraSeparator,
 				this.toolbarSplitButton,
 				this.toolsSeparator,
-				this.mapButton,
+				this.helpContentsButton,
 				this.reportButton,
 				this.muteButton
 			});
@@ -612,18 +612,18 @@ namespace CameraMonitor
             this.supportButton.Click += new EventHandler(this.OnSupportToolClick);
             this.viewSeparator.Name = "toolStripSeparator15";
             resources.ApplyResources(this.viewSeparator, "toolStripSeparator15");
-            this.zoomInButton.Image = SecurityMonitorPro.Properties.Resources.find;
-            resources.ApplyResources(this.zoomInButton, "findNetworkCamerasToolButton");
-            this.zoomInButton.Name = "findNetworkCamerasToolButton";
-            this.zoomInButton.Click += new EventHandler(this.OnSchedulerToolClick);
-            this.zoomOutButton.Image = SecurityMonitorPro.Properties.Resources.music;
-            resources.ApplyResources(this.zoomOutButton, "selectAudioDeviceToolButton");
-            this.zoomOutButton.Name = "selectAudioDeviceToolButton";
-            this.zoomOutButton.Click += new EventHandler(this.OnSubscriptionStatusToolClick);
-            this.layoutButton.Image = SecurityMonitorPro.Properties.Resources.document_find;
-            resources.ApplyResources(this.layoutButton, "openRecordingsToolButton");
-            this.layoutButton.Name = "openRecordingsToolButton";
-            this.layoutButton.Click += new EventHandler(this.OnRecordingsAndPhotosToolClick);
+            this.schedulerButton.Image = SecurityMonitorPro.Properties.Resources.find;
+            resources.ApplyResources(this.schedulerButton, "findNetworkCamerasToolButton");
+            this.schedulerButton.Name = "findNetworkCamerasToolButton";
+            this.schedulerButton.Click += new EventHandler(this.OnSchedulerToolClick);
+            this.subscriptionStatusButton.Image = SecurityMonitorPro.Properties.Resources.music;
+            resources.ApplyResources(this.subscriptionStatusButton, "selectAudioDeviceToolButton");
+            this.subscriptionStatusButton.Name = "selectAudioDeviceToolButton";
+            this.subscriptionStatusButton.Click += new EventHandler(this.OnSubscriptionStatusToolClick);
+            this.recordingsAndPhotosButton.Image = SecurityMonitorPro.Properties.Resources.document_find;
+            resources.ApplyResources(this.recordingsAndPhotosButton, "openRecordingsToolButton");
+            this.recordingsAndPhotosButton.Name = "openRecordingsToolButton";
+            this.recordingsAndPhotosButton.Click += new EventHandler(this.OnRecordingsAndPhotosToolClick);
             this.cameraSeparator.Name = "toolStripSeparator16";
             resources.ApplyResources(this.cameraSeparator, "toolStripSeparator16");
             this.toolbarSplitButton.AccessibleRole = AccessibleRole.SplitButton;
@@ -656,10 +656,10 @@ namespace CameraMonitor
             this.toolbarRecordItem.Click += new EventHandler(this.OnAdvancedSettingsClick);
             this.toolsSeparator.Name = "toolStripSeparator17";
             resources.ApplyResources(this.toolsSeparator, "toolStripSeparator17");
-            this.mapButton.Image = SecurityMonitorPro.Properties.Resources.send;
-            resources.ApplyResources(this.mapButton, "settingsToolButton");
-            this.mapButton.Name = "settingsToolButton";
-            this.mapButton.Click += new EventHandler(this.OnHelpContentsToolClick);
+            this.helpContentsButton.Image = SecurityMonitorPro.Properties.Resources.send;
+            resources.ApplyResources(this.helpContentsButton, "settingsToolButton");
+            this.helpContentsButton.Name = "settingsToolButton";
+            this.helpContentsButton.Click += new EventHandler(this.OnHelpContentsToolClick);
             this.reportButton.Image = SecurityMonitorPro.Properties.Resources.Help;
             resources.ApplyResources(this.reportButton, "helpToolButton");
             this.reportButton.Name = "helpToolButton";

@@ -108,11 +108,11 @@ namespace CameraMonitor
         private ToolStripButton aboutButton;
         private ToolStripButton informationButton;
         private ToolStripButton supportButton;
-        private ToolStripButton zoomInButton;
-        private ToolStripButton zoomOutButton;
-        private ToolStripButton layoutButton;
+        private ToolStripButton schedulerButton;
+        private ToolStripButton subscriptionStatusButton;
+        private ToolStripButton recordingsAndPhotosButton;
         private ToolStripButton muteButton;
-        private ToolStripButton mapButton;
+        private ToolStripButton helpContentsButton;
         private ToolStripButton reportButton;
         private ToolStripMenuItem openLogMenuItem;
         private ToolStripMenuItem clearLogMenuItem;
