@@ -63,7 +63,7 @@ namespace CameraMonitor
             this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
             this.toggleFullScreenMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.cameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.refreshCameraViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.removeCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -71,13 +71,13 @@ namespace CameraMonitor
             this.cameraPropertiesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cameraSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.editCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.monitoringMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toggleRecordingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.toggleMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.toggleBroadcastingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
             this.takePhotoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsAddCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorSupport = new System.Windows.Forms.ToolStripSeparator();
             this.schedulerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -157,9 +157,9 @@ namespace CameraMonitor
 			{
 				this.fileMenuItem,
 				this.viewMenuItem,
-				this.cameraMenuItem2,
-				this.toolsMenuItem2,
-				this.helpMenuItem,
+				this.cameraMenuItem,
+				this.monitoringMenuItem,
+				this.toolsMenuItem,
 				this.settingsMenuItem
 			});
             resources.ApplyResources(this.menuStrip, "menuStrip");
@@ -318,7 +318,7 @@ namespace CameraMonitor
             this.toggleFullScreenMenuItem.Name = "toolStripMenuItem10";
             resources.ApplyResources(this.toggleFullScreenMenuItem, "toolStripMenuItem10");
             this.toggleFullScreenMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
-            this.cameraMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+            this.cameraMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.addCameraMenuItem,
 				this.refreshCameraViewMenuItem,
@@ -328,9 +328,9 @@ namespace CameraMonitor
 				this.cameraSettingsMenuItem,
 				this.editCameraMenuItem
 			});
-            this.cameraMenuItem2.Name = "recordingsToolStripMenuItem";
-            resources.ApplyResources(this.cameraMenuItem2, "recordingsToolStripMenuItem");
-            this.cameraMenuItem2.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
+            this.cameraMenuItem.Name = "recordingsToolStripMenuItem";
+            resources.ApplyResources(this.cameraMenuItem, "recordingsToolStripMenuItem");
+            this.cameraMenuItem.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
             this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
             this.addCameraMenuItem.Name = "startStopRecordingToolStripMenuItem";
             resources.ApplyResources(this.addCameraMenuItem, "startStopRecordingToolStripMenuItem");
@@ -354,7 +354,7 @@ namespace CameraMonitor
             this.editCameraMenuItem.Name = "eightToolStripMenuItem";
             resources.ApplyResources(this.editCameraMenuItem, "eightToolStripMenuItem");
             this.editCameraMenuItem.Click += new EventHandler(this.OnEditCameraClick);
-            this.toolsMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+            this.monitoringMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.toggleRecordingMenuItem,
 				this.toggleMonitoringMenuItem,
@@ -362,8 +362,8 @@ namespace CameraMonitor
 				this.separatorNetwork,
 				this.takePhotoMenuItem
 			});
-            this.toolsMenuItem2.Name = "monitoringToolStripMenuItem";
-            resources.ApplyResources(this.toolsMenuItem2, "monitoringToolStripMenuItem");
+            this.monitoringMenuItem.Name = "monitoringToolStripMenuItem";
+            resources.ApplyResources(this.monitoringMenuItem, "monitoringToolStripMenuItem");
             this.toggleRecordingMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
             this.toggleRecordingMenuItem.Name = "startToolStripMenuItem";
             resources.ApplyResources(this.toggleRecordingMenuItem, "startToolStripMenuItem");
@@ -381,7 +381,7 @@ namespace CameraMonitor
             this.takePhotoMenuItem.Name = "applicationLoggingToolStripMenuItem";
             resources.ApplyResources(this.takePhotoMenuItem, "applicationLoggingToolStripMenuItem");
             this.takePhotoMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
-            this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.toolsAddCameraMenuItem,
 				this.separatorSupport,
@@ -390,8 +390,8 @@ namespace CameraMonitor
 				this.contextSeparator,
 				this.toolsSettingsMenuItem
 			});
-            this.helpMenuItem.Name = "toolsToolStripMenuItem";
-            resources.ApplyResources(this.helpMenuItem, "toolsToolStripMenuItem");
+            this.toolsMenuItem.Name = "toolsToolStripMenuItem";
+            resources.ApplyResources(this.toolsMenuItem, "toolsToolStripMenuItem");
             this.toolsAddCameraMenuItem.Name = "tilesViewerToolStripMenuItem";
             resources.ApplyResources(this.toolsAddCameraMenuItem, "tilesViewerToolStripMenuItem");
             this.toolsAddCameraMenuItem.Click += new EventHandler(this.OnAddCameraClick);

@@ -97,9 +97,9 @@ namespace CameraMonitor
         private MenuStrip menuStrip;
         private ToolStripMenuItem fileMenuItem;
         private ToolStripMenuItem viewMenuItem;
-        private ToolStripMenuItem cameraMenuItem2;
-        private ToolStripMenuItem toolsMenuItem2;
-        private ToolStripMenuItem helpMenuItem;
+        private ToolStripMenuItem cameraMenuItem;
+        private ToolStripMenuItem monitoringMenuItem;
+        private ToolStripMenuItem toolsMenuItem;
         private ToolStripMenuItem settingsMenuItem;
         private ToolStrip toolStrip;
         private ToolStripButton addCameraButton;
