@@ -576,7 +576,7 @@ namespace CameraMonitor
             // This only ever enables the event-log items. An empty log leaves their current state
             // unchanged.
             if (eventLog.Entries.Any())
-                openLogMenuItem.Enabled = clearLogMenuItem.Enabled = true;
+                exportEventLogMenuItem.Enabled = clearLogMenuItem.Enabled = true;
 
             // All camera-dependent items are enabled together, and only when at least one camera
             // exists.

@@ -30,7 +30,7 @@ namespace CameraMonitor
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.openLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exportEventLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.clearLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -166,7 +166,7 @@ namespace CameraMonitor
             this.menuStrip.Name = "menuStrip";
             this.fileMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.openLogMenuItem,
+				this.exportEventLogMenuItem,
 				this.clearLogMenuItem,
 				this.helpSeparator,
 				this.lockMenuItem,
@@ -178,9 +178,9 @@ namespace CameraMonitor
 			});
             this.fileMenuItem.Name = "fileToolStripMenuItem";
             resources.ApplyResources(this.fileMenuItem, "fileToolStripMenuItem");
-            resources.ApplyResources(this.openLogMenuItem, "signInToolStripMenuItem");
-            this.openLogMenuItem.Name = "signInToolStripMenuItem";
-            this.openLogMenuItem.Click += new EventHandler(this.exportEventLogToolStripMenuItem_Click);
+            resources.ApplyResources(this.exportEventLogMenuItem, "signInToolStripMenuItem");
+            this.exportEventLogMenuItem.Name = "signInToolStripMenuItem";
+            this.exportEventLogMenuItem.Click += new EventHandler(this.exportEventLogToolStripMenuItem_Click);
             resources.ApplyResources(this.clearLogMenuItem, "signOutToolStripMenuItem");
             this.clearLogMenuItem.Name = "signOutToolStripMenuItem";
             this.clearLogMenuItem.Click += new EventHandler(this.clearEventLogToolStripMenuItem_Click);

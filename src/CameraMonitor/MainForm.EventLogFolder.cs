@@ -350,14 +350,14 @@ namespace CameraMonitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableLogMenuItems(object sender, EventArgs e)
         {
-            clearLogMenuItem.Enabled = openLogMenuItem.Enabled = false;
+            clearLogMenuItem.Enabled = exportEventLogMenuItem.Enabled = false;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableLogMenuItems(object sender, EventArgs e)
         {
             // The items are only switched on when both are off, so they are enabled together.
-            if (!clearLogMenuItem.Enabled && !openLogMenuItem.Enabled)
-                clearLogMenuItem.Enabled = openLogMenuItem.Enabled = true;
+            if (!clearLogMenuItem.Enabled && !exportEventLogMenuItem.Enabled)
+                clearLogMenuItem.Enabled = exportEventLogMenuItem.Enabled = true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSaveTimerElapsed(object sender, ElapsedEventArgs e)

@@ -114,7 +114,7 @@ namespace CameraMonitor
         private ToolStripButton muteButton;
         private ToolStripButton helpContentsButton;
         private ToolStripButton reportButton;
-        private ToolStripMenuItem openLogMenuItem;
+        private ToolStripMenuItem exportEventLogMenuItem;
         private ToolStripMenuItem clearLogMenuItem;
         private ToolStripMenuItem lockMenuItem;
         private ToolStripMenuItem backupMenuItem;
