@@ -129,11 +129,11 @@ namespace CameraMonitor
             this.recordingsAndPhotosButton = new System.Windows.Forms.ToolStripButton();
             this.cameraSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.toolbarSplitButton = new System.Windows.Forms.ToolStripSplitButton();
-            this.toolbarPlayItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextLayoutItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextMapItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextLogItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolbarRecordItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.generalSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.videoAndPhotoSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.eventLogSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.securitySettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.advancedSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.helpContentsButton = new System.Windows.Forms.ToolStripButton();
             this.reportButton = new System.Windows.Forms.ToolStripButton();
@@ -629,31 +629,31 @@ namespace CameraMonitor
             this.toolbarSplitButton.AccessibleRole = AccessibleRole.SplitButton;
             this.toolbarSplitButton.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.toolbarPlayItem,
-				this.contextLayoutItem,
-				this.contextMapItem,
-				this.contextLogItem,
-				this.toolbarRecordItem
+				this.generalSettingsMenuItem,
+				this.videoAndPhotoSettingsMenuItem,
+				this.eventLogSettingsMenuItem,
+				this.securitySettingsMenuItem,
+				this.advancedSettingsMenuItem
 			});
             this.toolbarSplitButton.Image = SecurityMonitorPro.Properties.Resources.View_Full_Screen;
             resources.ApplyResources(this.toolbarSplitButton, "showPanelsToolButton");
             this.toolbarSplitButton.Name = "showPanelsToolButton";
             this.toolbarSplitButton.ButtonClick += new EventHandler(this.OnSettingsToolClick);
-            this.toolbarPlayItem.Name = "showThumbnailStripToolStripMenuItem";
-            resources.ApplyResources(this.toolbarPlayItem, "showThumbnailStripToolStripMenuItem");
-            this.toolbarPlayItem.Click += new EventHandler(this.OnGeneralSettingsClick);
-            this.contextLayoutItem.Name = "showNavigationToolStripMenuItem1";
-            resources.ApplyResources(this.contextLayoutItem, "showNavigationToolStripMenuItem1");
-            this.contextLayoutItem.Click += new EventHandler(this.VideoAndPhotoSettingsMenu_Click);
-            this.contextMapItem.Name = "showToolStripMenuItem";
-            resources.ApplyResources(this.contextMapItem, "showToolStripMenuItem");
-            this.contextMapItem.Click += new EventHandler(this.EventLogSettingsMenu_Click);
-            this.contextLogItem.Name = "showStatusBarToolStripMenuItem";
-            resources.ApplyResources(this.contextLogItem, "showStatusBarToolStripMenuItem");
-            this.contextLogItem.Click += new EventHandler(this.SecuritySettingsMenu_Click);
-            this.toolbarRecordItem.Name = "showLogToolStripMenuItem";
-            resources.ApplyResources(this.toolbarRecordItem, "showLogToolStripMenuItem");
-            this.toolbarRecordItem.Click += new EventHandler(this.OnAdvancedSettingsClick);
+            this.generalSettingsMenuItem.Name = "showThumbnailStripToolStripMenuItem";
+            resources.ApplyResources(this.generalSettingsMenuItem, "showThumbnailStripToolStripMenuItem");
+            this.generalSettingsMenuItem.Click += new EventHandler(this.OnGeneralSettingsClick);
+            this.videoAndPhotoSettingsMenuItem.Name = "showNavigationToolStripMenuItem1";
+            resources.ApplyResources(this.videoAndPhotoSettingsMenuItem, "showNavigationToolStripMenuItem1");
+            this.videoAndPhotoSettingsMenuItem.Click += new EventHandler(this.VideoAndPhotoSettingsMenu_Click);
+            this.eventLogSettingsMenuItem.Name = "showToolStripMenuItem";
+            resources.ApplyResources(this.eventLogSettingsMenuItem, "showToolStripMenuItem");
+            this.eventLogSettingsMenuItem.Click += new EventHandler(this.EventLogSettingsMenu_Click);
+            this.securitySettingsMenuItem.Name = "showStatusBarToolStripMenuItem";
+            resources.ApplyResources(this.securitySettingsMenuItem, "showStatusBarToolStripMenuItem");
+            this.securitySettingsMenuItem.Click += new EventHandler(this.SecuritySettingsMenu_Click);
+            this.advancedSettingsMenuItem.Name = "showLogToolStripMenuItem";
+            resources.ApplyResources(this.advancedSettingsMenuItem, "showLogToolStripMenuItem");
+            this.advancedSettingsMenuItem.Click += new EventHandler(this.OnAdvancedSettingsClick);
             this.toolsSeparator.Name = "toolStripSeparator17";
             resources.ApplyResources(this.toolsSeparator, "toolStripSeparator17");
             this.helpContentsButton.Image = SecurityMonitorPro.Properties.Resources.send;

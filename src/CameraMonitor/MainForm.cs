@@ -182,8 +182,8 @@ namespace CameraMonitor
         internal ToolStripMenuItem Layout16AltMenuItem;
         internal ToolStripMenuItem Layout62AltMenuItem;
         private ToolStripSplitButton toolbarSplitButton;
-        private ToolStripMenuItem toolbarPlayItem;
-        private ToolStripMenuItem toolbarRecordItem;
+        private ToolStripMenuItem generalSettingsMenuItem;
+        private ToolStripMenuItem advancedSettingsMenuItem;
         private ToolStripMenuItem Layout200AltMenuItem;
         private ToolStripMenuItem Layout24AltMenuItem;
         private ToolStripMenuItem Layout32AltMenuItem;
@@ -212,9 +212,9 @@ namespace CameraMonitor
         private ToolStripMenuItem Layout61MenuItem;
         private ToolStripMenuItem Layout61AltMenuItem;
         private ToolStripMenuItem contextZoomItem;
-        private ToolStripMenuItem contextLayoutItem;
-        private ToolStripMenuItem contextMapItem;
-        private ToolStripMenuItem contextLogItem;
+        private ToolStripMenuItem videoAndPhotoSettingsMenuItem;
+        private ToolStripMenuItem eventLogSettingsMenuItem;
+        private ToolStripMenuItem securitySettingsMenuItem;
         private readonly List<string> activeProfileGuids;
         private readonly Dictionary<string, System.Timers.Timer> debounceTimers;
         private Rectangle savedBounds;
