@@ -144,10 +144,10 @@ namespace CameraMonitor
             this.splitter = new Themes.DSSplitter();
             this.thumbnailStrip = new ThumbnailStripControl.CameraThumbnailStrip();
             this.trayContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.contextRenameItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextRemoveItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.trayOpenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.trayShowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-            this.contextPropertiesItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.trayExitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.bottomBar = new EventLogViewer.EventLogPanel();
             this.menuStrip.SuspendLayout();
             this.toolStrip.SuspendLayout();
@@ -714,24 +714,24 @@ namespace CameraMonitor
             this.thumbnailStrip.ThumbnailSelectionChanged += new EventHandler<ThumbnailSelectionChangedEventArgs>(this.OnThumbnailSelectionChanged);
             this.trayContextMenu.Items.AddRange(new ToolStripItem[]
 			{
-				this.contextRenameItem,
-				this.contextRemoveItem,
+				this.trayOpenMenuItem,
+				this.trayShowMenuItem,
 				this.contextSeparator2,
-				this.contextPropertiesItem
+				this.trayExitMenuItem
 			});
             this.trayContextMenu.Name = "trayContextMenuStrip";
             resources.ApplyResources(this.trayContextMenu, "trayContextMenuStrip");
-            this.contextRenameItem.Name = "openSecurityMonitorProToolStripMenuItem";
-            resources.ApplyResources(this.contextRenameItem, "openSecurityMonitorProToolStripMenuItem");
-            this.contextRenameItem.Click += new EventHandler(this.OnTrayOpenClick);
-            this.contextRemoveItem.Name = "takeSnapshotToolStripMenuItem";
-            resources.ApplyResources(this.contextRemoveItem, "takeSnapshotToolStripMenuItem");
-            this.contextRemoveItem.Click += new EventHandler(this.ToolStripMenuItemShow_Click);
+            this.trayOpenMenuItem.Name = "openSecurityMonitorProToolStripMenuItem";
+            resources.ApplyResources(this.trayOpenMenuItem, "openSecurityMonitorProToolStripMenuItem");
+            this.trayOpenMenuItem.Click += new EventHandler(this.OnTrayOpenClick);
+            this.trayShowMenuItem.Name = "takeSnapshotToolStripMenuItem";
+            resources.ApplyResources(this.trayShowMenuItem, "takeSnapshotToolStripMenuItem");
+            this.trayShowMenuItem.Click += new EventHandler(this.ToolStripMenuItemShow_Click);
             this.contextSeparator2.Name = "toolStripMenuItem13";
             resources.ApplyResources(this.contextSeparator2, "toolStripMenuItem13");
-            this.contextPropertiesItem.Name = "exitToolStripMenuItem1";
-            resources.ApplyResources(this.contextPropertiesItem, "exitToolStripMenuItem1");
-            this.contextPropertiesItem.Click += new EventHandler(this.OnExitClick);
+            this.trayExitMenuItem.Name = "exitToolStripMenuItem1";
+            resources.ApplyResources(this.trayExitMenuItem, "exitToolStripMenuItem1");
+            this.trayExitMenuItem.Click += new EventHandler(this.OnExitClick);
             this.bottomBar.SelectedCameraId = 0;
             this.bottomBar.ViewerMode = EventLogViewerMode.Normal;
             resources.ApplyResources(this.bottomBar, "aelRecentEvents");

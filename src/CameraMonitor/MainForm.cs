@@ -202,9 +202,9 @@ namespace CameraMonitor
         private ToolStripMenuItem recordingsAndPhotosMenuItem;
         internal ToolStripSeparator contextSeparator;
         private ContextMenuStrip trayContextMenu;
-        private ToolStripMenuItem contextRenameItem;
-        private ToolStripMenuItem contextRemoveItem;
-        private ToolStripMenuItem contextPropertiesItem;
+        private ToolStripMenuItem trayOpenMenuItem;
+        private ToolStripMenuItem trayShowMenuItem;
+        private ToolStripMenuItem trayExitMenuItem;
         private ToolStripSeparator contextSeparator2;
         private ToolStripMenuItem editCameraMenuItem;
         private ToolStripMenuItem Layout9AltMenuItem;
