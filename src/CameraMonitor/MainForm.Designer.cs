@@ -30,7 +30,7 @@ namespace CameraMonitor
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.openLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exportEventLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.clearLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.lockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -63,7 +63,7 @@ namespace CameraMonitor
             this.supportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorMinimize = new System.Windows.Forms.ToolStripSeparator();
             this.toggleFullScreenMenuItem = new SMPCustomControls.DSToolStripMenuItem();
-            this.cameraMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.cameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.addCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.refreshCameraViewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.removeCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -71,13 +71,13 @@ namespace CameraMonitor
             this.cameraPropertiesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cameraSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.editCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolsMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.monitoringMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toggleRecordingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.toggleMonitoringMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.toggleBroadcastingMenuItem = new SMPCustomControls.DSToolStripMenuItem();
             this.separatorNetwork = new System.Windows.Forms.ToolStripSeparator();
             this.takePhotoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsAddCameraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.separatorSupport = new System.Windows.Forms.ToolStripSeparator();
             this.schedulerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -124,18 +124,18 @@ namespace CameraMonitor
             this.informationButton = new System.Windows.Forms.ToolStripButton();
             this.supportButton = new System.Windows.Forms.ToolStripButton();
             this.viewSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.zoomInButton = new System.Windows.Forms.ToolStripButton();
-            this.zoomOutButton = new System.Windows.Forms.ToolStripButton();
-            this.layoutButton = new System.Windows.Forms.ToolStripButton();
+            this.schedulerButton = new System.Windows.Forms.ToolStripButton();
+            this.subscriptionStatusButton = new System.Windows.Forms.ToolStripButton();
+            this.recordingsAndPhotosButton = new System.Windows.Forms.ToolStripButton();
             this.cameraSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.toolbarSplitButton = new System.Windows.Forms.ToolStripSplitButton();
-            this.toolbarPlayItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextLayoutItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextMapItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextLogItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolbarRecordItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.generalSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.videoAndPhotoSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.eventLogSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.securitySettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.advancedSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.mapButton = new System.Windows.Forms.ToolStripButton();
+            this.helpContentsButton = new System.Windows.Forms.ToolStripButton();
             this.reportButton = new System.Windows.Forms.ToolStripButton();
             this.muteButton = new System.Windows.Forms.ToolStripButton();
             this.iconList = new System.Windows.Forms.ImageList(this.components);
@@ -144,10 +144,10 @@ namespace CameraMonitor
             this.splitter = new Themes.DSSplitter();
             this.thumbnailStrip = new ThumbnailStripControl.CameraThumbnailStrip();
             this.trayContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.contextRenameItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextRemoveItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.trayOpenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.trayShowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-            this.contextPropertiesItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.trayExitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.bottomBar = new EventLogViewer.EventLogPanel();
             this.menuStrip.SuspendLayout();
             this.toolStrip.SuspendLayout();
@@ -157,16 +157,16 @@ namespace CameraMonitor
 			{
 				this.fileMenuItem,
 				this.viewMenuItem,
-				this.cameraMenuItem2,
-				this.toolsMenuItem2,
-				this.helpMenuItem,
+				this.cameraMenuItem,
+				this.monitoringMenuItem,
+				this.toolsMenuItem,
 				this.settingsMenuItem
 			});
             resources.ApplyResources(this.menuStrip, "menuStrip");
             this.menuStrip.Name = "menuStrip";
             this.fileMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.openLogMenuItem,
+				this.exportEventLogMenuItem,
 				this.clearLogMenuItem,
 				this.helpSeparator,
 				this.lockMenuItem,
@@ -178,9 +178,9 @@ namespace CameraMonitor
 			});
             this.fileMenuItem.Name = "fileToolStripMenuItem";
             resources.ApplyResources(this.fileMenuItem, "fileToolStripMenuItem");
-            resources.ApplyResources(this.openLogMenuItem, "signInToolStripMenuItem");
-            this.openLogMenuItem.Name = "signInToolStripMenuItem";
-            this.openLogMenuItem.Click += new EventHandler(this.exportEventLogToolStripMenuItem_Click);
+            resources.ApplyResources(this.exportEventLogMenuItem, "signInToolStripMenuItem");
+            this.exportEventLogMenuItem.Name = "signInToolStripMenuItem";
+            this.exportEventLogMenuItem.Click += new EventHandler(this.exportEventLogToolStripMenuItem_Click);
             resources.ApplyResources(this.clearLogMenuItem, "signOutToolStripMenuItem");
             this.clearLogMenuItem.Name = "signOutToolStripMenuItem";
             this.clearLogMenuItem.Click += new EventHandler(this.clearEventLogToolStripMenuItem_Click);
@@ -318,7 +318,7 @@ namespace CameraMonitor
             this.toggleFullScreenMenuItem.Name = "toolStripMenuItem10";
             resources.ApplyResources(this.toggleFullScreenMenuItem, "toolStripMenuItem10");
             this.toggleFullScreenMenuItem.Click += new EventHandler(this.OnToggleFullScreenRequested);
-            this.cameraMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+            this.cameraMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.addCameraMenuItem,
 				this.refreshCameraViewMenuItem,
@@ -328,9 +328,9 @@ namespace CameraMonitor
 				this.cameraSettingsMenuItem,
 				this.editCameraMenuItem
 			});
-            this.cameraMenuItem2.Name = "recordingsToolStripMenuItem";
-            resources.ApplyResources(this.cameraMenuItem2, "recordingsToolStripMenuItem");
-            this.cameraMenuItem2.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
+            this.cameraMenuItem.Name = "recordingsToolStripMenuItem";
+            resources.ApplyResources(this.cameraMenuItem, "recordingsToolStripMenuItem");
+            this.cameraMenuItem.DropDownOpening += new EventHandler(this.UpdateCameraMenuState);
             this.addCameraMenuItem.Image = SecurityMonitorPro.Properties.Resources.Red_Dot_16_x_16;
             this.addCameraMenuItem.Name = "startStopRecordingToolStripMenuItem";
             resources.ApplyResources(this.addCameraMenuItem, "startStopRecordingToolStripMenuItem");
@@ -354,7 +354,7 @@ namespace CameraMonitor
             this.editCameraMenuItem.Name = "eightToolStripMenuItem";
             resources.ApplyResources(this.editCameraMenuItem, "eightToolStripMenuItem");
             this.editCameraMenuItem.Click += new EventHandler(this.OnEditCameraClick);
-            this.toolsMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+            this.monitoringMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.toggleRecordingMenuItem,
 				this.toggleMonitoringMenuItem,
@@ -362,8 +362,8 @@ namespace CameraMonitor
 				this.separatorNetwork,
 				this.takePhotoMenuItem
 			});
-            this.toolsMenuItem2.Name = "monitoringToolStripMenuItem";
-            resources.ApplyResources(this.toolsMenuItem2, "monitoringToolStripMenuItem");
+            this.monitoringMenuItem.Name = "monitoringToolStripMenuItem";
+            resources.ApplyResources(this.monitoringMenuItem, "monitoringToolStripMenuItem");
             this.toggleRecordingMenuItem.Image = SecurityMonitorPro.Properties.Resources.flag_green_16;
             this.toggleRecordingMenuItem.Name = "startToolStripMenuItem";
             resources.ApplyResources(this.toggleRecordingMenuItem, "startToolStripMenuItem");
@@ -381,7 +381,7 @@ namespace CameraMonitor
             this.takePhotoMenuItem.Name = "applicationLoggingToolStripMenuItem";
             resources.ApplyResources(this.takePhotoMenuItem, "applicationLoggingToolStripMenuItem");
             this.takePhotoMenuItem.Click += new EventHandler(this.OnTakePhotoClick);
-            this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[]
+            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[]
 			{
 				this.toolsAddCameraMenuItem,
 				this.separatorSupport,
@@ -390,8 +390,8 @@ namespace CameraMonitor
 				this.contextSeparator,
 				this.toolsSettingsMenuItem
 			});
-            this.helpMenuItem.Name = "toolsToolStripMenuItem";
-            resources.ApplyResources(this.helpMenuItem, "toolsToolStripMenuItem");
+            this.toolsMenuItem.Name = "toolsToolStripMenuItem";
+            resources.ApplyResources(this.toolsMenuItem, "toolsToolStripMenuItem");
             this.toolsAddCameraMenuItem.Name = "tilesViewerToolStripMenuItem";
             resources.ApplyResources(this.toolsAddCameraMenuItem, "tilesViewerToolStripMenuItem");
             this.toolsAddCameraMenuItem.Click += new EventHandler(this.OnAddCameraClick);
@@ -487,13 +487,13 @@ namespace CameraMonitor
 				this.informationButton,
 				this.supportButton,
 				this.viewSeparator,
-				this.zoomInButton,
-				this.zoomOutButton,
-				this.layoutButton,
+				this.schedulerButton,
+				this.subscriptionStatusButton,
+				this.recordingsAndPhotosButton,
 				this.cameraSeparator,
 				this.toolbarSplitButton,
 				this.toolsSeparator,
-				this.mapButton,
+				this.helpContentsButton,
 				this.reportButton,
 				this.muteButton
 			});
@@ -612,54 +612,54 @@ namespace CameraMonitor
             this.supportButton.Click += new EventHandler(this.OnSupportToolClick);
             this.viewSeparator.Name = "toolStripSeparator15";
             resources.ApplyResources(this.viewSeparator, "toolStripSeparator15");
-            this.zoomInButton.Image = SecurityMonitorPro.Properties.Resources.find;
-            resources.ApplyResources(this.zoomInButton, "findNetworkCamerasToolButton");
-            this.zoomInButton.Name = "findNetworkCamerasToolButton";
-            this.zoomInButton.Click += new EventHandler(this.OnSchedulerToolClick);
-            this.zoomOutButton.Image = SecurityMonitorPro.Properties.Resources.music;
-            resources.ApplyResources(this.zoomOutButton, "selectAudioDeviceToolButton");
-            this.zoomOutButton.Name = "selectAudioDeviceToolButton";
-            this.zoomOutButton.Click += new EventHandler(this.OnSubscriptionStatusToolClick);
-            this.layoutButton.Image = SecurityMonitorPro.Properties.Resources.document_find;
-            resources.ApplyResources(this.layoutButton, "openRecordingsToolButton");
-            this.layoutButton.Name = "openRecordingsToolButton";
-            this.layoutButton.Click += new EventHandler(this.OnRecordingsAndPhotosToolClick);
+            this.schedulerButton.Image = SecurityMonitorPro.Properties.Resources.find;
+            resources.ApplyResources(this.schedulerButton, "findNetworkCamerasToolButton");
+            this.schedulerButton.Name = "findNetworkCamerasToolButton";
+            this.schedulerButton.Click += new EventHandler(this.OnSchedulerToolClick);
+            this.subscriptionStatusButton.Image = SecurityMonitorPro.Properties.Resources.music;
+            resources.ApplyResources(this.subscriptionStatusButton, "selectAudioDeviceToolButton");
+            this.subscriptionStatusButton.Name = "selectAudioDeviceToolButton";
+            this.subscriptionStatusButton.Click += new EventHandler(this.OnSubscriptionStatusToolClick);
+            this.recordingsAndPhotosButton.Image = SecurityMonitorPro.Properties.Resources.document_find;
+            resources.ApplyResources(this.recordingsAndPhotosButton, "openRecordingsToolButton");
+            this.recordingsAndPhotosButton.Name = "openRecordingsToolButton";
+            this.recordingsAndPhotosButton.Click += new EventHandler(this.OnRecordingsAndPhotosToolClick);
             this.cameraSeparator.Name = "toolStripSeparator16";
             resources.ApplyResources(this.cameraSeparator, "toolStripSeparator16");
             this.toolbarSplitButton.AccessibleRole = AccessibleRole.SplitButton;
             this.toolbarSplitButton.DropDownItems.AddRange(new ToolStripItem[]
 			{
-				this.toolbarPlayItem,
-				this.contextLayoutItem,
-				this.contextMapItem,
-				this.contextLogItem,
-				this.toolbarRecordItem
+				this.generalSettingsMenuItem,
+				this.videoAndPhotoSettingsMenuItem,
+				this.eventLogSettingsMenuItem,
+				this.securitySettingsMenuItem,
+				this.advancedSettingsMenuItem
 			});
             this.toolbarSplitButton.Image = SecurityMonitorPro.Properties.Resources.View_Full_Screen;
             resources.ApplyResources(this.toolbarSplitButton, "showPanelsToolButton");
             this.toolbarSplitButton.Name = "showPanelsToolButton";
             this.toolbarSplitButton.ButtonClick += new EventHandler(this.OnSettingsToolClick);
-            this.toolbarPlayItem.Name = "showThumbnailStripToolStripMenuItem";
-            resources.ApplyResources(this.toolbarPlayItem, "showThumbnailStripToolStripMenuItem");
-            this.toolbarPlayItem.Click += new EventHandler(this.OnGeneralSettingsClick);
-            this.contextLayoutItem.Name = "showNavigationToolStripMenuItem1";
-            resources.ApplyResources(this.contextLayoutItem, "showNavigationToolStripMenuItem1");
-            this.contextLayoutItem.Click += new EventHandler(this.VideoAndPhotoSettingsMenu_Click);
-            this.contextMapItem.Name = "showToolStripMenuItem";
-            resources.ApplyResources(this.contextMapItem, "showToolStripMenuItem");
-            this.contextMapItem.Click += new EventHandler(this.EventLogSettingsMenu_Click);
-            this.contextLogItem.Name = "showStatusBarToolStripMenuItem";
-            resources.ApplyResources(this.contextLogItem, "showStatusBarToolStripMenuItem");
-            this.contextLogItem.Click += new EventHandler(this.SecuritySettingsMenu_Click);
-            this.toolbarRecordItem.Name = "showLogToolStripMenuItem";
-            resources.ApplyResources(this.toolbarRecordItem, "showLogToolStripMenuItem");
-            this.toolbarRecordItem.Click += new EventHandler(this.OnAdvancedSettingsClick);
+            this.generalSettingsMenuItem.Name = "showThumbnailStripToolStripMenuItem";
+            resources.ApplyResources(this.generalSettingsMenuItem, "showThumbnailStripToolStripMenuItem");
+            this.generalSettingsMenuItem.Click += new EventHandler(this.OnGeneralSettingsClick);
+            this.videoAndPhotoSettingsMenuItem.Name = "showNavigationToolStripMenuItem1";
+            resources.ApplyResources(this.videoAndPhotoSettingsMenuItem, "showNavigationToolStripMenuItem1");
+            this.videoAndPhotoSettingsMenuItem.Click += new EventHandler(this.VideoAndPhotoSettingsMenu_Click);
+            this.eventLogSettingsMenuItem.Name = "showToolStripMenuItem";
+            resources.ApplyResources(this.eventLogSettingsMenuItem, "showToolStripMenuItem");
+            this.eventLogSettingsMenuItem.Click += new EventHandler(this.EventLogSettingsMenu_Click);
+            this.securitySettingsMenuItem.Name = "showStatusBarToolStripMenuItem";
+            resources.ApplyResources(this.securitySettingsMenuItem, "showStatusBarToolStripMenuItem");
+            this.securitySettingsMenuItem.Click += new EventHandler(this.SecuritySettingsMenu_Click);
+            this.advancedSettingsMenuItem.Name = "showLogToolStripMenuItem";
+            resources.ApplyResources(this.advancedSettingsMenuItem, "showLogToolStripMenuItem");
+            this.advancedSettingsMenuItem.Click += new EventHandler(this.OnAdvancedSettingsClick);
             this.toolsSeparator.Name = "toolStripSeparator17";
             resources.ApplyResources(this.toolsSeparator, "toolStripSeparator17");
-            this.mapButton.Image = SecurityMonitorPro.Properties.Resources.send;
-            resources.ApplyResources(this.mapButton, "settingsToolButton");
-            this.mapButton.Name = "settingsToolButton";
-            this.mapButton.Click += new EventHandler(this.OnHelpContentsToolClick);
+            this.helpContentsButton.Image = SecurityMonitorPro.Properties.Resources.send;
+            resources.ApplyResources(this.helpContentsButton, "settingsToolButton");
+            this.helpContentsButton.Name = "settingsToolButton";
+            this.helpContentsButton.Click += new EventHandler(this.OnHelpContentsToolClick);
             this.reportButton.Image = SecurityMonitorPro.Properties.Resources.Help;
             resources.ApplyResources(this.reportButton, "helpToolButton");
             this.reportButton.Name = "helpToolButton";
@@ -714,24 +714,24 @@ namespace CameraMonitor
             this.thumbnailStrip.ThumbnailSelectionChanged += new EventHandler<ThumbnailSelectionChangedEventArgs>(this.OnThumbnailSelectionChanged);
             this.trayContextMenu.Items.AddRange(new ToolStripItem[]
 			{
-				this.contextRenameItem,
-				this.contextRemoveItem,
+				this.trayOpenMenuItem,
+				this.trayShowMenuItem,
 				this.contextSeparator2,
-				this.contextPropertiesItem
+				this.trayExitMenuItem
 			});
             this.trayContextMenu.Name = "trayContextMenuStrip";
             resources.ApplyResources(this.trayContextMenu, "trayContextMenuStrip");
-            this.contextRenameItem.Name = "openSecurityMonitorProToolStripMenuItem";
-            resources.ApplyResources(this.contextRenameItem, "openSecurityMonitorProToolStripMenuItem");
-            this.contextRenameItem.Click += new EventHandler(this.OnTrayOpenClick);
-            this.contextRemoveItem.Name = "takeSnapshotToolStripMenuItem";
-            resources.ApplyResources(this.contextRemoveItem, "takeSnapshotToolStripMenuItem");
-            this.contextRemoveItem.Click += new EventHandler(this.ToolStripMenuItemShow_Click);
+            this.trayOpenMenuItem.Name = "openSecurityMonitorProToolStripMenuItem";
+            resources.ApplyResources(this.trayOpenMenuItem, "openSecurityMonitorProToolStripMenuItem");
+            this.trayOpenMenuItem.Click += new EventHandler(this.OnTrayOpenClick);
+            this.trayShowMenuItem.Name = "takeSnapshotToolStripMenuItem";
+            resources.ApplyResources(this.trayShowMenuItem, "takeSnapshotToolStripMenuItem");
+            this.trayShowMenuItem.Click += new EventHandler(this.ToolStripMenuItemShow_Click);
             this.contextSeparator2.Name = "toolStripMenuItem13";
             resources.ApplyResources(this.contextSeparator2, "toolStripMenuItem13");
-            this.contextPropertiesItem.Name = "exitToolStripMenuItem1";
-            resources.ApplyResources(this.contextPropertiesItem, "exitToolStripMenuItem1");
-            this.contextPropertiesItem.Click += new EventHandler(this.OnExitClick);
+            this.trayExitMenuItem.Name = "exitToolStripMenuItem1";
+            resources.ApplyResources(this.trayExitMenuItem, "exitToolStripMenuItem1");
+            this.trayExitMenuItem.Click += new EventHandler(this.OnExitClick);
             this.bottomBar.SelectedCameraId = 0;
             this.bottomBar.ViewerMode = EventLogViewerMode.Normal;
             resources.ApplyResources(this.bottomBar, "aelRecentEvents");
