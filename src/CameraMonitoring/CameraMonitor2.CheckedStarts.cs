@@ -458,7 +458,7 @@ namespace CameraMonitoring
                 notification.DisplayInterval = TimeSpan.FromSeconds(20);
                 // The link uses offsets 0 and 0, unlike the links built by CreateLinkInfo, which
                 // are placed within the message text.
-                notification.Message = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(messageToDisplay, LogEntryType.Warning, new LinkInfo[] { new LinkInfo(0, 0, new NotificationLinks.DiskCleanupCommand(), new NotificationLinks.DiskSpaceCommandArgs(tab, physicalDriveRoot)) });
+                notification.Message = LogEntries.LogEntryFactory.CreateHyperlinkedEntry(messageToDisplay, LogEntryType.Warning, new LinkInfo[] { new LinkInfo(0, 0, new LogLinks.DiskCleanupCommand(), new NotificationLinks.DiskSpaceCommandArgs(tab, physicalDriveRoot)) });
 
                 NotificationManager.QueueNotification(notification);
             }

@@ -435,7 +435,7 @@ namespace CameraScheduling
             var notification = new LowDiskSpaceNotification(OnLowDiskSpaceNotificationDetectFreeSpace, root);
             notification.Category = NotificationCategory.Warning;
             var showSettingsLink = CreateLinkInfo(string.Empty, string.Empty,
-                new NotificationLinks.DiskCleanupCommand(), new DiskSpaceCommandArgs(tab, root.ToUpper()));
+                new LogLinks.DiskCleanupCommand(), new DiskSpaceCommandArgs(tab, root.ToUpper()));
             notification.Message = LogEntryFactory.CreateEventLogEntry(text, LogEntryType.Error, new[] { showSettingsLink });
             return notification;
         }
